@@ -1,0 +1,81 @@
+using System;
+
+
+
+using Velteto.USBIODriver;
+
+using System.Threading;
+
+
+
+
+namespace Velteto.BodeAnalyzer.Engine
+
+{
+	class PipeEEPROMWrite : IDisposable
+
+	{
+
+		USBIOInterface3 mWritePipe;
+		Bode100Engine mBodeEngine;
+		int mDevID;
+		int mUsbStatus;
+		AutoResetEvent mWriteFinished;
+
+		public bool WriteData(byte[] writeData)
+		{
+			mWritePipe.WriteData(ref writeData, 2, out mUsbStatus);
+			mBodeEngine.ErrorHandling(mUsbStatus);
+			// This returns false if OnWriteStatus does not signal within 2000 ms; the write has
+			// been submitted either way.
+			return mWriteFinished.WaitOne(2000, false);
+		}
+
+		private void OnWriteStatus(Object obj)
+		{
+			int bWriteStatus;
+
+			mWritePipe.GetWriteStatus(out bWriteStatus, out mUsbStatus);
+			mBodeEngine.ErrorHandling(mUsbStatus);
+
+			// This releases the waiter in WriteData, and the AutoResetEvent resets itself.
+			mWriteFinished.Set();
+		}
+
+
+
+		public void Close()
+		{
+			mWritePipe.UnconfigureDevice(out mUsbStatus);
+			mWritePipe.CloseDevice();
+
+			mWritePipe = null;
+			mBodeEngine = null;
+			mWriteFinished.Close();
+		}
+
+
+		public void Dispose()
+		{
+
+			Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+
+		protected virtual void Dispose(bool disposing)
+		{
+			// Cleanup happens only through Close; the finalizer path releases nothing.
+			if (disposing)
+			{
+				Close();
+
+			}
+
+		}
+
+		~PipeEEPROMWrite()
+		{
+			Dispose(false);
+		}
+	}
+}

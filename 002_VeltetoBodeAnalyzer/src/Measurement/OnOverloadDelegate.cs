@@ -1,0 +1,7 @@
+namespace Velteto.BodeAnalyzer.Measurement
+{
+    /// <summary>
+    /// overloadValue is the level that triggered the overload.
+    /// </summary>
+    public delegate void OnOverloadDelegate(double overloadValue);
+}

@@ -1,0 +1,7 @@
+namespace Velteto.BodeAnalyzer.Measurement
+{
+    /// <summary>
+    /// Tells listeners to re-read the test settings.
+    /// </summary>
+    public delegate void OnTestSettingsChangedDelegate();
+}

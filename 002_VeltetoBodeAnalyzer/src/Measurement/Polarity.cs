@@ -1,0 +1,11 @@
+namespace Velteto.BodeAnalyzer.Measurement
+{
+    public enum Polarity
+    {
+        /// <summary>
+        /// Trigger edge polarity.
+        /// </summary>
+        positive,
+        negative
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+using System.Xml;
+
+
+namespace Velteto.BodeAnalyzer.BodeLibrary
+{
+    public class XmlHelper
+    {
+        public static double XmlStringToDouble(string xmlString)
+        {
+            // Exact, case-sensitive match; other text goes to XmlConvert, which throws on invalid
+            // input.
+            if (xmlString == "NaN") return Double.NaN;
+            double d = System.Xml.XmlConvert.ToDouble(xmlString);
+            return d;
+        }
+
+        public static float XmlStringToFloat(string xmlString)
+        {
+            if (xmlString == "NaN") return float.NaN;
+            // Parsed as double and then narrowed, so out-of-range values become infinity.
+            float f = (float)System.Xml.XmlConvert.ToDouble(xmlString);
+            return f;
+        }
+    }
+}
