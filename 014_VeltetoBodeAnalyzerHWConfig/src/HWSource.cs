@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.ComponentModel;
 using Velteto.BodeAnalyzer.Helper;
+using Velteto.BodeAnalyzer.Device.Setup;
 
 
 namespace Velteto.BodeAnalyzer.HWConfig
@@ -309,7 +310,7 @@ namespace Velteto.BodeAnalyzer.HWConfig
             if (mPropertyDescriptorValueForState != null)
             {
                 // The state is stored as the enum's int value, not as the enum itself.
-                int objVal = (int)MBA_Source.eType.Auto;
+                int objVal = (int)SourceState.Auto;
                 mPropertyDescriptorValueForState.SetValue(mObject, objVal);
             }
             // Auto does not touch the on/off property, unlike On and Off.
@@ -324,7 +325,7 @@ namespace Velteto.BodeAnalyzer.HWConfig
             this.mRadioButtonOn.Checked = true;
             if (mPropertyDescriptorValueForState != null)
             {
-                int objVal = (int)MBA_Source.eType.On;
+                int objVal = (int)SourceState.On;
                 mPropertyDescriptorValueForState.SetValue(mObject, objVal);
             }
             bool objBool = true;
@@ -345,7 +346,7 @@ namespace Velteto.BodeAnalyzer.HWConfig
             this.mRadioButtonOn.Checked = false;
             if (mPropertyDescriptorValueForState != null)
             {
-                int objVal = (int)MBA_Source.eType.Off;
+                int objVal = (int)SourceState.Off;
                 mPropertyDescriptorValueForState.SetValue(mObject, objVal);
             }
             bool objbool = false;
