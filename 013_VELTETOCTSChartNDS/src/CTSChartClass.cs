@@ -117,5 +117,27 @@ namespace VELTETO.CTSChartNDS
         public virtual extern void Refresh();
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(-552)]
         public virtual extern void AboutBox();
+        /// <summary>
+        /// Events of the _DCTSChartEvents source interface; the runtime wires them through
+        /// _DCTSChartEvents_EventProvider.
+        /// </summary>
+        public virtual extern event _DCTSChartEvents_CursorMovedEventHandler CursorMoved;
+        public virtual extern event _DCTSChartEvents_ContextMenuEventHandler ContextMenu;
+        public virtual extern event _DCTSChartEvents_RangeChangedEventHandler RangeChanged;
+        public virtual extern event _DCTSChartEvents_DisplayChangedEventHandler DisplayChanged;
+        public virtual extern event _DCTSChartEvents_HandleExistsEventHandler HandleExists;
+        public virtual extern event _DCTSChartEvents_ComtradeLoadedEventHandler ComtradeLoaded;
+        public virtual extern event _DCTSChartEvents_CaretMovedEventHandler CaretMoved;
+        public virtual extern event _DCTSChartEvents_LButtonDblClkEventHandler LButtonDblClk;
+        public virtual extern event _DCTSChartEvents_HelpEventHandler Help;
+        public virtual extern event _DCTSChartEvents_ZoomModeChangedEventHandler ZoomModeChanged;
+        public virtual extern event _DCTSChartEvents_LButtonDownEventHandler LButtonDown;
+        public virtual extern event _DCTSChartEvents_MouseMoveEventHandler MouseMove;
+        public virtual extern event _DCTSChartEvents_LButtonUpEventHandler LButtonUp;
+        public virtual extern event _DCTSChartEvents_LButtonDownExEventHandler LButtonDownEx;
+        public virtual extern event _DCTSChartEvents_LButtonUpExEventHandler LButtonUpEx;
+        public virtual extern event _DCTSChartEvents_FocusLostEventHandler FocusLost;
+        public virtual extern event _DCTSChartEvents_ToolTipEventHandler ToolTip;
+        public virtual extern event _DCTSChartEvents_RButtonDownExEventHandler RButtonDownEx;
     }
 }

@@ -153,55 +153,40 @@ namespace VELTETO.CTSChartNDS
     }
 
     /// <summary>
-    /// Delegates that host code uses to subscribe to control events. They are hidden and not
-    /// COM-visible, and each signature must mirror the matching _DCTSChartEvents method.
+    /// Delegates that host code uses to subscribe to control events. They are not COM-visible
+    /// (C# allows no TypeLibType on delegates), and each signature must mirror the matching
+    /// _DCTSChartEvents method.
     /// </summary>
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     [ComVisible(false)]
     public delegate void _DCTSChartEvents_CaretMovedEventHandler([In, Out] short nDiag, [In, Out] short nSig);
     [ComVisible(false)]
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     public delegate void _DCTSChartEvents_ComtradeLoadedEventHandler();
     [ComVisible(false)]
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     public delegate void _DCTSChartEvents_ContextMenuEventHandler([In, Out] short nDiag, [In, Out] short nSig);
     [ComVisible(false)]
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     public delegate void _DCTSChartEvents_CursorMovedEventHandler();
     [ComVisible(false)]
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     public delegate void _DCTSChartEvents_DisplayChangedEventHandler();
     [ComVisible(false)]
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     public delegate void _DCTSChartEvents_FocusLostEventHandler();
     [ComVisible(false)]
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     public delegate void _DCTSChartEvents_HandleExistsEventHandler();
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     [ComVisible(false)]
     public delegate void _DCTSChartEvents_HelpEventHandler();
     [ComVisible(false)]
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     public delegate void _DCTSChartEvents_LButtonDblClkEventHandler([In, Out] short nDiag, [In, Out] short nSig);
     [ComVisible(false)]
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     public delegate void _DCTSChartEvents_LButtonDownEventHandler([In, Out] short nDiag, [In, Out] short nSig);
     [ComVisible(false)]
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     public delegate void _DCTSChartEvents_LButtonDownExEventHandler([In] int nFlags, [In, Out] short nDiag, [In, Out] short nSig, [In] int XPos, [In] int YPos);
     [ComVisible(false)]
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     public delegate void _DCTSChartEvents_LButtonUpEventHandler([In, Out] short nDiag, [In, Out] short nSig);
     [ComVisible(false)]
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     public delegate void _DCTSChartEvents_LButtonUpExEventHandler([In] int nFlags, [In, Out] short nDiag, [In, Out] short nSig, [In] int XPos, [In] int YPos);
     [ComVisible(false)]
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     public delegate void _DCTSChartEvents_MouseMoveEventHandler([In, Out] short nDiag, [In, Out] short nSig);
     [ComVisible(false)]
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     public delegate void _DCTSChartEvents_RButtonDownExEventHandler([In] int nFlags, [In, Out] short nDiag, [In, Out] short nSig, [In] int XPos, [In] int YPos);
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     [ComVisible(false)]
     public delegate void _DCTSChartEvents_RangeChangedEventHandler();
     /// <summary>
@@ -209,9 +194,7 @@ namespace VELTETO.CTSChartNDS
     /// displays.
     /// </summary>
     [ComVisible(false)]
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     public delegate void _DCTSChartEvents_ToolTipEventHandler([In, Out] short nDiag, [In, Out] short nSig, [In, Out, MarshalAs(UnmanagedType.BStr)] ref string lpstrText);
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     [ComVisible(false)]
     public delegate void _DCTSChartEvents_ZoomModeChangedEventHandler();
 

@@ -1078,6 +1078,28 @@ namespace VELTETO.CTSChartNDS
         }
         
         /// <summary>
+        /// The events of _DCTSChartEvents_Event, each routed to its add_/remove_ method above.
+        /// </summary>
+        event _DCTSChartEvents_CursorMovedEventHandler _DCTSChartEvents_Event.CursorMoved { add { this.add_CursorMoved(value); } remove { this.remove_CursorMoved(value); } }
+        event _DCTSChartEvents_ContextMenuEventHandler _DCTSChartEvents_Event.ContextMenu { add { this.add_ContextMenu(value); } remove { this.remove_ContextMenu(value); } }
+        event _DCTSChartEvents_RangeChangedEventHandler _DCTSChartEvents_Event.RangeChanged { add { this.add_RangeChanged(value); } remove { this.remove_RangeChanged(value); } }
+        event _DCTSChartEvents_DisplayChangedEventHandler _DCTSChartEvents_Event.DisplayChanged { add { this.add_DisplayChanged(value); } remove { this.remove_DisplayChanged(value); } }
+        event _DCTSChartEvents_HandleExistsEventHandler _DCTSChartEvents_Event.HandleExists { add { this.add_HandleExists(value); } remove { this.remove_HandleExists(value); } }
+        event _DCTSChartEvents_ComtradeLoadedEventHandler _DCTSChartEvents_Event.ComtradeLoaded { add { this.add_ComtradeLoaded(value); } remove { this.remove_ComtradeLoaded(value); } }
+        event _DCTSChartEvents_CaretMovedEventHandler _DCTSChartEvents_Event.CaretMoved { add { this.add_CaretMoved(value); } remove { this.remove_CaretMoved(value); } }
+        event _DCTSChartEvents_LButtonDblClkEventHandler _DCTSChartEvents_Event.LButtonDblClk { add { this.add_LButtonDblClk(value); } remove { this.remove_LButtonDblClk(value); } }
+        event _DCTSChartEvents_HelpEventHandler _DCTSChartEvents_Event.Help { add { this.add_Help(value); } remove { this.remove_Help(value); } }
+        event _DCTSChartEvents_ZoomModeChangedEventHandler _DCTSChartEvents_Event.ZoomModeChanged { add { this.add_ZoomModeChanged(value); } remove { this.remove_ZoomModeChanged(value); } }
+        event _DCTSChartEvents_LButtonDownEventHandler _DCTSChartEvents_Event.LButtonDown { add { this.add_LButtonDown(value); } remove { this.remove_LButtonDown(value); } }
+        event _DCTSChartEvents_MouseMoveEventHandler _DCTSChartEvents_Event.MouseMove { add { this.add_MouseMove(value); } remove { this.remove_MouseMove(value); } }
+        event _DCTSChartEvents_LButtonUpEventHandler _DCTSChartEvents_Event.LButtonUp { add { this.add_LButtonUp(value); } remove { this.remove_LButtonUp(value); } }
+        event _DCTSChartEvents_LButtonDownExEventHandler _DCTSChartEvents_Event.LButtonDownEx { add { this.add_LButtonDownEx(value); } remove { this.remove_LButtonDownEx(value); } }
+        event _DCTSChartEvents_LButtonUpExEventHandler _DCTSChartEvents_Event.LButtonUpEx { add { this.add_LButtonUpEx(value); } remove { this.remove_LButtonUpEx(value); } }
+        event _DCTSChartEvents_FocusLostEventHandler _DCTSChartEvents_Event.FocusLost { add { this.add_FocusLost(value); } remove { this.remove_FocusLost(value); } }
+        event _DCTSChartEvents_ToolTipEventHandler _DCTSChartEvents_Event.ToolTip { add { this.add_ToolTip(value); } remove { this.remove_ToolTip(value); } }
+        event _DCTSChartEvents_RButtonDownExEventHandler _DCTSChartEvents_Event.RButtonDownEx { add { this.add_RButtonDownEx(value); } remove { this.remove_RButtonDownEx(value); } }
+
+        /// <summary>
         /// The cast throws InvalidCastException when the object does not expose
         /// UCOMIConnectionPointContainer. No connection point is looked up here; that waits for the
         /// first add.
