@@ -1,5 +1,3 @@
-using VELTETO.OMUSBIO;
-
 namespace Velteto.BodeAnalyzer.Engine
 {
     /// <summary>

@@ -22,6 +22,30 @@ namespace Velteto.BodeAnalyzer.Engine
 		int mUsbStatus;
 		AutoResetEvent mWriteFinished;
 
+		/// <summary>
+		/// Opens a handle on the command OUT endpoint 0x01, which the device reads as EEPROM data
+		/// after control byte 5, and starts writing with write status on, so that each finished
+		/// write is reported through WriteStatusAvailable (OnWriteStatus).
+		/// </summary>
+		public PipeEEPROMWrite(int devId, Bode100Engine theEngine)
+		{
+			mDevID = devId;
+			mBodeEngine = theEngine;
+			mWriteFinished = new AutoResetEvent(false);
+
+			mWritePipe = new USBIOInterface3Class();
+			mWritePipe.OpenDevice(mDevID, out mUsbStatus);
+			mBodeEngine.ErrorHandling(mUsbStatus);
+
+			mWritePipe.Bind(CommonDefs.OutEndpointAddress1, out mUsbStatus);
+			mBodeEngine.ErrorHandling(mUsbStatus);
+
+			mWritePipe.WriteStatusAvailable += new _IUSBIOInterfaceEvents3_WriteStatusAvailableEventHandler(OnWriteStatus);
+
+			mWritePipe.StartWriting(CommonDefs.EEPROMSize, 1, CommonDefs.MaxWriteErrorCount, 1, out mUsbStatus);
+			mBodeEngine.ErrorHandling(mUsbStatus);
+		}
+
 		public bool WriteData(byte[] writeData)
 		{
 			mWritePipe.WriteData(ref writeData, 2, out mUsbStatus);

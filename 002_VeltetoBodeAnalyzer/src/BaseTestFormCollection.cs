@@ -2,7 +2,6 @@ using Velteto.BodeAnalyzer.Measurement;
 using Velteto.BodeAnalyzer.Automation;
 using System;
 using System.Collections;
-using Velteto.BodeAnalyzer.Measurement.MixerTest;
 
 namespace Velteto.BodeAnalyzer
 {

@@ -18,7 +18,6 @@ namespace Velteto.BodeAnalyzer
     using Velteto.BodeAnalyzer.BodeCommon;
     using Velteto.BodeAnalyzer.Calibration;
     using Velteto.BodeAnalyzer.Device;
-    using Velteto.BodeAnalyzer.Device.Results;
     using Velteto.BodeAnalyzer.Device.Setup;
     using Velteto.BodeAnalyzer.FWLoader;
     using Velteto.BodeAnalyzer.Measurement;
@@ -795,6 +794,8 @@ namespace Velteto.BodeAnalyzer
                     BodeConstants.RegistryAppPathKey = RegistryAppPathKeyFRA;
                 }
                 String sAppExePath = RegistryAccess.GetApplicationPath(BodeConstants.RegistryAppPathKey);
+                // No registry entry (clean machine, Mono): the firmware lies beside the exe.
+                if (string.IsNullOrEmpty(sAppExePath)) sAppExePath = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\', '/');
                 Trace.WriteLine("DownloadFirmware: "+sAppExePath + firmwareFilename);
 
                 //now really download the Firmware

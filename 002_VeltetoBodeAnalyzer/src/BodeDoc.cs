@@ -8,7 +8,6 @@ using System.Xml.Serialization;
 
 #region References
 
-using Velteto.ComplexMath;
 using Velteto.BFC;
 using Velteto.BodeAnalyzer;
 using Velteto.BodeAnalyzer.BodeLibrary.Enumerations;

@@ -4,14 +4,12 @@ using System.Linq;
 using System.Text;
 using System.IO;
 using Velteto.BodeAnalyzer.BodeCommon.TraceMemory;
-using Velteto.BodeAnalyzer.BodeCommon.Helper;
 using System.Xml.Linq;
 
 using Velteto.BodeAnalyzer.Helper;
 using Velteto.BodeAnalyzer.Measurement.Sweep;
-using Velteto.BodeAnalyzer.Measurement.BaseTest;
+using static Velteto.BodeAnalyzer.Measurement.BaseTest;
 
-using Velteto.BodeAnalyzer.Measurement.XValues;
 using Velteto.BodeAnalyzer.Properties;
 
 using System.Windows.Forms;

@@ -36,7 +36,6 @@ namespace Velteto.BodeAnalyzerExe
                     {
                         splashversion += "a";
                     }
-                    SplashScreen.ShowSplashScreen(splashversion, assembly.GetName().Version.Revision == 1);
 
                     string filename = null;
 
@@ -47,9 +46,7 @@ namespace Velteto.BodeAnalyzerExe
 
                     MainFrame mainframe = new MainFrame(filename);
 
-                    // The main window is fully constructed, including loading any file, before the
-                    // splash closes.
-                    SplashScreen.CloseForm();
+                    // MainFrame shows the splash in its constructor and closes it in OnLoadMainForm.
 
                     Application.Run(mainframe);
 

@@ -113,7 +113,7 @@ namespace Velteto.BFC
 
 			// Every test gets its own subfolder under this random temp folder, and the whole tree
 			// is zipped and then deleted.
-			string dirName = Path.GetTempPath() + Path.GetRandomFileName() + @"\"; //temp dir will be deleted at the end
+			string dirName = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()) + Path.DirectorySeparatorChar; //temp dir will be deleted at the end
 			bool automatic = false;
 			// Version
 			string xmlFileVersion = file.Root.Attribute(Constants.xmlFileVersion).Value;
@@ -249,7 +249,7 @@ namespace Velteto.BFC
 
 
 				// save stuff
-				string testDir = dirName + xmlFile.Value + @"\";
+				string testDir = Path.Combine(dirName, xmlFile.Value) + Path.DirectorySeparatorChar;
 				// The data subfolder is always created, because Single and Impedance results are
 				// written into it even when the test has no traces.
 				Directory.CreateDirectory(testDir);
@@ -293,7 +293,7 @@ namespace Velteto.BFC
 					xmlMeasData.Add(new XAttribute("Count", 1));
 					xmlMeasData.Add(test.Element("TestResults").Element("Complex"));
 					XDocument data = new XDocument(xmlMeasData);
-					data.Save(testDir + Constants.xmlDataFileTemplate + @"\measurement.data.gain.xml");
+					data.Save(Path.Combine(testDir, Constants.xmlDataFileTemplate, "measurement.data.gain.xml"));
 				}
 				else if (cConvTestType == ConverterTestType.Impedance)
 				{
@@ -303,7 +303,7 @@ namespace Velteto.BFC
 					xmlMeasData.Add(new XAttribute("Count", 1));
 					xmlMeasData.Add(test.Element("TestResults").Element("Complex"));
 					XDocument data = new XDocument(xmlMeasData);
-					data.Save(testDir + Constants.xmlDataFileTemplate + @"\measurement.data.imp.xml");
+					data.Save(Path.Combine(testDir, Constants.xmlDataFileTemplate, "measurement.data.imp.xml"));
 				}
 				else if (cConvTestType == ConverterTestType.Sweep)
 				{

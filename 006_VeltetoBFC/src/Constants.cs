@@ -450,5 +450,18 @@ namespace Velteto.BFC
         /// </summary>
         public static readonly String xmlInfoFileName = "info.xml";
         #endregion
+
+        #region file header (names the converter manager reads from the old single-XML files)
+        /// <summary>
+        /// Extension of automation-interface files (without the dot); these take the BOA chain.
+        /// </summary>
+        public static readonly String FILENAME_BOA_EXTENSION = "boa";
+        /// <summary>
+        /// Version attribute on the root element of an old file.
+        /// </summary>
+        public static readonly String FILENAME_XML_VERSION = xmlFileVersion;
+        public static readonly String FILE_XML_INFO_BODE_DOCUMENT = xmlBodeDocument;
+        public static readonly String FILE_XML_INFO_SELECTED_TEST_INDEX = xmlSelectedTestIdx;
+        #endregion
     }
 }

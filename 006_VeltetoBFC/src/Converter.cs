@@ -10,7 +10,7 @@ namespace Velteto.BFC
 	internal abstract class Converter
 	{
 		protected Converter _successor;
-		protected bool WRITE_CONV_FILES_TO_TEMP;
+		protected static bool WRITE_CONV_FILES_TO_TEMP;
 
 		public abstract StringBuilder run(StringBuilder reader, bool eanbleDebug);
 

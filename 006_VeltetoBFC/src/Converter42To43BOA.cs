@@ -5,7 +5,6 @@ using System.Text;
 using System.Xml.XPath;
 using System.Xml.Xsl;
 using BodeFileConverter.Properties;
-using Velteto.BodeAnalyzer.BodeLib.BodeHeader;
 
 namespace Velteto.BFC
 {

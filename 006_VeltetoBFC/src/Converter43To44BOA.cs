@@ -5,8 +5,7 @@ using System.Text;
 using System.Xml.XPath;
 using System.Xml.Xsl;
 using BodeFileConverter.Properties;
-using Velteto.BodeAnalyzer.BodeCommon.BodeConstants;
-using Velteto.BodeAnalyzer.BodeLib.BodeHeader;
+using Velteto.BodeAnalyzer.BodeCommon;
 
 namespace Velteto.BFC
 {

@@ -2,11 +2,10 @@ using System;
 using System.Xml;
 using System.Xml.XPath;
 using System.Linq;
-using Velteto.BodeAnalyzer.BodeCommon.BodeConstants;
+using Velteto.BodeAnalyzer.BodeCommon;
 
 namespace Velteto.BFC
 {
-    using BodeAnalyzer.BodeLib.BodeHeader;
     
     /// <summary>
     /// Reads the version from the root element of a file and picks the converter step to start

@@ -10,12 +10,10 @@ using Gigasoft.ProEssentials.Structs;
 using Velteto.BodeAnalyzer.BodeCommon.TraceMemory;
 using Velteto.BodeAnalyzer.BodeLibrary;
 using Velteto.BodeAnalyzer.Helper;
-using Velteto.Chart.Annotations;
 using Velteto.Chart.Comments;
 using Velteto.Chart.Optimizer;
 using Velteto.Chart.Properties;
 using Velteto.BodeAnalyzer.BodeCommon;
-using Velteto.BodeAnalyzer.BodeFileConverter;
 
 namespace Velteto.Chart
 {

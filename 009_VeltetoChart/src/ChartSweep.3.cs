@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using Gigasoft.ProEssentials;
 using Velteto.BodeAnalyzer.BodeCommon.TraceMemory;
 using Velteto.BodeAnalyzer.BodeCommon;
-using Velteto.BodeAnalyzer.Instrument.MPT.Optimization;
 using Velteto.Chart.Comments;
 
 namespace Velteto.Chart

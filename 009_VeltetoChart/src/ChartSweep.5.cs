@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Gigasoft.ProEssentials;
-using BodeLibrary;
 using Velteto.BodeAnalyzer.BodeLibrary;
 
 namespace Velteto.Chart

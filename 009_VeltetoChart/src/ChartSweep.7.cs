@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using Velteto.BodeAnalyzer.BodeLibrary.Enumerations;
 using Velteto.BodeAnalyzer.BodeLibrary.Enumerations.Options;
 using Velteto.BodeAnalyzer.BodeCommon;
-using Velteto.BodeAnalyzer.BodeCommon.CursorPosition;
 using Velteto.BodeAnalyzer.BodeCommon.TraceMemory;
 
 namespace Velteto.Chart

@@ -2,11 +2,8 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using Gigasoft.ProEssentials;
-using BodeAnnotation;
 using Gigasoft.ProEssentials.Enums;
 using System.Collections.Generic;
-using Velteto.Cda.Bode.BodeCommon;
-using Velteto.Cda.Bode.BodeLibrary;
 using System.Diagnostics;
 
 namespace Velteto.Chart

@@ -8,12 +8,10 @@ using System.Windows.Forms;
 using Gigasoft.ProEssentials;
 using Gigasoft.ProEssentials.Enums;
 using Velteto.BodeAnalyzer.BodeCommon;
-using Velteto.BodeAnalyzer.BodeCommon.SettingsIO;
 using Velteto.BodeAnalyzer.BodeCommon.TraceMemory;
 using Velteto.BodeAnalyzer.BodeLibrary.Enumerations.Chart;
 using Velteto.BodeAnalyzer.Helper;
 using Velteto.Chart.Properties;
-using Velteto.Chart.Shared;
 
 namespace Velteto.Chart
 {

@@ -4,7 +4,7 @@ using System.Drawing;
 using Velteto.BodeAnalyzer.BodeCommon;
 using System.Windows.Forms;
 using Velteto.BodeAnalyzer.BodeCommon.Vector;
-using Velteto.Chart.ChartConstantsEnums;
+using static Velteto.Chart.ChartConstantsEnums;
 using Velteto.Chart.Comments;
 using Velteto.BodeAnalyzer.BodeLibrary;
 

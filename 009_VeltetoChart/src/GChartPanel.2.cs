@@ -5,11 +5,9 @@ using System.Linq;
 using System.Windows.Forms;
 using Gigasoft.ProEssentials;
 using Gigasoft.ProEssentials.Enums;
-using Velteto.Base;
 using Velteto.BodeAnalyzer.BodeCommon.PhaseMargin;
 using Velteto.BodeAnalyzer.Controls;
 using Velteto.BodeAnalyzer.UI.Converter;
-using Velteto.BodeAnalyzer.Utils;
 using SourceGrid;
 
 namespace Velteto.Chart

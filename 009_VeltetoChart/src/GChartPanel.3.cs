@@ -6,10 +6,8 @@ namespace Velteto.Chart
     using Velteto.BodeAnalyzer.BodeCommon;
     using Velteto.BodeAnalyzer.BodeCommon.PhaseMargin;
     using Velteto.BodeAnalyzer.Controls;
-    using Velteto.BodeAnalyzer.DataStructures;
     using Velteto.BodeAnalyzer.Helper;
     using Velteto.BodeAnalyzer.UI.Converter;
-    using Velteto.BodeFileConverter;
     using SourceGrid;
     using SourceGrid.Models;
     using System;

@@ -5,23 +5,12 @@ using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
 using Velteto.BodeAnalyzer.BodeCommon.TraceMemory;
-using Velteto.BodeAnalyzer.Drawing;
 using SourceGrid;
 using Velteto.BodeAnalyzer.Helper;
 using System.Data;
-using Velteto.BodeAnalyzer.Drawing.ChartHeaders;
-using Velteto.Chart.DataObjects;
-using Velteto.BodeAnalyzer.Exceptions;
-using Velteto.BodeAnalyzer.DataObjects;
-using Velteto.Chart.Discreet;
 using Velteto.BodeAnalyzer.BodeCommon.Properties;
-using Velteto.BodeAnalyzer.Data.Wrapper;
-using Velteto.BodeAnalyzer.ViewManager;
 using Velteto.BodeAnalyzer.BodeCommon;
-using Velteto.BodeAnalyzer.BodeAPI;
-using Velteto.BodeAnalyzer.Helper.LargeTraceCache;
 using Velteto.BodeAnalyzer.UI.Converter;
-using Velteto.BodeAnalyzer.FileConverter.Touchstone;
 
 namespace Velteto.Chart
 {

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Velteto.BodeAnalyzer.BodeCommon;
 using System.Linq;
 using Velteto.BodeAnalyzer.BodeCommon.TraceMemory;
-using Velteto.Chart.UiCommon;
 using SourceGrid;
 using SourceGrid.Models;
 using Velteto.BodeAnalyzer.UI.Converter;

@@ -6,11 +6,6 @@ namespace Velteto.Chart
   using System.Linq;
   using System.Windows.Forms;
 
-  using Velteto.Chart.BodeChart;
-  using Velteto.Chart.Controls;
-  using Velteto.Chart.Layout;
-  using Velteto.Chart.API.Layout;
-  using Velteto.Chart.Generic;
   using Velteto.BodeAnalyzer.UI.Converter;
 
   using Velteto.BodeAnalyzer.BodeCommon;

@@ -1,13 +1,8 @@
 using Gigasoft.ProEssentials;
 using Gigasoft.ProEssentials.Enums;
-using Velteto.BodeAnalyzer.BodeCommon.BodeCursorBar;
-using Velteto.BodeAnalyzer.BodeCommon.Message;
 using Velteto.BodeAnalyzer.BodeCommon.PhaseMargin;
 using Velteto.BodeAnalyzer.BodeCommon.TraceMemory;
-using Velteto.BodeAnalyzer.BodeFileConverter;
 using Velteto.BodeAnalyzer.BodeLibrary.Enumerations.Options;
-using Velteto.BodeAnalyzer.BodeLibrary.Interfaces.BodeCalibration;
-using Velteto.BodeAnalyzer.BodeLibrary.Interfaces.BodeMeasurements;
 using Velteto.Chart.Comments;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Velteto.BodeAnalyzer;
-using Velteto.BodeAnalyzer.DataModel;
 using Velteto.BodeAnalyzer.Controls;
 using System.Xml;
 

@@ -1,5 +1,4 @@
 using Velteto.BodeAnalyzer;
-using Velteto.BodeAnalyzer.DataModel;
 using Velteto.BodeAnalyzer.Controls;
 using System.Xml;
 

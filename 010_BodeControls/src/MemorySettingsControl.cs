@@ -10,6 +10,7 @@ using Bode.Controls.Properties;
 using XPTable.Events;
 using XPTable.Models;
 using System.Linq;
+using System.Text;
 using XPTable.Editors;
 
 namespace Bode.Controls

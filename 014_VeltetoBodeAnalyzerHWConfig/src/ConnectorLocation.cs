@@ -1,8 +1,10 @@
 namespace Velteto.BodeAnalyzer.HWConfig
 {
     /// <summary>
-    /// Side of an element where a connector attaches.
+    /// Side of an element where a connector attaches. The diagram panels in 002 name the sides
+    /// Left/Right/Top/Bottom (Bode 200) and Above/Below (Bode 100); those names stand for the same sides.
     /// </summary>
-    public enum ConnectorLocation { left, right, top, bottom };
+    public enum ConnectorLocation { left, right, top, bottom,
+        Left = left, Right = right, Top = top, Bottom = bottom, Above = top, Below = bottom };
 
 }

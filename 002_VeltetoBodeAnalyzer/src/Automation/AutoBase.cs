@@ -3,18 +3,12 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Velteto.BodeAnalyzer.BodeCommon.Attributes;
 using Velteto.BodeAnalyzer;
-using Velteto.BodeAnalyzer.Tools;
-using Velteto.BodeAnalyzer.BodeCommon.TypeConverters;
 using Velteto.BodeAnalyzer.BodeCommon;
-using Velteto.BodeAnalyzer.BodeCommon.CalRepair;
 using Velteto.BodeAnalyzer.Measurement;
 using Velteto.BodeAnalyzer.Device;
-using Velteto.BodeAnalyzer.Device.Calibration;
 using Velteto.BodeAnalyzer.Device.Setup;
-using BodeLibrary;
-using Velteto.BodeAnalyzer.Device.Threads;
+using Velteto.BodeAnalyzer.BodeLibrary;
 using Velteto.BodeAnalyzer.Measurement.Sweep;
-using Velteto.BodeAnalyzer.Parameters;
 
 namespace Velteto.BodeAnalyzer.Automation
 {

@@ -175,7 +175,7 @@ namespace Velteto.BodeAnalyzer.Automation
 
         #region Construction
 
-        public Calibration(Measurement.BaseTestForm testForm, Calibrator cal, CalibrationType type, MeasurementType measurementType): this(testForm, cal, type, measurementType, ConnectionSetup.Standard)
+        public Calibration(BodeAnalyzer.Measurement.BaseTestForm testForm, Calibrator cal, CalibrationType type, MeasurementType measurementType): this(testForm, cal, type, measurementType, ConnectionSetup.Standard)
         {
         }
 
@@ -183,7 +183,7 @@ namespace Velteto.BodeAnalyzer.Automation
         /// Only User and Broadband set mCalData. With any other type it stays null, and the
         /// property descriptors are never looked up.
         /// </summary>
-        public Calibration(Measurement.BaseTestForm testForm, Calibrator cal, CalibrationType type, MeasurementType measurementType, ConnectionSetup connectionSetupType)
+        public Calibration(BodeAnalyzer.Measurement.BaseTestForm testForm, Calibrator cal, CalibrationType type, MeasurementType measurementType, ConnectionSetup connectionSetupType)
         {
             mMeasurementType = measurementType;
             mConnectionSetup = connectionSetupType;

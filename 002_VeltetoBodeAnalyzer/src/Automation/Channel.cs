@@ -3,11 +3,9 @@ using System.Runtime.InteropServices;
 using System.Reflection;
 using Velteto.BodeAnalyzer.Device.Setup;
 using Velteto.BodeAnalyzer.BodeCommon.Attributes;
-using Velteto.BodeAnalyzer.Device.Calibration;
-using BodeLibrary;
+using Velteto.BodeAnalyzer.BodeLibrary;
 using Velteto.BodeAnalyzer.Measurement;
 using Velteto.BodeAnalyzer.Device;
-using Velteto.BodeAnalyzer.Parameters;
 
 namespace Velteto.BodeAnalyzer.Automation
 {
@@ -168,11 +166,11 @@ namespace Velteto.BodeAnalyzer.Automation
             {
                 // On channel 1, when the receiver input is switched to source voltage, a probe
                 // factor is refused for single-frequency tests and for sweep gain tests.
-                if (mSettingsManager.Test is Measurement.SingleFrequency.SingleFreqTest && mChannelNumber == 1 && mSettingsManager.SwitchCH1 == ReceiverSwitch1.SourceVoltage)
+                if (mSettingsManager.Test is BodeAnalyzer.Measurement.SingleFrequency.SingleFreqTest && mChannelNumber == 1 && mSettingsManager.SwitchCH1 == ReceiverSwitch1.SourceVoltage)
                 {
                     throw new Exception("Cannot change probe factor for channel " + mChannelNumber + " because the receiver input switch is switched to " + mSettingsManager.SwitchCH1.ToString());
                 }
-                else if (mSettingsManager.Test is Measurement.Sweep.SweepTest)
+                else if (mSettingsManager.Test is BodeAnalyzer.Measurement.Sweep.SweepTest)
                 {
                     // Assumes a sweep test's setup is a BodeDeviceSettingsManager; otherwise the
                     // as-cast yields null and this line throws.

@@ -4,7 +4,7 @@ using System.Collections;
 using System.Runtime.InteropServices;
 using Velteto.BodeAnalyzer.BodeCommon.Attributes;
 using Velteto.BodeAnalyzer.Device;
-using BodeLibrary;
+using Velteto.BodeAnalyzer.BodeLibrary;
 using Velteto.BodeAnalyzer;
 
 namespace Velteto.BodeAnalyzer.Automation

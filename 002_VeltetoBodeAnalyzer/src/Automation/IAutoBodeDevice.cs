@@ -3,12 +3,10 @@ using System.Runtime.InteropServices;
 
 using Velteto.BodeAnalyzer.Device.Setup;
 using Velteto.BodeAnalyzer.Device;
-using Velteto.BodeAnalyzer.Measurement.BaseTest;
+using static Velteto.BodeAnalyzer.Measurement.BaseTest;
 using Velteto.BodeAnalyzer.Measurement.Sweep;
 using Velteto.BodeAnalyzer.BodeLibrary;
-using Velteto.BodeAnalyzer.Result;
 using Velteto.BodeAnalyzer;
-using Velteto.BodeAnalyzer.Utilities;
 using Velteto.BodeAnalyzer.Measurement;
 
 namespace Velteto.BodeAnalyzer.Automation

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Velteto.BodeAnalyzer.Device.Setup;
 using Velteto.BodeAnalyzer.BodeCommon.Attributes;
-using Velteto.BodeAnalyzer.Device.Calibration;
-using BodeLibrary;
+using Velteto.BodeAnalyzer.BodeLibrary;
 using Velteto.BodeAnalyzer.Measurement;
 using Velteto.BodeAnalyzer.Device;
-using Velteto.BodeAnalyzer.Parameters;
 
 namespace Velteto.BodeAnalyzer.Automation
 {

@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 using Velteto.BodeAnalyzer.BodeLibrary;
 using Velteto.BodeAnalyzer.Measurement.Sweep;
-using Velteto.BodeAnalyzer.Measurement.BaseTest;
+using static Velteto.BodeAnalyzer.Measurement.BaseTest;
 
 namespace Velteto.BodeAnalyzer.Automation
 {

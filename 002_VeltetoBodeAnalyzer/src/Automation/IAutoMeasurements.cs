@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 using System.Collections;
 
 using Velteto.BodeAnalyzer.BodeLibrary;
-using Velteto.BodeAnalyzer.Measurement.BaseTest;
+using static Velteto.BodeAnalyzer.Measurement.BaseTest;
 
 namespace Velteto.BodeAnalyzer.Automation
 {

@@ -1,6 +1,6 @@
 namespace Velteto.BodeAnalyzer.Automation
 {
-    using BodeLibrary;
+    using Velteto.BodeAnalyzer.BodeLibrary;
     using Velteto.BodeAnalyzer.BodeCommon;
     using Velteto.BodeAnalyzer.Measurement;
     using Velteto.BodeAnalyzer.Measurement.Impedance;

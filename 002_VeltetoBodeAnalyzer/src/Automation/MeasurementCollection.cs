@@ -5,8 +5,6 @@ using System.Collections;
 using Velteto.BodeAnalyzer.Measurement;
 using Velteto.BodeAnalyzer.Measurement.Sweep;
 using Velteto.BodeAnalyzer.Measurement.Impedance;
-using Velteto.BodeAnalyzer.Automation.Definition;
-using Velteto.BodeAnalyzer.Automation.Definition.Collection;
 using Velteto.BodeAnalyzer.Device.Setup;
 
 namespace Velteto.BodeAnalyzer.Automation
@@ -357,9 +355,9 @@ namespace Velteto.BodeAnalyzer.Automation
             BaseTestForm testForm = TestFormFactory.Get(mTests.Count, mTestList, mTests.Application);
             testForm.InitFormAutomation();
             testForm.Test.Settings.UpdatePropertiesMinMax(mTests.Application.Document.CalibrationData);
-            (testForm.Test.Settings as Measurement.SweepExternalCoupler.SweepTestExternalCoupler.TestSettings).UpdateFrequencies();
-            (testForm as Measurement.SweepExternalCoupler.formSweepExternalCoupler).SelectReflectionOnly();
-            (testForm.Test as Measurement.SweepExternalCoupler.SweepTestExternalCoupler).UpdateCalibrationAndCorrectionFactors();
+            (testForm.Test.Settings as BodeAnalyzer.Measurement.SweepExternalCoupler.SweepTestExternalCoupler.TestSettings).UpdateFrequencies();
+            (testForm as BodeAnalyzer.Measurement.SweepExternalCoupler.formSweepExternalCoupler).SelectReflectionOnly();
+            (testForm.Test as BodeAnalyzer.Measurement.SweepExternalCoupler.SweepTestExternalCoupler).UpdateCalibrationAndCorrectionFactors();
             mTests.Add(testForm);
             return (IAutoMeasurement)testForm.AutomationObject;
         }
@@ -389,9 +387,9 @@ namespace Velteto.BodeAnalyzer.Automation
             testForm.InitFormAutomation();
             testForm.Test.Settings.UpdatePropertiesMinMax(mTests.Application.Document.CalibrationData);
             (testForm.Test.Settings as BaseTestSettings).ConnectionSetupSwitch = ConnectionSetup.SMDComponents;
-            (testForm.Test.Settings as Measurement.SweepImpAdapters.SweepImpAdaptersTest.TestSettings).UpdateFrequencies();
-            (testForm as Measurement.SweepImpedanceAdapter.formSweepImpedanceAdapters).SelectReflectionOnly();
-            (testForm.Test as Measurement.SweepImpAdapters.SweepImpAdaptersTest).UpdateCalibrationAndCorrectionFactors();
+            (testForm.Test.Settings as BodeAnalyzer.Measurement.SweepImpAdapters.SweepImpAdaptersTest.TestSettings).UpdateFrequencies();
+            (testForm as BodeAnalyzer.Measurement.SweepImpedanceAdapter.formSweepImpedanceAdapters).SelectReflectionOnly();
+            (testForm.Test as BodeAnalyzer.Measurement.SweepImpAdapters.SweepImpAdaptersTest).UpdateCalibrationAndCorrectionFactors();
             mTests.Add(testForm);
             return (IAutoMeasurement)testForm.AutomationObject;
         }

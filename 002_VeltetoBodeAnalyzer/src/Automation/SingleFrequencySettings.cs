@@ -27,7 +27,7 @@ namespace Velteto.BodeAnalyzer.Automation
         
         public SingleFrequencySettings(BaseTestForm baseForm)
         {
-            if ((baseForm is Measurement.Impedance.formImpedance) || (baseForm is Measurement.SingleFrequency.formSingleFrequency))
+            if ((baseForm is BodeAnalyzer.Measurement.Impedance.formImpedance) || (baseForm is BodeAnalyzer.Measurement.SingleFrequency.formSingleFrequency))
             {
                 mFormSingleFrequency = baseForm;
                 mSettings = baseForm.Test.Settings as BaseSingleFreqTest.BaseSingleFreqTestSettings;
@@ -119,7 +119,7 @@ namespace Velteto.BodeAnalyzer.Automation
                 CheckExistance(mSettings);
                 // Reading or writing the reference resistance is rejected unless the form's test
                 // is an impedance test.
-                if (!(mFormSingleFrequency.Test is Measurement.Impedance.ImpedanceTest))
+                if (!(mFormSingleFrequency.Test is BodeAnalyzer.Measurement.Impedance.ImpedanceTest))
                 {
                     var exc = new Exception("This property is only available for a single impedance test.");
                     throw exc;
@@ -132,7 +132,7 @@ namespace Velteto.BodeAnalyzer.Automation
                 TypeDescriptorContext context = new TypeDescriptorContext(mReferenceResistancePropDescriptor);
                 try
                 {
-                    if (!(mFormSingleFrequency.Test is Measurement.Impedance.ImpedanceTest))
+                    if (!(mFormSingleFrequency.Test is BodeAnalyzer.Measurement.Impedance.ImpedanceTest))
                     {
                         var exc = new Exception("This property is only available for a single impedance test.");
                         throw exc;

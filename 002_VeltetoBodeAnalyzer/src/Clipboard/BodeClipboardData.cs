@@ -7,12 +7,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Velteto.BFC.Common;
 using System.Windows.Forms;
-using Velteto.Chart.Diagram;
 using Velteto.BodeAnalyzer.Properties;
 using Velteto.BFC;
-using Velteto.ModuleManager;
 
 namespace Velteto.BodeAnalyzer.Clipboard
 {

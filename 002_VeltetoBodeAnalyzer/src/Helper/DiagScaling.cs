@@ -150,7 +150,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 			reader.Read();
 			// Linear is applied when no yScale attribute was read.
 			if (!isOldVersion) {
-				yScalingMode = YAxisScaleControl.linear; // set to lin for old versions without setting
+				yScalingMode = YAxisScaleControl.Lin; // set to lin for old versions without setting
 			}
 
 		}
@@ -163,13 +163,13 @@ namespace Velteto.BodeAnalyzer.Helper {
 		public static YAxisScaleControl XmlReadYScaleModeFromString(string yScaleString) {
 			switch (yScaleString) { 
 				case "Lin":
-					return YAxisScaleControl.linear;
+					return YAxisScaleControl.Lin;
 				case "Log":
-					return YAxisScaleControl.log;
+					return YAxisScaleControl.Log;
 				case "LogAbs":
-					return YAxisScaleControl.logAbs;
+					return YAxisScaleControl.LogAbs;
 				default:
-					return YAxisScaleControl.autoAdapt;
+					return YAxisScaleControl.None;
 			}
 		}
 		
@@ -271,7 +271,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 		private void initDiagScaling(BaseTest.FormatMode f, 
 									 BaseTest.MeasurementMode m,
 									 bool unwrappedMode) {
-			initDiagScaling(f, m, YAxisScaleControl.linear, unwrappedMode);
+			initDiagScaling(f, m, YAxisScaleControl.Lin, unwrappedMode);
 		}
 
 
@@ -321,7 +321,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							// For the log and logAbs y-scales, start becomes 0.001 and min becomes
 							// 1e-11, which keeps the axis above zero. The same override recurs in
 							// every non-polar case below.
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -332,7 +332,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							min = -1e7;
 							max = 1e7;
 							unit = "";
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -343,7 +343,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							min = -1e7;
 							max = 1e7;
 							unit = "";
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -354,7 +354,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							unit = "dB";
 							min = -150;
 							max = 150;
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -367,7 +367,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							min = start;
 							max = end;
 							unit = "°";
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -378,7 +378,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							min = start;
 							max = end;
 							unit = "rad";
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -389,7 +389,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							unit = "s";
 							min = -0.1;
 							max = 1;
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -415,7 +415,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							unit = "";
 							min = 0;
 							max = 1.3e8;
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -431,7 +431,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							min = -1e7;
 							max = 1e7;
 							unit = "Ω";
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -442,7 +442,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							min = -1e7;
 							max = 1e7;
 							unit = "Ω";
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -453,7 +453,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							min = -1e7;
 							max = 1e7;
 							unit = "Ω";
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -464,7 +464,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							min = -140;
 							max = 140;
 							unit = "dB";
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -475,7 +475,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							min = start;
 							max = end;
 							unit = "°";
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -486,7 +486,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							min = start;
 							max = end;
 							unit = "rad";
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-5;
 							}
@@ -497,7 +497,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							unit = "s";
 							min = -0.1;
 							max = 1;
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -516,7 +516,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							min = -1e7;
 							max = 1e7;
 							unit = "Ohm";
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -527,7 +527,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							min = -250e3;
 							max = 250e3;
 							unit = "H";
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -538,7 +538,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							min = -250;
 							max = 250;
 							unit = "F";
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -549,7 +549,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							min = 0;
 							max = 1000;
 							unit = "Ω";
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -568,7 +568,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							unit = "";
 							min = 0;
 							max = 1.3e8;
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -584,7 +584,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							min = -1e4;
 							max = 1e4;
 							unit = "S";
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -595,7 +595,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							min = -1e4;
 							max = 1e4;
 							unit = "S";
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -606,7 +606,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							min = -1e4;
 							max = 1e4;
 							unit = "S";
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -617,7 +617,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							min = -140;
 							max = 140;
 							unit = "dB";
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -628,7 +628,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							min = start;
 							max = end;
 							unit = "°";
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -639,7 +639,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							min = start;
 							max = end;
 							unit = "rad";
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -650,7 +650,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							unit = "s";
 							min = -0.1;
 							max = 1;
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -669,7 +669,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							min = -1e7;
 							max = 1e7;
 							unit = "Ohm";
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -680,7 +680,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							min = -250e3;
 							max = 250e3;
 							unit = "H";
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -691,7 +691,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							min = -250;
 							max = 250;
 							unit = "F";
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -702,7 +702,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							min = 0;
 							max = 1000;
 							unit = "Ω";
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -720,7 +720,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							unit = "";
 							min = 0;
 							max = 1.3e8;
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -736,7 +736,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							min = -10;
 							max = 10;
 							unit = "";
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -747,7 +747,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							min = -10;
 							max = 10;
 							unit = "";
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -758,7 +758,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							min = -10;
 							max = 10;
 							unit = "";
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -769,7 +769,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							unit = "dB";
 							min = -100;
 							max = 20;
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 								// Reflection MagDB is the only case where the log y-scale also
@@ -783,7 +783,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							min = start;
 							max = end;
 							unit = "°";
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -794,7 +794,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							min = start;
 							max = end;
 							unit = "rad";
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -805,7 +805,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							unit = "s";
 							min = 0;
 							max = 1;
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -833,7 +833,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							min = Double.MinValue;
 							max = Double.MaxValue;
 							unit = "";
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}
@@ -851,7 +851,7 @@ namespace Velteto.BodeAnalyzer.Helper {
 							unit = "";
 							min = 0;
 							max = 1.3e8;
-							if (y == YAxisScaleControl.log || y == YAxisScaleControl.logAbs) {
+							if (y == YAxisScaleControl.Log || y == YAxisScaleControl.LogAbs) {
 								start = 0.001;
 								min = 1e-11;
 							}

@@ -1,7 +1,5 @@
 using PerpetuumSoft.Reporting.Components;
 using PerpetuumSoft.Reporting.DOM;
-using PerpetuumSoft.Reporting.Rendering;
-using PerpetuumSoft.Reporting.Export.Pdf;
 
 namespace Velteto.BodeAnalyzer.Report
 {

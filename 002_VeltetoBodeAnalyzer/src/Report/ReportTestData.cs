@@ -1,5 +1,4 @@
 using System;
-using PerpetuumSoft.Reporting.Data;
 
 namespace Velteto.BodeAnalyzer.Report
 {

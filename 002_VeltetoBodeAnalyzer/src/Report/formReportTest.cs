@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using Velteto.BodeAnalyzer.Measurement;
 using Velteto.BodeAnalyzer.Properties;
 using PerpetuumSoft.Reporting.Components;
-using PerpetuumSoft.Reporting.Design;
 using PerpetuumSoft.Reporting.View;
 
 #endregion

@@ -6,6 +6,7 @@ namespace Velteto.BodeAnalyzer.UI
     using System.Drawing.Text;
     using System.IO;
     using System.Linq;
+    using System.Text;
     using System.Threading;
     using System.Windows.Forms;
     using Velteto.BodeAnalyzer.Calibration;
@@ -18,11 +19,9 @@ namespace Velteto.BodeAnalyzer.UI
     using Velteto.BodeAnalyzer.Measurement.SweepExternalCoupler;
     using Velteto.BodeAnalyzer.Measurement.SweepImpAdapters;
     using Velteto.BodeAnalyzer.Measurement.SingleFrequency;
-    using Velteto.BodeAnalyzer.Measurement.SettingsForms;
     using Velteto.BodeLibrary.IPC;
     using Velteto.Chart;
-    using Velteto.BodeAnalyzer.EventSinks;
-    using BodeLibrary;
+    using Velteto.BodeAnalyzer.BodeLibrary;
 
     /// <summary>
     /// Main Frame

@@ -1,24 +1,16 @@
 using System;
-using BodeAnalyzer.UI.Forms;
 using System.Diagnostics;
 using System.Drawing;
 using System.Resources;
 using System.Windows.Forms;
 using System.IO;
 using System.Timers;
-using System.IO.Ports;
-using System.Reflection.Emit;
 
 using Velteto.BodeAnalyzer.BodeCommon;
-using Velteto.BodeAnalyzer.BodeCommon.UI;
-using Velteto.BodeAnalyzer.Bode100Wrapper;
 using Velteto.BodeAnalyzer.Device;
 using Velteto.BodeAnalyzer.Device.Setup;
 using BAUtils = Velteto.BodeAnalyzer.BASettingUtils;
 
-using Xceed.Chart.Core;
-using Xceed.Chart.Charting;
-using Xceed.Chart.GdiPlus;
 
 using Prop = Velteto.BodeAnalyzer.Properties;
 using CountrySpecific = Velteto.BodeAnalyzer.Properties.CountrySpecific;
@@ -26,10 +18,6 @@ using Velteto.BodeAnalyzer.Measurement;
 using Velteto.BodeAnalyzer.Measurement.SweepImpAdapters;
 using Velteto.BodeAnalyzer.Measurement.SweepExternalCoupler;
 
-using PerpetuumSoft.Reporting.UI;
-using XPTable.Editors;
-using XPTable.Models;
-using XPTable.Events;
 using Rectangle = System.Drawing.Rectangle;
 using Point = System.Drawing.Point;
 using System.Runtime;

@@ -10,23 +10,10 @@ using System.Windows.Forms;
 using Velteto.BodeAnalyzer;
 using Velteto.BodeAnalyzer.Measurement;
 using Velteto.BodeAnalyzer.Measurement.Sweep;
-using Velteto.BodeAnalyzer.Measurement.ImpedanceAdapter;
-using Velteto.BodeAnalyzer.Measurement.ExternalCoupler;
 using Velteto.BodeAnalyzer.Measurement.SingleFrequency;
-using Velteto.BodeAnalyzer.Measurement.ProbeCalibration;
 using Velteto.BodeAnalyzer.Device;
-using Velteto.BodeAnalyzer.UI.Dialog;
-using Velteto.BodeAnalyzer.Analysis.ComponentModel;
-using Velteto.BodeAnalyzer.AFE;
 using Velteto.BodeAnalyzer.Properties;
-using XPTable.Models;
-using BodeExtensions;
 using Velteto.BodeLibrary.IPC;
-using Velteto.BodeLibrary.SCPI;
-using Velteto.BodeLibrary.SCPI.Common;
-using Velteto.BodeAnalyzer.Utilities;
-using Velteto.BodeAnalyzer.OnlineTest.VPC;
-using System.Windows.Forms.DataVisualization.Charting;
 
 namespace Velteto.BodeAnalyzer.UI
 {

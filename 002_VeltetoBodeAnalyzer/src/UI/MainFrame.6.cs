@@ -1,6 +1,7 @@
 namespace Velteto.BodeAnalyzer.UI
 {
     using System;
+    using System.Text;
     using System.Windows.Forms;
 
     /// <summary>

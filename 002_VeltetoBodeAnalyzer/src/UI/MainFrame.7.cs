@@ -2,22 +2,12 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Resources;
-using Chart;
-using Ionic.Zip;
 using Velteto.BodeAnalyzer.Engine;
 using Velteto.BodeAnalyzer.Helper;
-using Velteto.BodeAnalyzer.Helper.Algorithm;
 using Velteto.BodeAnalyzer.Measurement;
 using Velteto.BodeAnalyzer.Properties;
-using Velteto.BodeAnalyzer.UI.Commands;
-using Velteto.BodeAnalyzer.Xml;
-using Velteto.BodeCommon;
 using AlgoType = Velteto.BodeAnalyzer.Device.Setup.AlgoType;
 using System.Windows.Forms;
-using Velteto.BodeAnalyzer.UI.Common;
-using Velteto.BodeAnalyzer.Measurement.Injector;
-using Velteto.BodeAnalyzer.CalibrationCorrection;
-using Velteto.BodeCommon.Communication;
 
 namespace Velteto.BodeAnalyzer.UI {
     /// <summary>

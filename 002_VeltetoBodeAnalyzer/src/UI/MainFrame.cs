@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Reflection;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using Velteto.BodeAnalyzer.Automation;
@@ -363,6 +364,8 @@ namespace Velteto.BodeAnalyzer.UI
             mCh2Overload = 0.5;
 
             string appPath = RegistryAccess.GetApplicationPath(BodeConstants.RegistryAppPathKey);
+            // No registry entry (clean machine, Mono): the files lie beside the exe.
+            if (string.IsNullOrEmpty(appPath)) appPath = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\', '/');
             // The help path is built by plain string concatenation. If the registry value is
             // missing, the result is a path that starts at the drive root.
             mHelpFilePath = appPath + @"\Documentation\Bode_Analyzer_Suite_Help.chm";
@@ -415,7 +418,7 @@ namespace Velteto.BodeAnalyzer.UI
             // Invoke. The measurement is stopped and pending field changes are applied before the
             // app switches to the disconnected state, so no running measurement is left talking to
             // hardware that is now in use elsewhere.
-            BodeLibrary.IPC.BodeIPCClient.Instance.BodeHardwareIsInUse += (s, e) =>
+            Velteto.BodeLibrary.IPC.BodeIPCClient.Instance.BodeHardwareIsInUse += (s, e) =>
             {
                 Invoke(new MethodInvoker(() =>
                 {

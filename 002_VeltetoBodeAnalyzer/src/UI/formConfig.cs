@@ -3,10 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using Bode100EngineMiddle;
-using BodeDeviceLibrary;
 
-using Bode100Engine;
 
 using Velteto.BodeAnalyzer.Controls;
 using Velteto.BodeAnalyzer.HWConfig;

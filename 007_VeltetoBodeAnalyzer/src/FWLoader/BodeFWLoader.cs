@@ -57,6 +57,30 @@ namespace Velteto.BodeAnalyzer.FWLoader
 		private bool mTimeout;
 		private bool mSendEvents;
 
+		/// <summary>
+		/// How long Download waits for the instrument to come back after the firmware is loaded.
+		/// </summary>
+		private const double RenumerationTimeout = 10000;
+
+		/// <summary>
+		/// Opens the driver object the loader works with, listens for plug and unplug of the
+		/// instrument, and sets up the timer that ends the wait for re-enumeration.
+		/// </summary>
+		public BodeFWLoader()
+		{
+			int status;
+			mDevice = new USBIOInterface3Class();
+			mDevice.PnPAddNotification += new _IUSBIOInterfaceEvents3_PnPAddNotificationEventHandler(OnAddDevice);
+			mDevice.PnPRemoveNotification += new _IUSBIOInterfaceEvents3_PnPRemoveNotificationEventHandler(OnRemoveDevice);
+			mDevice.EnablePnPNotification("{6D188118-9D9B-4988-9C6A-109C439BBC8C}", out status);
+
+			mTimeoutTimer = new System.Timers.Timer(RenumerationTimeout);
+			mTimeoutTimer.AutoReset = false;
+			mTimeoutTimer.Elapsed += new ElapsedEventHandler(OnTimerElapsed);
+
+			mSendEvents = true;
+		}
+
 		public int DeviceCount
 		{
 			get { return mDeviceAmount; }

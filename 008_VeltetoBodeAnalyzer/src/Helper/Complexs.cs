@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Diagnostics;
 using Velteto.BodeAnalyzer.UI.Attributes;
 using Velteto.BodeAnalyzer.UI.Converter;
-using Velteto.BodeAnalyzer.BodeCommon.Utils;
 using Velteto.BodeAnalyzer.BodeLibrary;
 using Velteto.BodeAnalyzer.UI.Globalization;
 

@@ -219,7 +219,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             // 
             resources.ApplyResources(this.htmlRichTextBoxComment, "htmlRichTextBoxComment");
             this.htmlRichTextBoxComment.Name = "htmlRichTextBoxComment";
-            this.htmlRichTextBoxComment.Text = global::Velteto.BodeAnalyzer.BodeCommon.Measurement.CopyFromZoomDescription;
+            this.htmlRichTextBoxComment.Text = global::Velteto.BodeAnalyzer.Measurement.Measurement.CopyFromZoomDescription;
             this.htmlRichTextBoxComment.SelectionChanged += new System.EventHandler(this.htmlRichTextBoxComment_SelectionChanged);
             this.htmlRichTextBoxComment.KeyDown += new System.Windows.Forms.KeyEventHandler(this.htmlRichTextBoxComment_KeyDown);
             this.htmlRichTextBoxComment.TextChanged += new System.EventHandler(this.htmlRichTextBoxComment_TextChanged);
@@ -260,7 +260,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             // checkBoxEnableTrace1
             // 
             resources.ApplyResources(this.checkBoxEnableTrace1, "checkBoxEnableTrace1");
-            this.checkBoxEnableTrace1.BackColor = System.Windows.Forms.SystemColors.ControlLight;
+            this.checkBoxEnableTrace1.BackColor = System.Drawing.SystemColors.ControlLight;
             this.checkBoxEnableTrace1.BoderColor = System.Drawing.Color.Black;
             this.checkBoxEnableTrace1.BoderStyle = System.Windows.Forms.ButtonBorderStyle.Solid;
             this.checkBoxEnableTrace1.Name = "checkBoxEnableTrace1";
@@ -966,7 +966,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             this.groupBox1.Controls.Add(this.tableLayoutPanel10);
             this.groupBox1.Name = "groupBox1";
             this.groupBox1.TabStop = false;
-            this.groupBox1.Tag = global::Velteto.BodeAnalyzer.BodeCommon.Measurement.CopyFromZoomDescription;
+            this.groupBox1.Tag = global::Velteto.BodeAnalyzer.Measurement.Measurement.CopyFromZoomDescription;
             // 
             // tableLayoutPanel10
             // 

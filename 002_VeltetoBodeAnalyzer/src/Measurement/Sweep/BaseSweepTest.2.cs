@@ -242,19 +242,19 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
       {
         // Frequency, mode and count changes notify listeners. The remaining settings below are
         // created with DoNotNotify.
-        this.m_lfStartFrequency = ChangeNotifier.Create<double>((System.Linq.Expressions.Expression<Func<double>>) (() => this.StartFrequency), new Action(((BaseSettings) this).Notify));
-        this.m_lfStopFrequency = ChangeNotifier.Create<double>((System.Linq.Expressions.Expression<Func<double>>) (() => this.StopFrequency), new Action(((BaseSettings) this).Notify));
-        this.m_eSweepMode = ChangeNotifier.Create<SweepMode>((System.Linq.Expressions.Expression<Func<SweepMode>>) (() => this.SweepMode), new Action(((BaseSettings) this).Notify));
-        this.m_FrequencyCount = ChangeNotifier.Create<int>((System.Linq.Expressions.Expression<Func<int>>) (() => this.FrequencyCount), new Action(((BaseSettings) this).Notify));
-        this.m_lfZoomStartFrequency = ChangeNotifier.Create<double>((System.Linq.Expressions.Expression<Func<double>>) (() => this.ZoomStartFrequency), new Action(((BaseSettings) this).Notify));
-        this.m_lfZoomStopFrequency = ChangeNotifier.Create<double>((System.Linq.Expressions.Expression<Func<double>>) (() => this.ZoomStopFrequency), new Action(((BaseSettings) this).Notify));
-        this.mReferenceResistance = ChangeNotifier.Create<double>((System.Linq.Expressions.Expression<Func<double>>) (() => this.ReferenceResistance), new Action(((BaseSettings) this).DoNotNotify));
-        this.m_eCopyFromZoom = ChangeNotifier.Create<Velteto.BodeAnalyzer.UI.Converter.ToggleMode>((System.Linq.Expressions.Expression<Func<Velteto.BodeAnalyzer.UI.Converter.ToggleMode>>) (() => this.CopyFromZoom), new Action(((BaseSettings) this).DoNotNotify));
-        this.m_eTaskType = ChangeNotifier.Create<MeasTaskType>((System.Linq.Expressions.Expression<Func<MeasTaskType>>) (() => this.TaskType), new Action(((BaseSettings) this).DoNotNotify));
-        this.mAutoCalcFrequencies = ChangeNotifier.Create<bool>((System.Linq.Expressions.Expression<Func<bool>>) (() => this.AutoCalcFrequencies), new Action(((BaseSettings) this).DoNotNotify));
-        this.mAvgOnAtPressCopy2Mem = ChangeNotifier.Create<bool[]>((System.Linq.Expressions.Expression<Func<bool[]>>) (() => this.AvgOnAtPressCopy2Mem), new Action(((BaseSettings) this).DoNotNotify));
-        this.mAverageTypeTr = ChangeNotifier.Create<AVGType[]>((System.Linq.Expressions.Expression<Func<AVGType[]>>) (() => this.AverageTypeTr), new Action(((BaseSettings) this).DoNotNotify));
-        this.mAverageActDepth = ChangeNotifier.Create<int[]>((System.Linq.Expressions.Expression<Func<int[]>>) (() => this.AverageActDepth), new Action(((BaseSettings) this).DoNotNotify));
+        this.m_lfStartFrequency = ChangeNotifier.Create<double>((System.Linq.Expressions.Expression<Func<double>>) (() => this.StartFrequency), this.Notify);
+        this.m_lfStopFrequency = ChangeNotifier.Create<double>((System.Linq.Expressions.Expression<Func<double>>) (() => this.StopFrequency), this.Notify);
+        this.m_eSweepMode = ChangeNotifier.Create<SweepMode>((System.Linq.Expressions.Expression<Func<SweepMode>>) (() => this.SweepMode), this.Notify);
+        this.m_FrequencyCount = ChangeNotifier.Create<int>((System.Linq.Expressions.Expression<Func<int>>) (() => this.FrequencyCount), this.Notify);
+        this.m_lfZoomStartFrequency = ChangeNotifier.Create<double>((System.Linq.Expressions.Expression<Func<double>>) (() => this.ZoomStartFrequency), this.Notify);
+        this.m_lfZoomStopFrequency = ChangeNotifier.Create<double>((System.Linq.Expressions.Expression<Func<double>>) (() => this.ZoomStopFrequency), this.Notify);
+        this.mReferenceResistance = ChangeNotifier.Create<double>((System.Linq.Expressions.Expression<Func<double>>) (() => this.ReferenceResistance), this.DoNotNotify);
+        this.m_eCopyFromZoom = ChangeNotifier.Create<Velteto.BodeAnalyzer.UI.Converter.ToggleMode>((System.Linq.Expressions.Expression<Func<Velteto.BodeAnalyzer.UI.Converter.ToggleMode>>) (() => this.CopyFromZoom), this.DoNotNotify);
+        this.m_eTaskType = ChangeNotifier.Create<MeasTaskType>((System.Linq.Expressions.Expression<Func<MeasTaskType>>) (() => this.TaskType), this.DoNotNotify);
+        this.mAutoCalcFrequencies = ChangeNotifier.Create<bool>((System.Linq.Expressions.Expression<Func<bool>>) (() => this.AutoCalcFrequencies), this.DoNotNotify);
+        this.mAvgOnAtPressCopy2Mem = ChangeNotifier.Create<bool[]>((System.Linq.Expressions.Expression<Func<bool[]>>) (() => this.AvgOnAtPressCopy2Mem), this.DoNotNotify);
+        this.mAverageTypeTr = ChangeNotifier.Create<AVGType[]>((System.Linq.Expressions.Expression<Func<AVGType[]>>) (() => this.AverageTypeTr), this.DoNotNotify);
+        this.mAverageActDepth = ChangeNotifier.Create<int[]>((System.Linq.Expressions.Expression<Func<int[]>>) (() => this.AverageActDepth), this.DoNotNotify);
         // Defaults are a 100 kHz to 30 MHz sweep with 201 points and a 50 Ω reference.
         this.m_lfStartFrequency.Value = 100000.0;
         this.m_lfStopFrequency.Value = 30000000.0;

@@ -285,18 +285,18 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
 
                         // Only the real and imaginary parts of the impedance feed the calculation.
                         // Any other values held on the point are not used for Γ.
-                        ComplexMath.Complex Zp = new ComplexMath.Complex(imp.Real, imp.Imag);
+                        Velteto.BodeAnalyzer.Helper.Complex Zp = new Velteto.BodeAnalyzer.Helper.Complex(imp.Real, imp.Imag);
 
                         // The reference impedance is purely real, taken from the current settings'
                         // reference resistance. Changing that setting changes every converted
                         // point on the next conversion.
-                        ComplexMath.Complex Z0 = new ComplexMath.Complex(mSettings.ReferenceResistance, 0.0);
+                        Velteto.BodeAnalyzer.Helper.Complex Z0 = new Velteto.BodeAnalyzer.Helper.Complex(mSettings.ReferenceResistance, 0.0);
 
                         // Reflection coefficient Γ = (Z − Z0) / (Z + Z0). A load equal to the
                         // reference gives 0, and an open-like large Z gives values close to 1. For
                         // example, Z = 100 Ω with Z0 = 50 Ω gives 50 / 150 ≈ 0.333 + 0j, and Z = 0
                         // gives −1.
-                        ComplexMath.Complex QHot = (Zp - Z0) / (Zp + Z0);
+                        Velteto.BodeAnalyzer.Helper.Complex QHot = (Zp - Z0) / (Zp + Z0);
 
                         // The third argument is set to 0.0 rather than taken from the impedance
                         // point, and only the sweep frequency is carried over. Unlike the

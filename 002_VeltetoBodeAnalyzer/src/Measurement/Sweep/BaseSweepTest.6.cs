@@ -21,7 +21,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
         #region Nested Classes and Enumerations
 
         /// <summary>Test results.</summary>
-        public new partial class TestResults : GlobalizedObject, ITestResults, ICustomXMLSerializable
+        public partial class TestResults : GlobalizedObject, ITestResults, ICustomXMLSerializable
         {
             /// <summary>Test cursor array.</summary>
             public partial class TestCursorArray : ICustomXMLSerializable
@@ -114,7 +114,6 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             #region Enumerations
 
             /// <summary>Display Mode</summary>
-            [BAGlobalizedDescription("SweepDisplayModeDESC", typeof(Velteto.BodeAnalyzer.Resources.Measurement.GraphicalResult))]
             public enum DisplayMode
             {
                 /// <summary>Measurement Signal</summary>

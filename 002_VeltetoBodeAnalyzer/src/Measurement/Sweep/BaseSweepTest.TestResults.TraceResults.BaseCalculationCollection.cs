@@ -197,7 +197,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
                                 case DisplayMode.DataAndMemory:
                                     // In combined display, the current read-out mode chooses which
                                     // trace a single value is taken from.
-                                    if (m_ReadOutMode == ReadOutMode.Data)
+                                    if (m_ReadOutMode == ReadOutMode.Measurement)
                                     {
                                         return PerformAdvancedCalculations(index, GetRawData(avgType), GetRawDataFallback(avgType), null, (d, m) => (ConvertValue(d)), DisplayMode.Data);
                                     }

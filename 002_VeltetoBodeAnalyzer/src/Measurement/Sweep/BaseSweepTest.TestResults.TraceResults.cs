@@ -96,7 +96,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
           m_bSweepGainCompleted = false;
           m_bSweepImpCompleted = false;
           m_nIndex = 0;
-          m_eYScaling = YAxisScaleControl.Linear;
+          m_eYScaling = YAxisScaleControl.Lin;
         }
 
         public TraceResults(BaseSweepTestSettings Settings, int index)
@@ -106,7 +106,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
           m_eMeasurement = MeasurementMode.Gain;
           m_eDisplay = DisplayMode.Data;
           m_eFormat = FormatMode.Mag;
-          m_eYScaling = YAxisScaleControl.Linear;
+          m_eYScaling = YAxisScaleControl.Lin;
           // StyleHandler has to exist before any name is built, because MemoryTraceTitle reads
           // StyleHandler.ActiveMemoryTrace.
           StyleHandler = new TraceStyleHandler(index);
@@ -541,21 +541,21 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
         {
           get
           {
-            return (m_eYScaling == YAxisScaleControl.Linear);
+            return (m_eYScaling == YAxisScaleControl.Lin);
           }
         }
         public bool YScalingLog
         {
           get
           {
-            return (m_eYScaling == YAxisScaleControl.Logarithmic);
+            return (m_eYScaling == YAxisScaleControl.Log);
           }
         }
         public bool YScalingLogAbs
         {
           get
           {
-            return (m_eYScaling == YAxisScaleControl.LogarithmicSigned);
+            return (m_eYScaling == YAxisScaleControl.LogAbs);
           }
         }
 

@@ -68,7 +68,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
 		private Average mAverageImpedance;
 		private PhaseMargin mPhaseMargin;
 		
-		public BaseSweepTest(int testID, Velteto.BodeAnalyzer.Controls.ITestForm form, Velteto.BodeAnalyzer.BodeDoc doc) : base(testID, form, doc)
+		public BaseSweepTest(int testID, Velteto.BodeAnalyzer.Measurement.ITestForm form, Velteto.BodeAnalyzer.BodeDoc doc) : base(testID, form, doc)
 		{
 			CreateTestResults();
 

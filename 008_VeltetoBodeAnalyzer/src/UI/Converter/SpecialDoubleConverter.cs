@@ -76,6 +76,17 @@ namespace Velteto.BodeAnalyzer.UI.Converter
       m_bThrowException = bThrowException;
     }
     /// <summary>
+    /// Constructor of the chart's cursor table (e.g. <c>(format, unit, useMilliUnits)</c> or
+    /// <c>(format, unit, useMilliUnits: true, convertToMilliUnit: true)</c>).
+    /// </summary>
+    /// <param name="useMilliUnits">output with multiplicators (m, µ, k, ...)?</param>
+    /// <param name="convertToMilliUnit">false keeps the value in its base unit even if useMilliUnits is set</param>
+    /// <param name="bThrowException">see the other constructor</param>
+    public SpecialDoubleConverter( string format, string unit, bool useMilliUnits, bool convertToMilliUnit = true, bool bThrowException = true )
+      : this( format, unit, useMilliUnits && convertToMilliUnit, bThrowException )
+    {
+    }
+    /// <summary>
     /// Initialises all class variables
     /// </summary>
     /// <param name="format">

@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Diagnostics;
 using System.Net.Security;
 using System.Threading;
+using System.Text;
 
 namespace Velteto.BodeLibrary.IPC
 {

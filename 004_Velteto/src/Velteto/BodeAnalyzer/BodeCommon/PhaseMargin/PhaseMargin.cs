@@ -8,6 +8,9 @@ namespace Velteto.BodeAnalyzer.BodeCommon.PhaseMargin
         SteveSandlerC2forC1,
         EricksonMaksimovic,
         A,
-        MagnitudePhase
+        MagnitudePhase,
+        Off,
+        Continuous,
+        PhaseMargin180
     }
 }

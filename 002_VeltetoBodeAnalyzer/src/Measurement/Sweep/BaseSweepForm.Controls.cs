@@ -1,0 +1,729 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using System.Xml;
+using Velteto.BodeAnalyzer.Helper;
+using Velteto.BodeAnalyzer.Properties;
+using Velteto.Chart;
+using Velteto.Chart.Optimizer;
+using static Velteto.Chart.BaseSweep;
+
+namespace Velteto.BodeAnalyzer.Measurement.Sweep
+{
+    /// <summary>
+    /// The controls that InitializeComponent creates, the form's constructor and initialisation,
+    /// the Designer's event handlers and the members that the sweep forms' callers use.
+    /// </summary>
+    public partial class BaseSweepForm
+    {
+        #region Designer controls
+
+        private System.Windows.Forms.SaveFileDialog saveExportFileDialog;
+        private System.Windows.Forms.CheckBox checkBoxMemActive_TR1_1;
+        private System.Windows.Forms.RadioButton radioButton1;
+        private System.Windows.Forms.RadioButton radioButton2;
+        private System.Windows.Forms.CheckBox checkBoxMemActive_TR1_2;
+        private System.Windows.Forms.Panel panel;
+        private Velteto.BodeAnalyzer.Controls.ClickableSplitter clickableSplitter1;
+        private HtmlRichText.HtmlRichTextBox htmlRichTextBoxComment;
+        private System.Windows.Forms.Panel chartPanel;
+        private Velteto.BodeAnalyzer.Controls.ClickableSplitter splitter1;
+        private System.Windows.Forms.Panel panel1;
+        private System.Windows.Forms.TableLayoutPanel tableLayoutPanel7;
+        private Velteto.BodeAnalyzer.Forms.BorderCheckBox checkBoxEnableTrace1;
+        private Velteto.BodeAnalyzer.Forms.TraceTabControl tabControlTrace1;
+        private System.Windows.Forms.TabPage tabPage5;
+        private System.Windows.Forms.TableLayoutPanel tableLayoutPanel3;
+        private System.Windows.Forms.TableLayoutPanel tableLayoutPanel12;
+        private System.Windows.Forms.Button buttonTrace1Style;
+        private OfficePickers.ColorPicker.ComboBoxColorPicker comboBoxColorPicker1;
+        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label labelMeas1;
+        private System.Windows.Forms.ComboBox comboBoxMeas1;
+        private System.Windows.Forms.Label labelDisplay1;
+        private System.Windows.Forms.Label labelFormat1;
+        private Kerido.Controls.MultiPaneControl multiPaneControlTR1_Y;
+        private Kerido.Controls.MultiPanePage multiPanePageTR1_Y1;
+        private Kerido.Controls.MultiPanePage multiPanePageTR1_Y2;
+        private System.Windows.Forms.TableLayoutPanel tableLayoutPanel8;
+        private System.Windows.Forms.Label labelYmax1;
+        private System.Windows.Forms.TextBox textBoxYmax1;
+        private System.Windows.Forms.Label labelYmin1;
+        private System.Windows.Forms.TextBox textBoxYmin1;
+        private Kerido.Controls.MultiPaneControl multiPaneControlTR1_Scale;
+        private Kerido.Controls.MultiPanePage multiPanePageTR1_Scale1;
+        private Kerido.Controls.MultiPanePage multiPanePageTR1_Scale3;
+        private System.Windows.Forms.TableLayoutPanel tableLayoutPanel4;
+        private System.Windows.Forms.RadioButton radioButtonYLin1;
+        private System.Windows.Forms.RadioButton radioButtonYLog1;
+        private System.Windows.Forms.RadioButton radioButtonYLogAbs1;
+        private System.Windows.Forms.Label label3;
+        private Kerido.Controls.MultiPanePage multiPanePageTR1_Scale2;
+        private System.Windows.Forms.Button buttonDataMem1;
+        private Velteto.BodeAnalyzer.ControlsLibrary.EnableComboBox comboBoxFormat1;
+        private Velteto.BodeAnalyzer.ControlsLibrary.EnableComboBox comboBoxDisplay1;
+        private System.Windows.Forms.TabPage tabPage6;
+        private System.Windows.Forms.GroupBox groupBox2;
+        private System.Windows.Forms.TableLayoutPanel tableLayoutPanel1;
+        private System.Windows.Forms.CheckBox checkBoxUnwrappedStop1;
+        private System.Windows.Forms.CheckBox checkBoxUnwrappedStart1;
+        private System.Windows.Forms.TextBox textBoxUnwrappedPhaseStart1;
+        private System.Windows.Forms.TextBox textBoxUnwrappedPhaseStop1;
+        private System.Windows.Forms.Label labelUnwrappedPStart1;
+        private System.Windows.Forms.Label labelUnwrappedPStop1;
+        private System.Windows.Forms.Label label_Space1;
+        private System.Windows.Forms.CheckBox checkBoxUnwrapped1;
+        private System.Windows.Forms.Label label5;
+        private System.Windows.Forms.TabPage tabPageMemory1;
+        private Bode.Controls.MemorySettingsControl memorySettingsControlTrace1;
+        private Velteto.BodeAnalyzer.Forms.BorderCheckBox checkBoxEnableTrace2;
+        private Velteto.BodeAnalyzer.Forms.TraceTabControl tabControlTrace2;
+        private System.Windows.Forms.TabPage tabPage1;
+        private System.Windows.Forms.TableLayoutPanel tableLayoutPanel5;
+        private System.Windows.Forms.TableLayoutPanel tableLayoutPanel13;
+        private System.Windows.Forms.Button buttonTrace2Style;
+        private OfficePickers.ColorPicker.ComboBoxColorPicker comboBoxColorPicker2;
+        private System.Windows.Forms.Label label2;
+        private System.Windows.Forms.Label labelMeas2;
+        private System.Windows.Forms.ComboBox comboBoxMeas2;
+        private System.Windows.Forms.Label labelDisplay2;
+        private System.Windows.Forms.Label labelFormat2;
+        private Kerido.Controls.MultiPaneControl multiPaneControlTR2_Y;
+        private Kerido.Controls.MultiPanePage multiPanePageTR2_Y1;
+        private System.Windows.Forms.TableLayoutPanel tableLayoutPanel9;
+        private System.Windows.Forms.Label labelYmax2;
+        private System.Windows.Forms.TextBox textBoxYmax2;
+        private System.Windows.Forms.Label labelYmin2;
+        private System.Windows.Forms.TextBox textBoxYmin2;
+        private Kerido.Controls.MultiPanePage multiPanePageTR2_Y2;
+        private Kerido.Controls.MultiPaneControl multiPaneControlTR2_Scale;
+        private Kerido.Controls.MultiPanePage multiPanePageTR2_Scale1;
+        private Kerido.Controls.MultiPanePage multiPanePageTR2_Scale3;
+        private System.Windows.Forms.TableLayoutPanel tableLayoutPanel6;
+        private System.Windows.Forms.Label label4;
+        private System.Windows.Forms.RadioButton radioButtonYLin2;
+        private System.Windows.Forms.RadioButton radioButtonYLog2;
+        private System.Windows.Forms.RadioButton radioButtonYLogAbs2;
+        private Kerido.Controls.MultiPanePage multiPanePageTR2_Scale2;
+        private System.Windows.Forms.Button buttonDataMem2;
+        private Velteto.BodeAnalyzer.ControlsLibrary.EnableComboBox comboBoxDisplay2;
+        private Velteto.BodeAnalyzer.ControlsLibrary.EnableComboBox comboBoxFormat2;
+        private System.Windows.Forms.TabPage tabPage2;
+        private System.Windows.Forms.GroupBox groupBox3;
+        private System.Windows.Forms.TableLayoutPanel tableLayoutPanel2;
+        private System.Windows.Forms.CheckBox checkBoxUnwrapped2;
+        private System.Windows.Forms.CheckBox checkBoxUnwrappedStart2;
+        private System.Windows.Forms.CheckBox checkBoxUnwrappedStop2;
+        private System.Windows.Forms.Label label_Space2;
+        private System.Windows.Forms.Label labelUnwrappedPStart2;
+        private System.Windows.Forms.Label labelUnwrappedPStop2;
+        private System.Windows.Forms.TextBox textBoxUnwrappedPhaseStop2;
+        private System.Windows.Forms.TextBox textBoxUnwrappedPhaseStart2;
+        private System.Windows.Forms.Label label6;
+        private System.Windows.Forms.TabPage tabPageMemory2;
+        private Bode.Controls.MemorySettingsControl memorySettingsControlTrace2;
+        private System.Windows.Forms.GroupBox groupBox1;
+        private System.Windows.Forms.TableLayoutPanel tableLayoutPanel10;
+        private System.Windows.Forms.RadioButton radioDiagram1;
+        private System.Windows.Forms.RadioButton radioDiagram2;
+        private System.Windows.Forms.Button buttonSaveData;
+
+        #endregion
+
+        #region Fields
+
+        /// <summary>The chart of the form; stays null for forms made for automation.</summary>
+        protected GChartPanel gChartPanel;
+
+        private bool mInitialized;
+        private bool mAutoOptimize = true;
+        private bool mUnwrappedTextBoxLostFocus;
+
+        private double[] mCurrentYMin = new double[] { double.NaN, double.NaN };
+        private double[] mCurrentYMax = new double[] { double.NaN, double.NaN };
+        private bool[] mValidatedYMin = new bool[2];
+        private bool[] mValidatedYMax = new bool[2];
+        private bool[] mLostFocusYMin = new bool[2];
+        private bool[] mLostFocusYMax = new bool[2];
+        private bool[] mYMinChangedByUser = new bool[2];
+        private bool[] mYMaxChangedByUser = new bool[2];
+
+        private int mirrorIndex = 0;
+        private double minXTrace1 = -1.0;
+        private double maxXTrace1 = -1.0;
+        private double minYTrace1;
+        private double maxYTrace1;
+
+        private readonly DiagScalingSet diagSet = new DiagScalingSet();
+
+        #endregion
+
+        #region Nested types
+
+        public delegate void MeasurementModeChangedDelegate();
+
+        /// <summary>
+        /// Raised when a trace's measurement mode (gain, impedance, admittance, reflection) changes.
+        /// </summary>
+        public event MeasurementModeChangedDelegate OnMeasurementModeChangedEvent;
+
+        /// <summary>
+        /// The axis scalings of the form, one per format, measurement mode and y scaling.
+        /// </summary>
+        public class DiagScalingSet
+        {
+            private readonly Dictionary<Tuple<BaseTest.FormatMode, BaseTest.MeasurementMode, YAxisScaleControl>, DiagScaling> mScalings =
+                new Dictionary<Tuple<BaseTest.FormatMode, BaseTest.MeasurementMode, YAxisScaleControl>, DiagScaling>();
+
+            public DiagScaling this[BaseTest.FormatMode format, BaseTest.MeasurementMode mode, YAxisScaleControl yScaling]
+            {
+                get
+                {
+                    var key = Tuple.Create(format, mode, yScaling);
+                    DiagScaling ds;
+                    if (!mScalings.TryGetValue(key, out ds))
+                    {
+                        ds = new DiagScaling(format, mode, yScaling);
+                        mScalings[key] = ds;
+                    }
+                    return ds;
+                }
+            }
+
+            public void Clear()
+            {
+                mScalings.Clear();
+            }
+        }
+
+        /// <summary>
+        /// The jump thresholds of the sweep charts, from the program's settings.
+        /// </summary>
+        public class TestChartThresholds : GChartPanel.ThresholdsProvider
+        {
+            private readonly BodeApplication mApp;
+
+            public TestChartThresholds(BodeApplication app)
+            {
+                mApp = app;
+            }
+
+            public override double Linear { get { return Settings.Default.JumpThresholdLinear; } }
+            public override double Log { get { return Settings.Default.JumpThresholdLog; } }
+            public override double Polar { get { return Settings.Default.JumpThresholdPolar; } }
+            public override double Smith { get { return Settings.Default.JumpThresholdSmith; } }
+            public override double Nyquist { get { return Settings.Default.JumpThresholdNyquist; } }
+        }
+
+        #endregion
+
+        #region Constructor and initialisation
+
+        public BaseSweepForm()
+        {
+        }
+
+        public BaseSweepForm(int testId, BodeApplication app)
+            : base(testId, app)
+        {
+        }
+
+        public override System.Windows.Forms.Panel Panel
+        {
+            get { return panel; }
+        }
+
+        public override void InitFormAutomation()
+        {
+            mInitForAutomation = true;
+            InitForm();
+        }
+
+        /// <summary>
+        /// Builds the controls once; the chart is made only outside automation.
+        /// </summary>
+        public override void InitForm()
+        {
+            if (mInitialized)
+                return;
+            mInitialized = true;
+
+            InitializeComponent();
+
+            textBoxYmin1 = ReplaceByDoubleTextBox(textBoxYmin1, OnYMin1Changed, OnYMin1Enter, OnYMin1LostFocus);
+            textBoxYmax1 = ReplaceByDoubleTextBox(textBoxYmax1, OnYMax1Changed, OnYMax1Enter, OnYMax1LostFocus);
+            textBoxYmin2 = ReplaceByDoubleTextBox(textBoxYmin2, OnYMin2Changed, OnYMin2Enter, OnYMin2LostFocus);
+            textBoxYmax2 = ReplaceByDoubleTextBox(textBoxYmax2, OnYMax2Changed, OnYMax2Enter, OnYMax2LostFocus);
+            textBoxUnwrappedPhaseStart1 = ReplaceByDoubleTextBox(textBoxUnwrappedPhaseStart1, OnBoxUnwrappedPhaseValidated, null, OnUnwrappedLostFocus);
+            textBoxUnwrappedPhaseStop1 = ReplaceByDoubleTextBox(textBoxUnwrappedPhaseStop1, OnBoxUnwrappedPhaseValidated, null, OnUnwrappedLostFocus);
+            textBoxUnwrappedPhaseStart2 = ReplaceByDoubleTextBox(textBoxUnwrappedPhaseStart2, OnBoxUnwrappedPhaseValidated, null, OnUnwrappedLostFocus);
+            textBoxUnwrappedPhaseStop2 = ReplaceByDoubleTextBox(textBoxUnwrappedPhaseStop2, OnBoxUnwrappedPhaseValidated, null, OnUnwrappedLostFocus);
+
+            BaseSweepTest.TestResults results = mTest.Results as BaseSweepTest.TestResults;
+            checkBoxEnableTrace1.Checked = results.Trace[0].Enabled;
+            checkBoxEnableTrace2.Checked = results.Trace[1].Enabled;
+            comboBoxMeas1.SelectedIndex = (int)results.Trace[0].MeasurementMode;
+            comboBoxMeas2.SelectedIndex = (int)results.Trace[1].MeasurementMode;
+            comboBoxMeas1.SelectedIndexChanged += OnMeasurementComboChanged;
+            comboBoxMeas2.SelectedIndexChanged += OnMeasurementComboChanged;
+            checkBoxEnableTrace1.CheckedChanged += OnTraceEnabledChanged;
+            checkBoxEnableTrace2.CheckedChanged += OnTraceEnabledChanged;
+
+            if (!mInitForAutomation)
+            {
+                gChartPanel = new GChartPanel(false, 2, GChartPanel.GChartPanelType.Sweep);
+                gChartPanel.Thresholds = new TestChartThresholds(mApp);
+                gChartPanel.Dock = DockStyle.Fill;
+                gChartPanel.Name = "gChartPanel";
+                gChartPanel.GridLineColor = BodeHelper.GridLineColor;
+                chartPanel.Controls.Add(gChartPanel);
+            }
+            UpdateTaskType();
+        }
+
+        private TextBox ReplaceByDoubleTextBox(TextBox box, EventHandler changed, EventHandler enter, EventHandler lostFocus)
+        {
+            DoubleTextBox dbox = new DoubleTextBox(box);
+            dbox.TextAlign = HorizontalAlignment.Right;
+            dbox.Validated += changed;
+            if (enter != null)
+                dbox.Enter += enter;
+            if (lostFocus != null)
+                dbox.LostFocus += lostFocus;
+            return dbox;
+        }
+
+        public override void InitChartFirstTime()
+        {
+            if (gChartPanel != null)
+            {
+                SetXYRange();
+                gChartPanel.InitChart();
+            }
+            base.InitChartFirstTime();
+        }
+
+        public override void InitPanel(int traceIndex = -1)
+        {
+            if (!mInitialized)
+                return;
+            BaseSweepTest.TestResults results = mTest.Results as BaseSweepTest.TestResults;
+            comboBoxMeas1.SelectedIndex = (int)results.Trace[0].MeasurementMode;
+            comboBoxMeas2.SelectedIndex = (int)results.Trace[1].MeasurementMode;
+            UpdateTaskType();
+            if (gChartPanel != null)
+            {
+                SetXYRange();
+                gChartPanel.InitChart();
+            }
+        }
+
+        public override void UpdatePanel()
+        {
+            ImmediatelyUpdatePanel();
+        }
+
+        #endregion
+
+        #region Members used by the callers
+
+        /// <summary>
+        /// Whether the chart optimizes its axes on its own.
+        /// </summary>
+        public bool AutoOptimize
+        {
+            get { return mAutoOptimize; }
+            set
+            {
+                mAutoOptimize = value;
+                if (gChartPanel != null)
+                {
+                    for (int i = 0; i < 2; i++)
+                    {
+                        GetOptimizer(i).Activated = value;
+                    }
+                }
+            }
+        }
+
+        private bool Y1ChangedByUser
+        {
+            get { return mYMinChangedByUser[0] || mYMaxChangedByUser[0]; }
+        }
+
+        private bool Y2ChangedByUser
+        {
+            get { return mYMinChangedByUser[1] || mYMaxChangedByUser[1]; }
+        }
+
+        /// <summary>
+        /// The optimizer of the trace's chart; a dummy one while there is no chart.
+        /// </summary>
+        private IOptimizer GetOptimizer(int traceIndex)
+        {
+            if (gChartPanel != null)
+            {
+                IChart chart = gChartPanel.GetActiveBaseSweep(traceIndex);
+                if (chart is BaseSweep && (chart as BaseSweep).Optimizer != null)
+                    return (chart as BaseSweep).Optimizer;
+            }
+            return new DummyOptimizer(gChartPanel);
+        }
+
+        public DiagScaling GetDiagSettings(BaseTest.FormatMode format, BaseTest.MeasurementMode mode, YAxisScaleControl yScaling)
+        {
+            return diagSet[format, mode, yScaling];
+        }
+
+        /// <summary>
+        /// Puts the sweep range on the x axes and the traces' scalings on the y axes.
+        /// </summary>
+        /// <returns>true if any axis range changed.</returns>
+        private bool SetXYRange()
+        {
+            if (gChartPanel == null)
+                return false;
+
+            BaseSweepTest.BaseSweepTestSettings settings = mTest.Settings as BaseSweepTest.BaseSweepTestSettings;
+            BaseSweepTest.TestResults results = mTest.Results as BaseSweepTest.TestResults;
+            bool changed = false;
+            for (int i = 0; i < 2; i++)
+            {
+                DiagScaling ds = diagSet[results.Trace[i].FormatMode, results.Trace[i].MeasurementMode, results.Trace[i].YScaling];
+                RangeMinMax xRange = gChartPanel.GetXRange(i, ChartConstantsEnums.BodeChartTypes.CHART_BODE);
+                RangeMinMax yRange = gChartPanel.GetYRange(i, ChartConstantsEnums.BodeChartTypes.CHART_BODE);
+                double xmin = Math.Min(settings.StartFrequency, settings.StopFrequency);
+                double xmax = Math.Max(settings.StartFrequency, settings.StopFrequency);
+                if (xRange == null || yRange == null)
+                    continue;
+                if (xRange.Begin != xmin || xRange.End != xmax || yRange.Begin != ds.Start || yRange.End != ds.End)
+                {
+                    xRange.Begin = xmin;
+                    xRange.End = xmax;
+                    yRange.Begin = ds.Start;
+                    yRange.End = ds.End;
+                    changed |= gChartPanel.SetXYRange(xRange, yRange, i, ChartConstantsEnums.BodeChartTypes.CHART_BODE);
+                }
+            }
+            return changed;
+        }
+
+        /// <summary>
+        /// Measures gain, impedance or both, as the enabled traces' measurement modes need.
+        /// </summary>
+        private void UpdateTaskType()
+        {
+            BaseSweepTest.TestResults results = mTest.Results as BaseSweepTest.TestResults;
+            BaseSweepTest.BaseSweepTestSettings settings = mTest.Settings as BaseSweepTest.BaseSweepTestSettings;
+            bool gain = false, impedance = false;
+            for (int i = 0; i < 2; i++)
+            {
+                if (!results.Trace[i].Enabled)
+                    continue;
+                if (results.Trace[i].MeasurementMode == BaseTest.MeasurementMode.Gain)
+                    gain = true;
+                else
+                    impedance = true;
+            }
+            if (gain && impedance)
+                settings.TaskType = MeasTaskType.Both;
+            else if (impedance)
+                settings.TaskType = MeasTaskType.Impedance;
+            else
+                settings.TaskType = MeasTaskType.Gain;
+        }
+
+        /// <summary>
+        /// Tells the traces which data collection they show.
+        /// </summary>
+        private void UpdateSelectedIndexes()
+        {
+            BaseSweepTest.TestResults results = mTest.Results as BaseSweepTest.TestResults;
+            if (comboBoxMeas1 != null && comboBoxMeas1.SelectedIndex >= 0)
+                results.Trace[0].MeasurementMode = (BaseTest.MeasurementMode)comboBoxMeas1.SelectedIndex;
+            if (comboBoxMeas2 != null && comboBoxMeas2.SelectedIndex >= 0)
+                results.Trace[1].MeasurementMode = (BaseTest.MeasurementMode)comboBoxMeas2.SelectedIndex;
+        }
+
+        private void SelectOnly(BaseTest.MeasurementMode mode)
+        {
+            BaseSweepTest.TestResults results = mTest.Results as BaseSweepTest.TestResults;
+            for (int i = 0; i < 2; i++)
+            {
+                results.Trace[i].MeasurementMode = mode;
+            }
+            if (comboBoxMeas1 != null)
+            {
+                comboBoxMeas1.SelectedIndex = (int)mode;
+                comboBoxMeas2.SelectedIndex = (int)mode;
+            }
+            UpdateTaskType();
+            FireMeasurementModeChanged();
+        }
+
+        public void SelectGainOnly()
+        {
+            SelectOnly(BaseTest.MeasurementMode.Gain);
+        }
+
+        public void SelectImpedanceOnly()
+        {
+            SelectOnly(BaseTest.MeasurementMode.Impedance);
+        }
+
+        public void SelectAdmittanceOnly()
+        {
+            SelectOnly(BaseTest.MeasurementMode.Admittance);
+        }
+
+        public void SelectReflectionOnly()
+        {
+            SelectOnly(BaseTest.MeasurementMode.Reflection);
+        }
+
+        public override void ChangeMeasurementMode(int traceNumber, BaseTest.MeasurementMode mode)
+        {
+            BaseSweepTest.TestResults results = mTest.Results as BaseSweepTest.TestResults;
+            results.Trace[traceNumber].MeasurementMode = mode;
+            ComboBox combo = (traceNumber == 0) ? comboBoxMeas1 : comboBoxMeas2;
+            if (combo != null)
+                combo.SelectedIndex = (int)mode;
+            UpdateTaskType();
+            FireMeasurementModeChanged();
+        }
+
+        private void FireMeasurementModeChanged()
+        {
+            MeasurementModeChangedDelegate handler = OnMeasurementModeChangedEvent;
+            if (handler != null)
+                handler();
+        }
+
+        /// <summary>
+        /// Shows the first page of both traces' tab controls.
+        /// </summary>
+        public void ResetTabControls()
+        {
+            if (tabControlTrace1 != null)
+            {
+                tabControlTrace1.SelectedIndex = 0;
+                tabControlTrace2.SelectedIndex = 0;
+            }
+        }
+
+        public void InitCursorGrid()
+        {
+            if (gChartPanel != null)
+            {
+                gChartPanel.InitCellManager();
+                gChartPanel.InitGrid();
+            }
+        }
+
+        public void SetAllZoomModes(bool value)
+        {
+            if (gChartPanel != null)
+            {
+                gChartPanel.SetAllZoomModes(value);
+            }
+        }
+
+        /// <summary>
+        /// Keeps the unwrapped-phase start and stop of both traces inside the new frequency range.
+        /// </summary>
+        public void UnwrappedPhaseOnStartStopFrequChanged(double fmin, double fmax)
+        {
+            BaseSweepTest.TestResults results = mTest.Results as BaseSweepTest.TestResults;
+            if (results == null)
+                return;
+            double lo = Math.Min(fmin, fmax);
+            double hi = Math.Max(fmin, fmax);
+            for (int i = 0; i < 2; i++)
+            {
+                BaseSweepTest.TestResults.TraceResults trace = results.Trace[i];
+                if (trace.UseUnwrappedPhaseStartIndex)
+                {
+                    trace.UnwrappedPhaseStartFrequency = Math.Max(lo, Math.Min(hi, trace.UnwrappedPhaseStartFrequency));
+                    trace.UnwrappedPhaseStartIndex = GetUnwrappedPhaseIndex(trace, trace.UnwrappedPhaseStartFrequency);
+                }
+                if (trace.UseUnwrappedPhaseStopIndex)
+                {
+                    trace.UnwrappedPhaseStopFrequency = Math.Max(lo, Math.Min(hi, trace.UnwrappedPhaseStopFrequency));
+                    trace.UnwrappedPhaseStopIndex = GetUnwrappedPhaseIndex(trace, trace.UnwrappedPhaseStopFrequency);
+                }
+            }
+        }
+
+        #endregion
+
+        #region Designer event handlers
+
+        private void OnMeasurementComboChanged(object sender, EventArgs e)
+        {
+            UpdateSelectedIndexes();
+            UpdateTaskType();
+            FireMeasurementModeChanged();
+            InitPanelChart();
+        }
+
+        private void OnTraceEnabledChanged(object sender, EventArgs e)
+        {
+            BaseSweepTest.TestResults results = mTest.Results as BaseSweepTest.TestResults;
+            results.Trace[0].Enabled = checkBoxEnableTrace1.Checked;
+            results.Trace[1].Enabled = checkBoxEnableTrace2.Checked;
+            UpdateTaskType();
+            InitPanelChart();
+        }
+
+        private void InitPanelChart()
+        {
+            if (gChartPanel != null)
+            {
+                SetXYRange();
+                gChartPanel.InitChart();
+            }
+        }
+
+        private void OnDisplayChanged(object sender, EventArgs e)
+        {
+            BaseSweepTest.TestResults results = mTest.Results as BaseSweepTest.TestResults;
+            if (sender == comboBoxDisplay1 && comboBoxDisplay1.SelectedIndex >= 0)
+                results.Trace[0].DisplayMode = (BaseSweepTest.TestResults.DisplayMode)comboBoxDisplay1.SelectedIndex;
+            else if (sender == comboBoxDisplay2 && comboBoxDisplay2.SelectedIndex >= 0)
+                results.Trace[1].DisplayMode = (BaseSweepTest.TestResults.DisplayMode)comboBoxDisplay2.SelectedIndex;
+            InitPanelChart();
+        }
+
+        /// <summary>
+        /// Saves the measured data as CSV.
+        /// </summary>
+        private void OnSaveData(object sender, EventArgs e)
+        {
+            if (saveExportFileDialog.ShowDialog(this) != DialogResult.OK)
+                return;
+            string[] lines = CollectMeasurementData();
+            if (lines != null)
+                System.IO.File.WriteAllLines(saveExportFileDialog.FileName, lines);
+        }
+
+        private void buttonTrace1Style_Click(object sender, EventArgs e)
+        {
+            tabControlTrace1.SelectedTab = tabPageMemory1;
+        }
+
+        private void buttonTrace2Style_Click(object sender, EventArgs e)
+        {
+            tabControlTrace2.SelectedTab = tabPageMemory2;
+        }
+
+        private void buttonTrace1Style_EnabledChanged(object sender, EventArgs e)
+        {
+            comboBoxColorPicker1.Enabled = buttonTrace1Style.Enabled;
+        }
+
+        private void buttonTrace2Style_EnabledChanged(object sender, EventArgs e)
+        {
+            comboBoxColorPicker2.Enabled = buttonTrace2Style.Enabled;
+        }
+
+        private void chartPanel_Resize(object sender, EventArgs e)
+        {
+            if (gChartPanel != null)
+                gChartPanel.Invalidate();
+        }
+
+        private void OnUnwrappedChanged(object sender, EventArgs e)
+        {
+            BaseSweepTest.TestResults results = mTest.Results as BaseSweepTest.TestResults;
+            results.Trace[0].UnwrappedPhaseChecked = checkBoxUnwrapped1.Checked;
+            results.Trace[1].UnwrappedPhaseChecked = checkBoxUnwrapped2.Checked;
+            results.Trace[0].UseUnwrappedPhaseStartIndex = checkBoxUnwrappedStart1.Checked;
+            results.Trace[0].UseUnwrappedPhaseStopIndex = checkBoxUnwrappedStop1.Checked;
+            results.Trace[1].UseUnwrappedPhaseStartIndex = checkBoxUnwrappedStart2.Checked;
+            results.Trace[1].UseUnwrappedPhaseStopIndex = checkBoxUnwrappedStop2.Checked;
+            InitPanelChart();
+        }
+
+        private void OnUnwrappedLostFocus(object sender, EventArgs e)
+        {
+            mUnwrappedTextBoxLostFocus = true;
+        }
+
+        private void checkBoxUnwrapped1_CheckedChanged(object sender, EventArgs e)
+        {
+            textBoxUnwrappedPhaseStart1.Enabled = checkBoxUnwrapped1.Checked && checkBoxUnwrappedStart1.Checked;
+            textBoxUnwrappedPhaseStop1.Enabled = checkBoxUnwrapped1.Checked && checkBoxUnwrappedStop1.Checked;
+            OnUnwrappedChanged(sender, e);
+        }
+
+        private void checkBoxUnwrapped2_CheckedChanged(object sender, EventArgs e)
+        {
+            textBoxUnwrappedPhaseStart2.Enabled = checkBoxUnwrapped2.Checked && checkBoxUnwrappedStart2.Checked;
+            textBoxUnwrappedPhaseStop2.Enabled = checkBoxUnwrapped2.Checked && checkBoxUnwrappedStop2.Checked;
+            OnUnwrappedChanged(sender, e);
+        }
+
+        private void checkBoxUnwrappedStart1_CheckedChanged(object sender, EventArgs e)
+        {
+            checkBoxUnwrapped1_CheckedChanged(sender, e);
+        }
+
+        private void checkBoxUnwrappedStop1_CheckedChanged(object sender, EventArgs e)
+        {
+            checkBoxUnwrapped1_CheckedChanged(sender, e);
+        }
+
+        private void checkBoxUnwrappedStart2_CheckedChanged(object sender, EventArgs e)
+        {
+            checkBoxUnwrapped2_CheckedChanged(sender, e);
+        }
+
+        private void checkBoxUnwrappedStop2_CheckedChanged(object sender, EventArgs e)
+        {
+            checkBoxUnwrapped2_CheckedChanged(sender, e);
+        }
+
+        private void clickableSplitter1_LocationChanged(object sender, EventArgs e)
+        {
+            chartPanel_Resize(sender, e);
+        }
+
+        private void splitter1_LocationChanged(object sender, EventArgs e)
+        {
+            chartPanel_Resize(sender, e);
+        }
+
+        private void splitter1_SplitterMoving(object sender, SplitterEventArgs e)
+        {
+            // the settings panel keeps its minimum width
+            if (e.SplitX > splitter1.MaxSizeOfSplitter && splitter1.MaxSizeOfSplitter > 0)
+                e.SplitX = splitter1.MaxSizeOfSplitter;
+        }
+
+        private void htmlRichTextBoxComment_TextChanged(object sender, EventArgs e)
+        {
+            OnRichTextBoxTextChanged(e);
+        }
+
+        private void htmlRichTextBoxComment_SelectionChanged(object sender, EventArgs e)
+        {
+        }
+
+        private void htmlRichTextBoxComment_KeyDown(object sender, KeyEventArgs e)
+        {
+        }
+
+        private void memorySettingsControlTrace1_StyleChanged(object sender, EventArgs e)
+        {
+            InitPanelChart();
+        }
+
+        private void memorySettingsControlTrace2_StyleChanged(object sender, EventArgs e)
+        {
+            InitPanelChart();
+        }
+
+        #endregion
+    }
+}

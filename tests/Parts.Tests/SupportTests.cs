@@ -1,0 +1,85 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Windows.Forms;
+using Bode.Controls;
+using MailDrop;
+using UpdateServer;
+using Xunit;
+
+namespace Parts.Tests
+{
+    /// <summary>010: Help › Send file to support and Help › Check for updates, against the stand-ins in stubs/.</summary>
+    public class SupportTests
+    {
+        /// <summary>Runs action on the first open form of type T once the dialog loop runs, then closes any that stays open.</summary>
+        static Timer OnDialog<T>(Action<T> action) where T : Form
+        {
+            Timer timer = new Timer { Interval = 100 };
+            bool acted = false;
+            timer.Tick += (s, e) =>
+            {
+                T form = Application.OpenForms.OfType<T>().FirstOrDefault();
+                if (form == null)
+                    return;
+                if (!acted) { acted = true; action(form); }
+                else form.Close();
+            };
+            timer.Start();
+            return timer;
+        }
+
+        [Fact]
+        public void SendFileToSupportDeliversFileAndSerial()
+        {
+            using (MailDropServer drop = new MailDropServer(0))
+            {
+                Bode.Controls.Properties.Settings.Default.SupportMailServer = "127.0.0.1";
+                Bode.Controls.Properties.Settings.Default.SupportMailPort = drop.Port;
+                string file = Path.Combine(Path.GetTempPath(), "support-test.bodex");
+                File.WriteAllText(file, "bode file content");
+
+                bool sent;
+                using (OnDialog<SendMailForm>(f =>
+                {
+                    f.Controls["textBoxEmail"].Text = "user@localhost";
+                    ((Button)f.Controls["buttonSend"]).PerformClick();
+                }))
+                    sent = SendMailForm.Show(null, file, "DE1234");
+                File.Delete(file);
+
+                Assert.True(sent);
+                ReceivedMail mail = drop.Mails.Single();
+                Assert.Equal("support@localhost", mail.To.Single());
+                Assert.Contains("DE1234", mail.Data);
+                Assert.Contains("support-test.bodex", mail.Data);
+                Assert.Contains(Convert.ToBase64String(Encoding.UTF8.GetBytes("bode file content")), mail.Data);
+            }
+        }
+
+        [Fact]
+        public void UpdateCheckReportsOnlyANewerVersion()
+        {
+            Version running = AssemblyData.Version;
+            Version newer = new Version(running.Major + 1, 0, 0, 0);
+            using (UpdateSource source = new UpdateSource(0, newer.ToString()))
+            {
+                Bode.Controls.Properties.Settings.Default.UpdateUrl = source.Url;
+                string shown = null;
+                Version found;
+                using (OnDialog<UpdaterForm>(f => { shown = f.Controls["labelMessage"].Text; f.Close(); }))
+                    found = UpdaterForm.CheckForUpdates(null, false, false);
+                Assert.Equal(newer, found);
+                Assert.Contains(newer.ToString(), shown);
+
+                source.Version = running.ToString();
+                shown = null;
+                using (OnDialog<UpdaterForm>(f => { shown = f.Controls["labelMessage"].Text; f.Close(); }))
+                    found = UpdaterForm.CheckForUpdates(null, false, false);
+                Assert.Null(found);
+                Assert.Null(shown);
+            }
+        }
+    }
+}
