@@ -180,8 +180,17 @@ namespace Velteto.Chart
         }
 
         public abstract ChartConstantsEnums.BodeChartTypes ChartType { get; }
-        public abstract Color GridLineColor { get; set; }
-        public abstract Color TickLineColor { get; set; }
+        public virtual Color GridLineColor
+        {
+            get { return mGridLineColor; }
+            set { mGridLineColor = value; }
+        }
+
+        public virtual Color TickLineColor
+        {
+            get { return mTickColor; }
+            set { mTickColor = value; }
+        }
         public abstract ChartConstantsEnums.ChartRenderEngine RenderingEngine { get; set; }
         public abstract bool ShowChartLegend { get; set; }
         public abstract double YNullDataValue { get; set; }
@@ -247,12 +256,29 @@ namespace Velteto.Chart
         public abstract Rectangle GetRectGraph();
         public abstract Rectangle GetRectAxis();
         public abstract void Copy2Clipboard(int width, int height);
-        public abstract int SetSubsets(short[] subsetsToRemove);
+        public virtual int SetSubsets(short[] subsetsToRemove)
+        {
+            return SetSubsets();
+        }
         protected abstract int SetSubsets();
         public abstract void ClearDataCursor(int baseSweepIndex);
         public abstract Point TransformGraphToPixels(PointF graphPoint, bool isRightAxis);
         public abstract PointF TransformPixelToGraph(Point pixPoint, bool isRightAxis);
         protected abstract void RefreshChart();
+        protected abstract bool DrawCursorMarker(int cursorIndex, double x, double y, Color color, GraphAnnotationType annotType, AnnotationInFront annotInFront, bool rightWorkingAxis = false);
+
+        /// <summary>Redraws the chart completely.</summary>
+        public void FullyRefreshNew()
+        {
+            RefreshChart();
+        }
+
+        /// <summary>Sets the overload warning; it is drawn with the next values (empty hides it).</summary>
+        public void UpdateOverload(string text)
+        {
+            overloadText = text ?? string.Empty;
+            RefreshChart();
+        }
         protected abstract float CalcualteHotSpotYCoordinate(HotSpotData hs, bool isRightAxis);
         protected abstract void SetGraphAnnotationsType(int index, int type, bool isRightAxis);
         protected abstract int GetGraphAnnotationsType(int index);

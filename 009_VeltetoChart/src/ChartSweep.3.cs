@@ -133,7 +133,7 @@ namespace Velteto.Chart
       SetGridBandsAndGridColor();
 
       // show the corrupt data and error flags
-      DrawOverload();
+      DrawOverload(0);
 
       if (EnableGraphicalInteraction)
       {
@@ -380,7 +380,7 @@ namespace Velteto.Chart
         HideCursorPosition();
       }
 
-      DrawOverload();
+      DrawOverload(0);
 
       // Trace numbers are 1-based and the updater index is 0-based.
       chartPanel.ChartUpdater.RequestUpdate(IsTraceNumber - 1, false);

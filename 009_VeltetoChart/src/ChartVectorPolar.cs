@@ -4,6 +4,7 @@ using System.Drawing;
 using Velteto.BodeAnalyzer.BodeCommon;
 using System.Windows.Forms;
 using Velteto.BodeAnalyzer.BodeCommon.Vector;
+using Velteto.BodeAnalyzer.BodeCommon.Graphics;
 using static Velteto.Chart.ChartConstantsEnums;
 using Velteto.Chart.Comments;
 using Velteto.BodeAnalyzer.BodeLibrary;

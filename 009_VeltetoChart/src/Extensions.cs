@@ -2,6 +2,7 @@ using Gigasoft.ProEssentials;
 using Gigasoft.ProEssentials.Enums;
 using Gigasoft.ProEssentials.Structs;
 using Velteto.BodeAnalyzer.BodeLibrary.Enumerations.Options;
+using LegendLocation = Velteto.BodeAnalyzer.BodeLibrary.Enumerations.Options.LegendLocation;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

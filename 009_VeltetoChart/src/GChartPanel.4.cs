@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Velteto.BodeAnalyzer.BodeCommon.TraceMemory;
 using SourceGrid;
+using SourceGrid.Models;
 using Velteto.BodeAnalyzer.Helper;
 using System.Data;
 using Velteto.BodeAnalyzer.BodeCommon.Properties;

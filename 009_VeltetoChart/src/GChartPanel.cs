@@ -3,6 +3,7 @@ using Gigasoft.ProEssentials.Enums;
 using Velteto.BodeAnalyzer.BodeCommon.PhaseMargin;
 using Velteto.BodeAnalyzer.BodeCommon.TraceMemory;
 using Velteto.BodeAnalyzer.BodeLibrary.Enumerations.Options;
+using LegendLocation = Velteto.BodeAnalyzer.BodeLibrary.Enumerations.Options.LegendLocation;
 using Velteto.Chart.Comments;
 using System;
 using System.Collections.Generic;

@@ -1,0 +1,232 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using Gigasoft.ProEssentials.Structs;
+using Velteto.BodeAnalyzer.BodeLibrary;
+using Velteto.BodeAnalyzer.Controls;
+using Velteto.BodeAnalyzer.Helper;
+
+namespace Velteto.Chart
+{
+    /// <summary>
+    /// Base of the single-frequency vector charts (cartesian on Pesgo, polar on Pepso): the shared
+    /// axis model, the chart options and the events towards the measurement form.
+    /// </summary>
+    public abstract class BaseVector : UserControl
+    {
+        /// <summary>What caused a change of the axis model.</summary>
+        public enum Action
+        {
+            Undefined,
+            Serialization,
+            ResetAxis,
+            Optimize,
+            ZoomIn,
+            ZoomOut
+        }
+
+        public delegate void DiagramChangedEventHandler(object sender, DiagramChangedEventArgs e);
+        public delegate void CopyToClipboardAdvancedHandler(object sender, EventArgs e);
+
+        public event DiagramChangedEventHandler OnDiagramChangedEvent;
+        public event CopyToClipboardAdvancedHandler OnCopyToClipboardAdvancedEvent;
+
+        /// <summary>Half width of the axes after a reset (both axes run -DefaultRange..DefaultRange).</summary>
+        protected double DefaultRange = 1.0;
+        protected ChartAxis mChartAxis;
+        protected int subset;
+        protected string overloadText = string.Empty;
+        protected Color mGridLineColor = Color.LightGray;
+        protected Color mTickColor = Color.Black;
+        protected Cursor mZoomCursor = Cursors.Cross;
+        protected Size mChartSize = new Size(140, 140);
+        protected string mDiagName;
+        protected bool UseUnicodeAlternativeChars;
+
+        protected BaseVector(IDiagScale diagScale, string diagName)
+        {
+            mChartAxis = new ChartAxis(diagScale);
+            mDiagName = diagName;
+        }
+
+        /// <summary>Maps a render engine name ("GDI", "Hybrid", "GDIPlus", case-insensitive) to the engine; GDI for anything else.</summary>
+        public static ChartConstantsEnums.ChartRenderEngine StringToRenderEngine(string engine)
+        {
+            ChartConstantsEnums.ChartRenderEngine result;
+            if (!string.IsNullOrEmpty(engine) && Enum.TryParse(engine.Trim(), true, out result) && Enum.IsDefined(typeof(ChartConstantsEnums.ChartRenderEngine), result))
+                return result;
+            return ChartConstantsEnums.ChartRenderEngine.GDI;
+        }
+
+        #region properties
+
+        /// <summary>Shows the extended context menu entries.</summary>
+        public bool EnhancedChartOptions { get; set; }
+
+        /// <summary>Copies to the clipboard with the clipboard line types.</summary>
+        public bool ChartClipboardChangeLineType { get; set; }
+
+        public Size ChartSize
+        {
+            get { return mChartSize; }
+            set { mChartSize = value; }
+        }
+
+        public ChartAxis Axis
+        {
+            get { return mChartAxis; }
+        }
+
+        public abstract ChartConstantsEnums.ChartRenderEngine RenderingEngine { get; set; }
+        public abstract ChartConstantsEnums.LabelFontSize LabelFontSize { get; set; }
+        public abstract bool ShowTickGridlines { get; set; }
+        public abstract ChartConstantsEnums.BodeChartTypes ChartType { get; }
+        public virtual Color GridLineColor
+        {
+            get { return mGridLineColor; }
+            set { mGridLineColor = value; }
+        }
+
+        public virtual Color TickLineColor
+        {
+            get { return mTickColor; }
+            set { mTickColor = value; }
+        }
+        public abstract bool AllowZooming { get; set; }
+        public abstract bool DiagramChanged { get; set; }
+
+        #endregion
+
+        #region chart operations
+
+        public abstract void InitChartFirstTime();
+        public abstract void InitChart();
+        protected abstract void InitMenu();
+        public abstract void UpdateValue(ComplexUI result);
+        protected abstract void UpdateCurrentValue();
+        public abstract int DrawOverload(int startIndex);
+        public abstract Recangle GetZoomWindow();
+        protected abstract void SetZoomWindow(bool reinitImage);
+        protected abstract void SetZoomWindow();
+        public abstract void UpdateChart();
+        public abstract void Copy2Clipboard(int width, int height);
+        protected abstract void CalculateYAxis();
+
+        protected virtual void UpdateViewport()
+        {
+        }
+
+        /// <summary>Back to the default axes; the charts add their own axis reset.</summary>
+        public virtual void ResetAxis()
+        {
+            DiagramChanged = true;
+        }
+
+        /// <summary>Shows (or with null/empty hides) the overload warning.</summary>
+        public void UpdateOverload(string text)
+        {
+            overloadText = text ?? string.Empty;
+            UpdateChart();
+        }
+
+        protected virtual void ChangeChartStyleForClipboard(bool clipping, bool useUnicode, Color deskColor, float fontScalingFactor, float dpiFontScalingFactor, bool subsetLineTypesForClipboard, Color gridlineColor, Color tickColor)
+        {
+        }
+
+        protected virtual HotSpotData HotSpot()
+        {
+            return new HotSpotData();
+        }
+
+        #endregion
+
+        #region menu handlers
+
+        /// <summary>Switches between the cartesian and the polar chart (context menu).</summary>
+        protected void OnDiagramChanged(object sender, EventArgs e)
+        {
+            ChartConstantsEnums.BodeChartTypes newType = ChartType == ChartConstantsEnums.BodeChartTypes.SingleFrequencyCartesian
+                ? ChartConstantsEnums.BodeChartTypes.SingleFrequencyPolar
+                : ChartConstantsEnums.BodeChartTypes.SingleFrequencyCartesian;
+            OnDiagramChangedEvent?.Invoke(this, new DiagramChangedEventArgs(ChartType, newType, 1));
+        }
+
+        protected virtual void OnCopyToClipboard(object sender, EventArgs e)
+        {
+            Copy2Clipboard(mChartSize.Width * 100, mChartSize.Height * 100);
+        }
+
+        protected virtual void OnCopyToClipboardAdvanced(object sender, EventArgs e)
+        {
+            OnCopyToClipboardAdvancedEvent?.Invoke(this, e);
+        }
+
+        protected virtual void OnCustomizeDialog(object sender, EventArgs e)
+        {
+        }
+
+        protected virtual void OnZoomMode(object sender, EventArgs e)
+        {
+            AllowZooming = !AllowZooming;
+        }
+
+        protected virtual void OnOptimize(object sender, EventArgs e)
+        {
+            CalculateYAxis();
+            UpdateChart();
+        }
+
+        protected virtual void OnResetAxes(object sender, EventArgs e)
+        {
+            ResetAxis();
+        }
+
+        #endregion
+
+        #region helpers
+
+        protected static ChartConstantsEnums.LabelFontSize ConvertLabelFontSize(Gigasoft.ProEssentials.Enums.FontSize size)
+        {
+            switch (size)
+            {
+                case Gigasoft.ProEssentials.Enums.FontSize.Small:
+                    return ChartConstantsEnums.LabelFontSize.Small;
+                case Gigasoft.ProEssentials.Enums.FontSize.Large:
+                    return ChartConstantsEnums.LabelFontSize.Large;
+                default:
+                    return ChartConstantsEnums.LabelFontSize.Medium;
+            }
+        }
+
+        protected static Gigasoft.ProEssentials.Enums.FontSize ConvertLabelFontSize(ChartConstantsEnums.LabelFontSize size)
+        {
+            switch (size)
+            {
+                case ChartConstantsEnums.LabelFontSize.Small:
+                    return Gigasoft.ProEssentials.Enums.FontSize.Small;
+                case ChartConstantsEnums.LabelFontSize.Large:
+                    return Gigasoft.ProEssentials.Enums.FontSize.Large;
+                default:
+                    return Gigasoft.ProEssentials.Enums.FontSize.Medium;
+            }
+        }
+
+        /// <summary>Swaps between the unicode symbols and their plain-text stand-ins (for clipboard fonts).</summary>
+        protected void TransFormTextTo(bool toAlternative, ref string[] texts)
+        {
+            UseUnicodeAlternativeChars = toAlternative;
+            if (texts == null)
+                return;
+            for (int i = 0; i < texts.Length; i++)
+            {
+                if (texts[i] == null)
+                    continue;
+                texts[i] = toAlternative
+                    ? texts[i].Replace(UnicodeCharacters.Ohm, UnicodeCharacters.OhmAlternative).Replace(UnicodeCharacters.Pi, UnicodeCharacters.PiAlternative)
+                    : texts[i].Replace(UnicodeCharacters.OhmAlternative, UnicodeCharacters.Ohm).Replace(UnicodeCharacters.PiAlternative, UnicodeCharacters.Pi);
+            }
+        }
+
+        #endregion
+    }
+}
