@@ -772,7 +772,7 @@ namespace Velteto.BodeAnalyzer
                     firmwareFilename = FirmwareFileBode;
                     customerIdentifier = 0xE5;
                 }
-                else if (deviceType == DeviceType.Bode100_HC)
+                else if (deviceType == DeviceType.Bode200)
                 {
                     customerVID = 0xF000;
                     customerPID = 1;
@@ -806,7 +806,7 @@ namespace Velteto.BodeAnalyzer
                     customerPID,
                     sAppExePath + firmwareFilename);
 
-                if (firmwareDownloadStatus == FirmwareErrorCode.FlishOK)
+                if (firmwareDownloadStatus == FirmwareErrorCode.Success)
                 {
                     Trace.WriteLine("DownloadFirmware: Successfully finished");
                     if (progress != null)
@@ -1139,7 +1139,7 @@ namespace Velteto.BodeAnalyzer
                                                 System.Reflection.Assembly.GetExecutingAssembly().GetName().Version
                                                     .ToString());
 
-                    if (type == CalibrationType.Probe)
+                    if (type == CalibrationType.ProbeCalibration)
                     {
                         writer.WriteElementString(BFC.Constants.xmlCalibrationType,
                                                   BFC.Constants.xmlCalibrationTypeProbe);

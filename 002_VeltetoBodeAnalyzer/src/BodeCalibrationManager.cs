@@ -372,10 +372,10 @@ namespace Velteto.BodeAnalyzer
             writer.WriteStartElement(Constants.xmlTestCalibration);
             switch (type)
             {
-                case CalibrationType.Probe:
+                case CalibrationType.ProbeCalibration:
                     (ProbeCalibration as ICalibrationXMLSerializable).WriteCalibrationToXML(writer, type);
                     break;
-                case CalibrationType.User:
+                case CalibrationType.UserCalibration:
                     (UserCalibration as ICalibrationXMLSerializable).WriteCalibrationToXML(writer, type);
                     break;
             }
@@ -393,10 +393,10 @@ namespace Velteto.BodeAnalyzer
             reader.ReadStartElement();
             switch (type)
             {
-                case CalibrationType.Probe:
+                case CalibrationType.ProbeCalibration:
                     (ProbeCalibration as ICalibrationXMLSerializable).LoadCalibrationFromXML(reader, type);
                     break;
-                case CalibrationType.User:
+                case CalibrationType.UserCalibration:
                     (UserCalibration as ICalibrationXMLSerializable).LoadCalibrationFromXML(reader, type);
                     break;
             }

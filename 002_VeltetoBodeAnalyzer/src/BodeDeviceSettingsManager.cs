@@ -121,7 +121,7 @@ namespace Velteto.BodeAnalyzer
                 {
                     for (int i = 0; i < attrs.Length; i++)
                     {
-                        if (attrs[i] is Velteto.BodeAnalyzer.Measurement.DeviceSetupRepresentationAttribute)
+                        if (attrs[i] is Velteto.BodeAnalyzer.DeviceSetupRepresentationAttribute)
                         {
                             string name = ((attrs[i] as DeviceSetupRepresentationAttribute).DeviceSetupName.Equals(String.Empty)) ? prop.Name : (attrs[i] as DeviceSetupRepresentationAttribute).DeviceSetupName;
                             return name;
@@ -428,7 +428,7 @@ namespace Velteto.BodeAnalyzer
                 }
                 else if ((Test as BaseTest).Form is Velteto.BodeAnalyzer.Measurement.Sweep.formSweep)
                 {
-                    if ((((Test as BaseTest).Form as Velteto.BodeAnalyzer.Measurement.Sweep.formSweep).Test.Results as Velteto.BodeAnalyzer.Measurement.Sweep.BaseSweepTest.TestResults).Trace[0].MeasurementMode == TraceElements.MeasurementModes.GAIN)
+                    if ((((Test as BaseTest).Form as Velteto.BodeAnalyzer.Measurement.Sweep.formSweep).Test.Results as Velteto.BodeAnalyzer.Measurement.Sweep.BaseSweepTest.TestResults).Trace[0].MeasurementMode == BaseTest.MeasurementMode.Gain)
                     {
                         return false;
                     }

@@ -182,7 +182,7 @@ namespace Velteto.BodeAnalyzer
                 if (mZeroDevice == null)
                 {
                     // The zero device has id -1, is created on first use and is then reused.
-                    mZeroDevice = new BodeDevice(-1, DeviceType.ZeroDevice, bodeApp.DefaultDeviceSerialNumber, bodeApp);
+                    mZeroDevice = new BodeDevice(-1, DeviceType.None, bodeApp.DefaultDeviceSerialNumber, bodeApp);
                 }
                 return mZeroDevice;
             }
@@ -713,7 +713,7 @@ namespace Velteto.BodeAnalyzer
                     // The stored automation flag is read only to move past it; the current mode is
                     // kept.
                     reader.ReadElementContentAsBoolean();
-                    BodeApp.BodeFileVersion = BodeFileConverter.ConvertFileVersionFromXml(reader.ReadElementContentAsString());
+                    BodeApp.BodeFileVersion = Velteto.BFC.BodeFileConverter.ConvertFileVersionFromXml(reader.ReadElementContentAsString());
                     BodeFileVersion = BodeApp.BodeFileVersion;
                     BodeApp.BodeFileSoftwareVersion = reader.ReadElementContentAsString();
                     // The time stamp is skipped.
@@ -723,7 +723,7 @@ namespace Velteto.BodeAnalyzer
                         throw (new XmlException("Selected Device is null!"));
                     }
                     (this.SelectedDevice as ICustomXMLSerializable).LoadFromXML(reader);
-                    int index = BodeFileConverter.ConvertSelectedTestIdxFromXml(reader.ReadElementContentAsString());
+                    int index = Velteto.BFC.BodeFileConverter.ConvertSelectedTestIdxFromXml(reader.ReadElementContentAsString());
                     SelectedTestIdx = index;
                     // Under automation the selection read from the file is discarded so that no
                     // test is shown.

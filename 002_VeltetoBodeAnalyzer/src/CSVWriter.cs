@@ -8,7 +8,7 @@ using System.Xml.Linq;
 
 using Velteto.BodeAnalyzer.Helper;
 using Velteto.BodeAnalyzer.Measurement.Sweep;
-using static Velteto.BodeAnalyzer.Measurement.BaseTest;
+using Velteto.BodeAnalyzer.Measurement;
 
 using Velteto.BodeAnalyzer.Properties;
 

@@ -15,6 +15,7 @@ using Velteto.BodeAnalyzer.BodeLibrary.Enumerations.Chart;
 using Velteto.BodeAnalyzer.Helper;
 using Velteto.BodeAnalyzer.UI.Converter;
 using Velteto.Chart.Optimizer;
+using Velteto.Chart.Comments;
 
 namespace Velteto.Chart
 {
@@ -42,7 +43,7 @@ namespace Velteto.Chart
     /// the trace's settings, the cursor state, the events towards the panel and the helpers the charts
     /// share; the charts implement drawing on their own chart control.
     /// </summary>
-    public abstract class BaseSweep : UserControl
+    public abstract class BaseSweep : UserControl, IChart
     {
         #region nested types
 
@@ -129,6 +130,23 @@ namespace Velteto.Chart
         protected readonly Color[] mCursorColor = { Color.Red, Color.Blue };
         protected int mFocusedCursor = -1;
 
+        protected bool mProcessingMouseMove;
+        protected bool mComingFromAnnotation;
+        protected bool mForbiddenAction;
+        protected bool mShowChartLegend = true;
+        protected bool mShowDataCursor;
+        protected bool mCursorMovedLeftButtonDown;
+        protected Point mMouseLeftButtonDownPoint;
+        protected MoveDirection mMouseMoveDirection = MoveDirection.UpOrDown;
+        protected int clickedAnnotation = -1;
+        protected int rightClickedAnnot = -1;
+        protected int mCurrentSelectedAnnotation = -1;
+        protected int mCurrentSelectedCursor = -1;
+        protected float defaultFontAxisLabelScalingFactor = 1.0f;
+        /// <summary>Frequency of each cursor as drawn by the chart.</summary>
+        protected double[] mCursorFrequencies = { double.NaN, double.NaN };
+        protected AnnotationIDMapper mAnnotationIDMapper;
+
         /// <summary>Annotation ids reserved for comments of this chart (from the annotation manager's range).</summary>
         private readonly List<int> mCommentAnnotations = new List<int>();
         private int mMovingComment = -1;
@@ -145,8 +163,63 @@ namespace Velteto.Chart
             this.sweepSettings = sweepSettings;
             this.chartLabels = chartLabels;
             this.chartPanel = chartPanel;
-            DefineAnnotationManager();
-            CreateOptimizer();
+            mAnnotationIDMapper = new AnnotationIDMapper(this, chartPanel);
+        }
+
+        /// <summary>What the user may do with the data points by mouse (shaped levels).</summary>
+        public AllowGraphicalInteraction AllowGraphicalInteraction { get; set; } = AllowGraphicalInteraction.None;
+
+        /// <summary>The cursor that takes the focus when the chart gets it (-1: none).</summary>
+        public int PreferredCursorOnFocus { get; set; } = -1;
+
+        /// <summary>True if only one trace is selected or both traces share one chart.</summary>
+        protected bool OnlyOneTraceOrBothCharts
+        {
+            get { return sweepSettings.SelectedTraces != ChartConstantsEnums.SelectedTraces.Both || sweepSettings.DiagramCount == 1; }
+        }
+
+        /// <summary>Grid line colour as Win32 COLORREF for the flat chart API.</summary>
+        protected int GridLineColorDWord
+        {
+            get { return ColorTranslator.ToWin32(mGridLineColor); }
+        }
+
+        public double GetXFromPoint(Point pt)
+        {
+            return GetXFromPoint(pt, 0);
+        }
+
+        public double[] GetMouseXYFromPoint(Point pt)
+        {
+            return GetMouseXYFromPoint(pt, false);
+        }
+
+        /// <summary>Puts the axis labels of the configuration on the chart's label set.</summary>
+        protected virtual void UpdateGridAxes(AxisConfiguration configuration, int baseSweepIndex)
+        {
+        }
+
+        protected void OnCursorMoveToMin(object sender, EventArgs e)
+        {
+            CursorMoveToMin(CursorOfMenuItem(sender));
+        }
+
+        protected void OnCursorMoveToMax(object sender, EventArgs e)
+        {
+            CursorMoveToMax(CursorOfMenuItem(sender));
+        }
+
+        protected void OnCursorMoveToZero(object sender, EventArgs e)
+        {
+            CursorMoveToZero(CursorOfMenuItem(sender));
+        }
+
+        /// <summary>Cursor of a "Cursor 1"/"Cursor 2" sub menu entry.</summary>
+        private static int CursorOfMenuItem(object sender)
+        {
+            var item = sender as MenuItem;
+            var parent = item != null ? item.Parent as MenuItem : null;
+            return parent != null && parent.Text == LocalizedStrings.menuItemCursor2 ? 1 : 0;
         }
 
         #region properties
@@ -603,11 +676,11 @@ namespace Velteto.Chart
         }
 
         /// <summary>Traces whose signals this chart shows.</summary>
-        protected List<int> ChartRelevantTraces()
+        protected int[] ChartRelevantTraces()
         {
             return chartPanel.ChartMapper.Signals
                 .Where(s => chartPanel.ChartMapper.GetBaseSweepIndex(s.TraceNumber) == isTraceNumber - 1)
-                .Select(s => s.TraceNumber).Distinct().ToList();
+                .Select(s => s.TraceNumber).Distinct().ToArray();
         }
 
         /// <summary>Memory id of a memory signal (its memory number), -1 for other signals.</summary>
@@ -785,8 +858,10 @@ namespace Velteto.Chart
             RefreshChart();
         }
 
-        protected void OnDeleteAnnotation(int id)
+        /// <summary>Deletes the comment that was right-clicked (context menu "delete annotation").</summary>
+        protected void OnDeleteAnnotation(object sender, EventArgs e)
         {
+            int id = rightClickedAnnot;
             if (!mCommentAnnotations.Remove(id))
                 return;
             GraphAnnotationsType[id] = 0;
@@ -859,7 +934,7 @@ namespace Velteto.Chart
                 FocusingSliderCursor(cursor);
         }
 
-        protected void ChangeRange(object sender, ChartRangeChangedEventArgs e)
+        public void ChangeRange(object sender, ChartRangeChangedEventArgs e)
         {
             OnChartRangeChangedEvent?.Invoke(sender, e);
         }

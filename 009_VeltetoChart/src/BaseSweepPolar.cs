@@ -1,4 +1,5 @@
 using System;
+using Velteto.BodeAnalyzer.BodeCommon.Vector;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;

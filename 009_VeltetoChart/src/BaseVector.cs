@@ -1,4 +1,5 @@
 using System;
+using Velteto.BodeAnalyzer.BodeCommon.Vector;
 using System.Drawing;
 using System.Windows.Forms;
 using Gigasoft.ProEssentials.Structs;
@@ -39,6 +40,7 @@ namespace Velteto.Chart
         protected Color mGridLineColor = Color.LightGray;
         protected Color mTickColor = Color.Black;
         protected Cursor mZoomCursor = Cursors.Cross;
+        protected Cursor mDefaultCursor = Cursors.Default;
         protected Size mChartSize = new Size(140, 140);
         protected string mDiagName;
         protected bool UseUnicodeAlternativeChars;
@@ -116,6 +118,42 @@ namespace Velteto.Chart
         {
         }
 
+        /// <summary>True while the axes show a zoom window.</summary>
+        public bool Zoomed
+        {
+            get { return mChartAxis.Zoomed; }
+        }
+
+        /// <summary>Zoom of the cartesian axes: DefaultRange over the current half width (1 when not zoomed).</summary>
+        protected double CalculateZoomFactor()
+        {
+            double halfWidth = Math.Abs(mChartAxis.XAxis.EndOrdered - mChartAxis.XAxis.StartOrdered) / 2.0;
+            return halfWidth > 0 ? DefaultRange / halfWidth : 1.0;
+        }
+
+        /// <summary>
+        /// Spacing of the Y grid: axisLine is a 1-2-5 step that divides the axis (the polar radius,
+        /// or the Y span) into about <paramref name="divisions"/> parts; ticks (optimalRange) fall at
+        /// half a line step. Example: radius 10 with 4 divisions gives lines every 2 and ticks every 1.
+        /// </summary>
+        protected void CalculateYAxis(bool polar, int divisions, out double axisLine, out double optimalRange)
+        {
+            double range = polar ? Math.Abs(mChartAxis.XAxis.EndOrdered) : Math.Abs(mChartAxis.YAxis.EndOrdered - mChartAxis.YAxis.StartOrdered);
+            if (range <= 0 || double.IsNaN(range) || double.IsInfinity(range))
+                range = DefaultRange;
+            double raw = range / Math.Max(1, divisions);
+            double decade = Math.Pow(10, Math.Floor(Math.Log10(raw)));
+            double lead = raw / decade;
+            double step = lead <= 1 ? 1 : lead <= 2 ? 2 : lead <= 5 ? 5 : 10;
+            axisLine = step * decade;
+            optimalRange = axisLine / 2.0;
+        }
+
+        /// <summary>Handles the chart's own context menu entries (the charts use their own menus).</summary>
+        protected virtual void PeCustomMenu(object sender, Gigasoft.ProEssentials.EventArg.CustomMenuEventArgs e)
+        {
+        }
+
         /// <summary>Back to the default axes; the charts add their own axis reset.</summary>
         public virtual void ResetAxis()
         {
@@ -184,6 +222,22 @@ namespace Velteto.Chart
         #endregion
 
         #region helpers
+
+        protected static ChartConstantsEnums.ChartRenderEngine RenderEngineConverter(Gigasoft.ProEssentials.Enums.RenderEngine engine)
+        {
+            return BaseSweep.RenderEngineConverter(engine);
+        }
+
+        protected static Gigasoft.ProEssentials.Enums.RenderEngine RenderEngineConverter(ChartConstantsEnums.ChartRenderEngine engine)
+        {
+            return BaseSweep.RenderEngineConverter(engine);
+        }
+
+        /// <summary>Grid line colour as Win32 COLORREF for the flat chart API.</summary>
+        protected int GridLineColorDWord
+        {
+            get { return ColorTranslator.ToWin32(mGridLineColor); }
+        }
 
         protected static ChartConstantsEnums.LabelFontSize ConvertLabelFontSize(Gigasoft.ProEssentials.Enums.FontSize size)
         {

@@ -75,6 +75,13 @@ namespace Velteto.Chart
             return value >= Math.Min(a, b) && value <= Math.Max(a, b);
         }
 
+        /// <summary>True if value lies between lower and upper; inclusive decides whether the bounds count.</summary>
+        public static bool IsBetween<T>(this T value, T lower, T upper, bool inclusive) where T : IComparable<T>
+        {
+            int lo = value.CompareTo(lower), hi = value.CompareTo(upper);
+            return inclusive ? lo >= 0 && hi <= 0 : lo > 0 && hi < 0;
+        }
+
         /// <summary>
         /// Rounds value onto the grid of 10^exp. ToNearest rounds outwards to the nearest grid value
         /// that still encloses the range (a begin down, an end up), Floor always down and Ceiling
@@ -115,6 +122,58 @@ namespace Velteto.Chart
         public static double LogLinDelta(double frequency, double fraction, double start, double stop)
         {
             return frequency * Math.Pow(stop / start, fraction);
+        }
+    }
+
+    public static class ColorExtensions
+    {
+        /// <summary>Black or white, whichever reads better on the colour.</summary>
+        public static Color GetContrastForeColor(this Color color)
+        {
+            double luminance = 0.299 * color.R + 0.587 * color.G + 0.114 * color.B;
+            return luminance > 140 ? Color.Black : Color.White;
+        }
+    }
+
+    internal static class EnumerableExtensions
+    {
+        /// <summary>Runs action on every element and returns the array.</summary>
+        public static T[] ForEach<T>(this T[] source, Action<T> action)
+        {
+            foreach (T item in source)
+                action(item);
+            return source;
+        }
+
+        /// <summary>Puts a space before each inner capital: "DashDotDot" gives "Dash Dot Dot".</summary>
+        public static string InsertSpaces(this string text)
+        {
+            if (string.IsNullOrEmpty(text))
+                return text;
+            var sb = new System.Text.StringBuilder();
+            for (int i = 0; i < text.Length; i++)
+            {
+                if (i > 0 && char.IsUpper(text[i]) && !char.IsUpper(text[i - 1]))
+                    sb.Append(' ');
+                sb.Append(text[i]);
+            }
+            return sb.ToString();
+        }
+
+        /// <summary>The element with the largest key (default when empty).</summary>
+        public static T MaxBy<T, TKey>(this IEnumerable<T> source, Func<T, TKey> key) where TKey : IComparable<TKey>
+        {
+            T best = default(T);
+            bool first = true;
+            foreach (T item in source)
+            {
+                if (first || key(item).CompareTo(key(best)) > 0)
+                {
+                    best = item;
+                    first = false;
+                }
+            }
+            return best;
         }
     }
 

@@ -2,6 +2,7 @@ using Gigasoft.ProEssentials;
 using Gigasoft.ProEssentials.Enums;
 using Velteto.Chart.Comments;
 using System;
+using Enums = Gigasoft.ProEssentials.Enums;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
@@ -38,17 +39,17 @@ namespace Velteto.Chart
                     // or below falls back to linear and the stored mode is forced back to Lin.
                     if (chartPanel.GetYRange(isTraceNumber-1, ChartType).Begin > 0 && chartPanel.GetYRange(isTraceNumber - 1, ChartType).End > 0)
                     {
-                        pesgo1.PeGrid.Configure.YAxisScaleControl = ScaleControl.Log;
+                        pesgo1.PeGrid.Configure.YAxisScaleControl = Gigasoft.ProEssentials.Enums.ScaleControl.Log;
                     }
                     else
                     {
-                        pesgo1.PeGrid.Configure.YAxisScaleControl = ScaleControl.Linear;
+                        pesgo1.PeGrid.Configure.YAxisScaleControl = Gigasoft.ProEssentials.Enums.ScaleControl.Linear;
                         mYScale = YAxisScaleControl.Lin;
                     }
                 }
                 else
                 {
-                    pesgo1.PeGrid.Configure.YAxisScaleControl = ScaleControl.Linear;
+                    pesgo1.PeGrid.Configure.YAxisScaleControl = Gigasoft.ProEssentials.Enums.ScaleControl.Linear;
                     mYScale = YAxisScaleControl.Lin;
                 }
 
@@ -104,12 +105,12 @@ namespace Velteto.Chart
                     // scale as it was, while mRYScale still takes the requested value.
                     if (chartPanel.GetYRange(1, ChartType).Begin > 0 && chartPanel.GetYRange(1, ChartType).End > 0)
                     {
-                        pesgo1.PeGrid.Configure.RYAxisScaleControl = ScaleControl.Log;
+                        pesgo1.PeGrid.Configure.RYAxisScaleControl = Gigasoft.ProEssentials.Enums.ScaleControl.Log;
                     }
                 }
                 else
                 {
-                    pesgo1.PeGrid.Configure.RYAxisScaleControl = ScaleControl.Linear;
+                    pesgo1.PeGrid.Configure.RYAxisScaleControl = Gigasoft.ProEssentials.Enums.ScaleControl.Linear;
                     mRYScale = YAxisScaleControl.Lin;
                 }
 
@@ -463,7 +464,7 @@ namespace Velteto.Chart
             // On a log X axis the step after startF grows with the frequency (startF times
             // thresholdLog). On a linear axis it is a fixed fraction of the span, so a point
             // already found is not found again.
-            if (this.GetXAxisScaleControl() == ScaleControl.Log)
+            if (this.GetXAxisScaleControl() == Gigasoft.ProEssentials.Enums.ScaleControl.Log)
             {
                 searchRange = startF * thresholdLog;
             }
@@ -482,7 +483,7 @@ namespace Velteto.Chart
             {
                 // Interpolates between the two bracketing samples to get the frequency at which
                 // the trace crosses value; NaN means no crossing was found.
-                return this.YScaleControlDependentInterpolationReverse(subset, val[0].X, val[1].X, val[0].Y, val[1].Y, value);
+                return this.YScaleControlDependentInterpolationReverse(subset, val[0].X, val[1].X, val[0].Y, val[1].Y, value, double.NaN);
             }
 
             return Double.NaN;
@@ -556,7 +557,7 @@ namespace Velteto.Chart
           
             // Font sizes are scaled by the monitor DPI so labels keep their physical size on
             // high-DPI screens.
-            float currentDpiScale = (float)defaultFontScalingFactor * Extensions.GetDpiXScalingFactor(pesgo1);
+            float currentDpiScale = (float)defaultFontScalingFactor * Velteto.Chart.Comments.Extensions.GetDpiXScalingFactor(pesgo1);
 
             pesgo1.PeFont.MainTitle.Font = "Arial";
             pesgo1.PeFont.Label.Font = "Arial";

@@ -34,7 +34,7 @@ namespace Velteto.Chart
       pesgo1.PeData.Points = this.sweepSettings.FrequencyCount;
 
       // GraphType is horizontal linear
-      pesgo1.PeGrid.Configure.XAxisScaleControl = sweepSettings.SweepMode;
+      pesgo1.PeGrid.Configure.XAxisScaleControl = sweepSettings.SweepMode == ChartConstantsEnums.SweepModeLinLog.Logarithmic ? Gigasoft.ProEssentials.Enums.ScaleControl.Log : Gigasoft.ProEssentials.Enums.ScaleControl.Linear;
 
       // set the min/max values
       UpdateViewRange();

@@ -1,4 +1,5 @@
 using System;
+using Enums = Gigasoft.ProEssentials.Enums;
 using System.Data;
 using System.Drawing;
 using System.Linq;

@@ -29,7 +29,7 @@ namespace Velteto.Chart
                 if (pesgo1.PeData.Subsets >= i)
                 {
                     TraceStyleSettings settings = ChartPanel.GetTraceSettings(signals[i].TraceNumber).StyleHandler.TraceStyle;
-                    if (signals[i].Type != Bode100.ChartConstantsEnums.SignalType.Memory)
+                    if (signals[i].Type != ChartConstantsEnums.SignalType.Memory)
                         pesgo1.PePlot.SubsetLineTypes[i] = settings.Style.ToPeLineType(subsetLineTypesForClipboard ? settings.Weight + 1 : settings.Weight);
                 }
             }
@@ -112,7 +112,7 @@ namespace Velteto.Chart
 
                     pesgo1.PeColor.SubsetColors[i] = generaltracesettings.Color;
                     int memoryId = 0;
-                    if (signals[i].Type == Bode100.ChartConstantsEnums.SignalType.Memory)
+                    if (signals[i].Type == ChartConstantsEnums.SignalType.Memory)
                     {
                         memoryId = GetMemoryIdFromSignal(signals[i]);
                         int memorycount = ChartPanel.GetTraceSettings(signals[i].TraceNumber).StyleHandler.MemoryStyles.Count;
@@ -216,7 +216,7 @@ namespace Velteto.Chart
                 // from phase returns the axis to automatic ticks.
                 pesgo1.PeGrid.Configure.ManualYAxisTicknLine = false;
                 pesgo1.PeGrid.Option.CustomGridNumbersY = false;
-                if (tempSettingsChart.Format == Bode100.ChartConstantsEnums.FormatMode.Phase)
+                if (tempSettingsChart.Format == ChartConstantsEnums.FormatMode.Phase)
                 {
                     // Step ticks are used only when the active span is wider than 90 degrees. When
                     // zoomed the zoom span is checked, otherwise the manual span, and the other
@@ -226,14 +226,14 @@ namespace Velteto.Chart
                         {
                             switch (this.chartPanel.TickTypeDegree)
                             {
-                                case TickTypeDegree.Dynamic:
+                                case TickTypeDegree.Default:
                                     break;
-                                case TickTypeDegree.Step10:
+                                case TickTypeDegree.Thirty:
                                     pesgo1.PeGrid.Configure.ManualYAxisTicknLine = true;
                                     pesgo1.PeGrid.Configure.ManualYAxisLine = 30;
                                     pesgo1.PeGrid.Configure.ManualYAxisTick = 10;
                                     break;
-                                case TickTypeDegree.Step15:
+                                case TickTypeDegree.FourtyFive:
                                     pesgo1.PeGrid.Configure.ManualYAxisTicknLine = true;
                                     pesgo1.PeGrid.Configure.ManualYAxisLine = 45;
                                     pesgo1.PeGrid.Configure.ManualYAxisTick = 15;
@@ -244,13 +244,13 @@ namespace Velteto.Chart
                         }
                 }
                 else
-                    if (tempSettingsChart.Format == Bode100.ChartConstantsEnums.FormatMode.PhaseRad)
+                    if (tempSettingsChart.Format == ChartConstantsEnums.FormatMode.PhaseRad)
                     {
                         switch (this.chartPanel.TickTypeRad)
                         {
-                            case TickTypeRad.Dynamic:
+                            case TickTypeRad.Default:
                                 break;
-                            case TickTypeRad.BinaryStep:
+                            case TickTypeRad.π:
                                 this.tickTypeRadDenominator = 4;
                                 double dist = pesgo1.PeGrid.Zoom.Mode ? pesgo1.PeGrid.Zoom.MaxY - pesgo1.PeGrid.Zoom.MinY : pesgo1.PeGrid.Configure.ManualMaxY - pesgo1.PeGrid.Configure.ManualMinY;
                                 // Doubles the denominator until four pi/denominator steps fit
@@ -285,7 +285,7 @@ namespace Velteto.Chart
                 {
                     pesgo1.PeGrid.Configure.ManualRYAxisTicknLine = false;
                     pesgo1.PeGrid.Option.CustomGridNumbersRY = false;
-                    if (tempSettingsChart2.Format == Bode100.ChartConstantsEnums.FormatMode.Phase)
+                    if (tempSettingsChart2.Format == ChartConstantsEnums.FormatMode.Phase)
                     {
                         // Same 90 degree rule as the left axis, applied to the right axis limits.
                         if (!pesgo1.PeGrid.Zoom.Mode || pesgo1.PeGrid.Zoom.MaxRY - pesgo1.PeGrid.Zoom.MinRY > 90)
@@ -293,14 +293,14 @@ namespace Velteto.Chart
                             {
                                 switch (this.chartPanel.TickTypeDegree)
                                 {
-                                    case TickTypeDegree.Dynamic:
+                                    case TickTypeDegree.Default:
                                         break;
-                                    case TickTypeDegree.Step10:
+                                    case TickTypeDegree.Thirty:
                                         pesgo1.PeGrid.Configure.ManualRYAxisTicknLine = true;
                                         pesgo1.PeGrid.Configure.ManualRYAxisLine = 30;
                                         pesgo1.PeGrid.Configure.ManualRYAxisTick = 10;
                                         break;
-                                    case TickTypeDegree.Step15:
+                                    case TickTypeDegree.FourtyFive:
                                         pesgo1.PeGrid.Configure.ManualRYAxisTicknLine = true;
                                         pesgo1.PeGrid.Configure.ManualRYAxisLine = 45;
                                         pesgo1.PeGrid.Configure.ManualRYAxisTick = 15;
@@ -311,13 +311,13 @@ namespace Velteto.Chart
                             }
                     }
                     else
-                        if (tempSettingsChart2.Format == Bode100.ChartConstantsEnums.FormatMode.PhaseRad)
+                        if (tempSettingsChart2.Format == ChartConstantsEnums.FormatMode.PhaseRad)
                         {
                             switch (this.chartPanel.TickTypeRad)
                             {
-                                case TickTypeRad.Dynamic:
+                                case TickTypeRad.Default:
                                     break;
-                                case TickTypeRad.BinaryStep:
+                                case TickTypeRad.π:
                                     // Same binary pi step search as the left axis, kept in the
                                     // separate right-axis denominator.
                                     this.tickTypeRadDenominatorR = 4;

@@ -162,7 +162,7 @@ namespace Velteto.Chart
             if (refresh)
             {
                 // IsTraceNumber is 1-based, while the updater takes a 0-based trace index.
-                this.chartPanel.ChartUpdater.RequestUpdate(this.IsTraceNumber - 1, refreshChart: true);
+                this.chartPanel.ChartUpdater.RequestUpdate(this.IsTraceNumber - 1, true);
             }
         }
 
@@ -493,7 +493,7 @@ namespace Velteto.Chart
 
         public override Velteto.BodeAnalyzer.BodeLibrary.Enumerations.Chart.XAxisType XAxisType
         {
-            get { return XAxisType.Impedance; }
+            get { return XAxisType.Smith; }
         }
 
         public override IList<string> XNames

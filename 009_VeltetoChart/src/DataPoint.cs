@@ -37,18 +37,16 @@ namespace Velteto.Chart
     }
 
     /// <summary>A data point together with its pixel position in the chart.</summary>
-    public class DataPointPixel
+    public class DataPointPixel : DataPoint
     {
         public DataPointPixel(double x, double y, int idx, int subset)
+            : base(x, y, idx, subset)
         {
-            DataPoint = new DataPoint(x, y, idx, subset);
         }
 
-        public DataPoint DataPoint { get; private set; }
+        public DataPoint DataPoint { get { return this; } }
         public int PX { get; set; }
         public int PY { get; set; }
-        public int Idx { get { return DataPoint.Idx; } }
-        public int Subset { get { return DataPoint.Subset; } }
         public Point Point { get { return new Point(PX, PY); } }
     }
 }

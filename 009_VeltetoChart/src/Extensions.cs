@@ -546,26 +546,26 @@ namespace Velteto.Chart
                     return TALocation.Right_Top;
                 case LegendLocation.BottomRight:
                     return TALocation.Right_Bottom;
-                case LegendLocation.Left:
+                case LegendLocation.AboveLeft:
                     return TALocation.Left;
-                case LegendLocation.Right:
+                case LegendLocation.AboveRight:
                     return TALocation.Right;
-                case LegendLocation.Top:
+                case LegendLocation.TopCenter:
                     return TALocation.Top;
-                case LegendLocation.Bottom:
+                case LegendLocation.BottomCenter:
                     // For Polar and Smith charts, the bottom and polar locations are mapped to
                     // corner or side positions. For other modes, the polar locations and None map
                     // to axis-maximum positions.
                     return (mode == ChartConstantsEnums.FormatMode.Polar || mode == ChartConstantsEnums.FormatMode.Smith) ? TALocation.Left_Top : TALocation.Bottom;
                 case LegendLocation.BottomLeft:
                     return (mode == ChartConstantsEnums.FormatMode.Polar || mode == ChartConstantsEnums.FormatMode.Smith) ? TALocation.Right_Top : TALocation.BottomLeft;
-                case LegendLocation.PolarDown:
+                case LegendLocation.BelowCenter:
                     return (mode == ChartConstantsEnums.FormatMode.Polar || mode == ChartConstantsEnums.FormatMode.Smith) ? TALocation.Right_Bottom : TALocation.AxisMax_X;
-                case LegendLocation.PolarLeft:
+                case LegendLocation.BelowLeft:
                     return (mode == ChartConstantsEnums.FormatMode.Polar || mode == ChartConstantsEnums.FormatMode.Smith) ? TALocation.Left : TALocation.AxisMax_X2;
-                case LegendLocation.PolarRight:
+                case LegendLocation.BelowRight:
                     return (mode == ChartConstantsEnums.FormatMode.Polar || mode == ChartConstantsEnums.FormatMode.Smith) ? TALocation.Right : TALocation.AxisMax_Y;
-                case LegendLocation.None:
+                case LegendLocation.AboveCenter:
                 default:
                     return (mode == ChartConstantsEnums.FormatMode.Polar || mode == ChartConstantsEnums.FormatMode.Smith) ? TALocation.Top : TALocation.AxisMax_Y2;
             }

@@ -1,4 +1,5 @@
 using System;
+using Velteto.BodeAnalyzer.Controls;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;

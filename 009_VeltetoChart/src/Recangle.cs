@@ -1,6 +1,6 @@
 using System;
 
-namespace Velteto.Chart
+namespace Velteto.BodeAnalyzer.BodeCommon.Vector
 {
     /// <summary>
     /// A rectangle in chart (double) coordinates, built as (top, left, width, height). With

@@ -11,7 +11,7 @@ namespace Velteto.Chart
         private readonly GChartPanel chartPanel;
 
         /// <summary>Selected traces; written by the measurement forms, read by the chart updater.</summary>
-        public ChartConstantsEnums.SelectedTraces selectedTraces = ChartConstantsEnums.SelectedTraces.Both;
+        public ChartConstantsEnums.SelectedTraces selectedTraces = ChartConstantsEnums.SelectedTraces.None;
 
         public SweepSettings(GChartPanel chartPanel)
         {

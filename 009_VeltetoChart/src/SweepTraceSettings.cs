@@ -16,7 +16,16 @@ namespace Velteto.Chart
             Measurement = ChartConstantsEnums.MeasurementMode.Gain;
             Display = ChartConstantsEnums.DisplayMode.Data;
             Format = ChartConstantsEnums.FormatMode.MagDB;
-            StyleHandler = new TraceStyleHandler(traceNumber);
+            // The style handler counts traces from 0; each trace starts with the default styles of
+            // both cursors.
+            StyleHandler = new TraceStyleHandler(traceNumber - 1);
+            StyleHandler.CursorStyles.Add(CursorStyleSettings.GetDefaultStyle(0));
+            StyleHandler.CursorStyles.Add(CursorStyleSettings.GetDefaultStyle(1));
+
+            // The trace's signals (its data signal for the Data display) are registered with the
+            // panel's mapper from the start.
+            if (chartSweep != null && chartSweep.ChartPanel != null)
+                chartSweep.ChartPanel.ChartMapper.PrepareSignals(traceNumber, TraceIsEnabled, Display);
         }
 
         /// <summary>1-based trace number.</summary>
@@ -47,6 +56,8 @@ namespace Velteto.Chart
         {
             if (other == null || Equals(other))
                 return false;
+            bool signalsChange = other.Display != Display || other.TraceIsEnabled != TraceIsEnabled;
+            ChartConstantsEnums.DisplayMode oldDisplay = Display;
             TraceIsEnabled = other.TraceIsEnabled;
             Measurement = other.Measurement;
             Display = other.Display;
@@ -55,6 +66,9 @@ namespace Velteto.Chart
             YMin = other.YMin;
             YMax = other.YMax;
             R = other.R;
+            // A new display mode or switching the trace on/off changes the trace's signals.
+            if (signalsChange && BaseSweep != null && BaseSweep.ChartPanel != null)
+                BaseSweep.ChartPanel.UpdateDisplayMode(TraceNumber, oldDisplay, Display);
             return true;
         }
 

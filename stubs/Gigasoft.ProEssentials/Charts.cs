@@ -214,10 +214,25 @@ namespace Gigasoft.ProEssentials
             if (!ga.Show) return;
             using (var font = new Font(FontFamily.GenericSansSerif, 7.5f))
             {
+                List<PointF> polygon = null;
                 for (int i = 0; i < ga.Type.Length(); i++)
                 {
                     if (ga.Type[i] == 0) continue;
                     bool right = ga.Type[i] >= 1000;
+                    int type = ga.Type[i] % 1000;
+                    // StartPoly, AddPolyPoint … EndPolygon: a filled polygon in the colour of its last point.
+                    if (type == (int)GraphAnnotationType.StartPoly || (polygon != null && (type == (int)GraphAnnotationType.AddPolyPoint || type == (int)GraphAnnotationType.EndPolygon)))
+                    {
+                        if (type == (int)GraphAnnotationType.StartPoly) polygon = new List<PointF>();
+                        polygon.Add(ValueToPixel(ga.X[i], ga.Y[i], right));
+                        if (type == (int)GraphAnnotationType.EndPolygon)
+                        {
+                            if (polygon.TrueForAll(q => Valid(q.X) && Valid(q.Y)))
+                                using (var fill = new SolidBrush(ga.Color[i].IsEmpty ? Color.Black : ga.Color[i])) g.FillPolygon(fill, polygon.ToArray());
+                            polygon = null;
+                        }
+                        continue;
+                    }
                     PointF p = ValueToPixel(ga.X[i], ga.Y[i], right);
                     if (!Valid(p.X) || !Valid(p.Y)) continue;
                     Color c = ga.Color[i].IsEmpty ? Color.Black : ga.Color[i];

@@ -201,6 +201,11 @@ namespace Gigasoft.ProEssentials
             Chart(hObject).SetRaw(property, (double)value);
         }
 
+        public static void PEvsetW(int hObject, int property, double value, int count)
+        {
+            Chart(hObject).SetRaw(property, value);
+        }
+
         public static void PEvsetW(int hObject, int property, int value, int count)
         {
             Chart(hObject).SetRaw(property, (double)value);

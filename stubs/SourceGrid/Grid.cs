@@ -88,6 +88,7 @@ namespace SourceGrid
         /// <summary>Ends a running edit; cancel drops the typed text.</summary>
         public void EndEdit(bool cancel) { if (IsEditing) Grid.FinishEdit(!cancel); }
 
+        internal void RaiseValueChanged() { ValueChanged?.Invoke(this, EventArgs.Empty); }
         internal void RaiseEditStarted() { EditStarted?.Invoke(this, EventArgs.Empty); }
         internal void RaiseEditEnded() { EditEnded?.Invoke(this, EventArgs.Empty); }
         internal void RaiseContextMenuPopUp() { ContextMenuPopUp?.Invoke(this, EventArgs.Empty); }
@@ -125,12 +126,11 @@ namespace SourceGrid
             {
                 if (isChecked == value) return;
                 isChecked = value;
-                CheckedChanged?.Invoke(this, EventArgs.Empty);
+                // The check state is the cell's value, so a change raises ValueChanged.
+                RaiseValueChanged();
                 Grid?.Invalidate();
             }
         }
-
-        internal event EventHandler CheckedChanged;
 
         internal override void OnClick() { Checked = !Checked; }
     }

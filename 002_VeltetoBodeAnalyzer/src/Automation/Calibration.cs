@@ -192,7 +192,7 @@ namespace Velteto.BodeAnalyzer.Automation
             mCalibrationType = type;
             mCalibrator = cal;
 
-            if (this.mCalibrationType == CalibrationType.User)
+            if (this.mCalibrationType == CalibrationType.UserCalibration)
             {
                 mCalData = (ICalDataUI)this.mTestForm.Test.UserCalibration;
                 //calibration will be performed with the frequency values stored for the calibration data, not with the current test frequencies
@@ -203,7 +203,7 @@ namespace Velteto.BodeAnalyzer.Automation
                 }
 
             }
-            else if (this.mCalibrationType == CalibrationType.Broadband)
+            else if (this.mCalibrationType == CalibrationType.ProbeCalibration)
             {
                 mCalData = (ICalDataUI)this.mTestForm.Test.ProbeCalibration;
                 mFrequencies = this.mTestForm.Test.ProbeCalibrationData.CorrectionFrequencies;
@@ -251,7 +251,7 @@ namespace Velteto.BodeAnalyzer.Automation
             // The device setup is copied into the measurement setup first. The single-frequency
             // case below reads Source1Frequency from it, so the order matters.
             mCalibrator.MeasurementSetup.CopyValues(mCalibrator.Document.SelectedDevice.DeviceSetup);
-            if (this.mCalibrationType == CalibrationType.User)
+            if (this.mCalibrationType == CalibrationType.UserCalibration)
             {
                 IUserCalibrationData userCalData = this.mCalData as IUserCalibrationData;
                 mFrequencies = new double[userCalData.FrequencyCount];
@@ -272,7 +272,7 @@ namespace Velteto.BodeAnalyzer.Automation
 
                 }
             }
-            else if (this.mCalibrationType == CalibrationType.Broadband)
+            else if (this.mCalibrationType == CalibrationType.ProbeCalibration)
             {
                 IBroadbandCalibrationData broadbandCalData = this.mCalData as IBroadbandCalibrationData;
                 // The probe frequencies are reinitialised before Frequencies is read, so the
@@ -298,6 +298,29 @@ namespace Velteto.BodeAnalyzer.Automation
         #endregion Helper-methods
 
         #region Member variables
+        /// <summary>
+        /// Element-wise comparison used by Equals; two null arrays are equal.
+        /// </summary>
+        private static bool AreArraysEqual<T>(T[] left, T[] right)
+        {
+            if (left == null || right == null)
+            {
+                return left == null && right == null;
+            }
+            if (left.Length != right.Length)
+            {
+                return false;
+            }
+            for (int i = 0; i < left.Length; i++)
+            {
+                if (!object.Equals(left[i], right[i]))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
         CalibrationType mCalibrationType;
         Calibrator mCalibrator = null;
         double[] mFrequencies;
@@ -355,7 +378,7 @@ namespace Velteto.BodeAnalyzer.Automation
             
             CalibratorCalType calType;
             // Every type other than User is treated as Broadband here.
-            if(this.mCalibrationType == CalibrationType.User)
+            if(this.mCalibrationType == CalibrationType.UserCalibration)
             {
                 calType = CalibratorCalType.ExternalGain;
             }
@@ -416,7 +439,7 @@ namespace Velteto.BodeAnalyzer.Automation
             CalibratorCalType calType;
             // The data type is tested in this order and the first match wins. Plain data falls
             // through to the generic short type.
-            if (this.mCalibrationType == CalibrationType.User)
+            if (this.mCalibrationType == CalibrationType.UserCalibration)
             {
                 if (this.mCalData is UserSweepExternalCouplerCalibrationData)
                 {
@@ -477,7 +500,7 @@ namespace Velteto.BodeAnalyzer.Automation
             }
 
             CalibratorCalType calType;
-            if (this.mCalibrationType == CalibrationType.User)
+            if (this.mCalibrationType == CalibrationType.UserCalibration)
             {
                 if (this.mCalData is UserSweepExternalCouplerCalibrationData)
                 {
@@ -536,7 +559,7 @@ namespace Velteto.BodeAnalyzer.Automation
             }
 
             CalibratorCalType calType;
-            if (this.mCalibrationType == CalibrationType.User)
+            if (this.mCalibrationType == CalibrationType.UserCalibration)
             {
                 if (this.mCalData is UserSweepExternalCouplerCalibrationData)
                 {

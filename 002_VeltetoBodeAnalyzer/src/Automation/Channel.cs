@@ -140,10 +140,10 @@ namespace Velteto.BodeAnalyzer.Automation
                 switch (mChannelNumber)
                 {
                     case 1:
-                        this.mSettingsManager.ImpedanceSwitchCH1 = value ? ImpedanceSwitch.Ohm50 : ImpedanceSwitch.Ohm1M;
+                        this.mSettingsManager.ImpedanceSwitchCH1 = value ? ImpedanceSwitch.Ohm50 : ImpedanceSwitch.Meg1;
                         break;
                     case 2:
-                        this.mSettingsManager.ImpedanceSwitchCH2 = value ? ImpedanceSwitch.Ohm50 : ImpedanceSwitch.Ohm1M;
+                        this.mSettingsManager.ImpedanceSwitchCH2 = value ? ImpedanceSwitch.Ohm50 : ImpedanceSwitch.Meg1;
                         break;
                     default:
                         Exception e = new Exception("Wrong Channel number.");

@@ -12,7 +12,7 @@ namespace Velteto.BodeAnalyzer.Automation
         {
             List<IAutoResult> ret = new List<IAutoResult>();
 
-            foreach (var item in source)
+            foreach (IAutoResult item in source)
             {
                 ret.Add(item);
             }

@@ -1095,7 +1095,7 @@ namespace Velteto.BodeAnalyzer.Automation
                 this.mTestForm.Application.SelectMeasurement(this.mTestForm, false);
 
                 // check if measurement is same as the already loaded one
-                this.mTestForm.Application.Calibrator.SetAutoCalType(Velteto.BodeAnalyzer.BodeLibrary.Enumerations.CalibrationType.USER_CALIBRATION,
+                this.mTestForm.Application.Calibrator.SetAutoCalType(Velteto.BodeAnalyzer.BodeLibrary.Enumerations.CalibrationType.UserCalibration,
                                                                      this.mTestForm.Test.MeasType,
                                                                      this.mTestForm,
                                                                      (this.mTestForm.Test.Settings as Velteto.BodeAnalyzer.Measurement.BaseTestSettings).ConnectionSetupSwitch);
@@ -1117,7 +1117,7 @@ namespace Velteto.BodeAnalyzer.Automation
                 this.mTestForm.Application.SelectMeasurement(this.mTestForm, false);
 
                 // check if measurement is same as the already loaded one
-                this.mTestForm.Application.Calibrator.SetAutoCalType(   Velteto.BodeAnalyzer.BodeLibrary.Enumerations.CalibrationType.PROBE_CALIBRATION, 
+                this.mTestForm.Application.Calibrator.SetAutoCalType(   Velteto.BodeAnalyzer.BodeLibrary.Enumerations.CalibrationType.ProbeCalibration, 
                                                                         this.mTestForm.Test.MeasType, 
                                                                         this.mTestForm,
                                                                         (this.mTestForm.Test.Settings as Velteto.BodeAnalyzer.Measurement.BaseTestSettings).ConnectionSetupSwitch);

@@ -255,7 +255,7 @@ namespace Velteto.BodeAnalyzer.Automation
                         testForm.InitFormAutomation();
                         // Limits are refreshed from the current calibration data before the form
                         // joins the collection, so a script never sees unadjusted ranges.
-                        testForm.Test.Settings.UpdatePropertiesMinMax(mTests.Application.Document.CalibrationData);
+                        (testForm.Test.Settings as ITestSettings).UpdatePropertiesMinMax(mTests.Application.Document.CalibrationData);
                         mTests.Add(testForm);
                         return (IAutoMeasurement)testForm.AutomationObject;
 
@@ -265,7 +265,7 @@ namespace Velteto.BodeAnalyzer.Automation
                         mTestList.Add("ImpedanceTest");
                         testForm = TestFormFactory.Get(mTests.Count, mTestList, mTests.Application);
                         testForm.InitFormAutomation();
-                        testForm.Test.Settings.UpdatePropertiesMinMax(mTests.Application.Document.CalibrationData);
+                        (testForm.Test.Settings as ITestSettings).UpdatePropertiesMinMax(mTests.Application.Document.CalibrationData);
                         (testForm.Test.Results as ImpedanceTest.TestResults).AutoSelectedImpType = ImpedanceTest.TestResults.ImpType.Impedance;
                         mTests.Add(testForm);
                         return (IAutoMeasurement)testForm.AutomationObject;
@@ -274,7 +274,7 @@ namespace Velteto.BodeAnalyzer.Automation
                         mTestList.Add("ImpedanceTest");
                         testForm = TestFormFactory.Get(mTests.Count, mTestList, mTests.Application);
                         testForm.InitFormAutomation();
-                        testForm.Test.Settings.UpdatePropertiesMinMax(mTests.Application.Document.CalibrationData);
+                        (testForm.Test.Settings as ITestSettings).UpdatePropertiesMinMax(mTests.Application.Document.CalibrationData);
                         (testForm.Test.Results as ImpedanceTest.TestResults).AutoSelectedImpType = ImpedanceTest.TestResults.ImpType.Admittance;
                         mTests.Add(testForm);
                         return (IAutoMeasurement)testForm.AutomationObject;
@@ -283,7 +283,7 @@ namespace Velteto.BodeAnalyzer.Automation
                         mTestList.Add("ImpedanceTest");
                         testForm = TestFormFactory.Get(mTests.Count, mTestList, mTests.Application);
                         testForm.InitFormAutomation();
-                        testForm.Test.Settings.UpdatePropertiesMinMax(mTests.Application.Document.CalibrationData);
+                        (testForm.Test.Settings as ITestSettings).UpdatePropertiesMinMax(mTests.Application.Document.CalibrationData);
                         (testForm.Test.Results as ImpedanceTest.TestResults).AutoSelectedImpType = ImpedanceTest.TestResults.ImpType.Reflection;
                         mTests.Add(testForm);
                         return (IAutoMeasurement)testForm.AutomationObject;
@@ -324,7 +324,7 @@ namespace Velteto.BodeAnalyzer.Automation
             mTestList.Add("SweepTest");
             BaseTestForm testForm = TestFormFactory.Get(mTests.Count, mTestList, mTests.Application);
             testForm.InitFormAutomation();
-            testForm.Test.Settings.UpdatePropertiesMinMax(mTests.Application.Document.CalibrationData);
+            (testForm.Test.Settings as ITestSettings).UpdatePropertiesMinMax(mTests.Application.Document.CalibrationData);
             (testForm.Test.Settings as SweepTest.TestSettings).UpdateFrequencies();
             (testForm as formSweep).SelectGainOnly();
             (testForm.Test as SweepTest).UpdateCalibrationAndCorrectionFactors();
@@ -354,7 +354,7 @@ namespace Velteto.BodeAnalyzer.Automation
             mTestList.Add("SweepTestExternalCoupler");
             BaseTestForm testForm = TestFormFactory.Get(mTests.Count, mTestList, mTests.Application);
             testForm.InitFormAutomation();
-            testForm.Test.Settings.UpdatePropertiesMinMax(mTests.Application.Document.CalibrationData);
+            (testForm.Test.Settings as ITestSettings).UpdatePropertiesMinMax(mTests.Application.Document.CalibrationData);
             (testForm.Test.Settings as BodeAnalyzer.Measurement.SweepExternalCoupler.SweepTestExternalCoupler.TestSettings).UpdateFrequencies();
             (testForm as BodeAnalyzer.Measurement.SweepExternalCoupler.formSweepExternalCoupler).SelectReflectionOnly();
             (testForm.Test as BodeAnalyzer.Measurement.SweepExternalCoupler.SweepTestExternalCoupler).UpdateCalibrationAndCorrectionFactors();
@@ -385,7 +385,7 @@ namespace Velteto.BodeAnalyzer.Automation
             mTestList.Add("SweepImpAdaptersTest");
             BaseTestForm testForm = TestFormFactory.Get(mTests.Count, mTestList, mTests.Application);
             testForm.InitFormAutomation();
-            testForm.Test.Settings.UpdatePropertiesMinMax(mTests.Application.Document.CalibrationData);
+            (testForm.Test.Settings as ITestSettings).UpdatePropertiesMinMax(mTests.Application.Document.CalibrationData);
             (testForm.Test.Settings as BaseTestSettings).ConnectionSetupSwitch = ConnectionSetup.SMDComponents;
             (testForm.Test.Settings as BodeAnalyzer.Measurement.SweepImpAdapters.SweepImpAdaptersTest.TestSettings).UpdateFrequencies();
             (testForm as BodeAnalyzer.Measurement.SweepImpedanceAdapter.formSweepImpedanceAdapters).SelectReflectionOnly();

@@ -74,11 +74,11 @@ namespace Velteto.BodeAnalyzer.Automation
                         // Any switch position other than Generator is reported as Channel, so
                         // reading and then writing the value back collapses it to those two
                         // states.
-                        if (mSettingsManager.SwitchCH1 == ReceiverSwitch1.Generator)
+                        if (mSettingsManager.SwitchCH1 == ReceiverSwitch1.SourceVoltage)
                             return ReceiverInput.Source;
                         return ReceiverInput.Channel;
 					case 2:
-                        if (mSettingsManager.SwitchCH2 == ReceiverSwitch2.Generator)
+                        if (mSettingsManager.SwitchCH2 == ReceiverSwitch2.OutputVoltage)
                             return ReceiverInput.Source;
                         return ReceiverInput.Channel;
 					default:
@@ -92,10 +92,10 @@ namespace Velteto.BodeAnalyzer.Automation
 				switch (mChannelNumber)
 				{
 					case 1:
-                        mSettingsManager.SwitchCH1 = value == ReceiverInput.Source ? ReceiverSwitch1.Generator : ReceiverSwitch1.Channel;
+                        mSettingsManager.SwitchCH1 = value == ReceiverInput.Source ? ReceiverSwitch1.SourceVoltage : ReceiverSwitch1.CH1;
 						break;
 					case 2:
-                        mSettingsManager.SwitchCH2 = value == ReceiverInput.Source ? ReceiverSwitch2.Generator : ReceiverSwitch2.Channel;
+                        mSettingsManager.SwitchCH2 = value == ReceiverInput.Source ? ReceiverSwitch2.OutputVoltage : ReceiverSwitch2.CH2;
 						break;
 					default:
 						throw new Exception("Wrong Receiver number.");

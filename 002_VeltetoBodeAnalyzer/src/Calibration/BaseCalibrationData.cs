@@ -4,21 +4,13 @@ using System.Diagnostics;
 using System.Windows.Forms;
 using System.IO.Ports;
 
-using Velteto.Init;
 using Velteto.BodeAnalyzer;
-using Velteto.BodeAnalyzer.Ports; 
 using Velteto.BodeAnalyzer.Device;
 using Velteto.BodeAnalyzer.Device.Setup;
-using Velteto.BodeAnalyzer.Hardware;
 using Velteto.BodeAnalyzer.Helper;
 using Velteto.BodeAnalyzer.BodeLibrary;
 using Velteto.BodeAnalyzer.BodeLibrary.Enumerations;
 using Velteto.BodeAnalyzer.CommonDefs;
-using Velteto.BodeAnalyzer.CommonDefs.CommunicationAndCommandDefs;
-using Velteto.BodeAnalyzer.Firmware;
-using Velteto.BodeAnalyzer.Ports.Exception;
-using Velteto.BodeAnalyzer.Ports.LineEnding;
-using Velteto.BodeAnalyzer.Ports.LineEnding.Interface;
 using Velteto.BodeAnalyzer.UI.Globalization;
 
 namespace Velteto.BodeAnalyzer.Calibration

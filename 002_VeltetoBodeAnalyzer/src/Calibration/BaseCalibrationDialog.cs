@@ -12,7 +12,6 @@ namespace Velteto.BodeAnalyzer.Calibration
     using Velteto.BodeAnalyzer.Measurement;
     using Velteto.BodeAnalyzer.Properties;
     using Velteto.BodeAnalyzer.UI.Globalization;
-    using Velteto.UserControls;
 
     public class BaseCalibrationDialog : Form, IProgressCallback
     {

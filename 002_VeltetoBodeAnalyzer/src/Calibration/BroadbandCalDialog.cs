@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using Velteto.BodeAnalyzer.BodeLibrary;
 using Velteto.BodeAnalyzer.BodeLibrary.Enumerations;
-using ControlLibrary.Controls;
 using Velteto.BodeAnalyzer.Measurement;
 
 namespace Velteto.BodeAnalyzer.Calibration
@@ -446,7 +445,7 @@ namespace Velteto.BodeAnalyzer.Calibration
         #region Storing and Loading Calibration Data
         protected override void WriteDataToXml(String path)
         {
-            mBodeApp.SerializeCalibrationData(path, CalibrationType.BroadbandCalibration);
+            mBodeApp.SerializeCalibrationData(path, CalibrationType.ProbeCalibration);
         }
 
         protected override void LoadDataFromXml(String path)
@@ -455,7 +454,7 @@ namespace Velteto.BodeAnalyzer.Calibration
             // successful load repaints the status labels from the new data.
             try
             {
-                mBodeApp.DeSerializeCalibrationData(path, CalibrationType.BroadbandCalibration);
+                mBodeApp.DeSerializeCalibrationData(path, CalibrationType.ProbeCalibration);
 
                 this.Refresh();
             }

@@ -444,7 +444,7 @@ namespace Velteto.BodeAnalyzer.Calibration
                 if (GainCalibrationAvailable || ImpedanceCalibrationAvailable)
                 {
                     // if there are already any data
-                    if (this.mFrequencyCount.CompareTo(freqCount) != 0 && type == CalibrationType.CalReport)
+                    if (this.mFrequencyCount.CompareTo(freqCount) != 0 && type.ToString() == "CalReport")
                     {
                         // Create new data objects if the frequency coutn is NOT equal. THIS SHOULD ONLY OCCUR
                         // IF WE ARE READING A CAL ITEM FROM A CAL REPORT!!!!!!!

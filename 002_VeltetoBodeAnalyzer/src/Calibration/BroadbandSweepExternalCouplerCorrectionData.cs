@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 
 using Velteto.BodeAnalyzer.BodeLibrary;
 using Velteto.BodeAnalyzer.BodeLibrary.Enumerations;
-using ComplexMath;
 using Velteto.BodeAnalyzer.Properties;
 using System.Security.Permissions;
 using BodeFileConverter;

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Velteto.BodeAnalyzer.BodeLibrary.Enumerations;
-using Velteto.BodeAnalyzer.GUI;
 using Velteto.BodeAnalyzer.Measurement;
 using Velteto.BodeAnalyzer.Measurement.Sweep;
 using Velteto.BodeAnalyzer.Properties;
@@ -85,7 +84,7 @@ namespace Velteto.BodeAnalyzer.Calibration
 
         protected override void WriteDataToXml(string path)
         {
-            mBodeApp.SerializeCalibrationData(path, CalibrationType.IMPEDANCE_ADAPTER);
+            mBodeApp.SerializeCalibrationData(path, CalibrationType.ProbeCalibration);
         }
 
 
@@ -93,7 +92,7 @@ namespace Velteto.BodeAnalyzer.Calibration
         {
             try
             {
-                mBodeApp.DeSerializeCalibrationData(path, CalibrationType.IMPEDANCE_ADAPTER);
+                mBodeApp.DeSerializeCalibrationData(path, CalibrationType.ProbeCalibration);
                 // Redraws the dialog after the data has been read.
                 Refresh();
             }

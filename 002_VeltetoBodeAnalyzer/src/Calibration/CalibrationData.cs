@@ -11,7 +11,6 @@ using Velteto.BodeAnalyzer.Device;
 using Velteto.BodeAnalyzer.Device.Setup;
 using Velteto.BodeAnalyzer.Helper;
 using Velteto.BodeAnalyzer.CommonDefs;
-using Velteto.Common.Support;
 using Ionic.Zip;
 using System.Globalization;
 using Velteto.BodeAnalyzer.BodeCommon;

@@ -4,17 +4,12 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Text;
 using Velteto.BodeAnalyzer.Automation;
-using Velteto.BodeAnalyzer.BodeLibrary.BodeTestData;
-using Velteto.BodeAnalyzer.BodeLibrary.Devices;
-using Velteto.BodeAnalyzer.BodeLibrary.Devices.Exceptions;
 using Velteto.BodeAnalyzer.BodeLibrary.Enumerations;
 using Velteto.BodeAnalyzer.Device.Setup;
-using Velteto.BodeAnalyzer.DeviceManagement;
 using Velteto.BodeAnalyzer.Engine;
 using Velteto.BodeAnalyzer.Forms;
 using Velteto.BodeAnalyzer.Helper;
 using Velteto.BodeAnalyzer.Measurement;
-using Velteto.BodeAnalyzer.Logging;
 using Velteto.BodeAnalyzer.Properties;
 using Velteto.BodeAnalyzer.UI.Converter;
 using Velteto.BodeAnalyzer.UI.Globalization;
@@ -80,7 +75,7 @@ namespace Velteto.BodeAnalyzer.Calibration
 
         private ConnectionSetup mConnectionSetupSwitch;
 
-        private CalibrationType mAutoCalType = CalibrationType.Probe;
+        private CalibrationType mAutoCalType = CalibrationType.ProbeCalibration;
 
         private bool mForceInternalCalibration;
 
@@ -316,17 +311,17 @@ namespace Velteto.BodeAnalyzer.Calibration
                 // Each read builds a new Calibration wrapper for the selected test form. User goes
                 // into the user slot and every other type into the probe slot. DetachAutomation
                 // detaches whichever slots are filled.
-                if (mAutoCalType == CalibrationType.User)
+                if (mAutoCalType == CalibrationType.UserCalibration)
                 {
-                    mAutomationUserCalibrator = new Calibration(mRefDoc.TestForms[mRefDoc.SelectedTestIdx],
+                    mAutomationUserCalibrator = new Automation.Calibration(mRefDoc.TestForms[mRefDoc.SelectedTestIdx],
                          this,
-                        CalibrationType.User, mAutoMeasType, mConnectionSetupSwitch);
+                        CalibrationType.UserCalibration, mAutoMeasType, mConnectionSetupSwitch);
                     return mAutomationUserCalibrator;
                 }
 
-                mAutomationProbeCalibrator = new Calibration(mRefDoc.TestForms[mRefDoc.SelectedTestIdx],
+                mAutomationProbeCalibrator = new Automation.Calibration(mRefDoc.TestForms[mRefDoc.SelectedTestIdx],
                     this,
-                   CalibrationType.Probe, mAutoMeasType, mConnectionSetupSwitch);
+                   CalibrationType.ProbeCalibration, mAutoMeasType, mConnectionSetupSwitch);
                 return mAutomationProbeCalibrator;
             }
         }

@@ -2,7 +2,6 @@ using Velteto.BodeAnalyzer.Device.Setup;
 using Velteto.BodeAnalyzer.Engine;
 using Velteto.BodeAnalyzer.Helper;
 using Velteto.BodeAnalyzer.Measurement;
-using Velteto.BodeAnalyzer.Logging;
 
 namespace Velteto.BodeAnalyzer.Calibration
 {

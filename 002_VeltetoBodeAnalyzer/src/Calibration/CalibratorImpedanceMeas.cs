@@ -4,8 +4,6 @@ using Velteto.BodeAnalyzer.Engine;
 using Velteto.BodeAnalyzer.Helper;
 using Velteto.BodeAnalyzer.Measurement;
 using System.Threading;
-using Velteto.BodeAnalyzer.BodeLibrary.BodeTestData;
-using Velteto.BodeAnalyzer.Logging;
 
 namespace Velteto.BodeAnalyzer.Calibration
 {

@@ -1,9 +1,7 @@
-using Velteto.BodeAnalyzer.BodeLibrary.BodeTestData;
 using Velteto.BodeAnalyzer.Device.Setup;
 using Velteto.BodeAnalyzer.Engine;
 using Velteto.BodeAnalyzer.Measurement;
 using System.Threading;
-using Velteto.BodeAnalyzer.BodeLibrary.Devices;
 
 namespace Velteto.BodeAnalyzer.Calibration
 {

@@ -7,15 +7,9 @@ using Velteto.BodeAnalyzer.BodeLibrary;
 using System.Linq;
 using System.Numerics; // used to calculate complex numbers
 
-using Velteto.Zenlarix.Bode100Driver;
 using Velteto.BodeAnalyzer.Controls;
-using Velteto.BodeAnalyzer.BodeLibrary.IODevice.Bode.Model;
 using Velteto.BodeAnalyzer;
-using Velteto.BodeAnalyzer.Sweep;
-using Velteto.BodeAnalyzer.BodeLibrary.IODevice.Bode.Controller;
-using Velteto.BodeAnalyzer.BodeLibrary.IODevice.Bode.Model.Calibration;
 using Velteto.BodeAnalyzer.Properties;
-using System.Windows.Forms.DataVisualization.Charting;
 
 namespace Velteto.BodeAnalyzer.Calibration
 {
@@ -218,7 +212,7 @@ namespace Velteto.BodeAnalyzer.Calibration
 
 		protected override void WriteDataToXml(string path)
 		{
-			mBodeApp.SerializeCalibrationData(path, Enumerations.CalibrationType.CALIBRATIONTYPE_UserCalibration);
+			mBodeApp.SerializeCalibrationData(path, BodeLibrary.Enumerations.CalibrationType.UserCalibration);
 		}
 
 		protected override void LoadDataFromXml(string path)
@@ -227,7 +221,7 @@ namespace Velteto.BodeAnalyzer.Calibration
 			{ 
 				// Errors from the file are shown as a message instead of propagating. The dialog
 				// is refreshed only after a successful load.
-				mBodeApp.DeSerializeCalibrationData(path, Enumerations.CalibrationType.CALIBRATIONTYPE_UserCalibration);
+				mBodeApp.DeSerializeCalibrationData(path, BodeLibrary.Enumerations.CalibrationType.UserCalibration);
 				Refresh();
 			}
 			catch (Exception ex)

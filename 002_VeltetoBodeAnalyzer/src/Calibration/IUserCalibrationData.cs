@@ -1,5 +1,6 @@
 using Velteto.BodeAnalyzer.Device.Setup;
 using Velteto.BodeAnalyzer.Helper;
+using Velteto.BodeAnalyzer.Measurement;
 
 namespace Velteto.BodeAnalyzer.Calibration
 {
@@ -8,6 +9,11 @@ namespace Velteto.BodeAnalyzer.Calibration
     /// </summary>
     public interface IUserCalibrationData : ICalDataUI
     {
+        /// <summary>
+        /// Sets the measurement type whose calibration data is used.
+        /// </summary>
+        void SetCurrentType(MeasurementType type);
+
         /// <summary>
         /// reset the fields of the gain calibration and sets the opened field of the gain calibration to false
         /// </summary>

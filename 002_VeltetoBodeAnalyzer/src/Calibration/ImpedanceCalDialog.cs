@@ -9,8 +9,6 @@ using System.Linq;
 using System.Numerics;  // used to calculate complex numbers
 using Velteto.BodeAnalyzer.BodeCommon;
 
-using Velteto.AnalyzerManager;
-using Velteto.Zenlarix.Bode100Driver;
 using Velteto.BodeAnalyzer.Controls;
 
 namespace Velteto.BodeAnalyzer.Calibration
@@ -266,7 +264,7 @@ namespace Velteto.BodeAnalyzer.Calibration
 
 		protected override void WriteDataToXml(string path)
 		{
-			mBodeApp.SerializeCalibrationData(path, Enumerations.CalibrationType.CALIBRATIONTYPE_UserCalibration);
+			mBodeApp.SerializeCalibrationData(path, BodeLibrary.Enumerations.CalibrationType.UserCalibration);
 		}
 
 		protected override void LoadDataFromXml(string path)
@@ -274,7 +272,7 @@ namespace Velteto.BodeAnalyzer.Calibration
 			try
 			{
 				// Errors from the file are shown as a message instead of propagating.
-				mBodeApp.DeSerializeCalibrationData(path, Enumerations.CalibrationType.CALIBRATIONTYPE_UserCalibration);
+				mBodeApp.DeSerializeCalibrationData(path, BodeLibrary.Enumerations.CalibrationType.UserCalibration);
 			}
 			catch (Exception ex)
 			{

@@ -2,9 +2,7 @@ using System;
 using System.Windows.Forms;
 using Velteto.BodeAnalyzer.Measurement;
 using System.Threading;
-using Velteto.BodePlotter.MathLib;
-using Velteto.BodeAnalyzer.BodeLibrary.Calibration;
-using Velteto.BodeAnalyzer.Measurement.Sweep.BaseSweepTest;
+using static Velteto.BodeAnalyzer.Measurement.Sweep.BaseSweepTest;
 using Velteto.BodeAnalyzer.Properties;
 
 namespace Velteto.BodeAnalyzer.Calibration
@@ -28,7 +26,7 @@ namespace Velteto.BodeAnalyzer.Calibration
             mBodeApp = app;
             // The dialog edits the calibrator's live user calibration in place, so flag changes
             // made here take effect at once, not only when the dialog closes.
-            mCalData = mBodeApp.Calibrator.UserCalibration;
+            mCalData = (ICalDataUI)mBodeApp.Calibrator.UserCalibration;
 
             SetRLoadTextBox(mBodeApp.Calibrator.UserCalibration);
             SetTshortTextBox(mBodeApp.Calibrator.UserCalibration);
@@ -303,7 +301,7 @@ namespace Velteto.BodeAnalyzer.Calibration
         {
             // Written as sweep calibration data, which LoadDataFromXml reads back with the same
             // type.
-            mBodeApp.SerializeCalibrationData(path, BodeLibrary.Enumerations.CalibrationType.SweepCalibration);
+            mBodeApp.SerializeCalibrationData(path, BodeLibrary.Enumerations.CalibrationType.UserCalibration);
 
         }
         /// <summary>
@@ -316,7 +314,7 @@ namespace Velteto.BodeAnalyzer.Calibration
          
             try
             {
-                mBodeApp.DeSerializeCalibrationData(path, BodeLibrary.Enumerations.CalibrationType.SweepCalibration);
+                mBodeApp.DeSerializeCalibrationData(path, BodeLibrary.Enumerations.CalibrationType.UserCalibration);
                 this.Refresh();
                 base.LoadDataFromXml(path);
             }           

@@ -5,7 +5,6 @@ using System.Xml;
 using Velteto.BodeAnalyzer.Helper;
 using Velteto.BodeAnalyzer.Measurement;
 using Velteto.BodeAnalyzer.Properties;
-using Velteto.BodeAnalyzer.BodeLibrary.Enumerations.Logger;
 
 namespace Velteto.BodeAnalyzer.Calibration
 {
@@ -357,6 +356,14 @@ namespace Velteto.BodeAnalyzer.Calibration
 		/// <summary>
 		/// Number of calibration frequencies
 		/// </summary>
+        /// <summary>
+        /// A sweep calibration holds one data set per sweep point for every measurement type, so
+        /// the type changes nothing.
+        /// </summary>
+        public void SetCurrentType(MeasurementType type)
+        {
+        }
+
 		public int FrequencyCount
 		{
 			get

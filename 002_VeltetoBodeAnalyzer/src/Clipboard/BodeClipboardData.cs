@@ -55,10 +55,10 @@ namespace Velteto.BodeAnalyzer.Clipboard
             // The trace loop runs over [firstIndex, secondIndex). For the second trace only index
             // 1 is used; for a single diagram only index 0 is used; otherwise traces 0 and 1 are
             // both used. When results is null, results.DiagramStyle throws here.
-            if ((chart as BaseSweep).IsTraceNumber == (int)DiagramIndex.TraceNumber.Second)
+            if ((chart as BaseSweep).IsTraceNumber == 2) // IsTraceNumber is 1-based: the chart of the second trace
                 firstIndex = 1;
             else
-                if ((int)results.DiagramStyle == (int)OpenDiagramStyle.UpperLowerDiagram)
+                if (results.DiagramStyle == BaseSweepTest.DiagramStyle.AlwaysTwo)
                     secondIndex = 1;
                 else
                     if ((chart as BaseSweep).ChartPanel.Settings.DiagramCount == 2)
@@ -166,7 +166,7 @@ namespace Velteto.BodeAnalyzer.Clipboard
                 int index = 0;
                 // Impedance x and y values are stored normalised, so both are scaled back by the
                 // reference resistance; for example 0.5 × 50 gives 25 Ohm.
-                double factor = chart.XAxisType == XAxisType.Impedance ? chart.ReferenceResistance : 1;
+                double factor = chart.XAxisType == XAxisType.Smith ? chart.ReferenceResistance : 1;
                 // Here each trace supplies an x and y column pair, taken from the same sample
                 // index for every frequency in the results.
                 foreach (double freq in results.Frequency)

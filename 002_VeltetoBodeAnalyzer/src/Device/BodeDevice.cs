@@ -5,6 +5,7 @@ using Velteto.BodeAnalyzer.Properties;
 using System;
 using Velteto.BodeAnalyzer.Device.Setup;
 using Velteto.BodeAnalyzer.Automation;
+using Velteto.BFC;
 namespace Velteto.BodeAnalyzer.Device
 {
     public class BodeDevice : IAutomatedObject, ICustomXMLSerializable, ICalibrationXMLSerializable
@@ -94,7 +95,7 @@ namespace Velteto.BodeAnalyzer.Device
 
         public bool AdvancedModeReady
         {
-            get { return mDeviceType == DeviceType.BODE200; }
+            get { return mDeviceType == DeviceType.Bode200; }
         }
 
         public DeviceSetup DeviceSetup
@@ -116,7 +117,7 @@ namespace Velteto.BodeAnalyzer.Device
         {
             mApplication.Calibrator.ForceInternalCalibration = forceInternalCalibration;
             mApplication.SelectDevice(this);
-            mApplication.InitDevice();
+            mApplication.InitDevice(false, null);
 
             // Exceptions from any test's InitMeasurement are swallowed and the loop stops at the
             // first failure. The finally block still clears the forced internal calibration so it
@@ -222,13 +223,13 @@ namespace Velteto.BodeAnalyzer.Device
             switch (type)
             {
                 case "Bode100":
-                    return DeviceType.BODE100;
+                    return DeviceType.Bode100;
                 case "Bode200":
-                    return DeviceType.BODE200;
+                    return DeviceType.Bode200;
                 case "FRA":
                     return DeviceType.FRA;
                 case "None":
-                    return DeviceType.NONE;
+                    return DeviceType.None;
             }
             throw new XmlException(Resources.ExceptionXMLWrongDeviceType);
         }

@@ -12,7 +12,7 @@ using Velteto.BodeAnalyzer.Measurement;
 using Velteto.BodeAnalyzer.Measurement.Sweep;
 using Velteto.BodeAnalyzer.Report;
 using Velteto.Chart;
-using Velteto.Chart.ChartConstantsEnums;
+using static Velteto.Chart.ChartConstantsEnums;
 using Velteto.BodeAnalyzer.BodeCommon.PhaseMargin;
 using Velteto.BodeAnalyzer.Properties;
 using PerpetuumSoft.Reporting.Components;
@@ -256,7 +256,7 @@ namespace Velteto.BodeAnalyzer.Forms
 		{
 			this.gChartPanel = new Velteto.Chart.GChartPanel(false,
 					1,
-					Velteto.Chart.GChartPanel.GChartPanelType.BODE,
+					Velteto.Chart.GChartPanel.GChartPanelType.LevelShapes,
 					true);
 			gChartPanel.Thresholds = new BaseSweepForm.TestChartThresholds(mBodeApp);
 			GChartPanel.ThresholdsProvider t1 = new GChartPanel.ThresholdsProvider();
@@ -264,14 +264,14 @@ namespace Velteto.BodeAnalyzer.Forms
 						Level.GetLevelFormatter());
 			gChartPanel.BorderStyle = System.Windows.Forms.BorderStyle.None;
 			gChartPanel.CursorCalculation = Velteto.Chart.GChartPanel.CursorCalculations.Disabled;
-			gChartPanel.CursorTablePosition = LegendLocation.OFF;
+			gChartPanel.CursorTablePosition = LegendLocation.AboveLeft;
 			gChartPanel.Dock = System.Windows.Forms.DockStyle.Fill;
 			gChartPanel.EnhancedChartOptions = false;
 			gChartPanel.GridLineColor = System.Drawing.Color.LightGray;
 			gChartPanel.Location = new System.Drawing.Point(0, 0);
 			gChartPanel.Name = "gChartPanel";
 			gChartPanel.PhaseMargin = PhaseMargin.Off;
-			gChartPanel.RenderingEngine = ChartRenderEngine.OpenGL;
+			gChartPanel.RenderingEngine = ChartRenderEngine.GDIPlus;
 			gChartPanel.ShowCursorGrid = true;
 			gChartPanel.ShowCursorTable = false;
 			gChartPanel.Size = new Size(439, 258);
@@ -279,8 +279,8 @@ namespace Velteto.BodeAnalyzer.Forms
 			gChartPanel.TabStop = false;
 			gChartPanel.Thresholds = t1;
 			gChartPanel.TickLineColor = System.Drawing.Color.LightGray;
-			gChartPanel.TickTypeDegree = TickTypeDegree.NO_TICKS;
-			gChartPanel.TickTypeRad = TickTypeRad.NO_TICKS;
+			gChartPanel.TickTypeDegree = TickTypeDegree.Default;
+			gChartPanel.TickTypeRad = TickTypeRad.Default;
 			gChartPanel.Settings.StartFrequency = mfMin;
 			gChartPanel.Settings.StopFrequency = mfMax;
 			this.panelForChart.Controls.Add(gChartPanel);
@@ -354,7 +354,7 @@ namespace Velteto.BodeAnalyzer.Forms
 			// The inner frame outlines the measurement range and the device level limits.
 			SetXYRangeInnerFrame(new RangeMinMax(mfLeft, mfLeft, mfRight, mfRight), new RangeMinMax(mdBmMin, mdBmMin, mdBmMax, mdBmMax));
 			gChartPanel.InitChart();
-			chartSweep.AllowGraphicalInteraction = AllowGraphicalInteraction.ALL;
+			chartSweep.AllowGraphicalInteraction = AllowGraphicalInteraction.All;
 
 			//Subscribe to datapoint events after the chart is filled from existing datapoints, and never unsubscribe until this point. 
 			SubscribeEvents();
@@ -519,9 +519,9 @@ namespace Velteto.BodeAnalyzer.Forms
 			bool zoomState = gChartPanel.CalculateSweepXZoomingState(xRange);
 
 			// Apply zooming state if it's changed
-			gChartPanel.SetChartZoomingStateX(0, zoomState, BodeChartTypes.CHART_BODE);
+			gChartPanel.SetChartZoomingStateX(0, zoomState, BodeChartTypes.SweepFrequency);
 			// Apply new ranges
-			gChartPanel.SetXYRange(xRange, yRange, 0, BodeChartTypes.CHART_BODE);
+			gChartPanel.SetXYRange(xRange, yRange, 0, BodeChartTypes.SweepFrequency);
 		}
 
 		public void SetXYRangeInnerFrame(RangeMinMax xRange, RangeMinMax yRange)
@@ -580,11 +580,11 @@ namespace Velteto.BodeAnalyzer.Forms
 			// Zooming state
 			if (xRange.Begin != mfMin || xRange.End != mfMax)
 			{
-				gChartPanel.SetChartZoomingStateX(0, true, BodeChartTypes.CHART_BODE);
+				gChartPanel.SetChartZoomingStateX(0, true, BodeChartTypes.SweepFrequency);
 			}
 			else
 			{
-				gChartPanel.SetChartZoomingStateX(0, false, BodeChartTypes.CHART_BODE);
+				gChartPanel.SetChartZoomingStateX(0, false, BodeChartTypes.SweepFrequency);
 			}
 
 			RangeMinMax yRange;
@@ -614,7 +614,7 @@ namespace Velteto.BodeAnalyzer.Forms
 			sweepSettings.StopFrequency = mfMax;
 			sweepSettings.FrequencyCount = frequArr.Length;
 			sweepSettings.Frequencies = frequArr;
-			sweepSettings.selectedTraces = SelectedTraces.TRACE_1;
+			sweepSettings.selectedTraces = SelectedTraces.Trace1;
 			sweepSettings.DiagramCount = 1;
 
 			if (!gChartPanel.Settings.Equals(sweepSettings))
@@ -625,9 +625,9 @@ namespace Velteto.BodeAnalyzer.Forms
 		private void SetupChartTracesSettings()
 		{
 			bool traceEnabled = true;
-			MeasurementMode measurementMode = MeasurementMode.TRANSMISSION;
-			DisplayMode displayMode = DisplayMode.LEVEL;
-			FormatMode formatMode = FormatMode.LINEAR;
+			MeasurementMode measurementMode = MeasurementMode.Gain;
+			DisplayMode displayMode = DisplayMode.Data;
+			FormatMode formatMode = FormatMode.Real;
 			// A copy is edited so the comparison below still sees the current settings, and the
 			// chart is updated only when something differs.
 			SweepTraceSettings traceSettings = gChartPanel.GetTraceSettings(1).Clone() as SweepTraceSettings;
@@ -975,8 +975,8 @@ namespace Velteto.BodeAnalyzer.Forms
 
 			RangeMinMax xRange = new RangeMinMax();
 			RangeMinMax yRange = new RangeMinMax();
-			yRange = gChartPanel.GetYRange(0, BodeChartTypes.CHART_BODE);
-			xRange = gChartPanel.GetXRange(0, BodeChartTypes.CHART_BODE);
+			yRange = gChartPanel.GetYRange(0, BodeChartTypes.SweepFrequency);
+			xRange = gChartPanel.GetXRange(0, BodeChartTypes.SweepFrequency);
 
 			// Set selected Options to internal X and Y range
 			xRange.Begin = drawFullRange1;
@@ -984,7 +984,7 @@ namespace Velteto.BodeAnalyzer.Forms
 			xRange.Min = drawFullRange1;
 			xRange.Max = drawFullRange2;
 
-			gChartPanel.SetXYRange(xRange, yRange, 0, BodeChartTypes.CHART_BODE);
+			gChartPanel.SetXYRange(xRange, yRange, 0, BodeChartTypes.SweepFrequency);
 			SetXYRangeInnerFrame(xRange, new RangeMinMax(mdBmMin, mdBmMin, mdBmMax, mdBmMax));
 
 			// AddSignalNew works on a temporary LevelSetup filled from the grid, so drawing never
@@ -1079,7 +1079,7 @@ namespace Velteto.BodeAnalyzer.Forms
 			if (!this.toolStripButtonOk.Enabled)
 			{
 				toolStripButtonOk.Enabled = true;
-				gChartPanel.GetBaseSweep(0).AllowGraphicalInteraction = AllowGraphicalInteraction.ALL;
+				gChartPanel.GetBaseSweep(0).AllowGraphicalInteraction = AllowGraphicalInteraction.All;
 			}
 
 			UpdateRefLevel();
@@ -1253,7 +1253,7 @@ namespace Velteto.BodeAnalyzer.Forms
 					toolStripButtonOk.Enabled = false;
 					if (!dataGridView1.Rows[newValue.RowIndex].Cells[newValue.ColumnIndex].IsInEditMode)
 					{
-						gChartPanel.GetBaseSweep(0).AllowGraphicalInteraction = AllowGraphicalInteraction.MOVE;
+						gChartPanel.GetBaseSweep(0).AllowGraphicalInteraction = AllowGraphicalInteraction.Move;
 					}
 				}
 				else
@@ -1261,7 +1261,7 @@ namespace Velteto.BodeAnalyzer.Forms
 					newValue.Cancel = false;
 					dataGridView1.Rows[newValue.RowIndex].ErrorText = "";
 					toolStripButtonOk.Enabled = true;
-					gChartPanel.GetBaseSweep(0).AllowGraphicalInteraction = AllowGraphicalInteraction.ALL;
+					gChartPanel.GetBaseSweep(0).AllowGraphicalInteraction = AllowGraphicalInteraction.All;
 				}
 			}
 			catch (Exception ex)
@@ -1853,7 +1853,7 @@ namespace Velteto.BodeAnalyzer.Forms
 			mCurrentColCellIndex = e.ColumnIndex;
 			// While a cell is in edit mode the chart allows no adding, moving or deleting of
 			// points. A valid frequency or a row removal enables it again.
-			gChartPanel.GetBaseSweep(0).AllowGraphicalInteraction = AllowGraphicalInteraction.NONE;
+			gChartPanel.GetBaseSweep(0).AllowGraphicalInteraction = AllowGraphicalInteraction.None;
 		}
 
 		private void toolStripButtonOk_Click(object sender, EventArgs e)

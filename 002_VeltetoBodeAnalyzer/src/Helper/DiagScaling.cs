@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Velteto.BodeAnalyzer.Controls;
 using Velteto.BodeAnalyzer.Measurement.Sweep;
-using Velteto.Chart.BaseSweep;
+using static Velteto.Chart.BaseSweep;
 using Velteto.BodeAnalyzer.BodeLibrary;
 using Velteto.BodeAnalyzer.Serialization;
 using Velteto.BodeAnalyzer.Measurement;

@@ -60,7 +60,7 @@ namespace Velteto.BodeAnalyzer.Helper
 
             // The range check passes true to IsBetween, so k equal to either end counts as in
             // range.
-            inRange = MathExtensions.IsBetween(k, startIndex, stopIndex, true);
+            inRange = Velteto.Chart.MathExtensions.IsBetween(k, startIndex, stopIndex, true);
             // The first index of the range has no predecessor inside the range. It restarts from
             // the plain wrapped angle of the current value.
             if (inRange && k == startIndex)

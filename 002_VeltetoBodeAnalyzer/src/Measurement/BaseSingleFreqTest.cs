@@ -6,23 +6,10 @@ using System.Xml.Serialization;
 
 using Velteto.BodeAnalyzer;
 using Velteto.BodeAnalyzer.BodeLibrary;
-using Velteto.BodeAnalyzer.BodeLibrary.Device;
 using Velteto.BodeAnalyzer.BodeLibrary.Enumerations;
-using Velteto.BodeAnalyzer.BodeLibrary.Globals;
-using Velteto.BodeAnalyzer.BodeLibrary.UI;
-using Velteto.BodeAnalyzer.BodeLibrary.UI.CollapsibleGroupBox;
 using Velteto.BodeAnalyzer.Calibration;
-using Velteto.BodeAnalyzer.CustomEventArgs;
 using Velteto.BodeAnalyzer.Device.Setup;
-using Velteto.BodeAnalyzer.Device.Settings;
-using Velteto.BodeAnalyzer.Exceptions;
 using Velteto.BodeAnalyzer.Helper;
-using Velteto.BodeAnalyzer.Measurement.CalibrationState;
-using Velteto.BodeAnalyzer.Measurement.GraphSettings;
-using Velteto.BodeAnalyzer.Measurement.Helper;
-using Velteto.BodeAnalyzer.Measurement.Resultset;
-using Velteto.BodeAnalyzer.Measurement.Results;
-using Velteto.BodeAnalyzer.Measurement.States;
 using Velteto.BodeAnalyzer.Properties;
 using Velteto.BodeAnalyzer.Report;
 using Velteto.BodeAnalyzer.UI;
@@ -30,15 +17,9 @@ using Velteto.BodeAnalyzer.UI.Attributes;
 using Velteto.BodeAnalyzer.UI.Converter;
 using Velteto.BodeAnalyzer.UI.Editor;
 using Velteto.BodeAnalyzer.UI.Globalization;
-using Velteto.BodeAnalyzer.UI.Localization;
-using Velteto.BodeAnalyzer.UI.MarkerEditing;
 
-using Velteto.ComplexMath;
 using Velteto.BFC;
 
-using Velteto.BodeMath;
-using Velteto.BodeMath.Tools;
-using Velteto.Device.Bode100;
 
 namespace Velteto.BodeAnalyzer.Measurement
 {

@@ -16,7 +16,6 @@ using Velteto.BodeAnalyzer.Automation;
 using Velteto.BodeAnalyzer.BodeCommon.FIFO;
 using Velteto.BodeAnalyzer.BodeCommon.PhaseMargin;
 using Velteto.BodeAnalyzer.BodeLibrary.Enumerations;
-using Velteto.BodeAnalyzer.Exceptions;
 
 using Velteto.BodeAnalyzer.UI.Globalization;
 

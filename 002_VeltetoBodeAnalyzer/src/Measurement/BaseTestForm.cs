@@ -3,18 +3,10 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
 using Velteto.BFC;
-using Velteto.BodeAnalyzer.HWConfigInformation;
-using Velteto.BodeAnalyzer.HWConfigInformation.Configuration;
 using Velteto.BodeAnalyzer.BodeLibrary;
 using Velteto.BodeAnalyzer.BodeLibrary.Enumerations;
-using Velteto.BodeAnalyzer.Bode100;
 using Velteto.BodeAnalyzer.Automation;
-using Velteto.BodeAnalyzer.File.BodeUI;
-using Velteto.BodeAnalyzer.Export.Image;
-using Velteto.BodeAnalyzer.BodeFWLoader;
-using Velteto.BodeAnalyzer.Dialogs;
 using Velteto.BodeAnalyzer.UI;
-using Velteto.BodeAnalyzer.UI.ChartObjects;
 
 namespace Velteto.BodeAnalyzer.Measurement
 {

@@ -11,7 +11,6 @@ using Velteto.BodeAnalyzer.UI.Attributes;
 using Velteto.BodeAnalyzer.Report;
 using Velteto.BodeAnalyzer.Helper;
 
-using Velteto.ComplexMath;
 using Velteto.BFC;
 
 namespace Velteto.BodeAnalyzer.Measurement

@@ -4,7 +4,7 @@ using Velteto.BodeAnalyzer.Automation;
 using Velteto.BodeAnalyzer.BodeCommon.FIFO;
 using Velteto.BodeAnalyzer.BodeCommon.PhaseMargin;
 using Velteto.BodeAnalyzer.Calibration;
-using Velteto.BodeAnalyzer.Engine.Bode100Engine;
+using static Velteto.BodeAnalyzer.Engine.Bode100Engine;
 using Velteto.BodeAnalyzer.UI.Globalization;
 
 namespace Velteto.BodeAnalyzer.Measurement

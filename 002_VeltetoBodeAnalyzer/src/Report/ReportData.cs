@@ -522,7 +522,7 @@ namespace Velteto.BodeAnalyzer.Report
             if (mDataWithPictures)
             {
                 // Chart Image
-                chartString = bodeApp.Document.TestForms[index].getChartAsRtfString(out style);
+                chartString = bodeApp.Document.TestForms[index].getChartAsRtfString(ref style);
                 this.mDataSweep.ChartStyle = style;
 
                 // The number of images returned depends on how many traces the form draws, so each
@@ -788,7 +788,7 @@ namespace Velteto.BodeAnalyzer.Report
                         {
                             // The chart and the measurement values here come from the selected
                             // test's form, not from the form at the given index.
-                            this.chartString = bodeApp.Document.TestForms[bodeApp.Document.SelectedTestIdx].getChartAsRtfString(out style);
+                            this.chartString = bodeApp.Document.TestForms[bodeApp.Document.SelectedTestIdx].getChartAsRtfString(ref style);
                             this.mDataSingleFrequ.RTFString = chartString[0];
                         }
 
@@ -876,7 +876,7 @@ namespace Velteto.BodeAnalyzer.Report
                         {
                             // Three images are expected, in the order impedance, admittance,
                             // reflection.
-                            this.chartString = bodeApp.Document.TestForms[index].getChartAsRtfString(out style);
+                            this.chartString = bodeApp.Document.TestForms[index].getChartAsRtfString(ref style);
                             this.mDataImpedance.RTFImpedanceString = chartString[0];
                             this.mDataImpedance.RTFAdmittanceString = chartString[1];
                             this.mDataImpedance.RTFReflectionString = chartString[2];

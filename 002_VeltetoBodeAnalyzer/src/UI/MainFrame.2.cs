@@ -511,7 +511,7 @@ namespace Velteto.BodeAnalyzer.UI
         /// </summary>
         private void OnResumeSingleMeasurement(WorkState state)
         {
-            if(state == WorkState.Error)
+            if(state == WorkState.Stopped)
             {
                 // After an error in single mode, testing resumes with a false argument, which
                 // keeps the test's collected state instead of resetting it.

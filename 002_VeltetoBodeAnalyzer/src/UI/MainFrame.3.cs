@@ -9,11 +9,9 @@ using System.Timers;
 using Velteto.BodeAnalyzer.BodeCommon;
 using Velteto.BodeAnalyzer.Device;
 using Velteto.BodeAnalyzer.Device.Setup;
-using BAUtils = Velteto.BodeAnalyzer.BASettingUtils;
 
 
 using Prop = Velteto.BodeAnalyzer.Properties;
-using CountrySpecific = Velteto.BodeAnalyzer.Properties.CountrySpecific;
 using Velteto.BodeAnalyzer.Measurement;
 using Velteto.BodeAnalyzer.Measurement.SweepImpAdapters;
 using Velteto.BodeAnalyzer.Measurement.SweepExternalCoupler;

@@ -830,7 +830,6 @@ namespace Velteto.BodeAnalyzer.UI
                     break;
                 // Ferrite and unknown types get no dialog, but measurement is still restarted
                 // below.
-                case MeasurementType.Ferrite:
                 default:
                     break;                
             }

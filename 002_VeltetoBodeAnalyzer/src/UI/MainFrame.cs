@@ -528,8 +528,8 @@ namespace Velteto.BodeAnalyzer.UI
             if (type == BodeCalibrationManager.CalibType.Gain)
             {
                 // Gain calibration matters as soon as either trace measures in Transmission mode.
-                if (mBodeApp.Document.TestForms[testID].Test.MeasurementModeTR1 == MeasurementMode.Transmission ||
-                    mBodeApp.Document.TestForms[testID].Test.MeasurementModeTR2 == MeasurementMode.Transmission)
+                if (mBodeApp.Document.TestForms[testID].Test.MeasurementModeTR1 == Measurement.BaseTest.MeasurementMode.Gain ||
+                    mBodeApp.Document.TestForms[testID].Test.MeasurementModeTR2 == Measurement.BaseTest.MeasurementMode.Gain)
                 {
                     if (!mBodeApp.Document.TestForms[testID].Test.UserCalibration.UseGainCalibration && !mBodeApp.Document.TestForms[testID].Test.ProbeCalibration.UseGainCalibration)
                     {
@@ -557,8 +557,8 @@ namespace Velteto.BodeAnalyzer.UI
             {
                 // Impedance calibration matters as soon as either trace is in a mode other than
                 // Transmission. The condition is "either", not "both".
-                if (mBodeApp.Document.TestForms[testID].Test.MeasurementModeTR1 != MeasurementMode.Transmission ||
-                    mBodeApp.Document.TestForms[testID].Test.MeasurementModeTR2 != MeasurementMode.Transmission)
+                if (mBodeApp.Document.TestForms[testID].Test.MeasurementModeTR1 != Measurement.BaseTest.MeasurementMode.Gain ||
+                    mBodeApp.Document.TestForms[testID].Test.MeasurementModeTR2 != Measurement.BaseTest.MeasurementMode.Gain)
                 {
                     if (!mBodeApp.Document.TestForms[testID].Test.UserCalibration.UseImpedanceCalibration && !mBodeApp.Document.TestForms[testID].Test.ProbeCalibration.UseImpedanceCalibration)
                     {

@@ -396,8 +396,7 @@ namespace Velteto.BodeAnalyzer.Device.Setup
                 // Für das LF-Spektrum wird bei jeder Frequenz der Demodulator auf 150 kHz eingestellt
                 return AlgoType.LowFreq;
             }
-            else if (measType == MeasurementType.Modulation ||
-                     measType == MeasurementType.Impedance ||
+            else if (measType == MeasurementType.Impedance ||
                      measType == MeasurementType.Sweep ||
                      measType == MeasurementType.SweepExternalCoupler ||
                      measType == MeasurementType.SweepImpAdapters)

@@ -20,6 +20,11 @@ namespace Velteto.BodeAnalyzer.Device.Setup
         private LevelSetup mOwner;
         private long mStepIndex;
 
+        public Level()
+            : this(0.0, 0.0, null)
+        {
+        }
+
         public Level(double freq, double leveldB, LevelSetup owner, long stepIndex = 0)
         {
             mFrequency = freq;

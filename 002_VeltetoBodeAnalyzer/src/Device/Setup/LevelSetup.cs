@@ -129,6 +129,11 @@ namespace Velteto.BodeAnalyzer.Device.Setup
             return Level.GetCalcLevel(text);
         }
 
+        public static double GetRefLevel(string text, double defaultValue)
+        {
+            return GetRefLevel(text) ?? defaultValue;
+        }
+
         public static string GetFormattedRefLevel(double level)
         {
             return Level.GetFormattedCalcLevel(level);

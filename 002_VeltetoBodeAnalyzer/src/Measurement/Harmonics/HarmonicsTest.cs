@@ -333,8 +333,8 @@ namespace Velteto.BodeAnalyzer.Measurement.Harmonics
     /// </summary>
     protected override void InitMembersAndSetupCommand()
     {
-      mDocRef.SelectedDevice.FrequencySetup.K1 = 1.0;
-      mDocRef.SelectedDevice.FrequencySetup.K2 = 0.0;
+      mDocRef.SelectedDevice.FrequencySetup.K1 = 1;
+      mDocRef.SelectedDevice.FrequencySetup.K2 = 0;
 
       base.InitMembersAndSetupCommand();
     }
@@ -416,12 +416,12 @@ namespace Velteto.BodeAnalyzer.Measurement.Harmonics
       switch (mTestStep)
       {
         case 0:
-          mDocRef.SelectedDevice.FrequencySetup.K1 = 1.0;
+          mDocRef.SelectedDevice.FrequencySetup.K1 = 1;
           SendTestStep();
           mTestStep = 1;
           break;
         case 1:
-          mDocRef.SelectedDevice.FrequencySetup.K1 = 2.0;
+          mDocRef.SelectedDevice.FrequencySetup.K1 = 2;
           SendTestStep();
 
           // This relies on HarmonicOrder's numeric value being equal to the order number. For
@@ -433,7 +433,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Harmonics
 
           break;
         case 2:
-          mDocRef.SelectedDevice.FrequencySetup.K1 = 3.0;
+          mDocRef.SelectedDevice.FrequencySetup.K1 = 3;
           SendTestStep();
 
           if (((TestSettings)mSettings).MaxOrder == (HarmonicOrder)(mTestStep + 1))
@@ -442,7 +442,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Harmonics
             mTestStep = 3;
           break;
         case 3:
-          mDocRef.SelectedDevice.FrequencySetup.K1 = 4.0;
+          mDocRef.SelectedDevice.FrequencySetup.K1 = 4;
           SendTestStep();
 
           if (((TestSettings)mSettings).MaxOrder == (HarmonicOrder)(mTestStep + 1))
@@ -451,7 +451,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Harmonics
             mTestStep = 4;
           break;
         case 4:
-          mDocRef.SelectedDevice.FrequencySetup.K1 = 5.0;
+          mDocRef.SelectedDevice.FrequencySetup.K1 = 5;
           SendTestStep();
 
           if (((TestSettings)mSettings).MaxOrder == (HarmonicOrder)(mTestStep + 1))
@@ -460,7 +460,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Harmonics
             mTestStep = 5;
           break;
         case 5:
-          mDocRef.SelectedDevice.FrequencySetup.K1 = 6.0;
+          mDocRef.SelectedDevice.FrequencySetup.K1 = 6;
           SendTestStep();
 
           if (((TestSettings)mSettings).MaxOrder == (HarmonicOrder)(mTestStep + 1))
@@ -469,7 +469,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Harmonics
             mTestStep = 6;
           break;
         case 6:
-          mDocRef.SelectedDevice.FrequencySetup.K1 = 7.0;
+          mDocRef.SelectedDevice.FrequencySetup.K1 = 7;
           SendTestStep();
 
           if (((TestSettings)mSettings).MaxOrder == (HarmonicOrder)(mTestStep + 1))
@@ -478,7 +478,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Harmonics
             mTestStep = 7;
           break;
         case 7:
-          mDocRef.SelectedDevice.FrequencySetup.K1 = 8.0;
+          mDocRef.SelectedDevice.FrequencySetup.K1 = 8;
           SendTestStep();
 
           if (((TestSettings)mSettings).MaxOrder == (HarmonicOrder)(mTestStep + 1))
@@ -487,7 +487,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Harmonics
             mTestStep = 8;
           break;
         case 8:
-          mDocRef.SelectedDevice.FrequencySetup.K1 = 9.0;
+          mDocRef.SelectedDevice.FrequencySetup.K1 = 9;
           SendTestStep();
 
           if (((TestSettings)mSettings).MaxOrder == (HarmonicOrder)(mTestStep + 1))
@@ -496,7 +496,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Harmonics
             mTestStep = 9;
           break;
         case 9:
-          mDocRef.SelectedDevice.FrequencySetup.K1 = 10.0;
+          mDocRef.SelectedDevice.FrequencySetup.K1 = 10;
           SendTestStep();
           mTestStep = 0;
           break;

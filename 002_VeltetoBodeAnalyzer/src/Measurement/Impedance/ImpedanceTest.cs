@@ -6,7 +6,6 @@ using System.Xml.Schema;
 using Velteto.BFC;
 using Velteto.BodeAnalyzer.Calibration;
 using Velteto.BodeAnalyzer.Device.Setup;
-using Velteto.BodeAnalyzer.Gui;
 using Velteto.BodeAnalyzer.Helper;
 using Velteto.BodeAnalyzer.Properties;
 using Velteto.BodeAnalyzer.Serialization;

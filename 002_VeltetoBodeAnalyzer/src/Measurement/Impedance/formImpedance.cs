@@ -3,20 +3,16 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
-using ComplexMath;
 using HtmlRichText;
 using Velteto.BFC;
 using Velteto.BodeAnalyzer.Clipboard;
 using Velteto.BodeAnalyzer.Controls;
-using Velteto.BodeAnalyzer.Document;
 using Velteto.BodeAnalyzer.Helper;
 using Velteto.BodeAnalyzer.Properties;
 using Velteto.BodeAnalyzer.Report;
-using Velteto.BodeAnalyzer.Util;
 using Velteto.Chart;
-using Velteto.Chart.ChartConstantsEnums;
+using static Velteto.Chart.ChartConstantsEnums;
 using TextBox = System.Windows.Forms.TextBox;
-using Velteto.BodeAnalyzer.Measurement.Equation;
 using System.Resources;
 
 
@@ -162,7 +158,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Impedance
                 // For a missing chart the cartesian type name is written with a fresh polar-format
                 // scaling, so a later load shows cartesian charts.
                 DiagScaling scaling = new DiagScaling(BaseTest.FormatMode.Polar, mode);
-                ChartAxis axis = new ChartAxis(scaling);
+                Velteto.Chart.ChartAxis axis = new Velteto.Chart.ChartAxis(scaling);
                 ((ICustomXMLSerializable)axis.XAxis).WriteToXML(writer);
                 ((ICustomXMLSerializable)axis.YAxis).WriteToXML(writer);
             }
@@ -951,12 +947,12 @@ namespace Velteto.BodeAnalyzer.Measurement.Impedance
             // The outgoing chart is flagged before the field is switched. The zoom permission is
             // taken over from the variant being replaced.
             mChartVectorImp.DiagramChanged = true;
-            if (e.NewChartType == BodeChartTypes.Polar)
+            if (e.NewChartType == BodeChartTypes.SingleFrequencyPolar)
             {
                 mChartVectorImp = mChartVectorImpPolar;
                 mChartVectorImpPolar.AllowZooming = mChartVectorImpCartesian.AllowZooming;
             }
-            else if (e.NewChartType == BodeChartTypes.Cartesian)
+            else if (e.NewChartType == BodeChartTypes.SingleFrequencyCartesian)
             {
                 mChartVectorImp = mChartVectorImpCartesian;
                 mChartVectorImpCartesian.AllowZooming = mChartVectorImpPolar.AllowZooming;
@@ -972,12 +968,12 @@ namespace Velteto.BodeAnalyzer.Measurement.Impedance
         private void ChartVectorAdm_OnDiagramChanged(object sender, DiagramChangedEventArgs e)
         {
             mChartVectorAdm.DiagramChanged = true;
-            if (e.NewChartType == BodeChartTypes.Polar)
+            if (e.NewChartType == BodeChartTypes.SingleFrequencyPolar)
             {
                 mChartVectorAdm = mChartVectorAdmPolar;
                 mChartVectorAdmPolar.AllowZooming = mChartVectorAdmCartesian.AllowZooming;
             }
-            else if (e.NewChartType == BodeChartTypes.Cartesian)
+            else if (e.NewChartType == BodeChartTypes.SingleFrequencyCartesian)
             {
                 mChartVectorAdm = mChartVectorAdmCartesian;
                 mChartVectorAdmCartesian.AllowZooming = mChartVectorAdmPolar.AllowZooming;
@@ -989,12 +985,12 @@ namespace Velteto.BodeAnalyzer.Measurement.Impedance
         private void ChartVectorRef_OnDiagramChanged(object sender, DiagramChangedEventArgs e)
         {
             mChartVectorRef.DiagramChanged = true;
-            if (e.NewChartType == BodeChartTypes.Polar)
+            if (e.NewChartType == BodeChartTypes.SingleFrequencyPolar)
             {
                 mChartVectorRef = mChartVectorRefPolar;
                 mChartVectorRefPolar.AllowZooming = mChartVectorRefCartesian.AllowZooming;
             }
-            else if (e.NewChartType == BodeChartTypes.Cartesian)
+            else if (e.NewChartType == BodeChartTypes.SingleFrequencyCartesian)
             {
                 mChartVectorRef = mChartVectorRefCartesian;
                 mChartVectorRefCartesian.AllowZooming = mChartVectorRefPolar.AllowZooming;
@@ -1373,7 +1369,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Impedance
                 for (int i = 0; i < mAllCharts.GetLength(0); i++)
                 {
                     mAllCharts[i].ShowTickGridlines = false;
-                    mAllCharts[i].LabelFontSize = Velteto.Chart.ChartConstantsEnums.LabelFontSize.Tiny;
+                    mAllCharts[i].LabelFontSize = Velteto.Chart.ChartConstantsEnums.LabelFontSize.Small;
                 }
                 
             }
@@ -1473,7 +1469,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Impedance
                 // and C is left empty.
                 string[] values = new string[4];
                 values[0] = serialEquivalentCircuitImp.getPropDescriptorR();
-                if (serialEquivalentCircuitImp.getReactanceType() == ReactanceType.Inductance)
+                if (serialEquivalentCircuitImp.getReactanceType() == ReactanceType.Inductive)
                 {
                     values[1] = serialEquivalentCircuitImp.getPropDescriptorL();
                     values[2] = String.Empty;
@@ -1499,7 +1495,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Impedance
             {
                 string[] values = new string[4];
                 values[0] = parallelEquivalentCircuitAdm.getPropDescriptorR();
-                if (parallelEquivalentCircuitAdm.getReactanceType() == ReactanceType.Inductance)
+                if (parallelEquivalentCircuitAdm.getReactanceType() == ReactanceType.Inductive)
                 {
                     values[1] = parallelEquivalentCircuitAdm.getPropDescriptorL();
                     values[2] = String.Empty;

@@ -1,5 +1,4 @@
 using Velteto.BodeAnalyzer;
-using Velteto.BodeAnalyzer.Device.Measurement;
 using Velteto.BodeAnalyzer.Calibration;
 using Velteto.BodeAnalyzer.Measurement;
 using Velteto.BodeAnalyzer.UI;

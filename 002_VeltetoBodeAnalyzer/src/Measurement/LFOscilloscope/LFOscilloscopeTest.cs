@@ -14,10 +14,7 @@ using Velteto.BodeAnalyzer.UI.Editor;
 using Velteto.BodeAnalyzer.Device;
 using Velteto.BodeAnalyzer.Device.Setup;
 using Velteto.BodeAnalyzer.BodeLibrary.Enumerations;
-using Velteto.BodeAnalyzer.BodeLibrary.ResultData;
-using Velteto.BodeAnalyzer.Device.Result;
 using Velteto.BodeAnalyzer.Helper;
-using Velteto.BodeAnalyzer.Helper.MathLib;
 
 namespace Velteto.BodeAnalyzer.Measurement.LFOscilloscope
 {

@@ -1,15 +1,11 @@
 using System;
 using System.Xml;
 using Velteto.BodeAnalyzer.Calibration;
-using Velteto.BodeAnalyzer.Bode100Engine;
 using Velteto.BodeAnalyzer.UI.Attributes;
 using Velteto.BodeAnalyzer.UI.Globalization;
 using Velteto.BodeAnalyzer.UI;
 using Velteto.BodeAnalyzer.BodeLibrary;
-using Velteto.BodeAnalyzer.BodeLibrary.HWConfig;
 using Velteto.BodeAnalyzer.BodeLibrary.Enumerations;
-using BodeUnits = Velteto.BodeAnalyzer.BodeLibrary.BodeUnits;
-using Velteto.BodeAnalyzer.Settings.Global;
 
 namespace Velteto.BodeAnalyzer.Measurement.LFSpectrum
 {

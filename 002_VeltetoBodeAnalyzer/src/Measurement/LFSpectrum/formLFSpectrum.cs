@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using Velteto.BodeAnalyzer.Core;
 using System.ComponentModel;
 
 namespace Velteto.BodeAnalyzer.Measurement.LFSpectrum

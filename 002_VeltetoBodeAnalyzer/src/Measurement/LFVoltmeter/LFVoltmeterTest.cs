@@ -13,9 +13,7 @@ using Velteto.BodeAnalyzer.Helper;
 
 using Velteto.BodeAnalyzer.Device;
 using Velteto.BodeAnalyzer.Device.Setup;
-using Velteto.BodeAnalyzer.BodeLibrary.ResultData;
 using Velteto.BodeAnalyzer.BodeLibrary.Enumerations;
-using Velteto.BodeAnalyzer.Device.Result;
 
 namespace Velteto.BodeAnalyzer.Measurement.LFVoltmeter
 {

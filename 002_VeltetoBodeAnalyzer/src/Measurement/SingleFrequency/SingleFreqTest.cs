@@ -11,7 +11,6 @@ using Velteto.BodeAnalyzer.UI;
 using Velteto.BodeAnalyzer.Calibration;
 using Velteto.BodeAnalyzer.Helper;
 using Velteto.BodeAnalyzer.Measurement.Sweep;
-using Velteto.BodeAnalyzer.Helper.XMLHelper;
 
 
 

@@ -10,9 +10,6 @@ using Velteto.BodeAnalyzer.Report;
 using Velteto.BodeAnalyzer.Controls;
 using Velteto.BodeAnalyzer.Clipboard;
 using Velteto.BodeAnalyzer.Helper;
-using Velteto.BodeAnalyzer.Exceptions;
-using Velteto.BDA.Settings.Declarations;
-using Velteto.BFDebug;
 using BFC = Velteto.BFC;
 using HtmlRichText;
 
@@ -778,12 +775,12 @@ namespace Velteto.BodeAnalyzer.Measurement.SingleFrequency {
             // Only a cartesian to polar or polar to cartesian change swaps the active chart, and
             // zoom permission is carried over from the chart being left. Any other combination
             // keeps the current chart but still re-adds and refreshes it.
-            if((e.OldChartType == Chart.ChartConstantsEnums.BodeChartTypes.Cartesian)&(e.NewChartType == Chart.ChartConstantsEnums.BodeChartTypes.Polar))
+            if((e.OldChartType == Chart.ChartConstantsEnums.BodeChartTypes.SingleFrequencyCartesian)&(e.NewChartType == Chart.ChartConstantsEnums.BodeChartTypes.SingleFrequencyPolar))
             {
                 this.chartVector = this.chartVectorPolar;
                 this.chartVector.AllowZooming = this.chartVectorCartesian.AllowZooming;
             }
-            else if ((e.OldChartType == Chart.ChartConstantsEnums.BodeChartTypes.Polar) & (e.NewChartType == Chart.ChartConstantsEnums.BodeChartTypes.Cartesian))
+            else if ((e.OldChartType == Chart.ChartConstantsEnums.BodeChartTypes.SingleFrequencyPolar) & (e.NewChartType == Chart.ChartConstantsEnums.BodeChartTypes.SingleFrequencyCartesian))
             {
                 this.chartVector = this.chartVectorCartesian;
                 this.chartVector.AllowZooming = this.chartVectorPolar.AllowZooming;
@@ -928,9 +925,9 @@ namespace Velteto.BodeAnalyzer.Measurement.SingleFrequency {
                 // Labels are normal size when the group box is wider than 250, otherwise small,
                 // for both charts.
                 if (this.chartVectorCartesian != null)
-                    this.chartVectorCartesian.LabelFontSize = Chart.ChartConstantsEnums.LabelFontSize.Normal;
+                    this.chartVectorCartesian.LabelFontSize = Chart.ChartConstantsEnums.LabelFontSize.Medium;
                 if (this.chartVectorPolar != null)
-                    this.chartVectorPolar.LabelFontSize = Chart.ChartConstantsEnums.LabelFontSize.Normal;
+                    this.chartVectorPolar.LabelFontSize = Chart.ChartConstantsEnums.LabelFontSize.Medium;
             }
             else
             {

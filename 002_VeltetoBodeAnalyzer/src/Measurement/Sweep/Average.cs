@@ -3,7 +3,6 @@ using System.CodeDom;
 using System.IO;
 using System.Windows.Forms;
 using Velteto.BodeAnalyzer.BodeLibrary;
-using Velteto.BodeAnalyzer.ComplexMath;
 using Velteto.BodeAnalyzer.Helper;
 using Velteto.BodeAnalyzer.Automation;
 
@@ -1830,7 +1829,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             // Reflection coefficient Γ = (Z − R)/(Z + R), with R = mReferenceResistance. For Z =
             // 100 Ω and R = 50 Ω, Γ = 50/150 = 1/3.
             Complex refl = (cmp - cmpR) / (cmp + cmpR);
-            ComplexDBTg result = new ComplexDBTg(refl.real, refl.imag, 0.0, cmpImpedance.f);
+            ComplexDBTg result = new ComplexDBTg(refl.Real, refl.Imag, 0.0, cmpImpedance.f);
             return result;
             
         }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
+using Velteto.BodeAnalyzer.Controls;
 using Velteto.BodeAnalyzer.Helper;
 using Velteto.BodeAnalyzer.Properties;
 using Velteto.Chart;
@@ -391,8 +392,8 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             for (int i = 0; i < 2; i++)
             {
                 DiagScaling ds = diagSet[results.Trace[i].FormatMode, results.Trace[i].MeasurementMode, results.Trace[i].YScaling];
-                RangeMinMax xRange = gChartPanel.GetXRange(i, ChartConstantsEnums.BodeChartTypes.CHART_BODE);
-                RangeMinMax yRange = gChartPanel.GetYRange(i, ChartConstantsEnums.BodeChartTypes.CHART_BODE);
+                RangeMinMax xRange = gChartPanel.GetXRange(i, ChartConstantsEnums.BodeChartTypes.SweepFrequency);
+                RangeMinMax yRange = gChartPanel.GetYRange(i, ChartConstantsEnums.BodeChartTypes.SweepFrequency);
                 double xmin = Math.Min(settings.StartFrequency, settings.StopFrequency);
                 double xmax = Math.Max(settings.StartFrequency, settings.StopFrequency);
                 if (xRange == null || yRange == null)
@@ -403,7 +404,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
                     xRange.End = xmax;
                     yRange.Begin = ds.Start;
                     yRange.End = ds.End;
-                    changed |= gChartPanel.SetXYRange(xRange, yRange, i, ChartConstantsEnums.BodeChartTypes.CHART_BODE);
+                    changed |= gChartPanel.SetXYRange(xRange, yRange, i, ChartConstantsEnums.BodeChartTypes.SweepFrequency);
                 }
             }
             return changed;

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Velteto.BodeAnalyzer.Helper;
-using Velteto.BodeAnalyzer.Protocol;
 using Velteto.BodeAnalyzer.UI.Converter;
 using Velteto.Chart;
-using Velteto.Chart.Surface;
 using Velteto.BodeAnalyzer.Controls;
 
 namespace Velteto.BodeAnalyzer.Measurement.Sweep
@@ -55,7 +53,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
                 // flag is cleared to keep later data from waiting for index 0.
                 if (trace.DisplayMode == BaseSweepTest.TestResults.DisplayMode.Memory)
                 {
-                    signalType = ChartConstantsEnums.SignalType.Reference;
+                    signalType = ChartConstantsEnums.SignalType.Memory;
                     traceSignalName = "Memory ";
                     trace.MeasurementRestarted = false;
                     continue;
@@ -82,7 +80,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
                 }
                 else
                 {
-                    signalType = ChartConstantsEnums.SignalType.Response;
+                    signalType = ChartConstantsEnums.SignalType.Data;
                     traceSignalName = "Data ";
                 }
                 // Only the data kind that fits the measurement mode counts as new: gain/phase data

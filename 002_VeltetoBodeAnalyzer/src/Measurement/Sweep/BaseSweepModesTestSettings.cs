@@ -1,14 +1,11 @@
 using System;
 using System.Xml;
 using Velteto.BodeAnalyzer.Calibration;
-using Velteto.BodeAnalyzer.Bode100Engine;
 using Velteto.BodeAnalyzer.UI.Attributes;
 using Velteto.BodeAnalyzer.UI.Globalization;
 using Velteto.BodeAnalyzer.UI;
 using Velteto.BodeAnalyzer.BodeLibrary;
-using Velteto.BodeAnalyzer.BodeLibrary.HWConfig;
 using Velteto.BodeAnalyzer.BodeLibrary.Enumerations;
-using BodeUnits = Velteto.BodeAnalyzer.BodeLibrary.BodeUnits;
 namespace Velteto.BodeAnalyzer.Measurement.Sweep
 {
     /// <summary>Base Sweep Test Settings</summary>

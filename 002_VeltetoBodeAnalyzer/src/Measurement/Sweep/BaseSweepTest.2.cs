@@ -1,10 +1,7 @@
 using Velteto.BodeAnalyzer.Automation;
 using Velteto.BodeAnalyzer.BodeCommon.PhaseMargin;
 using Velteto.BodeAnalyzer.BodeLibrary;
-using Velteto.BodeAnalyzer.UI.Annotation;
 using Velteto.BodeAnalyzer.UI.Attributes;
-using Velteto.BodeAnalyzer.UI.Chart;
-using Velteto.BodeAnalyzer.UI.Chart.ChartData;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -125,7 +122,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
       // supports cursor calculations.
       if (this.Document.Automation)
       {
-        this.mPhaseMargin = PhaseMargin.each;
+        this.mPhaseMargin = PhaseMargin.Continuous;
         this.mEnableCursorCalculations = false;
       }
       else
@@ -260,7 +257,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
         this.m_lfStopFrequency.Value = 30000000.0;
         this.m_FrequencyCount.Value = 201;
         this.mReferenceResistance.Value = 50.0;
-        this.m_eCopyFromZoom.Value = Velteto.BodeAnalyzer.UI.Converter.ToggleMode.OFF;
+        this.m_eCopyFromZoom.Value = Velteto.BodeAnalyzer.UI.Converter.ToggleMode.Disabled;
         this.m_eTaskType.Value = MeasTaskType.Both;
         this.mAutoCalcFrequencies.Value = true;
         // Per-trace arrays always have two entries. Index 0 is trace 1 and index 1 is trace 2, as
@@ -439,7 +436,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
         this.m_lfStartFrequency.Value = this.Frequencies[0];
         this.m_lfStopFrequency.Value = this.Frequencies[this.Frequencies.GetLength(0) - 1];
         if (this.mTest != null)
-          this.mTest.OnSettingsChanged((object) this.Frequencies);
+          this.mTest.OnSettingsChanged(this.Frequencies);
         return num;
       }
 
@@ -451,7 +448,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
         this.m_FrequencyCount.Value = 0;
         if (this.mTest == null)
           return;
-        this.mTest.OnSettingsChanged((object) this.Frequencies);
+        this.mTest.OnSettingsChanged(this.Frequencies);
       }
 
       [TypeConverter(typeof (Velteto.BodeAnalyzer.UI.Converter.ScaleableDoubleConverter))]
@@ -742,7 +739,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
           this.m_eCopyFromZoom.Value = value;
           // CopyFromZoom acts as a momentary button. Only the "use" value copies the zoom window
           // into start and stop, and the toggle then falls back to OFF.
-          if (this.m_eCopyFromZoom.Value != Velteto.BodeAnalyzer.UI.Converter.ToggleMode.use)
+          if (this.m_eCopyFromZoom.Value != Velteto.BodeAnalyzer.UI.Converter.ToggleMode.Triggered)
             return;
           // The raw fields are written here, so the minSpan and band clamping done by the
           // StartFrequency and StopFrequency setters is not applied.
@@ -750,7 +747,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
           this.m_lfStopFrequency.Value = this.m_lfZoomStopFrequency.Value;
           if (this.mTest != null)
             this.mTest.OnSettingsChanged();
-          this.m_eCopyFromZoom.Value = Velteto.BodeAnalyzer.UI.Converter.ToggleMode.OFF;
+          this.m_eCopyFromZoom.Value = Velteto.BodeAnalyzer.UI.Converter.ToggleMode.Disabled;
         }
       }
 

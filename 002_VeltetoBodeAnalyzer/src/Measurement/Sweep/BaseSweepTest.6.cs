@@ -2,14 +2,10 @@ using System;
 using System.Xml;
 using System.Timers;
 
-using Velteto.BodeAnalyzer.Bode100Engine;
-using Velteto.Bode100Transmission;
 using Velteto.BodeAnalyzer.UI.Globalization;
 using Velteto.BodeAnalyzer.Calibration;
 using Velteto.BodeAnalyzer.UI.Attributes;
-using Velteto.BodeAnalyzer.BodeAnalyzerLibrary;
 using Velteto.BodeAnalyzer.BodeLibrary;
-using Velteto.BodeAnalyzer.BodeLibrary.HWConfig;
 using Velteto.BodeAnalyzer.BodeLibrary.Enumerations;
 using Velteto.BFC;
 

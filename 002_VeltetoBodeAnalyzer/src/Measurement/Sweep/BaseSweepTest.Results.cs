@@ -3,23 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 
-using ITGSoftware.ComplexMath;
 
 using Velteto.BodeAnalyzer.Automation;
 using Velteto.BodeAnalyzer.BodeCommon;
-using Velteto.BodeAnalyzer.BodeCommon.Databackup;
-using Velteto.BodeAnalyzer.BodeCommon.Datacontexts;
-using Velteto.BodeAnalyzer.BodeCommon.DAL;
 using Velteto.BodeAnalyzer.Helper;
 using Velteto.BodeAnalyzer.Properties;
 using Velteto.BodeAnalyzer.UI.Globalization;
-using Velteto.BodeAnalyzer.UI.Config;
-using Velteto.BodeAnalyzer.UI.Help;
-using Velteto.BodeAnalyzer.UI.ReportGenerator;
-using Velteto.BodeAnalyzer.UI.ReportGenerator.ReportManager;
-using Velteto.BodeAnalyzer.UI.StatusBar;
 using Velteto.BodeAnalyzer.UI;
-using Velteto.BodeAnalyzer.UI.Title;
 
 namespace Velteto.BodeAnalyzer.Measurement.Sweep
 {
@@ -745,9 +735,9 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
                             {
                                 DateTime now = DateTime.Now;
                                 DateTime dateTimeCreated = now;
-                                if (((TraceMemory.TraceStyleSettings)this.mResults.StyleHandler.ActiveMemoryTrace).DateTimeCreated.HasValue)
+                                if (((BodeCommon.TraceMemory.TraceStyleSettings)this.mResults.StyleHandler.ActiveMemoryTrace).DateTimeCreated.HasValue)
                                 {
-                                    dateTimeCreated = ((TraceMemory.TraceStyleSettings)this.mResults.StyleHandler.ActiveMemoryTrace).DateTimeCreated.Value;
+                                    dateTimeCreated = ((BodeCommon.TraceMemory.TraceStyleSettings)this.mResults.StyleHandler.ActiveMemoryTrace).DateTimeCreated.Value;
                                 }
                                 TimeSpan duration = now - dateTimeCreated;
                                 // CopyTo copies the element references. Memory and data share the
@@ -758,7 +748,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
                                 // 2 s old.
                                 if (duration.Ticks < 1 || duration.Ticks > 20000000) // 2 == 2 sec
                                 {
-                                    ((TraceMemory.TraceStyleSettings)this.mResults.StyleHandler.ActiveMemoryTrace).DateTimeCreated = DateTime.Now;
+                                    ((BodeCommon.TraceMemory.TraceStyleSettings)this.mResults.StyleHandler.ActiveMemoryTrace).DateTimeCreated = DateTime.Now;
                                 }
                             }
                             else if (initType == BaseSweepTest.MemoryInit.Default)

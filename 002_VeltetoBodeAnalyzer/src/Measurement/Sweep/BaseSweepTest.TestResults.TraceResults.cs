@@ -8,7 +8,7 @@ using System.Linq;
 using System.ComponentModel;
 using Velteto.BodeAnalyzer.UI.Attributes;
 using Velteto.BodeAnalyzer.UI.Globalization;
-using Velteto.Chart.BaseSweep;
+using static Velteto.Chart.BaseSweep;
 using Velteto.BodeAnalyzer.BodeCommon.TraceMemory;
 using Velteto.BodeAnalyzer.Helper;
 #endregion

@@ -6,7 +6,7 @@ using Velteto.BodeAnalyzer.Automation;
 using Velteto.BodeAnalyzer.BodeCommon.TraceMemory;
 using Velteto.BodeAnalyzer.Helper;
 using Velteto.BodeAnalyzer.UI.Attributes;
-using Velteto.Chart.BaseSweep;
+using static Velteto.Chart.BaseSweep;
 using Velteto.BodeAnalyzer.UI.Globalization;
 
 namespace Velteto.BodeAnalyzer.Measurement.Sweep

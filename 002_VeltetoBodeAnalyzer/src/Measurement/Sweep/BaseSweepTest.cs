@@ -418,7 +418,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
 				// m_HPCorrectionCH1: Allows Autoscale in 2 Channel Mode
 				Complex HPCorrection = new Complex(1, 0);
 
-				if (mDocRef.SelectedDevice.DeviceSetup.SwitchCH1 == ReceiverSwitch1.CH2) {
+				if (mDocRef.SelectedDevice.DeviceSetup.SwitchCH1 == ReceiverSwitch1.CH1) {
 					// Ch2 out->in
 					HPCorrection = mDocRef.CalibrationData.GetHPGainCorrectionCH1(sweepSettings.GetFrequency(i), algo);
 				}

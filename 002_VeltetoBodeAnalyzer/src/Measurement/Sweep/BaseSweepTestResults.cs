@@ -6,15 +6,12 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
     using System;
     using System.Xml;
     using Velteto.BodeAnalyzer.Helper;
-    using Velteto.BodeAnalyzer.Language;
     using Velteto.BodeAnalyzer.Serialization;
     using Velteto.BodeAnalyzer.UI.Globalization;
-    using Velteto.BodeAnalyzer.Userinterface;
     using Velteto.BodeAnalyzer.Automation;
     using Velteto.BodeAnalyzer.Properties;
 
     using BFC;
-    using Velteto.BodeAnalyzer.Instrument;
 
     /// <summary>
     /// Container of the results of a BaseSweepTest.

@@ -16,17 +16,9 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
     using Velteto.BodeAnalyzer.Device;
     using Velteto.BodeAnalyzer.Device.Setup;
     using Velteto.BodeAnalyzer.Helper;
-    using Velteto.BodeAnalyzer.Instrument;
-    using Velteto.BodeAnalyzer.Language;
-    using Velteto.BodeAnalyzer.Measurement.Sweep.Reporting;
     using Velteto.BodeAnalyzer.Serialization;
-    using Velteto.BodeAnalyzer.Smoothing;
     using Velteto.BodeAnalyzer.UI.Attributes;
-    using Velteto.BodeAnalyzer.UI.Components;
     using Velteto.BodeAnalyzer.UI.Converter;
-    using Velteto.BodeAnalyzer.UI.Editors;
-    using Velteto.BodeAnalyzer.Userinterface;
-    using Velteto.BodeAnalyzer.Dialogs;
     using Velteto.BodeAnalyzer.Properties;
     using Velteto.BodeAnalyzer.UI;
 

@@ -2,8 +2,8 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 using System.Drawing;
-using BodeAnalyzerNET;
 using Velteto.BodeAnalyzer.UI;
+using Velteto.BodeAnalyzer.Calibration;
 using Velteto.BodeAnalyzer.Device.Setup;
 
 namespace Velteto.BodeAnalyzer.Measurement.Sweep

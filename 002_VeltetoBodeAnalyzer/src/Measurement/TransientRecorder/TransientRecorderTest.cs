@@ -10,8 +10,6 @@ using Velteto.BodeAnalyzer.UI.Globalization;
 using Velteto.BodeAnalyzer.UI.Editor;
 using Velteto.BodeAnalyzer.UI.Converter;
 using Velteto.BodeAnalyzer.UI.Attributes;
-using Velteto.BodeAnalyzer.UI.Chart;
-using Velteto.BodeAnalyzer.BodeLibrary.Conversion;
 using Velteto.BodeAnalyzer.BodeLibrary.Enumerations;
 using Velteto.BodeAnalyzer.Device;
 using Velteto.BodeAnalyzer.Device.Setup;
@@ -102,7 +100,7 @@ namespace Velteto.BodeAnalyzer.Measurement.TransientRecorder
         }
 		#endregion
 
-        public class TestSettings : BaseTestSettings, ITestSettings, Velteto.BodeAnalyzer.UI.Converter.ICustomXMLSerializable, Velteto.BodeAnalyzer.UI.Converter.ICalibrationXMLSerializable
+        public class TestSettings : BaseTestSettings, ITestSettings, Velteto.BodeAnalyzer.ICustomXMLSerializable, Velteto.BodeAnalyzer.ICalibrationXMLSerializable
         {
             private OnOff m_eTraceCH1;
             private double m_lfYMinCH1;

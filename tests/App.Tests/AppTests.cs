@@ -1,0 +1,225 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using Velteto.BodeAnalyzer;
+using Velteto.BodeAnalyzer.Automation;
+using Velteto.BodeAnalyzer.Clipboard;
+using Velteto.BodeAnalyzer.Measurement;
+using Velteto.BodeAnalyzer.Measurement.Sweep;
+using Velteto.BodeAnalyzer.Properties;
+using Velteto.BodeAnalyzer.Report;
+using Velteto.BodeAnalyzer.UI;
+using Velteto.USBIODriver;
+using Xunit;
+
+namespace App.Tests
+{
+    /// <summary>
+    /// The program as MainFrame and an automation client join it: files, start, CSV, clipboard,
+    /// report and automation. The test host is not BodeAnalyzer.exe, so BodeApplication runs in
+    /// automation mode, as for any client.
+    /// </summary>
+    public class AppTests
+    {
+        private static string TempFile(string name)
+        {
+            return Path.Combine(Path.GetTempPath(), "App.Tests." + name);
+        }
+
+        /// <summary>The default configuration, opened through the program's own serializer.</summary>
+        private static BodeApplication OpenDefault()
+        {
+            BodeApplication app = new BodeApplication();
+            string file = app.DefaultConfigurationFilePath;
+            app.DeSerialize(ref file);
+            return app;
+        }
+
+        private static BaseSweepTest.BaseSweepTestSettings SweepSettings(BodeApplication app)
+        {
+            return (BaseSweepTest.BaseSweepTestSettings)app.Document.TestForms[(int)MeasurementType.Sweep].Test.Settings;
+        }
+
+        [Fact]
+        public void SavedFileOpensAgainWithItsSettings()
+        {
+            BodeApplication app = OpenDefault();
+            Assert.Equal(5, app.Document.TestForms.Count);
+            SweepSettings(app).StartFrequency = 1234.0;
+            string file = TempFile("roundtrip.bodex");
+            app.Serialize(file);
+            Assert.False(app.FileChanged(file));
+
+            SweepSettings(app).StartFrequency = 2000.0;
+            Assert.True(app.FileChanged(file));
+
+            BodeApplication reopened = new BodeApplication();
+            reopened.DeSerialize(ref file);
+            Assert.Equal(1234.0, SweepSettings(reopened).StartFrequency);
+        }
+
+        [Fact]
+        public void StartsOfflineWithoutDevice()
+        {
+            SimulatedBode100.Device.Unplug();
+            try
+            {
+                using (MainFrame frame = new MainFrame(null))
+                {
+                    SplashScreen.CloseForm();
+                    Assert.False(frame.BodeApplication.IsOnline);
+                    Assert.Same(frame.BodeApplication.Document.ZeroDevice, frame.BodeApplication.Document.SelectedDevice);
+                }
+            }
+            finally
+            {
+                SimulatedBode100.Device.PlugIn();
+            }
+        }
+
+        [Fact]
+        public void CsvUsesTheOptionsSeparatorsOneRowPerPoint()
+        {
+            BodeApplication app = OpenDefault();
+            BaseSweepTest sweep = (BaseSweepTest)app.Document.TestForms[(int)MeasurementType.Sweep].Test;
+            int points = ((BaseSweepTest.TestResults)sweep.Results).Frequency.Length;
+            string file = TempFile("sweep.csv");
+
+            Options.Default.CSValueSeparator = ";";
+            Options.Default.CSVDecimalSeparator = ",";
+            CultureInfo culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            culture.NumberFormat.NumberDecimalSeparator = Options.Default.CSVDecimalSeparator;
+            new CSVWriter(Options.Default.CSValueSeparator, culture).WriteFrequencySweepData(file, "comment", sweep);
+
+            string[] lines = File.ReadAllLines(file);
+            Assert.Equal("comment", lines[0]);
+            Assert.StartsWith("Frequency (Hz);", lines[1]);
+            Assert.Equal(points, lines.Length - 2);
+            int columns = lines[1].Split(';').Length;
+            Assert.All(lines.Skip(2), row => Assert.Equal(columns, row.Split(';').Length));
+            Assert.DoesNotContain(".", lines[2]);
+        }
+
+        [Fact]
+        public void ClipboardTextHasOneCaptionAndValuePerLine()
+        {
+            BodeClipboarding clip = new BodeClipboarding(IntPtr.Zero);
+            GeneralTestData general = new GeneralTestData();
+            general.DUTdelay = "0 s";
+            general.DUTdelayLabel = "DUT Delay";
+            general.DeviceSerialNumber = "SIM100";
+            clip.LoadDataSources(null, general);
+
+            string[] lines = clip.GetText().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+            Assert.Contains("DUT Delay\t0 s", lines);
+            Assert.Contains("DeviceSerialNumber\tSIM100", lines);
+            Assert.DoesNotContain(lines, l => l.StartsWith("DUTdelayLabel"));
+        }
+
+        [Fact]
+        public void ReportDataHoldsTheSelectedMeasurement()
+        {
+            BodeApplication app = OpenDefault();
+            app.SelectMeasurement((int)MeasurementType.Sweep, true);
+            SweepSettings(app).StartFrequency = 1000.0;
+
+            ReportData data = new ReportData(false);
+            data.FileName = "report.bodex";
+            data.CollectData(app, (int)MeasurementType.Sweep);
+
+            Assert.Equal("report.bodex", data.DataGeneral.FileName);
+            Assert.NotNull(data.DataSweep);
+            Assert.Contains("1", data.DataSweep.StartFrequency);
+        }
+
+        [Fact]
+        public void MeasurementManagerLoadsXmlAndCheckerJudgesDeviation()
+        {
+            IAutoBodeApplication bode = new BodeApplication();
+            string xml = TempFile("measurements.xml");
+            new XDocument(new XElement("Test",
+                new XElement("FrequencySweepMeasurement",
+                    new XElement("FrequencySweepSettings",
+                        new XElement("StartFrequency", new XAttribute("value", "1000")),
+                        new XElement("NumberOfPoints", new XAttribute("value", "21"))),
+                    new XElement("ExpectedResult",
+                        new XElement("LinearDeviation",
+                            new XElement("TargetProperty", new XAttribute("value", "Frequency")),
+                            new XElement("TargetValue", new XAttribute("value", "1000")),
+                            new XElement("MaxDeviation", new XAttribute("value", "1")))))))
+                .Save(xml);
+
+            var loaded = MeasurementManager.LoadTestFromXml((BodeDocument)bode.Document, xml);
+
+            IAutoMeasurement measurement = loaded.Keys.Single();
+            Assert.Equal(1000.0, measurement.FrequencySweepSettings.StartFrequency);
+            Assert.Equal(21, measurement.FrequencySweepSettings.NumberOfPoints);
+            LinearDeviation deviation = (LinearDeviation)loaded[measurement];
+            Assert.True(AutoResultChecker.SimpleValidate(new Results(1000.5), deviation));
+            Assert.False(AutoResultChecker.SimpleValidate(new Results(1000.5, 1002.0), deviation));
+        }
+
+        [Fact]
+        public void WrongAutomationCallsGiveTheCodesErrors()
+        {
+            BodeApplication app = new BodeApplication();
+            IAutoDocument doc = ((IAutoBodeApplication)app).Document;
+            IAutoMeasurement sweep = doc.Measurements.AddFrequencySweepMeasurement();
+
+            Exception mode = Assert.ThrowsAny<Exception>(() => doc.Measurements.AddSingleFrequencyMeasurement((BaseTest.MeasurementMode)7));
+            Assert.Equal("The measurement mode parameter is not valid.", mode.Message);
+            Assert.ThrowsAny<ArgumentOutOfRangeException>(() => doc.Measurements[2]);
+
+            app.Dispose();
+            Exception detached = Assert.ThrowsAny<Exception>(() => sweep.FrequencySweepSettings.StartFrequency);
+            Assert.Equal("Automation object not connected any more.", detached.Message);
+        }
+
+        /// <summary>Results with the given frequencies, for the deviation check.</summary>
+        private class Results : IAutoResults
+        {
+            private readonly IAutoResult[] mItems;
+
+            public Results(params double[] frequencies)
+            {
+                mItems = frequencies.Select(f => (IAutoResult)new Point(f)).ToArray();
+            }
+
+            public IAutoResult this[int Index] { get { return mItems[Index - 1]; } }
+            public int IndexOf(object item) { return Array.IndexOf(mItems, item) + 1; }
+            public bool Contains(object item) { return mItems.Contains(item); }
+            public int Count { get { return mItems.Length; } }
+            public void Clear() { }
+            public double[] GetScaledFrequencies(double scalingFactor) { return GetFrequencies().Select(f => f * scalingFactor).ToArray(); }
+            public double[] GetFrequencies() { return mItems.Select(r => r.Frequency).ToArray(); }
+            public double[] GetValues(ResultType type) { return GetFrequencies(); }
+            public double NullDataValue { get; set; }
+            public System.Collections.IEnumerator GetEnumerator() { return mItems.GetEnumerator(); }
+        }
+
+        private class Point : IAutoResult
+        {
+            public Point(double frequency) { Frequency = frequency; }
+            public double Frequency { get; private set; }
+            public double Real { get { return 0; } }
+            public double Imag { get { return 0; } }
+            public double Abs { get { return 0; } }
+            public double AbsDB { get { return 0; } }
+            public double ArgDeg { get { return 0; } }
+            public double ArgDegUnwrapped { get { return 0; } }
+            public double ArgRad { get { return 0; } }
+            public double ArgRadUnwrapped { get { return 0; } }
+            public double Tg { get { return 0; } }
+            public double VSWR { get { return 0; } }
+            public double Rs { get { return 0; } }
+            public double Ls { get { return 0; } }
+            public double Cs { get { return 0; } }
+            public double Rp { get { return 0; } }
+            public double Lp { get { return 0; } }
+            public double Cp { get { return 0; } }
+            public double Q { get { return 0; } }
+        }
+    }
+}
