@@ -140,10 +140,9 @@ namespace App.Tests
             IAutoBodeApplication bode = new BodeApplication();
             string xml = TempFile("measurements.xml");
             new XDocument(new XElement("Test",
-                new XElement("FrequencySweepMeasurement",
-                    new XElement("FrequencySweepSettings",
-                        new XElement("StartFrequency", new XAttribute("value", "1000")),
-                        new XElement("NumberOfPoints", new XAttribute("value", "21"))),
+                new XElement("SingleFrequencyMeasurement", new XAttribute("measMode", "Gain"),
+                    new XElement("SingleFrequencySettings",
+                        new XElement("SourceFrequency", new XAttribute("value", "1000"))),
                     new XElement("ExpectedResult",
                         new XElement("LinearDeviation",
                             new XElement("TargetProperty", new XAttribute("value", "Frequency")),
@@ -154,8 +153,7 @@ namespace App.Tests
             var loaded = MeasurementManager.LoadTestFromXml((BodeDocument)bode.Document, xml);
 
             IAutoMeasurement measurement = loaded.Keys.Single();
-            Assert.Equal(1000.0, measurement.FrequencySweepSettings.StartFrequency);
-            Assert.Equal(21, measurement.FrequencySweepSettings.NumberOfPoints);
+            Assert.Equal(1000.0, measurement.SingleFrequencySettings.SourceFrequency);
             LinearDeviation deviation = (LinearDeviation)loaded[measurement];
             Assert.True(AutoResultChecker.SimpleValidate(new Results(1000.5), deviation));
             Assert.False(AutoResultChecker.SimpleValidate(new Results(1000.5, 1002.0), deviation));
@@ -166,14 +164,17 @@ namespace App.Tests
         {
             BodeApplication app = new BodeApplication();
             IAutoDocument doc = ((IAutoBodeApplication)app).Document;
-            IAutoMeasurement sweep = doc.Measurements.AddFrequencySweepMeasurement();
 
+            Exception noDevice = Assert.ThrowsAny<Exception>(() => doc.Measurements.AddFrequencySweepMeasurement());
+            Assert.Equal("You have to select a device before you can add a measurement.", noDevice.Message);
             Exception mode = Assert.ThrowsAny<Exception>(() => doc.Measurements.AddSingleFrequencyMeasurement((BaseTest.MeasurementMode)7));
             Assert.Equal("The measurement mode parameter is not valid.", mode.Message);
+
+            IAutoMeasurement gain = doc.Measurements.AddSingleFrequencyMeasurement(BaseTest.MeasurementMode.Gain);
             Assert.ThrowsAny<ArgumentOutOfRangeException>(() => doc.Measurements[2]);
 
             app.Dispose();
-            Exception detached = Assert.ThrowsAny<Exception>(() => sweep.FrequencySweepSettings.StartFrequency);
+            Exception detached = Assert.ThrowsAny<Exception>(() => gain.SingleFrequencySettings.SourceFrequency);
             Assert.Equal("Automation object not connected any more.", detached.Message);
         }
 
@@ -220,6 +221,7 @@ namespace App.Tests
             public double Lp { get { return 0; } }
             public double Cp { get { return 0; } }
             public double Q { get { return 0; } }
+            public double NullDataValue { get; set; }
         }
     }
 }
