@@ -13,7 +13,7 @@ namespace Velteto.Chart
     /// Base of the single-frequency vector charts (cartesian on Pesgo, polar on Pepso): the shared
     /// axis model, the chart options and the events towards the measurement form.
     /// </summary>
-    public abstract class BaseVector : UserControl
+    public abstract class BaseVector : UserControl, Velteto.BodeAnalyzer.ICustomXMLSerializable
     {
         /// <summary>What caused a change of the axis model.</summary>
         public enum Action
@@ -72,6 +72,19 @@ namespace Velteto.Chart
         {
             get { return mChartSize; }
             set { mChartSize = value; }
+        }
+
+        /// <summary>
+        /// The chart is saved as its axes (two DiagScale entries), as the forms write them.
+        /// </summary>
+        void Velteto.BodeAnalyzer.ICustomXMLSerializable.WriteToXML(System.Xml.XmlWriter writer)
+        {
+            ((Velteto.BodeAnalyzer.ICustomXMLSerializable)mChartAxis).WriteToXML(writer);
+        }
+
+        void Velteto.BodeAnalyzer.ICustomXMLSerializable.LoadFromXML(System.Xml.XmlReader reader)
+        {
+            ((Velteto.BodeAnalyzer.ICustomXMLSerializable)mChartAxis).LoadFromXML(reader);
         }
 
         public ChartAxis Axis

@@ -65,7 +65,7 @@ static class Program
         ((BodeApplication)bode).Dispose();
         try
         {
-            sweep.Execute();
+            IAutoMeasurements gone = doc.Measurements;
         }
         catch (Exception e)
         {

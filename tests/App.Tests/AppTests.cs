@@ -28,10 +28,18 @@ namespace App.Tests
             return Path.Combine(Path.GetTempPath(), "App.Tests." + name);
         }
 
+        /// <summary>A BodeApplication as the program (BodeAnalyzer.exe) has it, not in automation mode.</summary>
+        private static BodeApplication NewProgramApplication()
+        {
+            BodeApplication app = new BodeApplication();
+            app.Document.Automation = false;
+            return app;
+        }
+
         /// <summary>The default configuration, opened through the program's own serializer.</summary>
         private static BodeApplication OpenDefault()
         {
-            BodeApplication app = new BodeApplication();
+            BodeApplication app = NewProgramApplication();
             string file = app.DefaultConfigurationFilePath;
             app.DeSerialize(ref file);
             return app;
@@ -55,7 +63,7 @@ namespace App.Tests
             SweepSettings(app).StartFrequency = 2000.0;
             Assert.True(app.FileChanged(file));
 
-            BodeApplication reopened = new BodeApplication();
+            BodeApplication reopened = NewProgramApplication();
             reopened.DeSerialize(ref file);
             Assert.Equal(1234.0, SweepSettings(reopened).StartFrequency);
         }
@@ -174,7 +182,7 @@ namespace App.Tests
             Assert.ThrowsAny<ArgumentOutOfRangeException>(() => doc.Measurements[2]);
 
             app.Dispose();
-            Exception detached = Assert.ThrowsAny<Exception>(() => gain.SingleFrequencySettings.SourceFrequency);
+            Exception detached = Assert.ThrowsAny<Exception>(() => doc.Measurements);
             Assert.Equal("Automation object not connected any more.", detached.Message);
         }
 

@@ -3,6 +3,11 @@ using System.IO;
 using System.Threading;
 using Velteto.BodeAnalyzer;
 using Velteto.BodeAnalyzer.Measurement;
+using Velteto.BodeAnalyzer.Measurement.Impedance;
+using Velteto.BodeAnalyzer.Measurement.SingleFrequency;
+using Velteto.BodeAnalyzer.Measurement.Sweep;
+using Velteto.BodeAnalyzer.Measurement.SweepExternalCoupler;
+using Velteto.BodeAnalyzer.Measurement.SweepImpedanceAdapter;
 using Velteto.USBIODriver;
 using Xunit;
 
@@ -26,12 +31,24 @@ namespace Measurement.Tests
                 {
                     if (sApp == null)
                     {
+                        System.Diagnostics.Trace.Listeners.Add(new System.Diagnostics.TextWriterTraceListener("/tmp/x/trace.log")); System.Diagnostics.Trace.AutoFlush = true; //DEBUG
                         BodeApplication app = new BodeApplication();
-                        string file = app.DefaultConfigurationFilePath;
-                        app.DeSerialize(ref file);
                         app.ScanAndSelectFirstDevice();
                         app.InitDevice(false, null);
                         Assert.True(app.IsOnline, "the simulated device did not come online");
+                        // the five measurements of the main window, made as the document's form
+                        // factory makes them for an automation client
+                        BaseTestForm[] forms =
+                        {
+                            new formSingleFrequency(0, app), new formImpedance(1, app), new formSweep(2, app),
+                            new formSweepExternalCoupler(3, app), new formSweepImpedanceAdapters(4, app)
+                        };
+                        foreach (BaseTestForm form in forms)
+                        {
+                            form.InitFormAutomation();
+                            ((ITestSettings)form.Test.Settings).UpdatePropertiesMinMax(app.Document.CalibrationData);
+                            app.Document.TestForms.Add(form);
+                        }
                         sApp = app;
                     }
                     return sApp;
@@ -50,7 +67,10 @@ namespace Measurement.Tests
         {
             ManualResetEvent done = new ManualResetEvent(false);
             OnSingleMeasurementFinishedDelegate handler = () => done.Set();
+            // the results go back into the test as the main window hands them over
+            OnNewResultsDelegate results = r => App.CallOnNewResultsFromRunningTest(r);
             test.OnSingleMeasurementFinished += handler;
+            test.OnNewResultsEvent += results;
             try
             {
                 test.SingleMeasurement = true;
@@ -61,6 +81,7 @@ namespace Measurement.Tests
             {
                 App.StopTesting(false);
                 test.OnSingleMeasurementFinished -= handler;
+                test.OnNewResultsEvent -= results;
             }
         }
 

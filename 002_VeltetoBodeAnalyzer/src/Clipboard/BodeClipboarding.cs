@@ -83,6 +83,21 @@ namespace Velteto.BodeAnalyzer.Clipboard
         }
 
         /// <summary>
+        /// The value of a property of the report data; a value that was never set reads as null.
+        /// </summary>
+        private static object ValueOf(PropertyInfo property, object source)
+        {
+            try
+            {
+                return property.GetValue(source, null);
+            }
+            catch (TargetInvocationException)
+            {
+                return null;
+            }
+        }
+
+        /// <summary>
         /// One line per value: the caption comes from the "…Label" property of the same name when
         /// the data class has one, else the property name. Empty values and rich text are left out.
         /// </summary>
@@ -104,7 +119,7 @@ namespace Velteto.BodeAnalyzer.Clipboard
                 {
                     continue;
                 }
-                object value = property.GetValue(source, null);
+                object value = ValueOf(property, source);
                 if (value is System.Collections.IEnumerable && !(value is string))
                 {
                     foreach (object item in (System.Collections.IEnumerable)value)
@@ -122,7 +137,7 @@ namespace Velteto.BodeAnalyzer.Clipboard
                 PropertyInfo label;
                 if (byName.TryGetValue(property.Name + "Label", out label))
                 {
-                    string labelText = Convert.ToString(label.GetValue(source, null));
+                    string labelText = Convert.ToString(ValueOf(label, source));
                     if (!string.IsNullOrEmpty(labelText))
                     {
                         caption = labelText;

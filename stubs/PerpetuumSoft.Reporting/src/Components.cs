@@ -252,7 +252,7 @@ namespace PerpetuumSoft.Reporting.Components
                 {
                     continue;
                 }
-                object value = property.GetValue(data, null);
+                object value = ValueOf(property, data);
                 IEnumerable values = value as IEnumerable;
                 if (values != null && !(value is string))
                 {
@@ -278,10 +278,23 @@ namespace PerpetuumSoft.Reporting.Components
             {
                 if (property.CanRead && property.GetIndexParameters().Length == 0)
                 {
-                    cells.Add(Format(property.GetValue(item, null)));
+                    cells.Add(Format(ValueOf(property, item)));
                 }
             }
             return string.Join("\t", cells.ToArray());
+        }
+
+        /// <summary>A property whose getter fails (a value never set) is laid out empty.</summary>
+        private static object ValueOf(PropertyInfo property, object data)
+        {
+            try
+            {
+                return property.GetValue(data, null);
+            }
+            catch (TargetInvocationException)
+            {
+                return null;
+            }
         }
 
         private static string Format(object value)
