@@ -63,7 +63,7 @@ namespace Measurement.Tests
         }
 
         /// <summary>Runs one single measurement of the selected test to its end.</summary>
-        public static void MeasureOnce(BaseTest test, int timeoutMs = 120000)
+        public static void MeasureOnce(BaseTest test, int timeoutMs = 40000)
         {
             ManualResetEvent done = new ManualResetEvent(false);
             OnSingleMeasurementFinishedDelegate handler = () => done.Set();
@@ -79,7 +79,7 @@ namespace Measurement.Tests
             }
             finally
             {
-                App.StopTesting(false);
+                App.StopTesting(true);
                 test.OnSingleMeasurementFinished -= handler;
                 test.OnNewResultsEvent -= results;
             }

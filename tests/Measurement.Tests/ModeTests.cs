@@ -26,8 +26,8 @@ namespace Measurement.Tests
             s.StartFrequency = start;
             s.StopFrequency = stop;
             s.FrequencyCount = count;
-            s.TaskType = MeasTaskType.Gain;
             s.UpdateFrequencies();
+            ((BaseSweepForm)test.Form).SelectGainOnly();
             return test;
         }
 
@@ -62,10 +62,10 @@ namespace Measurement.Tests
         {
             SingleFreqTest test = (SingleFreqTest)Bench.Select(MeasurementType.SingleFrequency);
             test.DeviceSettingsManager.DeviceSettings.GainSettings.ImpedanceSwitchCH2 = ImpedanceSwitch.Ohm50;
-            ((SingleFreqTest.TestSettings)test.Settings).SourceFrequency = 20000.0;
+            ((SingleFreqTest.TestSettings)test.Settings).SourceFrequency = 2000.0;
             Bench.MeasureOnce(test);
 
-            Complex expected = Bench.Network(20000.0);
+            Complex expected = Bench.Network(2000.0);
             ComplexUI m = ((SingleFreqTest.TestResults)test.Results).Measurement;
             Assert.InRange(Bench.DB(m.Abs) - Bench.DB(expected.Magnitude), -0.5, 0.5);
             Assert.InRange(m.ArgDeg - expected.Phase * 180.0 / Math.PI, -2.0, 2.0);
@@ -90,12 +90,19 @@ namespace Measurement.Tests
         public void CouplerAndAdapterSweepsRunToTheirResults(MeasurementType type)
         {
             BaseSweepTest test = SetupSweep(type, 1000.0, 100000.0, 5, SweepMode.Logarithmic);
-            ((BaseSweepTest.BaseSweepTestSettings)test.Settings).TaskType = MeasTaskType.Impedance;
+            // as an automation client adds these sweeps: reflection on both traces
+            ((BaseSweepForm)test.Form).SelectReflectionOnly();
+            Assert.Equal(MeasTaskType.Impedance, ((BaseSweepTest.BaseSweepTestSettings)test.Settings).TaskType);
             Bench.MeasureOnce(test);
 
             BaseSweepTest.TestResults.TraceResults trace = ((BaseSweepTest.TestResults)test.Results).Trace[0];
-            trace.MeasurementMode = BaseTest.MeasurementMode.Impedance;
-            Assert.True(trace.Impedance.IsDataArrayValid());
+            trace.ReadMode = BaseSweepTest.TestResults.TraceResults.ReadOutMode.Measurement;
+            for (int i = 0; i < 5; i++)
+            {
+                ComplexDBTg z = trace[i, 0];
+                Assert.NotNull(z);
+                Assert.False(double.IsNaN(z.Real) || double.IsInfinity(z.Real), "point " + i + ": " + z.Real);
+            }
             Assert.Equal(type, test.MeasType);
         }
     }

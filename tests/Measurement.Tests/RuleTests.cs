@@ -139,12 +139,12 @@ namespace Measurement.Tests
             return test.DeviceSettingsManager.DeviceSettings.GainSettings;
         }
 
-        /// <summary>The largest CH1 overload reading of a one-second continuous measurement.</summary>
+        /// <summary>The last CH1 overload reading of a continuous measurement.</summary>
         private static double PeakOverload(SingleFreqTest test, Attenuator att)
         {
             BodeDeviceSettingsGainAccess(test).AttenuatorCH1 = att;
-            double peak = 0.0;
-            OnOverloadDelegate handler = v => { lock (test) peak = Math.Max(peak, v); };
+            double last = 0.0;
+            OnOverloadDelegate handler = v => { lock (test) last = v; };
             test.OnCH1Overload += handler;
             try
             {
@@ -154,10 +154,10 @@ namespace Measurement.Tests
             }
             finally
             {
-                Bench.App.StopTesting(false);
+                Bench.App.StopTesting(true);
                 test.OnCH1Overload -= handler;
             }
-            return peak;
+            return last;
         }
 
         private sealed class Close : IEqualityComparer<double>

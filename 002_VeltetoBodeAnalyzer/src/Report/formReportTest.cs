@@ -248,6 +248,15 @@ namespace Velteto.BodeAnalyzer.Report
         public ReportSlot GetReportSlot(MeasurementType measType, int numPages, PrinterSettings ps)
         {
             ReportSlot rs = null;
+            bool a4;
+            try
+            {
+                a4 = ps.DefaultPageSettings.PaperSize.Kind == PaperKind.A4;
+            }
+            catch (InvalidPrinterException)
+            {
+                a4 = true; // no printer installed: the report is laid out on A4
+            }
 
             switch (measType)
             {
@@ -255,7 +264,7 @@ namespace Velteto.BodeAnalyzer.Report
 
                     if (numPages == 1)
                     {
-                        if (ps.DefaultPageSettings.PaperSize.Kind == PaperKind.A4)
+                        if (a4)
                         {
                             rs = inlineReportSlotSweep;
                         }
@@ -266,7 +275,7 @@ namespace Velteto.BodeAnalyzer.Report
                     }
                     else if (numPages == 2)
                     {
-                        if (ps.DefaultPageSettings.PaperSize.Kind == PaperKind.A4)
+                        if (a4)
                         {
                             rs = inlineReportSlotSweep2;
                         }
@@ -281,7 +290,7 @@ namespace Velteto.BodeAnalyzer.Report
 
                     if (numPages == 1)
                     {
-                        if (ps.DefaultPageSettings.PaperSize.Kind == PaperKind.A4)
+                        if (a4)
                         {
                             rs = inlineReportSlotSweep;
                         }
@@ -292,7 +301,7 @@ namespace Velteto.BodeAnalyzer.Report
                     }
                     else if (numPages == 2)
                     {
-                        if (ps.DefaultPageSettings.PaperSize.Kind == PaperKind.A4)
+                        if (a4)
                         {
                             rs = inlineReportSlotSweep2;
                         }
@@ -307,7 +316,7 @@ namespace Velteto.BodeAnalyzer.Report
 
                     if (numPages == 1)
                     {
-                        if (ps.DefaultPageSettings.PaperSize.Kind == PaperKind.A4)
+                        if (a4)
                         {
                             rs = inlineReportSlotSweep;
                         }
@@ -318,7 +327,7 @@ namespace Velteto.BodeAnalyzer.Report
                     }
                     else if (numPages == 2)
                     {
-                        if (ps.DefaultPageSettings.PaperSize.Kind == PaperKind.A4)
+                        if (a4)
                         {
                             rs = inlineReportSlotSweep2;
                         }
@@ -330,7 +339,7 @@ namespace Velteto.BodeAnalyzer.Report
 
                     break;
                 case MeasurementType.SingleFrequency:
-                    if (ps.DefaultPageSettings.PaperSize.Kind == PaperKind.A4)
+                    if (a4)
                     {
                         rs = inlineReportSlotSingleFrequ;
                     }
@@ -341,7 +350,7 @@ namespace Velteto.BodeAnalyzer.Report
 
                     break;
                 case MeasurementType.Impedance:
-                    if (ps.DefaultPageSettings.PaperSize.Kind == PaperKind.A4)
+                    if (a4)
                     {
                         rs = inlineReportSlotImpedance;
                     }

@@ -932,6 +932,7 @@ namespace Velteto.BodeAnalyzer.UI
         /// <param name="e"></param>
         private void repaintCalibrationStatusLabel(object sender, PaintEventArgs e)
         {
+            e = new PaintEventArgs(e.Graphics, new Rectangle(Point.Empty, ((ToolStripItem)sender).Size)); // the item's own area (Mono passes the whole strip as ClipRectangle)
             // The labels are drawn by hand because their colors come from the m-color fields, not
             // from the label properties.
             Brush backBrush = Brushes.Transparent; //default to not display

@@ -37,6 +37,7 @@ namespace Velteto.BodeAnalyzer.UI
         /// </summary>
         private void OnPaintDeviceStatus(object sender, PaintEventArgs e)
         {
+            e = new PaintEventArgs(e.Graphics, new Rectangle(Point.Empty, ((ToolStripItem)sender).Size)); // the item's own area (Mono passes the whole strip as ClipRectangle)
             string bla = DateTime.Now.ToString()+": ";
             Brush brush = BRUSH_BACK_OK;
             string tmpName = "";
@@ -94,6 +95,7 @@ namespace Velteto.BodeAnalyzer.UI
         /// </summary>
         private void OnPaintSourceStatus(object sender, PaintEventArgs e)
         {
+            e = new PaintEventArgs(e.Graphics, new Rectangle(Point.Empty, ((ToolStripItem)sender).Size)); // the item's own area (Mono passes the whole strip as ClipRectangle)
             try
             {            
                 // setup is read before the null check on mBodeApp. A null mBodeApp therefore
@@ -194,11 +196,13 @@ namespace Velteto.BodeAnalyzer.UI
 
         private void OnPaintOverloadCH2(object sender, PaintEventArgs e)
         {
+            e = new PaintEventArgs(e.Graphics, new Rectangle(Point.Empty, ((ToolStripItem)sender).Size)); // the item's own area (Mono passes the whole strip as ClipRectangle)
             DrawOverloadStatus(mCh2Overload, Resources.Channel2, e);
         }
 
         private void OnPaintOverloadCH1(object sender, PaintEventArgs e)
         {
+            e = new PaintEventArgs(e.Graphics, new Rectangle(Point.Empty, ((ToolStripItem)sender).Size)); // the item's own area (Mono passes the whole strip as ClipRectangle)
             DrawOverloadStatus(mCh1Overload, Resources.Channel1, e);
         }
 

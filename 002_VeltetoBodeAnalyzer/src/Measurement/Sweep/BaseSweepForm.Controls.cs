@@ -603,9 +603,11 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
         {
             if (saveExportFileDialog.ShowDialog(this) != DialogResult.OK)
                 return;
-            string[] lines = CollectMeasurementData();
-            if (lines != null)
-                System.IO.File.WriteAllLines(saveExportFileDialog.FileName, lines);
+            // CSVWriter with the value separator and decimal mark of the Options.
+            System.Globalization.CultureInfo culture = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+            culture.NumberFormat.NumberDecimalSeparator = Properties.Options.Default.CSVDecimalSeparator;
+            string comment = Properties.Options.Default.CSVIncludeComments ? (mTest.Comments as BaseTest.TestComments).CommentPlainText : string.Empty;
+            new CSVWriter(Properties.Options.Default.CSValueSeparator, culture).WriteFrequencySweepData(saveExportFileDialog.FileName, comment, mTest as BaseSweepTest);
         }
 
         private void buttonTrace1Style_Click(object sender, EventArgs e)

@@ -1,0 +1,165 @@
+using System;
+using System.IO;
+using Velteto.BodeAnalyzer.Calibration;
+using Velteto.BodeAnalyzer.Forms;
+using Velteto.BodeAnalyzer.Helper;
+using Velteto.BodeAnalyzer.Measurement;
+using Velteto.BodeAnalyzer.Measurement.Sweep;
+using Xunit;
+
+namespace Measurement.Tests
+{
+    /// <summary>
+    /// Internal device calibration and user calibration through the program's Calibrator, as the
+    /// calibration dialogs and the device set-up run them, on the simulated Bode 100.
+    /// </summary>
+    public class CalibrationTests
+    {
+        /// <summary>A progress display that can cancel the work after a number of steps.</summary>
+        private sealed class Progress : IProgressCallback
+        {
+            private readonly int mAbortAfter;
+            private int mSteps;
+            private bool mAborting;
+
+            public Progress(int abortAfter = int.MaxValue) { mAbortAfter = abortAfter; }
+            public void Begin(int minimum, int maximum) { }
+            public void Begin() { }
+            public void SetRange(int minimum, int maximum) { }
+            public void SetText(string text) { }
+            public void StepTo(int val) { if (++mSteps >= mAbortAfter) mAborting = true; }
+            public void Increment(int val) { StepTo(val); }
+            public bool IsAborting { get { return mAborting; } }
+            public void AbortWork() { mAborting = true; }
+            public void End() { }
+        }
+
+        private static void Calibrate(BaseSweepTest test, CalibratorCalType type, IProgressCallback progress)
+        {
+            Bench.App.UpdateCalibratorWithSelectedMeasurementSetup();
+            Bench.App.Calibrator.ExternalCalibration(((BaseSweepTest.BaseSweepTestSettings)test.Settings).Frequencies, type, progress);
+        }
+
+        [Fact]
+        public void InternalCalibrationWritesItsFileReadsItBackAndClearingRemovesIt()
+        {
+            Calibrator cal = Bench.App.Calibrator;
+            CalibrationData data = Bench.App.Document.CalibrationData;
+            string file = data.InternalCalibrationData.FileLocation;
+
+            Assert.True(cal.RemoveInternalCalibrationFile());
+            Assert.False(File.Exists(file));
+
+            cal.InternalCalibration(null);
+            Assert.False(cal.ErrorDuringCalibration, cal.ErrorDuringCalibrationDescription);
+            Assert.True(File.Exists(file));
+            Complex measured = data.InternalGainCalibration[0];
+            Assert.InRange(measured.Abs, 0.9, 1.1);
+
+            // the next start reads the file instead of measuring
+            data.InternalGainCalibration[0] = new Complex(2.0, 0.0);
+            cal.InternalCalibration(null);
+            Assert.Equal(measured.Real, data.InternalGainCalibration[0].Real, 9);
+            Assert.Equal(measured.Imag, data.InternalGainCalibration[0].Imag, 9);
+        }
+
+        [Fact]
+        public void ThruCalibrationMakesTheNetworkZeroDbAndOffRestoresTheRawResult()
+        {
+            BaseSweepTest test = ModeTests.SetupSweep(MeasurementType.Sweep, 1000.0, 100000.0, 5, SweepMode.Logarithmic);
+            BaseCalibrationData user = test.UserCalibration;
+            try
+            {
+                Calibrate(test, CalibratorCalType.ExternalGain, new Progress());
+                Assert.False(Bench.App.Calibrator.ErrorDuringCalibration);
+                Assert.True(user.GainCalibrationAvailable);
+
+                user.UseGainCalibration = true;
+                Bench.MeasureOnce(test);
+                for (int i = 0; i < 5; i++)
+                {
+                    Assert.InRange(ModeTests.Gain(test, i).AbsDB, -0.2, 0.2);
+                    Assert.InRange(ModeTests.Gain(test, i).ArgDeg, -1.0, 1.0);
+                }
+
+                user.UseGainCalibration = false;
+                Bench.MeasureOnce(test);
+                double f = ((BaseSweepTest.TestResults)test.Results).Frequency[0];
+                Assert.InRange(ModeTests.Gain(test, 0).AbsDB - Bench.DB(Bench.Network(f).Magnitude), -0.5, 0.5);
+            }
+            finally
+            {
+                user.UseGainCalibration = false;
+            }
+        }
+
+        [Fact]
+        public void OpenShortLoadCalibrationTakesTheLoadAsItsResistance()
+        {
+            BaseSweepTest test = ModeTests.SetupSweep(MeasurementType.Sweep, 1000.0, 100000.0, 3, SweepMode.Logarithmic);
+            ((BaseSweepForm)test.Form).SelectImpedanceOnly();
+            BaseCalibrationData user = test.UserCalibration;
+            try
+            {
+                // the standards are connected in place of the network: open, short, and a 100 ohm
+                // resistor used as the load, while the calibration takes the load to be RLoadGUI
+                Standard("1e12", "1e3");
+                Calibrate(test, CalibratorCalType.ExternalImpedanceOpen, new Progress());
+                Standard("1e-6", "1e3");
+                Calibrate(test, CalibratorCalType.ExternalImpedanceShort, new Progress());
+                Standard("100", "1e3");
+                Calibrate(test, CalibratorCalType.ExternalImpedanceLoad, new Progress());
+                Assert.True(user.ImpedanceCalibrationAvailable);
+
+                // the 100 ohm resistor, measured with and without the calibration
+                user.UseImpedanceCalibration = true;
+                Bench.MeasureOnce(test);
+                BaseSweepTest.TestResults.TraceResults trace = ((BaseSweepTest.TestResults)test.Results).Trace[0];
+                trace.ReadMode = BaseSweepTest.TestResults.TraceResults.ReadOutMode.Measurement;
+                Assert.InRange(trace[1, 0].Real, user.RLoadGUI * 0.97, user.RLoadGUI * 1.03);
+
+                user.UseImpedanceCalibration = false;
+                Bench.MeasureOnce(test);
+                Assert.InRange(trace[1, 0].Real, 97.0, 103.0);
+            }
+            finally
+            {
+                Standard(null, null);
+                user.UseImpedanceCalibration = false;
+                ((BaseSweepForm)test.Form).SelectGainOnly();
+            }
+        }
+
+        [Fact]
+        public void CancelledCalibrationLeavesThePreviousOneInForce()
+        {
+            BaseSweepTest test = ModeTests.SetupSweep(MeasurementType.Sweep, 1000.0, 100000.0, 5, SweepMode.Logarithmic);
+            Calibrate(test, CalibratorCalType.ExternalGain, new Progress());
+            IUserCalibrationData user = (IUserCalibrationData)test.UserCalibration;
+            Complex before = user.GetGainCalibration(3, Bench.App.Document.SelectedDevice.FrequencySetup.ActualZFreq);
+
+            using (SweepCalDialog dialog = new SweepCalDialog(Bench.App, string.Empty, string.Empty,
+                (BaseSweepTest.BaseSweepTestSettings)test.Settings, MeasurementType.Sweep))
+            {
+                // as the main window runs the dialog: snapshot, calibration, Cancel gives it back
+                dialog.SaveUndoState();
+                Standard("1e12", "1e3");
+                Calibrate(test, CalibratorCalType.ExternalGain, new Progress(2));
+                Standard(null, null);
+                dialog.UndoLastCalibration();
+            }
+
+            Complex after = ((IUserCalibrationData)test.UserCalibration).GetGainCalibration(3, Bench.App.Document.SelectedDevice.FrequencySetup.ActualZFreq);
+            Assert.Equal(before.Real, after.Real, 9);
+            Assert.Equal(before.Imag, after.Imag, 9);
+            Assert.True(test.UserCalibration.GainCalibrationAvailable);
+        }
+
+        /// <summary>Connects another device under test (series R and C) to the simulated analyzer.</summary>
+        private static void Standard(string r, string c)
+        {
+            Environment.SetEnvironmentVariable("VELTETO_SIM_DUT_R", r);
+            Environment.SetEnvironmentVariable("VELTETO_SIM_DUT_C", c);
+        }
+    }
+}
