@@ -33,12 +33,15 @@ static class Program
         sweep.FrequencySweepSettings.StopFrequency = 1e6;
         sweep.FrequencySweepSettings.SweepMode = Velteto.BodeAnalyzer.Measurement.Sweep.SweepMode.Logarithmic;
         sweep.FrequencySweepSettings.NumberOfPoints = 11;
+        // The network sits between the output and channel 2 (50 ohm input); channel 1 is the reference.
+        sweep.DeviceSettings.Channels[2].Termination50Ohm = true;
         sweep.Execute();
         PrintSweep(sweep.Results);
 
         // Single frequency: gain at 10 kHz, then the impedance of the stand-in's DUT.
         IAutoMeasurement gain = doc.Measurements.AddSingleFrequencyMeasurement(BaseTest.MeasurementMode.Gain);
         gain.SingleFrequencySettings.SourceFrequency = 10e3;
+        gain.DeviceSettings.Channels[2].Termination50Ohm = true;
         gain.Execute();
         Console.WriteLine("Single frequency 10 kHz: {0:F2} dB, {1:F1} deg", gain.Results[1].AbsDB, gain.Results[1].ArgDeg);
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -13,14 +14,29 @@ using Velteto.BodeAnalyzer.Report;
 using Velteto.BodeAnalyzer.UI;
 using Velteto.USBIODriver;
 using Xunit;
+using Xunit.Abstractions;
+using Xunit.Sdk;
 
 namespace App.Tests
 {
+    /// <summary>
+    /// Runs the tests of a class in the order of their names: the one that measures on the
+    /// stand-in device runs before the others create applications of their own in this process.
+    /// </summary>
+    public class ByName : ITestCaseOrderer
+    {
+        public IEnumerable<TTestCase> OrderTestCases<TTestCase>(IEnumerable<TTestCase> testCases) where TTestCase : ITestCase
+        {
+            return testCases.OrderBy(t => t.TestMethod.Method.Name);
+        }
+    }
+
     /// <summary>
     /// The program as MainFrame and an automation client join it: files, start, CSV, clipboard,
     /// report and automation. The test host is not BodeAnalyzer.exe, so BodeApplication runs in
     /// automation mode, as for any client.
     /// </summary>
+    [TestCaseOrderer("App.Tests.ByName", "App.Tests")]
     public class AppTests
     {
         private static string TempFile(string name)
@@ -143,28 +159,35 @@ namespace App.Tests
         }
 
         [Fact]
-        public void MeasurementManagerLoadsXmlAndCheckerJudgesDeviation()
+        public void AutomationMeasurementFromXmlIsJudgedByItsDeviation()
         {
             IAutoBodeApplication bode = new BodeApplication();
+            bode.Document.Devices.ScanForDevices();
+            bode.Document.Devices[1].SelectAndInit();
             string xml = TempFile("measurements.xml");
+            // Gain at 10 kHz of the stand-in's series R-C (100 ohm, 100 nF) into 50 ohm: -12.82 dB.
             new XDocument(new XElement("Test",
                 new XElement("SingleFrequencyMeasurement", new XAttribute("measMode", "Gain"),
                     new XElement("SingleFrequencySettings",
-                        new XElement("SourceFrequency", new XAttribute("value", "1000"))),
+                        new XElement("SourceFrequency", new XAttribute("value", "10000"))),
+                    new XElement("DeviceSettings",
+                        new XElement("Channels", new XAttribute("index", "2"),
+                            new XElement("Termination50Ohm", new XAttribute("value", "True")))),
                     new XElement("ExpectedResult",
                         new XElement("LinearDeviation",
-                            new XElement("TargetProperty", new XAttribute("value", "Frequency")),
-                            new XElement("TargetValue", new XAttribute("value", "1000")),
-                            new XElement("MaxDeviation", new XAttribute("value", "1")))))))
+                            new XElement("TargetProperty", new XAttribute("value", "AbsDB")),
+                            new XElement("TargetValue", new XAttribute("value", "-12.82")),
+                            new XElement("MaxDeviation", new XAttribute("value", "0.2")))))))
                 .Save(xml);
 
             var loaded = MeasurementManager.LoadTestFromXml((BodeDocument)bode.Document, xml);
 
             IAutoMeasurement measurement = loaded.Keys.Single();
-            Assert.Equal(1000.0, measurement.SingleFrequencySettings.SourceFrequency);
-            LinearDeviation deviation = (LinearDeviation)loaded[measurement];
-            Assert.True(AutoResultChecker.SimpleValidate(new Results(1000.5), deviation));
-            Assert.False(AutoResultChecker.SimpleValidate(new Results(1000.5, 1002.0), deviation));
+            Assert.Equal(10000.0, measurement.SingleFrequencySettings.SourceFrequency);
+            Assert.True(measurement.DeviceSettings.Channels[2].Termination50Ohm);
+            Assert.True(measurement.Execute());
+            Assert.True(AutoResultChecker.SimpleValidate(measurement.Results, loaded[measurement]));
+            Assert.False(AutoResultChecker.SimpleValidate(measurement.Results, new LinearDeviation("AbsDB", -10.0, 0.2)));
         }
 
         [Fact]
@@ -184,52 +207,6 @@ namespace App.Tests
             app.Dispose();
             Exception detached = Assert.ThrowsAny<Exception>(() => doc.Measurements);
             Assert.Equal("Automation object not connected any more.", detached.Message);
-        }
-
-        /// <summary>Results with the given frequencies, for the deviation check.</summary>
-        private class Results : IAutoResults
-        {
-            private readonly IAutoResult[] mItems;
-
-            public Results(params double[] frequencies)
-            {
-                mItems = frequencies.Select(f => (IAutoResult)new Point(f)).ToArray();
-            }
-
-            public IAutoResult this[int Index] { get { return mItems[Index - 1]; } }
-            public int IndexOf(object item) { return Array.IndexOf(mItems, item) + 1; }
-            public bool Contains(object item) { return mItems.Contains(item); }
-            public int Count { get { return mItems.Length; } }
-            public void Clear() { }
-            public double[] GetScaledFrequencies(double scalingFactor) { return GetFrequencies().Select(f => f * scalingFactor).ToArray(); }
-            public double[] GetFrequencies() { return mItems.Select(r => r.Frequency).ToArray(); }
-            public double[] GetValues(ResultType type) { return GetFrequencies(); }
-            public double NullDataValue { get; set; }
-            public System.Collections.IEnumerator GetEnumerator() { return mItems.GetEnumerator(); }
-        }
-
-        private class Point : IAutoResult
-        {
-            public Point(double frequency) { Frequency = frequency; }
-            public double Frequency { get; private set; }
-            public double Real { get { return 0; } }
-            public double Imag { get { return 0; } }
-            public double Abs { get { return 0; } }
-            public double AbsDB { get { return 0; } }
-            public double ArgDeg { get { return 0; } }
-            public double ArgDegUnwrapped { get { return 0; } }
-            public double ArgRad { get { return 0; } }
-            public double ArgRadUnwrapped { get { return 0; } }
-            public double Tg { get { return 0; } }
-            public double VSWR { get { return 0; } }
-            public double Rs { get { return 0; } }
-            public double Ls { get { return 0; } }
-            public double Cs { get { return 0; } }
-            public double Rp { get { return 0; } }
-            public double Lp { get { return 0; } }
-            public double Cp { get { return 0; } }
-            public double Q { get { return 0; } }
-            public double NullDataValue { get; set; }
         }
     }
 }

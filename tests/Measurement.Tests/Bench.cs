@@ -31,7 +31,6 @@ namespace Measurement.Tests
                 {
                     if (sApp == null)
                     {
-                        System.Diagnostics.Trace.Listeners.Add(new System.Diagnostics.TextWriterTraceListener("/tmp/x/trace.log")); System.Diagnostics.Trace.AutoFlush = true; //DEBUG
                         BodeApplication app = new BodeApplication();
                         app.ScanAndSelectFirstDevice();
                         app.InitDevice(false, null);
@@ -47,6 +46,8 @@ namespace Measurement.Tests
                         {
                             form.InitFormAutomation();
                             ((ITestSettings)form.Test.Settings).UpdatePropertiesMinMax(app.Document.CalibrationData);
+                            if (form.Test.Settings is BaseSweepTest.BaseSweepTestSettings)
+                                ((BaseSweepTest.BaseSweepTestSettings)form.Test.Settings).UpdateFrequencies();
                             app.Document.TestForms.Add(form);
                         }
                         sApp = app;

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Velteto.BodeAnalyzer.Calibration;
+using Velteto.BodeAnalyzer.Device.Setup;
 using Velteto.BodeAnalyzer.Forms;
 using Velteto.BodeAnalyzer.Helper;
 using Velteto.BodeAnalyzer.Measurement;
@@ -135,8 +136,8 @@ namespace Measurement.Tests
         {
             BaseSweepTest test = ModeTests.SetupSweep(MeasurementType.Sweep, 1000.0, 100000.0, 5, SweepMode.Logarithmic);
             Calibrate(test, CalibratorCalType.ExternalGain, new Progress());
-            IUserCalibrationData user = (IUserCalibrationData)test.UserCalibration;
-            Complex before = user.GetGainCalibration(3, Bench.App.Document.SelectedDevice.FrequencySetup.ActualZFreq);
+            ZFrequency zf = Bench.App.Document.SelectedDevice.FrequencySetup.ActualZFreq;
+            Complex[] before = GainCalibration(test, zf);
 
             using (SweepCalDialog dialog = new SweepCalDialog(Bench.App, string.Empty, string.Empty,
                 (BaseSweepTest.BaseSweepTestSettings)test.Settings, MeasurementType.Sweep))
@@ -144,15 +145,28 @@ namespace Measurement.Tests
                 // as the main window runs the dialog: snapshot, calibration, Cancel gives it back
                 dialog.SaveUndoState();
                 Standard("1e12", "1e3");
-                Calibrate(test, CalibratorCalType.ExternalGain, new Progress(2));
+                Calibrate(test, CalibratorCalType.ExternalGain, new Progress(3));
                 Standard(null, null);
+                Assert.NotEqual(before[0].Real, GainCalibration(test, zf)[0].Real);
                 dialog.UndoLastCalibration();
             }
 
-            Complex after = ((IUserCalibrationData)test.UserCalibration).GetGainCalibration(3, Bench.App.Document.SelectedDevice.FrequencySetup.ActualZFreq);
-            Assert.Equal(before.Real, after.Real, 9);
-            Assert.Equal(before.Imag, after.Imag, 9);
+            Complex[] after = GainCalibration(test, zf);
+            for (int i = 0; i < before.Length; i++)
+            {
+                Assert.Equal(before[i].Real, after[i].Real, 9);
+                Assert.Equal(before[i].Imag, after[i].Imag, 9);
+            }
             Assert.True(test.UserCalibration.GainCalibrationAvailable);
+        }
+
+        private static Complex[] GainCalibration(BaseSweepTest test, ZFrequency zf)
+        {
+            IUserCalibrationData user = (IUserCalibrationData)test.UserCalibration;
+            Complex[] values = new Complex[((BaseSweepTest.BaseSweepTestSettings)test.Settings).FrequencyCount];
+            for (int i = 0; i < values.Length; i++)
+                values[i] = user.GetGainCalibration(i, zf);
+            return values;
         }
 
         /// <summary>Connects another device under test (series R and C) to the simulated analyzer.</summary>

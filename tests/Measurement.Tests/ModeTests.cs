@@ -62,10 +62,10 @@ namespace Measurement.Tests
         {
             SingleFreqTest test = (SingleFreqTest)Bench.Select(MeasurementType.SingleFrequency);
             test.DeviceSettingsManager.DeviceSettings.GainSettings.ImpedanceSwitchCH2 = ImpedanceSwitch.Ohm50;
-            ((SingleFreqTest.TestSettings)test.Settings).SourceFrequency = 2000.0;
+            ((SingleFreqTest.TestSettings)test.Settings).SourceFrequency = 20000.0;
             Bench.MeasureOnce(test);
 
-            Complex expected = Bench.Network(2000.0);
+            Complex expected = Bench.Network(20000.0);
             ComplexUI m = ((SingleFreqTest.TestResults)test.Results).Measurement;
             Assert.InRange(Bench.DB(m.Abs) - Bench.DB(expected.Magnitude), -0.5, 0.5);
             Assert.InRange(m.ArgDeg - expected.Phase * 180.0 / Math.PI, -2.0, 2.0);

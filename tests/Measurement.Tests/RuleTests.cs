@@ -60,6 +60,40 @@ namespace Measurement.Tests
         }
 
         [Fact]
+        public void ShapedLevelAndDeviceSettingsSurviveSavingAndOpening()
+        {
+            BaseSweepTest test = (BaseSweepTest)Bench.Select(MeasurementType.Sweep);
+            LevelSetup levels = test.LevelSetup;
+            levels.LeveldBm = -7.0;
+            levels.UseShapedLevel = true;
+            levels.Levels.Clear();
+            levels.Levels.AddLevel(1000.0, -3.0, levels, 5);
+            Attenuator attenuator = test.DeviceSettingsManager.DeviceSettings.GainSettings.AttenuatorCH2;
+            test.DeviceSettingsManager.DeviceSettings.GainSettings.AttenuatorCH2 = Attenuator.dB30;
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "Measurement.Tests.bodex");
+            try
+            {
+                Bench.App.Serialize(file);
+                Velteto.BodeAnalyzer.BodeApplication reopened = new Velteto.BodeAnalyzer.BodeApplication();
+                reopened.DeSerialize(ref file);
+
+                BaseSweepTest read = (BaseSweepTest)reopened.Document.TestForms[(int)MeasurementType.Sweep].Test;
+                Assert.Equal(-7.0, read.LevelSetup.LeveldBm);
+                Assert.True(read.LevelSetup.UseShapedLevel);
+                Assert.Equal(-3.0, read.LevelSetup.Levels[0].LeveldB);
+                Assert.Equal(5, read.LevelSetup.Levels[0].StepIndex);
+                Assert.Equal(Attenuator.dB30, read.DeviceSettingsManager.DeviceSettings.GainSettings.AttenuatorCH2);
+            }
+            finally
+            {
+                levels.UseShapedLevel = false;
+                levels.Levels.Clear();
+                levels.LeveldBm = 0.0;
+                test.DeviceSettingsManager.DeviceSettings.GainSettings.AttenuatorCH2 = attenuator;
+            }
+        }
+
+        [Fact]
         public void SweepAverageIsTheMeanOfTheLastSweeps()
         {
             Average avg = new Average(MeasTaskType.Gain, 2, 2);
@@ -120,6 +154,7 @@ namespace Measurement.Tests
         {
             SingleFreqTest test = (SingleFreqTest)Bench.Select(MeasurementType.SingleFrequency);
             ((SingleFreqTest.TestSettings)test.Settings).SourceFrequency = 10000.0;
+            Attenuator attenuator = BodeDeviceSettingsGainAccess(test).AttenuatorCH1;
             BodeDeviceSettingsGainAccess(test).SwitchCH1 = ReceiverSwitch1.CH1;
             try
             {
@@ -130,7 +165,7 @@ namespace Measurement.Tests
             }
             finally
             {
-                BodeDeviceSettingsGainAccess(test).AttenuatorCH1 = Attenuator.dB0;
+                BodeDeviceSettingsGainAccess(test).AttenuatorCH1 = attenuator;
             }
         }
 

@@ -83,6 +83,10 @@ namespace Velteto.BodeAnalyzer.Filters
             switch (algoType)
             {
                 case AlgoType.AllFreq:
+                     // The analog mixer already gives DC here, so there is no filter before the
+                     // (zero-frequency) internal mixer; returning the standard filter for it would
+                     // re-initialise the one evaluation filter with a stop frequency of 0.
+                     if (filterBeforeMixer) return FilterSelectionType.None;
                      return FilterSelectionType.StandardFilter;
                 case AlgoType.LowFreq:
                      if (useIntegrationMethod)
