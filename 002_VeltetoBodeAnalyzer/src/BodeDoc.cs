@@ -1205,6 +1205,8 @@ namespace Velteto.BodeAnalyzer
                 // This builds the path of the help file from the application path stored in the
                 // registry.
                 string application = RegistryAccess.GetApplicationPath(BodeConstants.RegistryAppPathKey);
+                // No registry entry (clean machine, Mono): the files lie beside the exe.
+                if (string.IsNullOrEmpty(application)) application = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\', '/');
                 return application + "\\Documentation\\Bode_Analyzer_Suite_Help.chm";
             }
         }

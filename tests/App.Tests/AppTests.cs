@@ -155,7 +155,7 @@ namespace App.Tests
 
             Assert.Equal("report.bodex", data.DataGeneral.FileName);
             Assert.NotNull(data.DataSweep);
-            Assert.Contains("1", data.DataSweep.StartFrequency);
+            Assert.Equal("1.000 kHz", data.DataSweep.StartFrequency);
         }
 
         [Fact]
