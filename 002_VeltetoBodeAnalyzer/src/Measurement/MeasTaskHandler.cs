@@ -141,6 +141,8 @@ public class MeasTaskHandler
     int mDebugStopCommandNumber;
     static int mFFTSamples = (int)(Math.Pow(2, 12)); // 4096
     double[] mFFTArray = new double[mFFTSamples];
+    // next free position in mFFTArray
+    int mFFTIndex = 0;
 
     Filters2[] mSpectrumFilter = new Filters2[mFFTSamples];
 
@@ -710,6 +712,76 @@ public class MeasTaskHandler
 
   
     #region Evaluation Methods
+
+    /// <summary>
+    /// Evaluates the samples of the LF spectrum mode: the corrected channel-2 samples are
+    /// collected in mFFTArray; when it is full, it is windowed with the resolution bandwidth,
+    /// transformed, and the magnitude of every bin below half the sample rate is smoothed by
+    /// that bin's video filter. The results hold one element per bin (TestPoint = bin index,
+    /// Channel2 = amplitude).
+    /// </summary>
+    /// <param name="sampleAmount">the amount of samples in the sample buffer</param>
+    /// <param name="result">a list of resultant points, one per bin</param>
+    /// <param name="correctionCH2">gain [0] and offset [1] of channel 2 for the active attenuator</param>
+    /// <param name="resolutionBW">resolution bandwidth (Hz)</param>
+    /// <param name="videoBW">video bandwidth (Hz)</param>
+    /// <param name="attnCH2">Attenuator Channel 2</param>
+    /// <returns>true when a new spectrum is in result</returns>
+    public bool EvalSampleBufferSpectrum(int sampleAmount, List<ResultElement> result, double[] correctionCH2, uint resolutionBW, uint videoBW, Attenuator attnCH2)
+    {
+        lock (mLocEvalSampleBuffer)
+        {
+            mReadingSampleBuffer = true;
+            bool spectrumReady = false;
+            result.Clear();
+
+            // the video filters are made on first use and again when the video bandwidth changes
+            if (mSpectrumFilter[0] == null || videoBW != mVideoBW)
+            {
+                mVideoBW = videoBW;
+                initLFSpectrumFilter(mVideoBW);
+            }
+
+            // the spectrum uses the sample stream as a whole, so the sent tasks are done here
+            lock (mQueue)
+            {
+                mQueue.Clear();
+            }
+
+            for (int sampleIndex = 0; sampleIndex < sampleAmount && sampleIndex < mSampleBuffer.Length; sampleIndex++)
+            {
+                CheckADCMinMax(mSampleBuffer[sampleIndex].ValueChannel1, mSampleBuffer[sampleIndex].ValueChannel2);
+                mFFTArray[mFFTIndex++] = correctionCH2[0] * mSampleBuffer[sampleIndex].ValueChannel2 + correctionCH2[1];
+                if (mFFTIndex < mFFTSamples)
+                    continue;
+
+                mFFTIndex = 0;
+                BodeLibrary.CFourier fourier = new BodeLibrary.CFourier((uint)mFFTSamples, resolutionBW);
+                fourier.ComplexFFT(fourier.CalcC(mFFTArray), (uint)mFFTSamples, (uint)mFFTSamples, -1);
+                double[] data = fourier.DataVector;
+
+                // the window sums to N * DeltaF (its area is 1 s), so a sine of amplitude A gives
+                // A / 2 * N * DeltaF in its bin
+                double scale = 1.0 / (mFFTSamples * fourier.DeltaF);
+                result.Clear();
+                for (int bin = 0; bin < mFFTSamples / 2; bin++)
+                {
+                    double amplitude = Math.Sqrt(data[2 * bin] * data[2 * bin] + data[2 * bin + 1] * data[2 * bin + 1]) * scale;
+                    if (bin > 0)
+                        amplitude *= 2.0;
+                    // each new spectrum is one step of the bin's video filter; 0 Hz means no video filter
+                    if (videoBW > 0)
+                        amplitude = mSpectrumFilter[bin].IIRfilter(amplitude);
+                    result.Add(new ResultElement(bin, MeasTaskType.Gain, AlgoType.LowFreq, new Complex(0.0), new Complex(amplitude, 0.0)));
+                }
+                spectrumReady = true;
+            }
+
+            mResultAvailable = spectrumReady;
+            mReadingSampleBuffer = false;
+            return spectrumReady;
+        }
+    }
 
     /// <summary>
     /// Evaluates a complete stripe of measurement data

@@ -1,13 +1,8 @@
 #region Usings
 
 using Velteto.BodeAnalyzer.Device;
-using Velteto.BodeAnalyzer.Measurement.BodeMeasurement;
 using Velteto.BodeAnalyzer.Measurement.Sweep;
 using Velteto.BodeAnalyzer.Properties;
-using Velteto.Common;
-using Velteto.Common.Plot;
-using Velteto.Common.Unit;
-using Velteto.ControlLibrary;
 
 #endregion
 

@@ -340,6 +340,15 @@ namespace Velteto.BodeAnalyzer.Measurement.LFSpectrum
 			private int m_FrequencyCount = 2048;
 
 			private bool mAutoCalcFrequencies = true;   
+
+			/// <summary>
+			/// The receiver channels; their values index TestResults.Trace.
+			/// </summary>
+			public enum Channel
+			{
+				CH1 = 0,
+				CH2
+			}
 		
 			#region Constructors
 

@@ -20,7 +20,7 @@ namespace Velteto.BodeAnalyzer.Measurement.LFSpectrum
             mTest.OnCH1Overload += new OnOverloadDelegate(OnCH1Overload);
             mTest.OnCH2Overload += new OnOverloadDelegate(OnCH2Overload);
 
-            gChartPanel = new Chart.GChartPanel(true, 2, Chart.GChartPanel.GChartPanelType.Cartesian, false);
+            gChartPanel = new Chart.GChartPanel(true, 2, Chart.GChartPanel.GChartPanelType.Sweep, false);
 
             InitializeComponent();
         }
