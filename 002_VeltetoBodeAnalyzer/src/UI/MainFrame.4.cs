@@ -639,7 +639,7 @@ namespace Velteto.BodeAnalyzer.UI
                 saveFileDialog.FileName = Properties.Resources.DefaultFileName;
                 ShowSaveDialog();
             }
-            else if (curExt.Equals (".bode".ToLower())) {
+            else if (curExt.Equals (".bode".ToLower()) || curExt.Equals (".bodz")) {
                 saveFileDialog.Title = (saveAs) ? Properties.Resources.SaveAsDialgoTitle : Properties.Resources.SaveDialogTitle;
                 saveFileDialog.FileName = curFileNameWithoutExtension + BodeCommon.TestComments.EXTENSION_FILE_NAME;
                 ShowSaveDialog ();

@@ -279,6 +279,9 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
                 gChartPanel.Name = "gChartPanel";
                 gChartPanel.GridLineColor = BodeHelper.GridLineColor;
                 chartPanel.Controls.Add(gChartPanel);
+                foreach (BaseSweep chart in gChartPanel.Charts)
+                    if (chart != null)
+                        chart.CopyDataToClipboard += (s, e) => Velteto.BodeAnalyzer.Clipboard.BodeClipboardData.CopyDataToClipboard(s as IChart, mTest.Results as BaseSweepTest.TestResults);
             }
             UpdateTaskType();
         }

@@ -1,3 +1,8 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
 using System.Xml;
 using Velteto.Chart;
 
@@ -47,27 +52,38 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
         }
 
         /// <summary>
-        /// Chart pictures for the report: none are made; style tells the report the diagram
-        /// layout (0: one page).
+        /// Chart pictures for the report: each shown sweep chart is copied (its clipboard picture)
+        /// and handed over as an RTF picture; style tells the report the diagram layout (0: one page).
         /// </summary>
         public override string[] getChartAsRtfString(ref int style)
         {
             style = 0;
-            return new string[0];
+            List<string> pictures = new List<string>();
+            for (int i = 0; gChartPanel != null && i < 2; i++)
+            {
+                BaseSweep sweep = gChartPanel.GetActiveBaseSweep(i) as BaseSweep;
+                if (sweep == null || !gChartPanel.TraceIsSelected(i) || (i == 1 && sweep == gChartPanel.GetActiveBaseSweep(0)))
+                    continue;
+                sweep.Copy2Clipboard(sweep.Width, sweep.Height);
+                Image image = System.Windows.Forms.Clipboard.GetImage();
+                if (image == null)
+                    continue;
+                using (MemoryStream png = new MemoryStream())
+                {
+                    image.Save(png, ImageFormat.Png);
+                    pictures.Add(string.Format(@"{{\rtf1{{\pict\pngblip\picw{0}\pich{1} {2}}}}}", image.Width, image.Height, BitConverter.ToString(png.ToArray()).Replace("-", string.Empty)));
+                }
+            }
+            return pictures.ToArray();
         }
 
         /// <summary>
-        /// The cursor table of the report: cursor 1 (cells 0-5), cursor 2 (6-11) and the delta row
-        /// (12-16); the sweep windows show no cursor table, so the cells are empty.
+        /// The cursor table of the report, from the chart panel's cursor table: cursor 1 (cells
+        /// 0-5), cursor 2 (6-11) and the delta row (12-16); empty cells without a chart.
         /// </summary>
         public override string[] getCursorAsString()
         {
-            string[] cells = new string[17];
-            for (int i = 0; i < cells.Length; i++)
-            {
-                cells[i] = string.Empty;
-            }
-            return cells;
+            return gChartPanel != null ? gChartPanel.getCursorAsString() : new string[17];
         }
 
         /// <summary>
