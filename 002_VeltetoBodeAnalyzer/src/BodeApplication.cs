@@ -1579,6 +1579,9 @@ namespace Velteto.BodeAnalyzer
                 convertedFile = true;
             }
 
+            // FileChanged compares with the converted file, not with the older-format file opened.
+            this.convertedTempFile = convertedTempFile == filename ? string.Empty : convertedTempFile;
+
             // A null result from the converter ends the load without touching the document. No
             // exception is raised in that case.
             if (convertedTempFile == null)
