@@ -421,16 +421,38 @@ namespace Velteto.Chart
             return null;
         }
 
+        /// <summary>
+        /// Sizes the optimizer for the sweep's points and the chart's subsets of both traces; stored values go.
+        /// Without frequencies it stays uninitialized, so it does not optimize an empty sweep.
+        /// </summary>
+        protected void InitOptimizer()
+        {
+            if (mOptimizer == null || sweepSettings.FrequencyCount < 1)
+                return;
+            for (int trace = 1; trace <= 2; trace++)
+                mOptimizer.Init(trace, sweepSettings.FrequencyCount, Math.Max(1, Subsets));
+        }
+
+        /// <summary>Puts the Y range an optimizer worked out for a trace on that trace's axis and redraws.</summary>
+        protected void OnOptimizeEvent(object sender, OptimizeEventArgs e)
+        {
+            RangeMinMax yRange = new RangeMinMax(chartPanel.GetYRange(e.TraceNumber - 1, ChartType));
+            yRange.Begin = e.Start;
+            yRange.End = e.End;
+            if (chartPanel.SetXYRange(null, yRange, e.TraceNumber - 1, ChartType))
+                UpdateViewRange();
+        }
+
         public virtual void OptimizeYAxis(ResetYAxisEventArgs args)
         {
             if (mOptimizer != null)
-                mOptimizer.Optimize(isTraceNumber - 1, true);
+                mOptimizer.Optimize(isTraceNumber, true);
         }
 
         public virtual void OptimizeXAxis(ResetYAxisEventArgs args)
         {
             if (mOptimizer != null)
-                mOptimizer.Optimize(isTraceNumber - 1, true);
+                mOptimizer.Optimize(isTraceNumber, true);
         }
 
         public virtual void SetSelectedDataPoint(double freq, double lev)
@@ -703,11 +725,16 @@ namespace Velteto.Chart
 
         #region value conversion
 
-        /// <summary>Converts an X value to the chart axis: log10 of the value when log is set.</summary>
-        protected double ConvertXLinLog(double value, bool log)
+        /// <summary>
+        /// Converts an X value between linear and the chart's X axis (like ConvertYLinLog): with a logarithmic
+        /// sweep to log10 (linToLog) or back to linear, with a linear sweep unchanged.
+        /// </summary>
+        protected double ConvertXLinLog(double value, bool linToLog)
         {
-            if (!log)
+            if (sweepSettings == null || sweepSettings.SweepMode != ChartConstantsEnums.SweepModeLinLog.Logarithmic)
                 return value;
+            if (!linToLog)
+                return Math.Pow(10, value);
             return value > 0 ? Math.Log10(value) : double.NaN;
         }
 
@@ -983,7 +1010,7 @@ namespace Velteto.Chart
         protected virtual void OnOptimize(object sender, EventArgs e)
         {
             if (mOptimizer != null)
-                mOptimizer.Optimize(isTraceNumber - 1, true);
+                mOptimizer.Optimize(isTraceNumber, true);
             chartPanel.ChartUpdater.RequestUpdate(isTraceNumber - 1, true);
         }
 

@@ -606,6 +606,8 @@ namespace Velteto.Chart
             InitChart();
 
             CreateOptimizer();
+            mOptimizer.OptimizeEvent += OnOptimizeEvent;
+            InitOptimizer();
         }
 
         public override double GetYAxisTop(int traceNumber)

@@ -416,6 +416,7 @@ namespace Velteto.Chart
       short[] subsets;
       chartPanel.ChartMapper.GetSignals(isTraceNumber - 1, out subsets);
       pesgo1.PeData.Subsets = subsets.Length;
+      InitOptimizer();
 
       if (refresh)
       {

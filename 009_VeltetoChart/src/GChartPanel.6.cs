@@ -374,7 +374,7 @@ namespace Velteto.Chart
             {
                 // FREQUENZ
                 if (c1.Frequency != null && c1.Frequency.Value != null)
-                    external[0] = (c1.Frequency.Value).ToString();
+                    external[0] = (c1.Frequency.Value)?.ToString();
                 if (c1.TraceCells.Any(tc => tc.TraceId == 0))
                 {
                     var tala = c1.TraceCells.First(c => c.TraceId == 0);
@@ -382,12 +382,12 @@ namespace Velteto.Chart
                     // first slot null.
                     if (tala.Second == null)
                     {
-                        external[2] = (tala.Main.Value).ToString();
+                        external[2] = (tala.Main.Value)?.ToString();
                     }
                     else
                     {
-                        external[1] = (tala.Main.Value).ToString();
-                        external[2] = (tala.Second.Value).ToString();
+                        external[1] = (tala.Main.Value)?.ToString();
+                        external[2] = (tala.Second.Value)?.ToString();
                     }
                 }
                 if (c1.TraceCells.Any(tc => tc.TraceId == 1))
@@ -395,12 +395,12 @@ namespace Velteto.Chart
                     var talb = c1.TraceCells.First(c => c.TraceId == 1);
                     if (talb.Second == null)
                     {
-                        external[4] = (talb.Main.Value).ToString();
+                        external[4] = (talb.Main.Value)?.ToString();
                     }
                     else
                     {
-                        external[3] = (talb.Main.Value).ToString();
-                        external[4] = (talb.Second.Value).ToString();
+                        external[3] = (talb.Main.Value)?.ToString();
+                        external[4] = (talb.Second.Value)?.ToString();
                     }
                 }
 
@@ -417,18 +417,18 @@ namespace Velteto.Chart
             {
                 // FREQUENZ
                 if (c2.Frequency != null && c2.Frequency.Value != null)
-                    external[6] = (c2.Frequency.Value).ToString();
+                    external[6] = (c2.Frequency.Value)?.ToString();
                 if (c2.TraceCells.Any(tc => tc.TraceId == 0))
                 {
                     var tala = c2.TraceCells.First(c => c.TraceId == 0);
                     if (tala.Second == null)
                     {
-                        external[8] = (tala.Main.Value).ToString();
+                        external[8] = (tala.Main.Value)?.ToString();
                     }
                     else
                     {
-                        external[7] = (tala.Main.Value).ToString();
-                        external[8] = (tala.Second.Value).ToString();
+                        external[7] = (tala.Main.Value)?.ToString();
+                        external[8] = (tala.Second.Value)?.ToString();
                     }
                 }
                 if (c2.TraceCells.Any(tc => tc.TraceId == 1))
@@ -436,12 +436,12 @@ namespace Velteto.Chart
                     var talb = c2.TraceCells.First(c => c.TraceId == 1);
                     if (talb.Second == null)
                     {
-                        external[10] = (talb.Main.Value).ToString();
+                        external[10] = (talb.Main.Value)?.ToString();
                     }
                     else
                     {
-                        external[9] = (talb.Main.Value).ToString();
-                        external[10] = (talb.Second.Value).ToString();
+                        external[9] = (talb.Main.Value)?.ToString();
+                        external[10] = (talb.Second.Value)?.ToString();
                     }
                 }
 
@@ -458,18 +458,18 @@ namespace Velteto.Chart
             {
                 // FREQUENZ
                 if (c3.Frequency != null && c3.Frequency.Value != null)
-                    external[12] = (c3.Frequency.Value).ToString();
+                    external[12] = (c3.Frequency.Value)?.ToString();
                 if (c3.TraceCells.Any(tc => tc.TraceId == 0))
                 {
                     var tala = c3.TraceCells.First(c => c.TraceId == 0);
                     if (tala.Second == null)
                     {
-                        external[14] = (tala.Main.Value).ToString();
+                        external[14] = (tala.Main.Value)?.ToString();
                     }
                     else
                     {
-                        external[13] = (tala.Main.Value).ToString();
-                        external[14] = (tala.Second.Value).ToString();
+                        external[13] = (tala.Main.Value)?.ToString();
+                        external[14] = (tala.Second.Value)?.ToString();
                     }
                 }
                 if (c3.TraceCells.Any(tc => tc.TraceId == 1))
@@ -477,12 +477,12 @@ namespace Velteto.Chart
                     var talb = c3.TraceCells.First(c => c.TraceId == 1);
                     if (talb.Second == null)
                     {
-                        external[16] = (talb.Main.Value).ToString();
+                        external[16] = (talb.Main.Value)?.ToString();
                     }
                     else
                     {
-                        external[15] = (talb.Main.Value).ToString();
-                        external[16] = (talb.Second.Value).ToString();
+                        external[15] = (talb.Main.Value)?.ToString();
+                        external[16] = (talb.Second.Value)?.ToString();
                     }
                 }
             }

@@ -256,6 +256,11 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             textBoxYmax1 = ReplaceByDoubleTextBox(textBoxYmax1, OnYMax1Changed, OnYMax1Enter, OnYMax1LostFocus);
             textBoxYmin2 = ReplaceByDoubleTextBox(textBoxYmin2, OnYMin2Changed, OnYMin2Enter, OnYMin2LostFocus);
             textBoxYmax2 = ReplaceByDoubleTextBox(textBoxYmax2, OnYMax2Changed, OnYMax2Enter, OnYMax2LostFocus);
+            // a typed limit is the user's (and switches auto-optimize off, see OnYMin1Changed)
+            textBoxYmin1.KeyPress += (s, e) => mYMinChangedByUser[0] = true;
+            textBoxYmax1.KeyPress += (s, e) => mYMaxChangedByUser[0] = true;
+            textBoxYmin2.KeyPress += (s, e) => mYMinChangedByUser[1] = true;
+            textBoxYmax2.KeyPress += (s, e) => mYMaxChangedByUser[1] = true;
             textBoxUnwrappedPhaseStart1 = ReplaceByDoubleTextBox(textBoxUnwrappedPhaseStart1, OnBoxUnwrappedPhaseValidated, null, OnUnwrappedLostFocus);
             textBoxUnwrappedPhaseStop1 = ReplaceByDoubleTextBox(textBoxUnwrappedPhaseStop1, OnBoxUnwrappedPhaseValidated, null, OnUnwrappedLostFocus);
             textBoxUnwrappedPhaseStart2 = ReplaceByDoubleTextBox(textBoxUnwrappedPhaseStart2, OnBoxUnwrappedPhaseValidated, null, OnUnwrappedLostFocus);
@@ -282,6 +287,10 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
                 foreach (BaseSweep chart in gChartPanel.Charts)
                     if (chart != null)
                         chart.CopyDataToClipboard += (s, e) => Velteto.BodeAnalyzer.Clipboard.BodeClipboardData.CopyDataToClipboard(s as IChart, mTest.Results as BaseSweepTest.TestResults);
+                foreach (BaseSweep chart in gChartPanel.Charts)
+                    if (chart != null && chart.Optimizer != null)
+                        chart.Optimizer.OptimizeEvent += OnOptimizeEvent;
+                AutoOptimize = mAutoOptimize;
             }
             UpdateTaskType();
         }
@@ -343,10 +352,10 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
                 mAutoOptimize = value;
                 if (gChartPanel != null)
                 {
-                    for (int i = 0; i < 2; i++)
-                    {
-                        GetOptimizer(i).Activated = value;
-                    }
+                    // all charts together, as the charts' own menu does (before the first sweep no chart is active yet)
+                    foreach (BaseSweep chart in gChartPanel.Charts)
+                        if (chart != null && chart.Optimizer != null)
+                            chart.Optimizer.Activated = value;
                 }
             }
         }
@@ -395,22 +404,54 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             for (int i = 0; i < 2; i++)
             {
                 DiagScaling ds = diagSet[results.Trace[i].FormatMode, results.Trace[i].MeasurementMode, results.Trace[i].YScaling];
-                RangeMinMax xRange = gChartPanel.GetXRange(i, ChartConstantsEnums.BodeChartTypes.SweepFrequency);
-                RangeMinMax yRange = gChartPanel.GetYRange(i, ChartConstantsEnums.BodeChartTypes.SweepFrequency);
+                RangeMinMax xRange = new RangeMinMax(gChartPanel.GetXRange(i, ChartConstantsEnums.BodeChartTypes.SweepFrequency));
+                RangeMinMax yRange = new RangeMinMax(gChartPanel.GetYRange(i, ChartConstantsEnums.BodeChartTypes.SweepFrequency));
                 double xmin = Math.Min(settings.StartFrequency, settings.StopFrequency);
                 double xmax = Math.Max(settings.StartFrequency, settings.StopFrequency);
                 if (xRange == null || yRange == null)
                     continue;
-                if (xRange.Begin != xmin || xRange.End != xmax || yRange.Begin != ds.Start || yRange.End != ds.End)
+                if (xRange.Begin != xmin || xRange.End != xmax || xRange.Min != xmin || xRange.Max != xmax || yRange.Begin != ds.Start || yRange.End != ds.End)
                 {
-                    xRange.Begin = xmin;
-                    xRange.End = xmax;
+                    // the whole sweep, not zoomed (Min/Max are the extent zooming compares with)
+                    xRange.Min = xRange.Begin = xmin;
+                    xRange.Max = xRange.End = xmax;
                     yRange.Begin = ds.Start;
                     yRange.End = ds.End;
                     changed |= gChartPanel.SetXYRange(xRange, yRange, i, ChartConstantsEnums.BodeChartTypes.SweepFrequency);
                 }
+                ShowYScaling(i, ds);
             }
             return changed;
+        }
+
+        /// <summary>
+        /// Shows a trace's Y scaling in its Y boxes (allowed range, unit, start and end), leaving a box the user is in alone.
+        /// </summary>
+        private void ShowYScaling(int i, DiagScaling ds)
+        {
+            bool unwrapped = (mTest.Results as BaseSweepTest.TestResults).Trace[i].UnwrappedPhaseChecked;
+            DoubleTextBox[] boxes = { (i == 0 ? textBoxYmin1 : textBoxYmin2) as DoubleTextBox, (i == 0 ? textBoxYmax1 : textBoxYmax2) as DoubleTextBox };
+            double[] values = { ds.Start, ds.End };
+            for (int b = 0; b < 2; b++)
+            {
+                if (boxes[b] == null || boxes[b].Focused)
+                    continue;
+                boxes[b].Initialize(ds.GetMin(unwrapped), ds.GetMax(unwrapped), ds.Unit);
+                boxes[b].Value = values[b];
+                boxes[b].Text = new Velteto.BodeAnalyzer.UI.Converter.SpecialDoubleConverter("0.00 ", ds.Unit, true, true).ConvertToString(values[b]);
+            }
+        }
+
+        /// <summary>
+        /// The chart's optimizer brought a trace's curve into view: its scaling takes the new Y range, which the Y boxes show.
+        /// </summary>
+        private void OnOptimizeEvent(object sender, OptimizeEventArgs e)
+        {
+            BaseSweepTest.TestResults.TraceResults trace = (mTest.Results as BaseSweepTest.TestResults).Trace[e.TraceNumber - 1];
+            DiagScaling ds = diagSet[trace.FormatMode, trace.MeasurementMode, trace.YScaling];
+            ds.Start = e.Start;
+            ds.End = e.End;
+            SetXYRange();
         }
 
         /// <summary>
@@ -709,6 +750,8 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
 
         private void htmlRichTextBoxComment_TextChanged(object sender, EventArgs e)
         {
+            (mTest.Comments as BaseTest.TestComments).CommentPlainText = htmlRichTextBoxComment.Text;
+            (mTest.Comments as BaseTest.TestComments).CommentRTFText = htmlRichTextBoxComment.Rtf;
             OnRichTextBoxTextChanged(e);
         }
 

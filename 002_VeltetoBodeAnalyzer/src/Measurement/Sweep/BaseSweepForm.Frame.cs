@@ -45,15 +45,76 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             }
         }
 
-        /// <summary>The sweep windows have no rich-text comment box, so never several fonts.</summary>
+        /// <summary>The font toolbar shows the font at the caret of the comment box.</summary>
         public override bool MultipleFontComment
         {
             get { return false; }
         }
 
+        /// <summary>The comment box shows the test's comment while comments are on.</summary>
+        public override void UpdateCommentField()
+        {
+            // An empty comment has no RTF, which the box cannot take as Rtf.
+            BaseTest.TestComments comments = mTest.Comments as BaseTest.TestComments;
+            if (string.IsNullOrEmpty(comments.CommentRTFText))
+                htmlRichTextBoxComment.Text = comments.CommentPlainText;
+            else
+                htmlRichTextBoxComment.Rtf = comments.CommentRTFText;
+            htmlRichTextBoxComment.Visible = comments.Enabled;
+        }
+
+        public override Font GetFontDetails()
+        {
+            return htmlRichTextBoxComment.SelectionFont ?? htmlRichTextBoxComment.Font;
+        }
+
+        public override void ChangeFontStyle(FontStyle fs, bool add)
+        {
+            Font font = GetFontDetails();
+            htmlRichTextBoxComment.SelectionFont = new Font(font, add ? font.Style | fs : font.Style & ~fs);
+        }
+
+        public override void ChangeFont(string fontFamily)
+        {
+            Font font = GetFontDetails();
+            htmlRichTextBoxComment.SelectionFont = new Font(fontFamily, font.Size, font.Style);
+        }
+
+        public override void ChangeFontSize(float fontSize)
+        {
+            Font font = GetFontDetails();
+            htmlRichTextBoxComment.SelectionFont = new Font(font.FontFamily, fontSize, font.Style);
+        }
+
         /// <summary>
-        /// Chart pictures for the report: each shown sweep chart is copied (its clipboard picture)
-        /// and handed over as an RTF picture; style tells the report the diagram layout (0: one page).
+        /// The chart panel shows the sweep of the test: its frequencies and sweep mode, the enabled
+        /// traces, two diagrams when the results ask for them or the traces' formats differ, and
+        /// the legend names of the traces.
+        /// </summary>
+        private void UpdateChartSweepSettings()
+        {
+            BaseSweepTest.TestResults results = mTest.Results as BaseSweepTest.TestResults;
+            BaseSweepTest.BaseSweepTestSettings settings = mTest.Settings as BaseSweepTest.BaseSweepTestSettings;
+            SweepSettings sweepSettings = new SweepSettings(gChartPanel);
+            sweepSettings.SweepMode = settings.SweepMode == SweepMode.Logarithmic ? ChartConstantsEnums.SweepModeLinLog.Logarithmic : ChartConstantsEnums.SweepModeLinLog.Linear;
+            sweepSettings.StartFrequency = settings.StartFrequency;
+            sweepSettings.StopFrequency = settings.StopFrequency;
+            sweepSettings.Frequencies = settings.Frequencies;
+            sweepSettings.FrequencyCount = settings.Frequencies.Length;
+            sweepSettings.ReferenceResistance = settings.ReferenceResistance;
+            sweepSettings.SelectedTraces = results.Trace[0].Enabled
+                ? (results.Trace[1].Enabled ? ChartConstantsEnums.SelectedTraces.Both : ChartConstantsEnums.SelectedTraces.Trace1)
+                : (results.Trace[1].Enabled ? ChartConstantsEnums.SelectedTraces.Trace2 : ChartConstantsEnums.SelectedTraces.None);
+            sweepSettings.DiagramCount = (results.DiagramStyle == BaseSweepTest.DiagramStyle.AlwaysTwo ||
+                results.Trace[0].FormatMode != results.Trace[1].FormatMode || results.Trace[0].MeasurementMode != results.Trace[1].MeasurementMode) ? 2 : 1;
+            gChartPanel.UpdateSettings(sweepSettings);
+            for (int i = 0; i < 2; i++)
+                gChartPanel.SetChartLegend(i, "TR" + (i + 1) + ": " + results.Trace[i].MeasurementMode, "TR" + (i + 1) + ": Memory");
+        }
+
+        /// <summary>
+        /// Chart pictures for the report: each shown sweep chart is drawn as it is on screen and
+        /// handed over as an RTF picture; style tells the report the diagram layout (0: one page).
         /// </summary>
         public override string[] getChartAsRtfString(ref int style)
         {
@@ -64,10 +125,9 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
                 BaseSweep sweep = gChartPanel.GetActiveBaseSweep(i) as BaseSweep;
                 if (sweep == null || !gChartPanel.TraceIsSelected(i) || (i == 1 && sweep == gChartPanel.GetActiveBaseSweep(0)))
                     continue;
-                sweep.Copy2Clipboard(sweep.Width, sweep.Height);
-                Image image = System.Windows.Forms.Clipboard.GetImage();
-                if (image == null)
-                    continue;
+                Bitmap image = new Bitmap(sweep.Width, sweep.Height);
+                foreach (System.Windows.Forms.Control part in sweep.Controls)
+                    part.DrawToBitmap(image, part.Bounds);
                 using (MemoryStream png = new MemoryStream())
                 {
                     image.Save(png, ImageFormat.Png);

@@ -29,6 +29,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             {
                 return;
             }
+            UpdateChartSweepSettings();
 
             // Until the results array has as many points as the settings define, the sweep is
             // still being set up and nothing is drawn.
