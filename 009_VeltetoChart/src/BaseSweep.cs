@@ -96,6 +96,8 @@ namespace Velteto.Chart
         public event DataPointMovedEventHandler DataPointMoved;
         public event DataPointEventHandler DataPointDeleted;
         public event DataPointEventHandler DataPointSelected;
+        /// <summary>Raised after an optimizer's new range was put on a trace's axis.</summary>
+        public event EventHandler<OptimizeEventArgs> OnOptimizedEvent;
 
         #endregion
 
@@ -433,6 +435,14 @@ namespace Velteto.Chart
                 mOptimizer.Init(trace, sweepSettings.FrequencyCount, Math.Max(1, Subsets));
         }
 
+        /// <summary>Listens to a new optimizer (it replaces the chart's old one, whose auto-optimize state it takes) and sizes it.</summary>
+        protected void ConnectOptimizer(bool activated)
+        {
+            mOptimizer.OptimizeEvent += OnOptimizeEvent;
+            InitOptimizer();
+            mOptimizer.Activated = activated;
+        }
+
         /// <summary>Puts the Y range an optimizer worked out for a trace on that trace's axis and redraws.</summary>
         protected void OnOptimizeEvent(object sender, OptimizeEventArgs e)
         {
@@ -441,6 +451,7 @@ namespace Velteto.Chart
             yRange.End = e.End;
             if (chartPanel.SetXYRange(null, yRange, e.TraceNumber - 1, ChartType))
                 UpdateViewRange();
+            OnOptimizedEvent?.Invoke(this, e);
         }
 
         public virtual void OptimizeYAxis(ResetYAxisEventArgs args)

@@ -605,9 +605,9 @@ namespace Velteto.Chart
             // already in their reset state.
             InitChart();
 
+            bool autoOptimize = mOptimizer != null && mOptimizer.Activated;
             CreateOptimizer();
-            mOptimizer.OptimizeEvent += OnOptimizeEvent;
-            InitOptimizer();
+            ConnectOptimizer(autoOptimize);
         }
 
         public override double GetYAxisTop(int traceNumber)

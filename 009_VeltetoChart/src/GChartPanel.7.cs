@@ -268,7 +268,7 @@ namespace Velteto.Chart
         case 1:
           int traceNum;
           // With one diagram, "Both" shows only the first trace's chart.
-          if (this.sweepSettings.SelectedTraces == ChartConstantsEnums.SelectedTraces.Trace1 || this.sweepSettings.SelectedTraces == ChartConstantsEnums.SelectedTraces.Both)
+          if (this.sweepSettings.SelectedTraces == ChartConstantsEnums.SelectedTraces.Trace1 || this.sweepSettings.SelectedTraces == ChartConstantsEnums.SelectedTraces.Both || this.baseSweep[1] == null)
           {
             traceNum = 0;
             if (this.baseSweep[1] != null)

@@ -251,6 +251,8 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             mInitialized = true;
 
             InitializeComponent();
+            // the chart fills what the comment box and the settings panel leave (a Fill control is docked last, i.e. in front)
+            chartPanel.BringToFront();
 
             textBoxYmin1 = ReplaceByDoubleTextBox(textBoxYmin1, OnYMin1Changed, OnYMin1Enter, OnYMin1LostFocus);
             textBoxYmax1 = ReplaceByDoubleTextBox(textBoxYmax1, OnYMax1Changed, OnYMax1Enter, OnYMax1LostFocus);
@@ -288,8 +290,8 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
                     if (chart != null)
                         chart.CopyDataToClipboard += (s, e) => Velteto.BodeAnalyzer.Clipboard.BodeClipboardData.CopyDataToClipboard(s as IChart, mTest.Results as BaseSweepTest.TestResults);
                 foreach (BaseSweep chart in gChartPanel.Charts)
-                    if (chart != null && chart.Optimizer != null)
-                        chart.Optimizer.OptimizeEvent += OnOptimizeEvent;
+                    if (chart != null)
+                        chart.OnOptimizedEvent += OnOptimizeEvent;
                 AutoOptimize = mAutoOptimize;
             }
             UpdateTaskType();
@@ -397,6 +399,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
         {
             if (gChartPanel == null)
                 return false;
+            UpdateChartSweepSettings();
 
             BaseSweepTest.BaseSweepTestSettings settings = mTest.Settings as BaseSweepTest.BaseSweepTestSettings;
             BaseSweepTest.TestResults results = mTest.Results as BaseSweepTest.TestResults;
