@@ -58,7 +58,7 @@ namespace Velteto.BodeAnalyzer
             Settings.Default.ToolStripProbeCalVisible = mMainFrame.ToolStripProbeCal.Visible;
             Settings.Default.ToolStripUserCalVisible = mMainFrame.ToolStripUserCal.Visible;
             Settings.Default.ToolStripTraceFunctionVisible = mMainFrame.ToolStripTraceFunction.Visible;
-            Settings.Default.Save();
+            UI.MainFrame.SaveSettings(Settings.Default);
         }
 
         /// <summary>

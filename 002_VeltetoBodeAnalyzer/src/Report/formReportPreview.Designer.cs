@@ -328,7 +328,7 @@ namespace Velteto.BodeAnalyzer.Report
 
             Settings.Default.ReportPreviewWindowSize = this.Size;
             Settings.Default.ReportPreviewLocation = this.Location;
-            Settings.Default.Save();
+            UI.MainFrame.SaveSettings(Settings.Default);
         }
 
         private void formReportPreview_Load(object sender, EventArgs e)

@@ -633,8 +633,8 @@ namespace Velteto.BodeAnalyzer.UI
             Prop.Settings.Default.ChartRenderEngine = testForm.RenderingEngine.ToString();
             Prop.Settings.Default.EnhancedChartOptions = testForm.EnhancedChartOptions;
 
-            Prop.Settings.Default.Save();
-            Prop.Options.Default.Save();
+            SaveSettings(Prop.Settings.Default);
+            SaveSettings(Prop.Options.Default);
 
             // The last session configuration is always written, whatever was chosen in the save
             // dialog.
