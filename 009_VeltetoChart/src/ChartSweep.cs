@@ -389,8 +389,8 @@ namespace Velteto.Chart
                 Rectangle rect = GetRectAxis();
 
                 //if cursor is within graph area
-                double minX = pesgo1.PeGrid.Zoom.Mode ? pesgo1.PeGrid.Zoom.MinX : pesgo1.PeGrid.Configure.ManualMinX;
-                double maxX = pesgo1.PeGrid.Zoom.Mode ? pesgo1.PeGrid.Zoom.MaxX : pesgo1.PeGrid.Configure.ManualMaxX;
+                double minX = pesgo1.PeGrid.Zoom.Mode ? ConvertXLinLog(pesgo1.PeGrid.Zoom.MinX, false) : pesgo1.PeGrid.Configure.ManualMinX;
+                double maxX = pesgo1.PeGrid.Zoom.Mode ? ConvertXLinLog(pesgo1.PeGrid.Zoom.MaxX, false) : pesgo1.PeGrid.Configure.ManualMaxX;
 
                 //render cursor labels
                 double cursor1Freq = chartPanel.GetFrequencyFromCursorGrid(0);

@@ -15,7 +15,8 @@ namespace Velteto.Chart
             TraceIsEnabled = true;
             Measurement = ChartConstantsEnums.MeasurementMode.Gain;
             Display = ChartConstantsEnums.DisplayMode.Data;
-            Format = ChartConstantsEnums.FormatMode.MagDB;
+            // as the test's TraceResults start (Mag): the form converts the data by that format before it reaches the chart
+            Format = ChartConstantsEnums.FormatMode.Mag;
             // The style handler counts traces from 0; each trace starts with the default styles of
             // both cursors.
             StyleHandler = new TraceStyleHandler(traceNumber - 1);

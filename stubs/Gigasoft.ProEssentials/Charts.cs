@@ -445,10 +445,11 @@ namespace Gigasoft.ProEssentials
         private bool XLog { get { return PeGrid.Configure.XAxisScaleControl == Enums.ScaleControl.Log; } }
         private bool YLog(bool right) { return (right ? PeGrid.Configure.RYAxisScaleControl : PeGrid.Configure.YAxisScaleControl) == Enums.ScaleControl.Log; }
 
-        /// <summary>Visible X range: the zoom window when zoomed, else the manual range, else the data's.</summary>
+        /// <summary>Visible X range: the zoom window when zoomed, else the manual range, else the data's.
+        /// The zoom window is kept in axis units, i.e. log10 on a logarithmic axis (as the chart code writes it).</summary>
         internal void XRange(out double min, out double max)
         {
-            if (PeGrid.Zoom.Mode) { min = PeGrid.Zoom.MinX; max = PeGrid.Zoom.MaxX; }
+            if (PeGrid.Zoom.Mode) { min = TInv(PeGrid.Zoom.MinX, XLog); max = TInv(PeGrid.Zoom.MaxX, XLog); }
             else if (PeGrid.Configure.ManualScaleControlX == ManualScaleControl.MinMax) { min = PeGrid.Configure.ManualMinX; max = PeGrid.Configure.ManualMaxX; }
             else DataRange(true, false, out min, out max);
             Widen(ref min, ref max, XLog);
@@ -457,7 +458,7 @@ namespace Gigasoft.ProEssentials
         internal void YRange(bool right, out double min, out double max)
         {
             var z = PeGrid.Zoom; var c = PeGrid.Configure;
-            if (z.Mode) { min = right ? z.MinRY : z.MinY; max = right ? z.MaxRY : z.MaxY; }
+            if (z.Mode) { min = TInv(right ? z.MinRY : z.MinY, YLog(right)); max = TInv(right ? z.MaxRY : z.MaxY, YLog(right)); }
             else if ((right ? c.ManualScaleControlRY : c.ManualScaleControlY) == ManualScaleControl.MinMax) { min = right ? c.ManualMinRY : c.ManualMinY; max = right ? c.ManualMaxRY : c.ManualMaxY; }
             else DataRange(false, right, out min, out max);
             Widen(ref min, ref max, YLog(right));
@@ -602,7 +603,8 @@ namespace Gigasoft.ProEssentials
             PixelToValue(p.Left, p.Bottom, true, out dummy, out ra);
             PixelToValue(p.Right, p.Top, true, out dummy, out rb);
             var z = PeGrid.Zoom;
-            z.MinX = xa; z.MaxX = xb; z.MinY = ya; z.MaxY = yb; z.MinRY = ra; z.MaxRY = rb;
+            bool xl = XLog, yl = YLog(false), rl = YLog(true);
+            z.MinX = T(xa, xl); z.MaxX = T(xb, xl); z.MinY = T(ya, yl); z.MaxY = T(yb, yl); z.MinRY = T(ra, rl); z.MaxRY = T(rb, rl);
             z.Mode = true;
             PeZoomIn?.Invoke(this, EventArgs.Empty);
         }
@@ -633,9 +635,8 @@ namespace Gigasoft.ProEssentials
             if (!PeGrid.Zoom.Mode || !PeUserInterface.Scrollbar.ScrollingHorzZoom) return;
             PePreHScroll?.Invoke(this, EventArgs.Empty);
             var z = PeGrid.Zoom;
-            bool log = XLog;
-            double a = T(z.MinX, log), b = T(z.MaxX, log), shift = (b - a) * (e.Delta > 0 ? -0.1 : 0.1);
-            z.MinX = TInv(a + shift, log); z.MaxX = TInv(b + shift, log);
+            double shift = (z.MaxX - z.MinX) * (e.Delta > 0 ? -0.1 : 0.1);
+            z.MinX += shift; z.MaxX += shift;
             Invalidate();
             PeHorzScroll?.Invoke(this, new ScrollEventArgs());
         }

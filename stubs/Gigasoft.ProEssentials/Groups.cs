@@ -76,6 +76,7 @@ namespace Gigasoft.ProEssentials
         public float GridAspect { get; set; }
     }
 
+    /// <summary>Zoom window in axis units: on a logarithmic axis the values are log10 (as the chart code writes them).</summary>
     public class GridZoom
     {
         private readonly PEBase owner;
