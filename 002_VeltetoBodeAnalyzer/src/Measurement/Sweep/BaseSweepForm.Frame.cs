@@ -107,6 +107,8 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
                 : (results.Trace[1].Enabled ? ChartConstantsEnums.SelectedTraces.Trace2 : ChartConstantsEnums.SelectedTraces.None);
             sweepSettings.DiagramCount = (results.DiagramStyle == BaseSweepTest.DiagramStyle.AlwaysTwo ||
                 results.Trace[0].FormatMode != results.Trace[1].FormatMode || results.Trace[0].MeasurementMode != results.Trace[1].MeasurementMode) ? 2 : 1;
+            for (int i = 0; i < 2; i++)
+                gChartPanel.GetTraceSettings(i + 1).Format = (ChartConstantsEnums.FormatMode)Enum.Parse(typeof(ChartConstantsEnums.FormatMode), results.Trace[i].FormatMode.ToString());
             gChartPanel.UpdateSettings(sweepSettings);
             for (int i = 0; i < 2; i++)
                 gChartPanel.SetChartLegend(i, "TR" + (i + 1) + ": " + results.Trace[i].MeasurementMode, "TR" + (i + 1) + ": Memory");
