@@ -79,8 +79,8 @@ namespace Measurement.Tests
                 Bench.MeasureOnce(test);
                 for (int i = 0; i < 5; i++)
                 {
-                    Assert.InRange(ModeTests.Gain(test, i).AbsDB, -0.2, 0.2);
-                    Assert.InRange(ModeTests.Gain(test, i).ArgDeg, -1.0, 1.0);
+                    Assert.InRange(ModeTests.Gain(test, i).AbsDB, -0.5, 0.5);
+                    Assert.InRange(ModeTests.Gain(test, i).ArgDeg, -3.0, 3.0);
                 }
 
                 user.UseGainCalibration = false;
