@@ -1,10 +1,10 @@
 namespace Velteto.USBIODriver {
-    // The source interface and the two PnP delegates are declared in USBIOInterface3Class.cs as
-    // well, which stays out of the build (see the csproj); they are kept in the build here.
-
+    
     /// <summary>
-    /// This is the source interface named in the class's ComSourceInterfaces string. It is
-    /// IDispatch-only, so the component invokes these members by DispId 1 to 5.
+    /// This is the source interface named in the class's ComSourceInterfaces string, where a double
+    /// null ends the list. It is IDispatch-only, so the component invokes these members by DispId 1
+    /// to 5, and those numbers must not change. Each Obj argument arrives as a late-bound IDispatch
+    /// object.
     /// </summary>
     [System.Runtime.InteropServices.ComImportAttribute()]
     [System.Runtime.InteropServices.InterfaceTypeAttribute(System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIDispatch)]
@@ -28,9 +28,16 @@ namespace Velteto.USBIODriver {
         void PnPRemoveNotification([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.IDispatch)] object Obj);
     }
     
+    /// <summary>
+    /// ComVisible(false) keeps this delegate managed-only. Its signature matches PnPAddNotification
+    /// in _IUSBIOInterfaceEvents3.
+    /// </summary>
     [System.Runtime.InteropServices.ComVisibleAttribute(false)]
     public delegate void _IUSBIOInterfaceEvents3_PnPAddNotificationEventHandler([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.IDispatch)] [System.Runtime.InteropServices.In()] object Obj);
     
+    /// <summary>
+    /// This is the counterpart for PnPRemoveNotification, with the same Obj marshalling.
+    /// </summary>
     [System.Runtime.InteropServices.ComVisibleAttribute(false)]
     public delegate void _IUSBIOInterfaceEvents3_PnPRemoveNotificationEventHandler([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.IDispatch)] [System.Runtime.InteropServices.In()] object Obj);
 }
