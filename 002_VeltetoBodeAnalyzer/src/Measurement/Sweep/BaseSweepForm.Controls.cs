@@ -288,10 +288,10 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
                 chartPanel.Controls.Add(gChartPanel);
                 foreach (BaseSweep chart in gChartPanel.Charts)
                     if (chart != null)
+                    {
                         chart.CopyDataToClipboard += (s, e) => Velteto.BodeAnalyzer.Clipboard.BodeClipboardData.CopyDataToClipboard(s as IChart, mTest.Results as BaseSweepTest.TestResults);
-                foreach (BaseSweep chart in gChartPanel.Charts)
-                    if (chart != null)
                         chart.OnOptimizedEvent += OnOptimizeEvent;
+                    }
                 AutoOptimize = mAutoOptimize;
             }
             UpdateTaskType();
@@ -311,11 +311,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
 
         public override void InitChartFirstTime()
         {
-            if (gChartPanel != null)
-            {
-                SetXYRange();
-                gChartPanel.InitChart();
-            }
+            InitPanelChart();
             base.InitChartFirstTime();
         }
 
@@ -327,11 +323,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             comboBoxMeas1.SelectedIndex = (int)results.Trace[0].MeasurementMode;
             comboBoxMeas2.SelectedIndex = (int)results.Trace[1].MeasurementMode;
             UpdateTaskType();
-            if (gChartPanel != null)
-            {
-                SetXYRange();
-                gChartPanel.InitChart();
-            }
+            InitPanelChart();
         }
 
         public override void UpdatePanel()
