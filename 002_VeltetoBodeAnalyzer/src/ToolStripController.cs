@@ -58,7 +58,7 @@ namespace Velteto.BodeAnalyzer
             Settings.Default.ToolStripProbeCalVisible = mMainFrame.ToolStripProbeCal.Visible;
             Settings.Default.ToolStripUserCalVisible = mMainFrame.ToolStripUserCal.Visible;
             Settings.Default.ToolStripTraceFunctionVisible = mMainFrame.ToolStripTraceFunction.Visible;
-            UI.MainFrame.SaveSettings(Settings.Default);
+            Settings.Default.Save();
         }
 
         /// <summary>

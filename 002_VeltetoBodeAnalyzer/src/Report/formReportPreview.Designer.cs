@@ -328,7 +328,7 @@ namespace Velteto.BodeAnalyzer.Report
 
             Settings.Default.ReportPreviewWindowSize = this.Size;
             Settings.Default.ReportPreviewLocation = this.Location;
-            UI.MainFrame.SaveSettings(Settings.Default);
+            Settings.Default.Save();
         }
 
         private void formReportPreview_Load(object sender, EventArgs e)

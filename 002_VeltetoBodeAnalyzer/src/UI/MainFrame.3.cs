@@ -633,8 +633,8 @@ namespace Velteto.BodeAnalyzer.UI
             Prop.Settings.Default.ChartRenderEngine = testForm.RenderingEngine.ToString();
             Prop.Settings.Default.EnhancedChartOptions = testForm.EnhancedChartOptions;
 
-            SaveSettings(Prop.Settings.Default);
-            SaveSettings(Prop.Options.Default);
+            Prop.Settings.Default.Save();
+            Prop.Options.Default.Save();
 
             // The last session configuration is always written, whatever was chosen in the save
             // dialog.

@@ -138,7 +138,7 @@ namespace Velteto.BodeAnalyzer.UI
 
                 if (dialog.ShowDialog(this) == DialogResult.OK)
                 {
-                    SaveSettings(Properties.Options.Default);
+                    Properties.Options.Default.Save();
                     SyncCommonSettingsToOptions();
                 }
                 else
@@ -164,20 +164,7 @@ namespace Velteto.BodeAnalyzer.UI
         private void SyncCommonSettingsToOptions()
         {
             BodeCommon.CommonSettings.Instance.ChartClipboardFontScalingFactor = Properties.Options.Default.ChartClipboardFontScalingFactor;
-            SaveSettings(BodeCommon.CommonSettings.Instance);
-        }
-
-        /// <summary>
-        /// Saves settings with every value set once: Mono writes the values never set as empty
-        /// strings, which the next start reads back as empty (an empty web site address).
-        /// </summary>
-        internal static void SaveSettings(ApplicationSettingsBase settings)
-        {
-            foreach (SettingsProperty property in settings.Properties)
-            {
-                settings[property.Name] = settings[property.Name];
-            }
-            settings.Save();
+            BodeCommon.CommonSettings.Instance.Save();
         }
 
         #endregion

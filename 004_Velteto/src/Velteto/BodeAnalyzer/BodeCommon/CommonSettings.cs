@@ -19,6 +19,25 @@ namespace Velteto.BodeAnalyzer.BodeCommon
             get { return instance; }
         }
 
+        public override void Save()
+        {
+            SetEveryValue(this);
+            base.Save();
+        }
+
+        /// <summary>
+        /// Sets every value once, as the settings' Save does before it stores them: Mono writes
+        /// the values never set as empty strings, which the next start reads back as empty (an
+        /// empty web site address).
+        /// </summary>
+        public static void SetEveryValue(ApplicationSettingsBase settings)
+        {
+            foreach (SettingsProperty property in settings.Properties)
+            {
+                settings[property.Name] = settings[property.Name];
+            }
+        }
+
         [UserScopedSetting, SettingsSerializeAs(SettingsSerializeAs.Xml)]
         public CursorStyleSettings DefaultCursorStyle1
         {
