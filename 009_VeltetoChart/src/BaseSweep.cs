@@ -148,9 +148,6 @@ namespace Velteto.Chart
         /// <summary>Frequency of each cursor as drawn by the chart.</summary>
         protected double[] mCursorFrequencies = { double.NaN, double.NaN };
         protected AnnotationIDMapper mAnnotationIDMapper;
-
-        /// <summary>Annotation ids reserved for comments of this chart (from the annotation manager's range).</summary>
-        private readonly List<int> mCommentAnnotations = new List<int>();
         private int mMovingComment = -1;
 
         #endregion
@@ -633,23 +630,11 @@ namespace Velteto.Chart
         }
 
         /// <summary>Table with the cursor frequencies only (used when the extended table is off).</summary>
+        /// <summary>The cursor position table; its one caller (the clipboard picture) hides it.</summary>
         protected void UpdateCursorPositionTable(TableAnnotationItems table, bool show)
         {
             table.Working = 2;
-            List<int> shown = Enumerable.Range(0, NumberOfCursors).Where(c => !IsCursorDisabled(c)).ToList();
-            if (!show || shown.Count == 0)
-            {
-                table.Show = false;
-                return;
-            }
-            table.Rows = shown.Count;
-            table.Columns = 2;
-            for (int i = 0; i < shown.Count; i++)
-            {
-                table.Text[i, 0] = "C" + (shown[i] + 1);
-                table.Text[i, 1] = cursorTableDisplayConverter.ConvertToString(chartPanel.GetFrequencyFromCursorGrid(shown[i])) + "Hz";
-            }
-            table.Show = true;
+            table.Show = false;
         }
 
         protected virtual void PrepareCursorTableColumns(TableAnnotationItems table, List<ChartSignal> chartData)
@@ -792,14 +777,25 @@ namespace Velteto.Chart
         /// </summary>
         protected static int BinarySearch(double[] array, double value, int start, int end)
         {
+            return BinarySearch(i => array[i], value, start, end);
+        }
+
+        /// <summary>Same as above on row subset of a [subset, point] array.</summary>
+        protected static int BinarySearch(TwoDimensionalDoubleArray array, int subset, double value, int start, int end)
+        {
+            return BinarySearch(i => array[subset, i], value, start, end);
+        }
+
+        private static int BinarySearch(Func<int, double> at, double value, int start, int end)
+        {
             int lo = start, hi = end - 1;
             if (hi < lo)
                 return start;
-            bool ascending = array[hi] >= array[lo];
+            bool ascending = at(hi) >= at(lo);
             while (lo <= hi)
             {
                 int mid = (lo + hi) / 2;
-                double v = array[mid];
+                double v = at(mid);
                 if (v == value)
                     return mid;
                 if ((v < value) == ascending)
@@ -810,29 +806,10 @@ namespace Velteto.Chart
             return Math.Max(start, Math.Min(hi, end - 1));
         }
 
-        /// <summary>Same as above on row subset of a [subset, point] array.</summary>
-        protected static int BinarySearch(TwoDimensionalDoubleArray array, int subset, double value, int start, int end)
+        /// <summary>Swaps the texts to the unicode symbols (toUnicode) or to their plain-text stand-ins (for clipboard fonts).</summary>
+        protected void TransFormTextTo(bool toUnicode, ref string[] texts)
         {
-            double[] row = new double[end];
-            for (int i = start; i < end; i++)
-                row[i] = array[subset, i];
-            return BinarySearch(row, value, start, end);
-        }
-
-        /// <summary>Swaps between the unicode symbols and their plain-text stand-ins (for clipboard fonts).</summary>
-        protected void TransFormTextTo(bool toAlternative, ref string[] texts)
-        {
-            UseUnicodeAlternativeChars = toAlternative;
-            if (texts == null)
-                return;
-            for (int i = 0; i < texts.Length; i++)
-            {
-                if (texts[i] == null)
-                    continue;
-                texts[i] = toAlternative
-                    ? texts[i].Replace(UnicodeCharacters.Ohm, UnicodeCharacters.OhmAlternative).Replace(UnicodeCharacters.Pi, UnicodeCharacters.PiAlternative)
-                    : texts[i].Replace(UnicodeCharacters.OhmAlternative, UnicodeCharacters.Ohm).Replace(UnicodeCharacters.PiAlternative, UnicodeCharacters.Pi);
-            }
+            UnicodeLabels.Swap(toUnicode, texts);
         }
 
         #endregion
@@ -849,13 +826,13 @@ namespace Velteto.Chart
 
         protected void SetChartAnnotationHotspots(bool enable)
         {
-            foreach (int id in mCommentAnnotations)
+            foreach (int id in mAnnotationIDMapper.GetAnnotationIDs())
                 SetGraphAnnotationsHotspot(id, enable);
         }
 
         protected void SetHotspotMarkersInFront(AnnotationInFront inFront)
         {
-            foreach (int id in mCommentAnnotations)
+            foreach (int id in mAnnotationIDMapper.GetAnnotationIDs())
                 GraphAnnotationsInFront[id] = inFront;
         }
 
@@ -869,30 +846,29 @@ namespace Velteto.Chart
         /// <summary>Removes every comment annotation of this chart.</summary>
         public void CleanUpAnnotations()
         {
-            foreach (int id in mCommentAnnotations)
+            foreach (int id in mAnnotationIDMapper.GetAnnotationIDs())
             {
                 GraphAnnotationsType[id] = 0;
                 GraphAnnotationsText[id] = string.Empty;
+                mAnnotationIDMapper.DeleteComment(id);
             }
-            mCommentAnnotations.Clear();
             RefreshChart();
         }
 
         /// <summary>Adds a comment at the last mouse position (context menu "add annotation").</summary>
         protected void OnAddAnnotation(object sender, EventArgs e)
         {
-            int[] range = GetCommentIndexRange();
-            int id = range[0];
-            while (mCommentAnnotations.Contains(id) && id < range[1])
-                id++;
+            if (mAnnotationIDMapper.GetNextFreeAnnotationIndex() < 0)
+                return;   // the comment range is full
+            string text = "Comment " + (mAnnotationIDMapper.GetAnnotationIDs().Count + 1);
+            int id = mAnnotationIDMapper.AddComment(new ChartComment2 { TraceNumber = isTraceNumber, AnnotationText = text });
             PointF p = TransformPixelToGraph(ChartLastMouseMove, false);
             GraphAnnotationsX[id] = p.X;
             GraphAnnotationsY[id] = p.Y;
             SetGraphAnnotationsType(id, (int)GraphAnnotationType.Cross, false);
-            GraphAnnotationsText[id] = "Comment " + (mCommentAnnotations.Count + 1);
+            GraphAnnotationsText[id] = text;
             GraphAnnotationsColor[id] = Color.Black;
             SetGraphAnnotationsHotspot(id, true);
-            mCommentAnnotations.Add(id);
             RefreshChart();
         }
 
@@ -900,8 +876,9 @@ namespace Velteto.Chart
         protected void OnDeleteAnnotation(object sender, EventArgs e)
         {
             int id = rightClickedAnnot;
-            if (!mCommentAnnotations.Remove(id))
+            if (!mAnnotationIDMapper.IsComment(id))
                 return;
+            mAnnotationIDMapper.DeleteComment(id);
             GraphAnnotationsType[id] = 0;
             GraphAnnotationsText[id] = string.Empty;
             RefreshChart();
@@ -911,7 +888,7 @@ namespace Velteto.Chart
         protected void DrawingCommentHotspot(Point location)
         {
             HotSpotData hs = GetHotSpotData(location);
-            mMovingComment = (hs.Type == HotSpotType.GraphAnnotation && mCommentAnnotations.Contains(hs.Data1)) ? hs.Data1 : -1;
+            mMovingComment = (hs.Type == HotSpotType.GraphAnnotation && mAnnotationIDMapper.IsComment(hs.Data1)) ? hs.Data1 : -1;
         }
 
         /// <summary>Moves the comment picked by DrawingCommentHotspot to the mouse.</summary>

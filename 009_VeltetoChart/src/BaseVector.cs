@@ -42,13 +42,11 @@ namespace Velteto.Chart
         protected Cursor mZoomCursor = Cursors.Cross;
         protected Cursor mDefaultCursor = Cursors.Default;
         protected Size mChartSize = new Size(140, 140);
-        protected string mDiagName;
         protected bool UseUnicodeAlternativeChars;
 
         protected BaseVector(IDiagScale diagScale, string diagName)
         {
             mChartAxis = new ChartAxis(diagScale);
-            mDiagName = diagName;
         }
 
         /// <summary>Maps a render engine name ("GDI", "Hybrid", "GDIPlus", case-insensitive) to the engine; GDI for anything else.</summary>
@@ -278,20 +276,10 @@ namespace Velteto.Chart
             }
         }
 
-        /// <summary>Swaps between the unicode symbols and their plain-text stand-ins (for clipboard fonts).</summary>
-        protected void TransFormTextTo(bool toAlternative, ref string[] texts)
+        /// <summary>Swaps the texts to the unicode symbols (toUnicode) or to their plain-text stand-ins (for clipboard fonts).</summary>
+        protected void TransFormTextTo(bool toUnicode, ref string[] texts)
         {
-            UseUnicodeAlternativeChars = toAlternative;
-            if (texts == null)
-                return;
-            for (int i = 0; i < texts.Length; i++)
-            {
-                if (texts[i] == null)
-                    continue;
-                texts[i] = toAlternative
-                    ? texts[i].Replace(UnicodeCharacters.Ohm, UnicodeCharacters.OhmAlternative).Replace(UnicodeCharacters.Pi, UnicodeCharacters.PiAlternative)
-                    : texts[i].Replace(UnicodeCharacters.OhmAlternative, UnicodeCharacters.Ohm).Replace(UnicodeCharacters.PiAlternative, UnicodeCharacters.Pi);
-            }
+            UnicodeLabels.Swap(toUnicode, texts);
         }
 
         #endregion

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using Velteto.BodeAnalyzer.BodeLibrary;
 
 namespace Velteto.Chart
 {
@@ -135,6 +136,24 @@ namespace Velteto.Chart
         }
     }
 
+    /// <summary>Label texts with the unicode symbols (Ohm, Pi) or with their plain-text stand-ins, which the clipboard fonts show.</summary>
+    internal static class UnicodeLabels
+    {
+        public static void Swap(bool toUnicode, string[] texts)
+        {
+            if (texts == null)
+                return;
+            for (int i = 0; i < texts.Length; i++)
+            {
+                if (texts[i] == null)
+                    continue;
+                texts[i] = toUnicode
+                    ? texts[i].Replace(UnicodeCharacters.OhmAlternative, UnicodeCharacters.Ohm).Replace(UnicodeCharacters.PiAlternative, UnicodeCharacters.Pi)
+                    : texts[i].Replace(UnicodeCharacters.Ohm, UnicodeCharacters.OhmAlternative).Replace(UnicodeCharacters.Pi, UnicodeCharacters.PiAlternative);
+            }
+        }
+    }
+
     internal static class EnumerableExtensions
     {
         /// <summary>Runs action on every element and returns the array.</summary>
@@ -143,21 +162,6 @@ namespace Velteto.Chart
             foreach (T item in source)
                 action(item);
             return source;
-        }
-
-        /// <summary>Puts a space before each inner capital: "DashDotDot" gives "Dash Dot Dot".</summary>
-        public static string InsertSpaces(this string text)
-        {
-            if (string.IsNullOrEmpty(text))
-                return text;
-            var sb = new System.Text.StringBuilder();
-            for (int i = 0; i < text.Length; i++)
-            {
-                if (i > 0 && char.IsUpper(text[i]) && !char.IsUpper(text[i - 1]))
-                    sb.Append(' ');
-                sb.Append(text[i]);
-            }
-            return sb.ToString();
         }
 
         /// <summary>The element with the largest key (default when empty).</summary>

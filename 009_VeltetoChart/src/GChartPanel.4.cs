@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
+using System.Text;
 using System.Windows.Forms;
 using Velteto.BodeAnalyzer.BodeCommon.TraceMemory;
 using SourceGrid;

@@ -141,5 +141,20 @@ namespace Chart.Tests
                 Assert.True(CountPixels(charts[0], c2) + CountPixels(charts[1], c2) > 100, "trace 2 curve");
             }
         }
+
+        [Fact]
+        public void CopyingTheChartLeavesTheOhmInItsAxisLabel()
+        {
+            using (var form = new Form { Width = 900, Height = 800 })
+            {
+                var panel = ShowPanel(form);
+                var chart = (Control)panel.GetActiveBaseSweep(0);
+                Pesgo pesgo = Find<Pesgo>(chart)[0];
+                string label = "|Z| / " + Velteto.BodeAnalyzer.BodeLibrary.UnicodeCharacters.Ohm;
+                pesgo.PeString.YAxisLabel = label;
+                ((BaseSweep)chart).Copy2Clipboard(300, 200);
+                Assert.Equal(label, pesgo.PeString.YAxisLabel);
+            }
+        }
     }
 }

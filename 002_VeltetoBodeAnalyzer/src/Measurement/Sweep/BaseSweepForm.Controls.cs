@@ -191,11 +191,6 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
                     return ds;
                 }
             }
-
-            public void Clear()
-            {
-                mScalings.Clear();
-            }
         }
 
         /// <summary>
@@ -203,11 +198,8 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
         /// </summary>
         public class TestChartThresholds : GChartPanel.ThresholdsProvider
         {
-            private readonly BodeApplication mApp;
-
             public TestChartThresholds(BodeApplication app)
             {
-                mApp = app;
             }
 
             public override double Linear { get { return Settings.Default.JumpThresholdLinear; } }
@@ -271,6 +263,8 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             BaseSweepTest.TestResults results = mTest.Results as BaseSweepTest.TestResults;
             checkBoxEnableTrace1.Checked = results.Trace[0].Enabled;
             checkBoxEnableTrace2.Checked = results.Trace[1].Enabled;
+            tabControlTrace1.AllEnabled = checkBoxEnableTrace1.Checked;
+            tabControlTrace2.AllEnabled = checkBoxEnableTrace2.Checked;
             comboBoxMeas1.SelectedIndex = (int)results.Trace[0].MeasurementMode;
             comboBoxMeas2.SelectedIndex = (int)results.Trace[1].MeasurementMode;
             comboBoxMeas1.SelectedIndexChanged += OnMeasurementComboChanged;
@@ -522,17 +516,6 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             SelectOnly(BaseTest.MeasurementMode.Reflection);
         }
 
-        public override void ChangeMeasurementMode(int traceNumber, BaseTest.MeasurementMode mode)
-        {
-            BaseSweepTest.TestResults results = mTest.Results as BaseSweepTest.TestResults;
-            results.Trace[traceNumber].MeasurementMode = mode;
-            ComboBox combo = (traceNumber == 0) ? comboBoxMeas1 : comboBoxMeas2;
-            if (combo != null)
-                combo.SelectedIndex = (int)mode;
-            UpdateTaskType();
-            FireMeasurementModeChanged();
-        }
-
         private void FireMeasurementModeChanged()
         {
             MeasurementModeChangedDelegate handler = OnMeasurementModeChangedEvent;
@@ -612,6 +595,8 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             BaseSweepTest.TestResults results = mTest.Results as BaseSweepTest.TestResults;
             results.Trace[0].Enabled = checkBoxEnableTrace1.Checked;
             results.Trace[1].Enabled = checkBoxEnableTrace2.Checked;
+            tabControlTrace1.AllEnabled = checkBoxEnableTrace1.Checked;
+            tabControlTrace2.AllEnabled = checkBoxEnableTrace2.Checked;
             UpdateTaskType();
             InitPanelChart();
         }
