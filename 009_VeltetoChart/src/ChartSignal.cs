@@ -50,17 +50,17 @@ namespace Velteto.Chart
             get { return type; }
         }
 
-        /// <summary>
-        /// checks if to ChartSignals are equal
-        /// </summary>
-        /// <param name="chartSignal">ChartSignal to compare with</param>
-        /// <returns>true/false for yes/no</returns>
         /// <summary>True for the signals of stored memories.</summary>
         public bool IsMemSignal
         {
             get { return Type == ChartConstantsEnums.SignalType.Memory; }
         }
 
+        /// <summary>
+        /// checks if to ChartSignals are equal
+        /// </summary>
+        /// <param name="chartSignal">ChartSignal to compare with</param>
+        /// <returns>true/false for yes/no</returns>
         public bool Equals(ChartSignal chartSignal)
         {
             // Also compares subset, so the same signal with a renumbered subset counts as unequal.

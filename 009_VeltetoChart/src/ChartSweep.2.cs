@@ -2,7 +2,6 @@ using Gigasoft.ProEssentials;
 using Gigasoft.ProEssentials.Enums;
 using Velteto.Chart.Comments;
 using System;
-using Enums = Gigasoft.ProEssentials.Enums;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;

@@ -108,10 +108,5 @@ namespace Velteto.Chart
                 e.NumberString = new Velteto.BodeAnalyzer.UI.Converter.SpecialDoubleConverter("0", "", true, true).ConvertToString(e.NumberValue);
             }
         }
-
-        protected override void pepso1_PeCustomGridNumber(object sender, Gigasoft.ProEssentials.EventArg.CustomGridNumberEventArgs e)
-        {
-            CalculateCustomGridNumber(e);
-        }
     }
 }

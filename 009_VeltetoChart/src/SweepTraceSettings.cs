@@ -47,9 +47,7 @@ namespace Velteto.Chart
 
         public object Clone()
         {
-            var copy = (SweepTraceSettings)MemberwiseClone();
-            copy.StyleHandler = StyleHandler;
-            return copy;
+            return MemberwiseClone();
         }
 
         /// <summary>Takes over the values of other (not the chart); true if any value changed.</summary>

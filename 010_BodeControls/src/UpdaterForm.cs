@@ -66,6 +66,7 @@ namespace Bode.Controls
             Version latest = null;
             string downloadUrl = null;
             string message;
+            bool newer = false;
             try
             {
                 string answer;
@@ -76,7 +77,8 @@ namespace Bode.Controls
                     latest = new Version(reader.ReadLine().Trim());
                     downloadUrl = reader.ReadLine();
                 }
-                message = latest > AssemblyData.Version
+                newer = latest > AssemblyData.Version;
+                message = newer
                     ? String.Format("Version {0} is available (you are using {1}).", latest, AssemblyData.Version)
                     : String.Format("You are using the latest version ({0}).", AssemblyData.Version);
             }
@@ -85,7 +87,6 @@ namespace Bode.Controls
                 message = "Could not check for updates: " + ex.Message;
             }
 
-            bool newer = latest != null && latest > AssemblyData.Version;
             if (newer || interactive)
                 using (UpdaterForm form = new UpdaterForm(message, newer, downloadUrl))
                     form.ShowDialog(owner);

@@ -78,7 +78,7 @@ namespace Velteto.BodeAnalyzer.Calibration
             double bandStart = Math.Max(mFmin, Calibrator.RF_AF_SWITCH_START_FREQUENCY);
             double bandStop = Math.Min(mFmax, Calibrator.RF_AF_SWITCH_STOP_FREQUENCY);
             m2kZFrequencies = LinFrequencies(bandStart, bandStop, SwitchBandPoints);
-            m6kZFrequencies = LinFrequencies(bandStart, bandStop, SwitchBandPoints);
+            m6kZFrequencies = m2kZFrequencies;
 
             foreach (string n in TableNames1k)
                 mTables[n] = NeutralTable(n, mFrequencies.Length);

@@ -353,9 +353,6 @@ namespace Velteto.BodeAnalyzer.Calibration
 			mTshortGUI = FactorySettings.TShort;
 		}
 
-		/// <summary>
-		/// Number of calibration frequencies
-		/// </summary>
         /// <summary>
         /// A sweep calibration holds one data set per sweep point for every measurement type, so
         /// the type changes nothing.
@@ -364,6 +361,9 @@ namespace Velteto.BodeAnalyzer.Calibration
         {
         }
 
+		/// <summary>
+		/// Number of calibration frequencies
+		/// </summary>
 		public int FrequencyCount
 		{
 			get

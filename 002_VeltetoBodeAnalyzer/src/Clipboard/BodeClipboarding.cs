@@ -15,16 +15,14 @@ namespace Velteto.BodeAnalyzer.Clipboard
     /// </summary>
     public class BodeClipboarding
     {
-        private readonly IntPtr mOwnerHandle;
         private object mDataSource;
         private object mGeneralSource;
 
         /// <summary>
-        /// ownerHandle is the window the clipboard is opened for.
+        /// ownerHandle is the window the clipboard is opened for; the clipboard of Windows Forms needs no owner.
         /// </summary>
         public BodeClipboarding(IntPtr ownerHandle)
         {
-            mOwnerHandle = ownerHandle;
         }
 
         /// <summary>Puts the measurement data as text next to the chart picture.</summary>

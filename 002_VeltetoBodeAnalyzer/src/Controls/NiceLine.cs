@@ -10,8 +10,6 @@ namespace Velteto.BodeAnalyzer.Controls
     {
         private string mCaption = string.Empty;
         private int mCaptionMarginSpace = 2;
-        private CaptionOrizontalAlign mCaptionOrizontalAlign = CaptionOrizontalAlign.Left;
-        private LineVerticalAlign mLineVerticalAlign = LineVerticalAlign.Middle;
 
         public NiceLine()
         {
@@ -30,36 +28,12 @@ namespace Velteto.BodeAnalyzer.Controls
             set { mCaptionMarginSpace = value; Invalidate(); }
         }
 
-        public CaptionOrizontalAlign CaptionOrizontalAlign
-        {
-            get { return mCaptionOrizontalAlign; }
-            set { mCaptionOrizontalAlign = value; Invalidate(); }
-        }
-
-        public LineVerticalAlign LineVerticalAlign
-        {
-            get { return mLineVerticalAlign; }
-            set { mLineVerticalAlign = value; Invalidate(); }
-        }
-
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
             Size text = TextRenderer.MeasureText(mCaption, Font);
-            int y;
-            switch (mLineVerticalAlign)
-            {
-                case LineVerticalAlign.Top: y = 0; break;
-                case LineVerticalAlign.Bottom: y = Height - 2; break;
-                default: y = Height / 2; break;
-            }
-            int x;
-            switch (mCaptionOrizontalAlign)
-            {
-                case CaptionOrizontalAlign.Center: x = (Width - text.Width) / 2; break;
-                case CaptionOrizontalAlign.Right: x = Width - text.Width - mCaptionMarginSpace; break;
-                default: x = mCaptionMarginSpace; break;
-            }
+            int y = Height / 2;
+            int x = mCaptionMarginSpace;
             int gapStart = (mCaption.Length > 0) ? x - mCaptionMarginSpace : x;
             int gapEnd = (mCaption.Length > 0) ? x + text.Width + mCaptionMarginSpace : x;
             if (gapStart > 0)

@@ -717,19 +717,6 @@ namespace Velteto.BodeAnalyzer.UI
         private void OnClickHelpContents(Object sender, EventArgs e)
         {
             Help.ShowHelp(this, mHelpFilePath, HelpNavigator.TableOfContents);
-            // Mono's Help.ShowHelp shows nothing: there the file goes to the system's viewer, where it has one.
-            if (Environment.OSVersion.Platform == PlatformID.Unix)
-            {
-                string helpFile = mHelpFilePath.Replace('\\', Path.DirectorySeparatorChar);
-                try
-                {
-                    if (File.Exists(helpFile)) Process.Start(helpFile);
-                }
-                catch (System.ComponentModel.Win32Exception)
-                {
-                    MessageBox.Show(Resources.MsgBoxShowHelpFailed, Resources.MsgBoxCaptionError, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                }
-            }
         }
         #endregion
         #region Configuration

@@ -410,9 +410,6 @@ namespace Velteto.BodeAnalyzer.UI
             string depth = test.AVGSettingsDepthIsInfinite ? BodeLibrary.UnicodeCharacters.Infinity : test.AVGSettingsDepth.ToString();
             mAvgTr1Counter = " 00/" + depth;
             mAvgTr2Counter = " 00/" + depth;
-            mAvgTr1CounterAfterReset = mAvgTr1Counter;
-            mAvgTr2CounterAfterReset = mAvgTr2Counter;
-            avgResetPerformed = true;
             statusStripMain.Invalidate();
         }
 
@@ -505,7 +502,6 @@ namespace Velteto.BodeAnalyzer.UI
             {
                 mAvgTr2Counter = counter;
             }
-            avgResetPerformed = false;
             if (IsHandleCreated)
             {
                 BeginInvoke(new MethodInvoker(statusStripMain.Invalidate));

@@ -72,7 +72,7 @@ namespace Velteto.BodeAnalyzer.FWLoader
 			mDevice = new USBIOInterface3Class();
 			mDevice.PnPAddNotification += new _IUSBIOInterfaceEvents3_PnPAddNotificationEventHandler(OnAddDevice);
 			mDevice.PnPRemoveNotification += new _IUSBIOInterfaceEvents3_PnPRemoveNotificationEventHandler(OnRemoveDevice);
-			mDevice.EnablePnPNotification("{6D188118-9D9B-4988-9C6A-109C439BBC8C}", out status);
+			mDevice.EnablePnPNotification(CommonDefs.UsbGUID, out status);
 
 			mTimeoutTimer = new System.Timers.Timer(RenumerationTimeout);
 			mTimeoutTimer.AutoReset = false;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Velteto.BodeAnalyzer.Device.Setup
 {
@@ -102,19 +103,9 @@ namespace Velteto.BodeAnalyzer.Device.Setup
         public void Sort(LevelComparer.SortingFields field, LevelComparer.SortAscDesc ascDesc)
         {
             // a stable sort, so points that compare equal keep their order
-            List<Level> sorted = new List<Level>(this);
-            LevelComparer comparer = new LevelComparer(field, ascDesc);
-            int[] order = new int[sorted.Count];
-            for (int i = 0; i < order.Length; i++)
-                order[i] = i;
-            Array.Sort(order, (a, b) =>
-            {
-                int c = comparer.Compare(sorted[a], sorted[b]);
-                return (c != 0) ? c : a.CompareTo(b);
-            });
+            List<Level> sorted = this.OrderBy(l => l, new LevelComparer(field, ascDesc)).ToList();
             Clear();
-            foreach (int i in order)
-                Add(sorted[i]);
+            AddRange(sorted);
         }
     }
 }

@@ -22,7 +22,6 @@ namespace Velteto.BodeAnalyzer.Device.Setup
         private LevelList mLevels = new LevelList();
         private double mFmin = double.NaN;
         private double mFmax = double.NaN;
-        private bool mLogarithmic;
 
         public double LeveldBm
         {
@@ -61,13 +60,7 @@ namespace Velteto.BodeAnalyzer.Device.Setup
         {
             mFmin = Math.Min(fmin, fmax);
             mFmax = Math.Max(fmin, fmax);
-            mLogarithmic = log;
             mLevels.Sort(LevelList.LevelComparer.SortingFields.Frequency, LevelList.LevelComparer.SortAscDesc.Asc);
-        }
-
-        public double GetCalcLevel(double freq)
-        {
-            return GetCalcLevel(freq, mLogarithmic);
         }
 
         /// <summary>

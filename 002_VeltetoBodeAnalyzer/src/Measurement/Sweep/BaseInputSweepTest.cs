@@ -39,6 +39,11 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             base.SaveFixedSettings();
         }
 
+        protected override void SetMeasurementType()
+        {
+            mDocRef.SelectedDevice.DeviceSetup.MeasurementType = mMeasurementType;
+        }
+
         protected override void InitDeviceSettingsManager()
         {
             mDeviceSettingsManager = new BodeDeviceSettingsManager(this, BodeDeviceSettingsManager.GUIVisibility.Gain, false);

@@ -32,11 +32,6 @@ namespace Velteto.BodeAnalyzer.Measurement.SweepExternalCoupler
             catch { return null; }
         }
 
-        protected override void SetMeasurementType()
-        {
-            mDocRef.SelectedDevice.DeviceSetup.MeasurementType = MeasurementType.SweepExternalCoupler;
-        }
-
         public override void CreateCalibrationObjects()
         {
             mCalData.Clear();

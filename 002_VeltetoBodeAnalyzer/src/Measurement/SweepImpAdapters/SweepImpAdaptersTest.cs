@@ -42,11 +42,6 @@ namespace Velteto.BodeAnalyzer.Measurement.SweepImpAdapters
             base.SaveFixedSettings();
         }
 
-        protected override void SetMeasurementType()
-        {
-            mDocRef.SelectedDevice.DeviceSetup.MeasurementType = MeasurementType.SweepImpAdapters;
-        }
-
         public override void CreateCalibrationObjects()
         {
             mCalData.Clear();

@@ -5,7 +5,6 @@ namespace Velteto.BodeAnalyzer.BodeCommon
     /// </summary>
     public enum TimeResults
     {
-        NoError = 0,
-        NoCanDo = 97
+        NoError = 0
     }
 }

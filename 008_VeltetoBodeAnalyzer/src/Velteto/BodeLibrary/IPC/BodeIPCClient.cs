@@ -93,47 +93,40 @@ namespace Velteto.BodeLibrary.IPC
             Disconnect();
         }
 
-        #region IIPCHandler
-        public bool IsFileInUse(string file)
+        /// <summary>
+        /// Calls the server; without a connection, or when it is lost on the way, the program
+        /// goes on alone and the call gives alone.
+        /// </summary>
+        private T Call<T>(Func<IIPCServer, T> call, T alone)
         {
             IIPCServer server = mServer;
             if (server == null)
-                return false;
-            try { return server.IsFileInUse(file); }
+                return alone;
+            try { return call(server); }
             catch (CommunicationException e) { ConnectionLost(e); }
             catch (TimeoutException e) { ConnectionLost(e); }
-            return false;
+            return alone;
+        }
+
+        #region IIPCHandler
+        public bool IsFileInUse(string file)
+        {
+            return Call(s => s.IsFileInUse(file), false);
         }
 
         public bool LockFile(string file)
         {
-            IIPCServer server = mServer;
-            if (server == null)
-                return true;
-            try { return server.LockFile(file); }
-            catch (CommunicationException e) { ConnectionLost(e); }
-            catch (TimeoutException e) { ConnectionLost(e); }
-            return true;
+            return Call(s => s.LockFile(file), true);
         }
 
         public void ReleaseFile(string file)
         {
-            IIPCServer server = mServer;
-            if (server == null)
-                return;
-            try { server.ReleaseFile(file); }
-            catch (CommunicationException e) { ConnectionLost(e); }
-            catch (TimeoutException e) { ConnectionLost(e); }
+            Call(s => { s.ReleaseFile(file); return true; }, true);
         }
 
         public void UseBodeHardware()
         {
-            IIPCServer server = mServer;
-            if (server == null)
-                return;
-            try { server.UseBodeHardware(); }
-            catch (CommunicationException e) { ConnectionLost(e); }
-            catch (TimeoutException e) { ConnectionLost(e); }
+            Call(s => { s.UseBodeHardware(); return true; }, true);
         }
         #endregion
 
