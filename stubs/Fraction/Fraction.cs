@@ -30,7 +30,5 @@ namespace Mehroz
 
         public long Numerator { get; }
         public long Denominator { get; }
-
-        public override string ToString() { return Denominator == 1 ? Numerator.ToString() : Numerator + "/" + Denominator; }
     }
 }

@@ -38,6 +38,12 @@ namespace Gigasoft.ProEssentials
             SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw | ControlStyles.Selectable, true);
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            Api.Unregister(handle);
+            base.Dispose(disposing);
+        }
+
         public PeDataProps PeData { get; }
         public PeGridProps PeGrid { get; }
         public PeColorProps PeColor { get; } = new PeColorProps();
@@ -590,7 +596,7 @@ namespace Gigasoft.ProEssentials
             if (hs.Type == HotSpotType.GraphAnnotation)
                 PeGraphAnnotHotSpot?.Invoke(this, new GraphAnnotHotSpotEventArgs { AnnotationIndex = hs.Data1, DoubleClick = doubleClick });
             else if (hs.Type == HotSpotType.DataPoint && PeUserInterface.HotSpot.Data)
-                PeDataHotSpot?.Invoke(this, new DataHotSpotEventArgs { SubsetIndex = hs.Data1, PointIndex = hs.Data2 });
+                PeDataHotSpot?.Invoke(this, new DataHotSpotEventArgs { PointIndex = hs.Data2 });
             else if (hs.Type == HotSpotType.GraphAxisScaleY && PeUserInterface.HotSpot.Axis)
                 PeYAxis?.Invoke(this, new YAxisEventArgs());
         }
@@ -650,12 +656,6 @@ namespace Gigasoft.ProEssentials
                 PointF p = ValueToPixel(PeData.GetX(cursor.Subset, cursor.Point), PeData.GetY(cursor.Subset, cursor.Point), IsRightSubset(cursor.Subset));
                 using (var pen = new Pen(Color.Black)) e.Graphics.DrawRectangle(pen, p.X - 4, p.Y - 4, 8, 8);
             }
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            Api.Unregister(PeSpecial.HObject);
-            base.Dispose(disposing);
         }
     }
 
@@ -838,12 +838,6 @@ namespace Gigasoft.ProEssentials
                 ZoomModeFlag = false;
                 PeZoomOut?.Invoke(this, EventArgs.Empty);
             }
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            Api.Unregister(PeSpecial.HObject);
-            base.Dispose(disposing);
         }
     }
 }

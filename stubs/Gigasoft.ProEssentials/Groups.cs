@@ -445,9 +445,8 @@ namespace Gigasoft.ProEssentials
 
     public class FunctionDialog
     {
-        /// <summary>The customisation dialog: the stand-in has none and only records the page asked for.</summary>
-        public void Customize(PageIDs page) { LastPage = page; }
-        public PageIDs LastPage { get; private set; }
+        /// <summary>The customisation dialog: the stand-in has none.</summary>
+        public void Customize(PageIDs page) { }
     }
 
     public class FunctionImage

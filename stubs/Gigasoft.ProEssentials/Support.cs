@@ -12,7 +12,6 @@ namespace Gigasoft.ProEssentials
     public class OneDimensionalArray<T>
     {
         private readonly List<T> items = new List<T>();
-        internal event Action Changed;
 
         public T this[int index]
         {
@@ -22,14 +21,13 @@ namespace Gigasoft.ProEssentials
                 if (index < 0) throw new ArgumentOutOfRangeException("index");
                 while (items.Count <= index) items.Add(default(T));
                 items[index] = value;
-                Changed?.Invoke();
             }
         }
 
         /// <summary>Number of elements written so far (highest index + 1).</summary>
         public int Length() { return items.Count; }
 
-        public void Clear() { items.Clear(); Changed?.Invoke(); }
+        public void Clear() { items.Clear(); }
     }
 
     public class OneDimensionalDoubleArray : OneDimensionalArray<double> { }
@@ -267,7 +265,6 @@ namespace Gigasoft.ProEssentials.EventArg
 
     public class DataHotSpotEventArgs : EventArgs
     {
-        public int SubsetIndex { get; set; }
         public int PointIndex { get; set; }
     }
 

@@ -1,19 +1,13 @@
 // Stand-in for Wintellect.PowerCollections.OrderedBag<T>: a sorted collection that keeps
 // duplicates, with the members the chart optimizers call (Add, Remove, Clear, Count, [index]).
-using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace Wintellect.PowerCollections
 {
-    public class OrderedBag<T> : IEnumerable<T>
+    public class OrderedBag<T>
     {
         private readonly List<T> items = new List<T>();
-        private readonly IComparer<T> comparer;
-
-        public OrderedBag() : this(Comparer<T>.Default) { }
-
-        public OrderedBag(IComparer<T> comparer) { this.comparer = comparer; }
+        private readonly IComparer<T> comparer = Comparer<T>.Default;
 
         public int Count { get { return items.Count; } }
 
@@ -50,9 +44,5 @@ namespace Wintellect.PowerCollections
         }
 
         public void Clear() { items.Clear(); }
-
-        public IEnumerator<T> GetEnumerator() { return items.GetEnumerator(); }
-
-        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
 }

@@ -59,7 +59,7 @@ namespace SourceGrid
             {
                 if (Equals(this.value, value)) return;
                 this.value = value;
-                ValueChanged?.Invoke(this, EventArgs.Empty);
+                RaiseValueChanged();
                 Grid?.Invalidate();
             }
         }
@@ -145,7 +145,6 @@ namespace SourceGrid
         private readonly Dictionary<long, Cell> cells = new Dictionary<long, Cell>();
         private readonly Dictionary<int, int> colWidths = new Dictionary<int, int>();
         private readonly Dictionary<int, int> rowHeights = new Dictionary<int, int>();
-        private readonly Dictionary<MenuItem, Image> menuImages = new Dictionary<MenuItem, Image>();
         private readonly HScrollBar hScroll = new HScrollBar { Dock = DockStyle.Bottom, Visible = false };
         private TextBox editBox;
         private int rows, cols;
@@ -206,11 +205,9 @@ namespace SourceGrid
             Invalidate();
         }
 
-        /// <summary>Keeps the image for a menu entry; the menu draws it beside the text.</summary>
+        /// <summary>The image of a menu entry: the stand-in's menus show text only.</summary>
         public void SetMenuImage(MenuItem item, Image image)
         {
-            if (item == null) return;
-            menuImages[item] = image;
         }
 
         private int ColWidth(int c) { int w; return colWidths.TryGetValue(c, out w) ? w : 80; }

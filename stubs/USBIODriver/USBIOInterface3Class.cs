@@ -18,11 +18,9 @@ namespace Velteto.USBIODriver
         internal bool Gone;
         internal byte Endpoint;
         internal bool Reading;
-        internal int ReadBufferSize;
         internal int NumberOfReadBuffers;
         internal bool Writing;
         internal bool WriteStatusOn;
-        internal bool PnPEnabled;
         internal readonly Queue<byte[]> FilledBuffers = new Queue<byte[]>();
         private readonly Queue<int> mWriteStatusIds = new Queue<int>();
 
@@ -31,6 +29,15 @@ namespace Velteto.USBIODriver
         public event _IUSBIOInterfaceEvents3_WriteStatusAvailableEventHandler WriteStatusAvailable;
         public event _IUSBIOInterfaceEvents3_PnPAddNotificationEventHandler PnPAddNotification;
         public event _IUSBIOInterfaceEvents3_PnPRemoveNotificationEventHandler PnPRemoveNotification;
+
+        /// <summary>Unbinds the handle: no endpoint, no transfer, no data waiting.</summary>
+        internal void ClearPipe()
+        {
+            Endpoint = 0;
+            Reading = false;
+            Writing = false;
+            FilledBuffers.Clear();
+        }
 
         #region Called members
 
@@ -80,10 +87,6 @@ namespace Velteto.USBIODriver
             lock (mDevice.Lock) { Status = HandleStatus(); }
         }
 
-        public virtual void DeleteInterfaces()
-        {
-        }
-
         public virtual void Bind(byte EndpointAddress, out int Status)
         {
             lock (mDevice.Lock)
@@ -104,10 +107,7 @@ namespace Velteto.USBIODriver
             lock (mDevice.Lock)
             {
                 Status = IsOpen ? 0 : (int)USBIOCOM_ERR_CODES.USBIO_ERR_DEVICE_NOT_OPEN;
-                Reading = false;
-                Writing = false;
-                FilledBuffers.Clear();
-                Endpoint = 0;
+                ClearPipe();
             }
         }
 
@@ -127,7 +127,6 @@ namespace Velteto.USBIODriver
                 Status = PipeStatus();
                 if (Status == 0)
                 {
-                    ReadBufferSize = SizeOfBuffer_IsoFramesInBuffer;
                     NumberOfReadBuffers = NumberOfBuffers;
                     Reading = true;
                     mDevice.OnStartReading(this);
@@ -252,21 +251,8 @@ namespace Velteto.USBIODriver
 
         public virtual void EnablePnPNotification(string Guid, out int Status)
         {
-            mDevice.SetPnPNotification(this, true);
+            mDevice.SetPnPNotification(this);
             Status = 0;
-        }
-
-        public virtual void DisablePnPNotification(string Guid, out int Status)
-        {
-            mDevice.SetPnPNotification(this, false);
-            Status = 0;
-        }
-
-        public virtual string ErrorText(int Status)
-        {
-            return Enum.IsDefined(typeof(USBIOCOM_ERR_CODES), Status)
-                ? ((USBIOCOM_ERR_CODES)Status).ToString()
-                : String.Format("USBIO status 0x{0:X8}", Status);
         }
 
         #endregion
@@ -332,6 +318,9 @@ namespace Velteto.USBIODriver
 
         #region Members the program does not call
 
+        public virtual void DeleteInterfaces() { throw new NotSupportedException(); }
+        public virtual void DisablePnPNotification(string Guid, out int Status) { throw new NotSupportedException(); }
+        public virtual string ErrorText(int Status) { throw new NotSupportedException(); }
         public virtual void GetDriverInfo(out int APIVersion, out int DriverVersion, out int DriverBuildNumber, out int Flags, out int Status) { throw new NotSupportedException(); }
         public virtual void GetDescriptor(ref byte[] Descriptor, ref int DescSize, int Recipient, int DescriptorType, int DescriptorIndex, int LanguageId, out int Status) { throw new NotSupportedException(); }
         public virtual void GetConfigurationDescriptor(ref byte[] ConfigDescriptor, ref int DescSize, byte Index, out int Status) { throw new NotSupportedException(); }

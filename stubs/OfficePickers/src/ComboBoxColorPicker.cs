@@ -10,8 +10,6 @@ namespace OfficePickers.ColorPicker
     {
         private Color mColor = Color.Black;
 
-        public event EventHandler SelectedColorChanged;
-
         public ComboBoxColorPicker()
         {
             DrawMode = DrawMode.OwnerDrawFixed;
@@ -30,7 +28,6 @@ namespace OfficePickers.ColorPicker
                     return;
                 mColor = value;
                 Invalidate();
-                SelectedColorChanged?.Invoke(this, EventArgs.Empty);
             }
         }
 

@@ -85,8 +85,6 @@ namespace PerpetuumSoft.Reporting.Components
             }
         }
 
-        public int Count { get { return mItems.Count; } }
-
         public IEnumerator<KeyValuePair<string, object>> GetEnumerator() { return mItems.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return mItems.GetEnumerator(); }
     }

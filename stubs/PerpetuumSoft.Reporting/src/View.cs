@@ -192,7 +192,5 @@ namespace PerpetuumSoft.Reporting.View
             Controls.Add(mViewer);
             mViewer.Source = source;
         }
-
-        public ReportViewer Viewer { get { return mViewer; } }
     }
 }
