@@ -45,7 +45,7 @@ namespace App.Tests
         }
 
         /// <summary>A BodeApplication as the program (BodeAnalyzer.exe) has it, not in automation mode.</summary>
-        private static BodeApplication NewProgramApplication()
+        internal static BodeApplication NewProgramApplication()
         {
             BodeApplication app = new BodeApplication();
             app.Document.Automation = false;
@@ -53,7 +53,7 @@ namespace App.Tests
         }
 
         /// <summary>The default configuration, opened through the program's own serializer.</summary>
-        private static BodeApplication OpenDefault()
+        internal static BodeApplication OpenDefault()
         {
             BodeApplication app = NewProgramApplication();
             string file = app.DefaultConfigurationFilePath;

@@ -39,8 +39,7 @@ namespace App.Tests
             Directory.CreateDirectory(path);
             Zip.Unpack(file, ref path, true);
 
-            BodeApplication app = new BodeApplication();
-            app.Document.Automation = false;
+            BodeApplication app = AppTests.NewProgramApplication();
             app.DeSerialize(ref path);
 
             Assert.Equal(".bodex", Path.GetExtension(path));

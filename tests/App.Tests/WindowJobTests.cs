@@ -17,10 +17,7 @@ namespace App.Tests
         [Fact]
         public void ReportOfASweepHoldsThePictureOfItsChart()
         {
-            BodeApplication app = new BodeApplication();
-            app.Document.Automation = false;
-            string file = app.DefaultConfigurationFilePath;
-            app.DeSerialize(ref file);
+            BodeApplication app = AppTests.OpenDefault();
             app.SelectMeasurement((int)MeasurementType.Sweep, true);
             // As MainFrame.Init does for every sweep window.
             ((BaseSweepForm)app.Document.TestForms[(int)MeasurementType.Sweep]).InitPanel(-1);

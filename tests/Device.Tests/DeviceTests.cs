@@ -17,8 +17,8 @@ namespace Device.Tests
     /// </summary>
     public class DeviceTests
     {
-        private const double DdsClock = 150.0e6;
-        private const double SampleRate = 50.0e3;
+        private const double DdsClock = SimulatedBode100.DDSClock;
+        private const double SampleRate = SimulatedBode100.SampleRate;
         private static readonly string FirmwareFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Firmware", "Bode.hex");
 
         private static uint Word(double f) { return (uint)Math.Round(f * 4294967296.0 / DdsClock); }

@@ -8,7 +8,6 @@ using Velteto.BodeAnalyzer.Measurement.SingleFrequency;
 using Velteto.BodeAnalyzer.Measurement.Sweep;
 using Velteto.BodeAnalyzer.Measurement.SweepExternalCoupler;
 using Velteto.BodeAnalyzer.Measurement.SweepImpedanceAdapter;
-using Velteto.USBIODriver;
 using Xunit;
 
 namespace Measurement.Tests
@@ -84,12 +83,6 @@ namespace Measurement.Tests
                 test.OnSingleMeasurementFinished -= handler;
                 test.OnNewResultsEvent -= results;
             }
-        }
-
-        /// <summary>The network of the simulated device into the 50 ohm input at f.</summary>
-        public static Complex Network(double f)
-        {
-            return SimulatedBode100.DutTransfer50(f);
         }
 
         public static double DB(double mag)

@@ -86,7 +86,7 @@ namespace Measurement.Tests
                 user.UseGainCalibration = false;
                 Bench.MeasureOnce(test);
                 double f = ((BaseSweepTest.TestResults)test.Results).Frequency[0];
-                Assert.InRange(ModeTests.Gain(test, 0).AbsDB - Bench.DB(Bench.Network(f).Magnitude), -0.5, 0.5);
+                Assert.InRange(ModeTests.Gain(test, 0).AbsDB - Bench.DB(Velteto.USBIODriver.SimulatedBode100.DutTransfer50(f).Magnitude), -0.5, 0.5);
             }
             finally
             {

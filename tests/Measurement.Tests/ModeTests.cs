@@ -49,7 +49,7 @@ namespace Measurement.Tests
             Assert.Equal(11, f.Length);
             for (int i = 0; i < f.Length; i++)
             {
-                Complex expected = Bench.Network(f[i]);
+                Complex expected = SimulatedBode100.DutTransfer50(f[i]);
                 ComplexDBTg g = Gain(test, i);
                 Assert.NotNull(g);
                 Assert.InRange(g.AbsDB - Bench.DB(expected.Magnitude), -0.5, 0.5);
@@ -65,7 +65,7 @@ namespace Measurement.Tests
             ((SingleFreqTest.TestSettings)test.Settings).SourceFrequency = 20000.0;
             Bench.MeasureOnce(test);
 
-            Complex expected = Bench.Network(20000.0);
+            Complex expected = SimulatedBode100.DutTransfer50(20000.0);
             ComplexUI m = ((SingleFreqTest.TestResults)test.Results).Measurement;
             Assert.InRange(Bench.DB(m.Abs) - Bench.DB(expected.Magnitude), -0.5, 0.5);
             Assert.InRange(m.ArgDeg - expected.Phase * 180.0 / Math.PI, -2.0, 2.0);

@@ -20,8 +20,6 @@ namespace Measurement.Tests
         {
             BaseSweepTest test = ModeTests.SetupSweep(MeasurementType.Sweep, 1000.0, 100000.0, 3, SweepMode.Logarithmic);
             BaseSweepTest.BaseSweepTestSettings s = (BaseSweepTest.BaseSweepTestSettings)test.Settings;
-            s.SweepMode = SweepMode.Logarithmic;
-            s.UpdateFrequencies();
             Assert.Equal(new[] { 1000.0, 10000.0, 100000.0 }, s.Frequencies, new Close(1e-6));
 
             s.SweepMode = SweepMode.Linear;
