@@ -75,6 +75,10 @@ namespace Device.Tests
             SimulatedBode100.Device.PlugIn();
             Assert.Equal(SimulatedBode100.LoaderProductId, SimulatedBode100.Device.ProductId);
 
+            bool removed = false;
+            EventHandler onRemove = (o, e) => removed = true;
+            // a second program in the process (another tab, an automation client) has its own loader
+            using (BodeFWLoader other = new BodeFWLoader())
             using (BodeFWLoader loader = new BodeFWLoader())
             {
                 loader.EnumerateDevices();
@@ -82,7 +86,11 @@ namespace Device.Tests
                 Assert.Equal("SIM100", BodeFWLoader.GetSerialNumber(0));
                 Assert.Equal(DeviceType.Bode100, BodeFWLoader.ConnectedDevices[0].Type);
 
+                BodeFWLoader.OnRemoveDeviceHandler += onRemove;
                 Assert.Equal(FirmwareErrorCode.Success, loader.DownloadFirmware(0, 0x1557, 0xF000, 1, FirmwareFile));
+                BodeFWLoader.OnRemoveDeviceHandler -= onRemove;
+                // the re-enumeration during the download is muted for every loader
+                Assert.False(removed);
                 Assert.Equal(SimulatedBode100.RunningProductId, SimulatedBode100.Device.ProductId);
             }
 

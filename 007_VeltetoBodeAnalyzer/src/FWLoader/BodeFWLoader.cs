@@ -55,7 +55,7 @@ namespace Velteto.BodeAnalyzer.FWLoader
 
 		private System.Timers.Timer mTimeoutTimer;
 		private bool mTimeout;
-		private bool mSendEvents;
+		private static bool mSendEvents;
 
 		/// <summary>
 		/// How long Download waits for the instrument to come back after the firmware is loaded.
