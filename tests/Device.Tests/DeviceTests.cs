@@ -126,8 +126,9 @@ namespace Device.Tests
                 engine.Dispose();
             }
 
-            Assert.Equal(5000, byCommand[1].Count);
-            Assert.Equal(5000, byCommand[2].Count);
+            // execution time 5000, counted down to zero: 5001 pairs
+            Assert.Equal(5001, byCommand[1].Count);
+            Assert.Equal(5001, byCommand[2].Count);
             double f1 = Freq(Word(1000.0)), f2 = Freq(Word(1.0e6));
             AssertClose(SimulatedBode100.DutTransfer50(f1), Ratio(byCommand[1], f1, -1));
             AssertClose(SimulatedBode100.DutTransfer50(f2), Ratio(byCommand[2], Freq(Word(1000.0)), +1));

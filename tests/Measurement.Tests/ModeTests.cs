@@ -58,6 +58,27 @@ namespace Measurement.Tests
         }
 
         [Fact]
+        public void LogSweepAtOneKilohertzBandwidthRunsPastTenKilohertz()
+        {
+            // 67 points below the switch to reverse mixing at 10 kHz, measured back to back
+            BaseSweepTest test = SetupSweep(MeasurementType.Sweep, 1000.0, 1.0e6, 201, SweepMode.Logarithmic);
+            Bandwidth bandwidth = test.DeviceSettingsManager.ReceiverBandwidth;
+            test.DeviceSettingsManager.ReceiverBandwidth = Bandwidth.kHz1;
+            try
+            {
+                Bench.MeasureOnce(test);
+            }
+            finally
+            {
+                test.DeviceSettingsManager.ReceiverBandwidth = bandwidth;
+            }
+
+            double[] f = ((BaseSweepTest.TestResults)test.Results).Frequency;
+            for (int i = 0; i < f.Length; i++)
+                Assert.InRange(Gain(test, i).AbsDB - Bench.DB(SimulatedBode100.DutTransfer50(f[i]).Magnitude), -0.5, 0.5);
+        }
+
+        [Fact]
         public void SingleFrequencyGivesGainAndPhaseAtOneFrequency()
         {
             SingleFreqTest test = (SingleFreqTest)Bench.Select(MeasurementType.SingleFrequency);
