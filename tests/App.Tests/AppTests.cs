@@ -7,11 +7,13 @@ using System.Xml.Linq;
 using Velteto.BodeAnalyzer;
 using Velteto.BodeAnalyzer.Automation;
 using Velteto.BodeAnalyzer.Clipboard;
+using Velteto.BodeAnalyzer.Helper;
 using Velteto.BodeAnalyzer.Measurement;
 using Velteto.BodeAnalyzer.Measurement.Sweep;
 using Velteto.BodeAnalyzer.Properties;
 using Velteto.BodeAnalyzer.Report;
 using Velteto.BodeAnalyzer.UI;
+using Velteto.Chart;
 using Velteto.USBIODriver;
 using Xunit;
 using Xunit.Abstractions;
@@ -82,6 +84,36 @@ namespace App.Tests
             BodeApplication reopened = NewProgramApplication();
             reopened.DeSerialize(ref file);
             Assert.Equal(1234.0, SweepSettings(reopened).StartFrequency);
+        }
+
+        [Fact]
+        public void ReopenedSweepShowsItsPointsInTheChart()
+        {
+            BodeApplication app = OpenDefault();
+            app.SelectMeasurement((int)MeasurementType.Sweep, true);
+            BaseSweepTest sweep = (BaseSweepTest)app.Document.TestForms[(int)MeasurementType.Sweep].Test;
+            double[] f = ((BaseSweepTest.TestResults)sweep.Results).Frequency;
+            // one sweep of gain 0.5, handed to the test as its evaluation hands it over
+            var package = new BaseSweepTest.TestResults.ResultPackage(f.Length, f.Length, MeasTaskType.Gain);
+            for (int i = 0; i < f.Length; i++)
+            {
+                ComplexDBTg v = new ComplexDBTg(0.5, 0.0, 0, f[i]);
+                package.AddAverageMeasurement(i, v, v, v, v, v, v, new[] { AVGType.DATA, AVGType.DATA }, new[] { false, false });
+                package.AddMeasurement(i, v);
+            }
+            sweep.OnNewResults(package);
+            string file = TempFile("sweep.bodex");
+            app.Serialize(file);
+
+            BodeApplication reopened = NewProgramApplication();
+            reopened.DeSerialize(ref file);
+            BaseSweepForm form = (BaseSweepForm)reopened.Document.TestForms[(int)MeasurementType.Sweep];
+            // as MainFrame.OpenFile shows the selected test
+            form.ImmediatelyUpdateUI(true);
+
+            GChartPanel panel = (GChartPanel)form.Controls.Find("gChartPanel", true)[0];
+            panel.ChartMapper.GetSignal(1, ChartConstantsEnums.SignalType.Data, ChartMapper.DataId(1), out short chart, out short subset);
+            Assert.Equal(0.5, ((BaseSweep)panel.GetActiveBaseSweep(chart)).GetValue(subset, f[f.Length / 2]), 6);
         }
 
         [Fact]
