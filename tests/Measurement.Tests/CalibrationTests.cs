@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Threading;
+using System.Windows.Forms;
 using Velteto.BodeAnalyzer.Calibration;
 using Velteto.BodeAnalyzer.Device.Setup;
 using Velteto.BodeAnalyzer.Forms;
@@ -158,6 +160,36 @@ namespace Measurement.Tests
                 Assert.Equal(before[i].Imag, after[i].Imag, 9);
             }
             Assert.True(test.UserCalibration.GainCalibrationAvailable);
+        }
+
+        [Fact]
+        public void CancelClosesTheCalibrationDialog()
+        {
+            Bench.Select(MeasurementType.Impedance);
+            Bench.App.UpdateCalibratorWithSelectedMeasurementSetup();
+            Exception thrown = null;
+            ThreadExceptionEventHandler caught = (s, e) => thrown = e.Exception;
+            Application.ThreadException += caught;
+            ImpedanceCalDialog dialog = new ImpedanceCalDialog(Bench.App, string.Empty, string.Empty);
+            try
+            {
+                // as the main window opens it, with Cancel pressed once it is up (a dialog that
+                // stays open is ended another way, so the test can fail instead of waiting)
+                dialog.Shown += (s, e) =>
+                {
+                    ((Button)dialog.Controls.Find("buttonCancel", true)[0]).PerformClick();
+                    if (dialog.Visible)
+                        dialog.DialogResult = DialogResult.Abort;
+                };
+                dialog.SaveUndoState();
+                Assert.Equal(DialogResult.Cancel, dialog.ShowDialog());
+                Assert.Null(thrown);
+            }
+            finally
+            {
+                Application.ThreadException -= caught;
+                dialog.Dispose();
+            }
         }
 
         private static Complex[] GainCalibration(BaseSweepTest test, ZFrequency zf)

@@ -432,8 +432,10 @@ namespace Velteto.BodeAnalyzer.Calibration
         {
             if (e.KeyChar == '\r')
             {
-                // Enter repaints the load label so OnPaint reads the data again.
-                base.Invalidate(this.labelImpLoadPerformed.Region);
+                // Enter repaints the load label so OnPaint reads the data again. The labels' Region
+                // is never set, and .NET repaints the whole form for a null region; Mono throws on
+                // it, so this and the handlers below call Invalidate(), which does the same.
+                base.Invalidate();
                 base.Update();
             }
         }
@@ -442,20 +444,20 @@ namespace Velteto.BodeAnalyzer.Calibration
         {
             if (e.KeyChar == '\r')
             {
-                base.Invalidate(this.labelImpShortPerformed.Region);
+                base.Invalidate();
                 base.Update();
             }
         }
 
         private void OnLeaveTextBoxRLoad(object sender, EventArgs e)
         {
-            base.Invalidate(this.labelImpLoadPerformed.Region);
+            base.Invalidate();
             base.Update();
         }
 
         private void OnLeaveTextBoxTshort(object sender, EventArgs e)
         {
-            base.Invalidate(this.labelImpShortPerformed.Region);
+            base.Invalidate();
             base.Update();
         }
 
@@ -1354,13 +1356,13 @@ namespace Velteto.BodeAnalyzer.Calibration
 
         private void OnValidatedTextBoxRLoad(object sender, EventArgs e)
         {
-            base.Invalidate(this.labelImpLoadPerformed.Region);
+            base.Invalidate();
             base.Update();
         }
 
         private void OnValidatedTextBoxTshort(object sender, EventArgs e)
         {
-            base.Invalidate(this.labelImpShortPerformed.Region);
+            base.Invalidate();
             base.Update();
         }
 
