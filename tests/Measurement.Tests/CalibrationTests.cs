@@ -7,6 +7,7 @@ using Velteto.BodeAnalyzer.Device.Setup;
 using Velteto.BodeAnalyzer.Forms;
 using Velteto.BodeAnalyzer.Helper;
 using Velteto.BodeAnalyzer.Measurement;
+using Velteto.BodeAnalyzer.Measurement.Impedance;
 using Velteto.BodeAnalyzer.Measurement.Sweep;
 using Xunit;
 
@@ -160,6 +161,44 @@ namespace Measurement.Tests
                 Assert.Equal(before[i].Imag, after[i].Imag, 9);
             }
             Assert.True(test.UserCalibration.GainCalibrationAvailable);
+        }
+
+        [Fact]
+        public void OpenShortLoadOnThePortCorrectTheImpedanceToTheNetworks()
+        {
+            ImpedanceTest test = (ImpedanceTest)Bench.Select(MeasurementType.Impedance);
+            ((ImpedanceTest.TestSettings)test.Settings).SourceFrequency = 100000.0;
+            Bench.App.UpdateCalibratorWithSelectedMeasurementSetup();
+            double[] f = { 100000.0 };
+            string port = Path.GetTempFileName();
+            Environment.SetEnvironmentVariable("VELTETO_SIM_PORT_FILE", port);
+            // a standard put on the port as a user plugs it in, then its calibration step
+            void Plug(string standard, CalibratorCalType step)
+            {
+                File.WriteAllText(port, standard);
+                Bench.App.Calibrator.ExternalCalibration(f, step, new Progress());
+            }
+            try
+            {
+                Plug("open", CalibratorCalType.ExternalImpedanceOpen);
+                Plug("short", CalibratorCalType.ExternalImpedanceShort);
+                Plug("load", CalibratorCalType.ExternalImpedanceLoad);
+                File.WriteAllText(port, string.Empty);
+                Assert.True(test.UserCalibration.ImpedanceCalibrationAvailable);
+
+                test.UserCalibration.UseImpedanceCalibration = true;
+                Bench.MeasureOnce(test);
+                Velteto.USBIODriver.Complex z = Velteto.USBIODriver.SimulatedBode100.DutImpedance(2.0 * Math.PI * 100000.0);
+                ComplexUI m = ((ImpedanceTest.TestResults)test.Results).Impedance;
+                Assert.InRange(m.Real, z.Re * 0.98, z.Re * 1.02);
+                Assert.InRange(m.Imag, z.Im * 1.02, z.Im * 0.98);
+            }
+            finally
+            {
+                test.UserCalibration.UseImpedanceCalibration = false;
+                Environment.SetEnvironmentVariable("VELTETO_SIM_PORT_FILE", null);
+                File.Delete(port);
+            }
         }
 
         [Fact]
