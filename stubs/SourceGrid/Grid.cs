@@ -1,6 +1,7 @@
 // Stand-in for the SourceGrid grid control (customised SourceGrid 1/2-style API): a plain grid
 // that holds its cells, draws them, toggles check-box cells on click, edits cells that have an
-// EditorTextBox model in a text box, and shows each cell's context menu items on right click.
+// EditorTextBox model in a text box (opened by a click, F2 or a typed key, as the cell's EditableMode
+// says), and shows each cell's context menu items on right click.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -148,6 +149,7 @@ namespace SourceGrid
         private readonly HScrollBar hScroll = new HScrollBar { Dock = DockStyle.Bottom, Visible = false };
         private TextBox editBox;
         private int rows, cols;
+        private Cell focusCell;
         internal Cell EditingCell;
 
         public Grid()
@@ -286,16 +288,44 @@ namespace SourceGrid
                 return;
             }
             cell.OnClick();
+            focusCell = cell;
             var editor = cell.Model as EditorTextBox;
-            if (editor != null && cell.EditMode != null && cell.VisualProperties != null &&
-                (cell.VisualProperties.EditableMode & (EditableMode.SingleClick | EditableMode.Focus)) != 0)
+            if (CanEdit(cell, EditableMode.SingleClick | EditableMode.Focus))
                 StartEdit(cell, editor);
+        }
+
+        /// <summary>F2 opens the clicked cell's editor when its EditableMode has F2Key.</summary>
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            base.OnKeyDown(e);
+            if (e.KeyCode == Keys.F2 && EditingCell == null && CanEdit(focusCell, EditableMode.F2Key))
+                StartEdit(focusCell, (EditorTextBox)focusCell.Model);
+        }
+
+        /// <summary>Typed characters come to the grid rather than to the window's menu letters.</summary>
+        protected override bool IsInputChar(char charCode) { return true; }
+
+        /// <summary>A typed character opens the clicked cell's editor with that character when its EditableMode has AnyKey.</summary>
+        protected override void OnKeyPress(KeyPressEventArgs e)
+        {
+            base.OnKeyPress(e);
+            if (char.IsControl(e.KeyChar) || EditingCell != null || !CanEdit(focusCell, EditableMode.AnyKey)) return;
+            StartEdit(focusCell, (EditorTextBox)focusCell.Model);
+            editBox.Text = e.KeyChar.ToString();
+            editBox.SelectionStart = editBox.Text.Length;
+            e.Handled = true;
+        }
+
+        private static bool CanEdit(Cell cell, EditableMode mode)
+        {
+            return cell != null && cell.Model is EditorTextBox && cell.VisualProperties != null && (cell.VisualProperties.EditableMode & mode) != 0;
         }
 
         private void StartEdit(Cell cell, EditorTextBox editor)
         {
             EditingCell = cell;
             editor.EditCell = cell;
+            editor.AttachEditorControl(this);
             editBox = editor.TextBox;
             Rectangle rc = cell.AbsoluteRectangle;
             editBox.Bounds = rc;
@@ -314,7 +344,11 @@ namespace SourceGrid
             if (cell == null) return;
             var editor = cell.Model as EditorTextBox;
             EditingCell = null;
+            bool hadFocus = editBox != null && editBox.Focused;
             if (editBox != null) editBox.Visible = false;
+            // The grid takes the focus back, so F2 or a key opens the next edit; Mono leaves the
+            // focus on a hidden child, so the box leaves the grid first (StartEdit adds it again).
+            if (hadFocus) { Controls.Remove(editBox); Focus(); }
             if (commit && editor != null)
             {
                 object v = editor.Parse(editBox.Text);
