@@ -210,7 +210,8 @@ namespace Velteto.Chart
                         var converter = new SpecialDoubleConverter("0.000", "Hz", true, true);
                         cell.Value = new CellValue()
                         {
-                            Value = (double)converter.ConvertFromString(cell.Value.ToString())
+                            Value = (double)converter.ConvertFromString(cell.Value.ToString()),
+                            FormatedValue = cell.Value.ToString()
                         };
                         UpdateCursorGrid(cellData.CursorId, ((CellValue)cell.Value).Value);
                     }

@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Gigasoft.ProEssentials;
 using Velteto.Chart;
@@ -34,6 +36,41 @@ namespace Chart.Tests
                 Assert.True(lineAt(11), "cursor line moved to the next point");
                 Assert.False(lineAt(10));
             }
+        }
+
+        /// <summary>A frequency typed into cursor 1's table cell moves the cursor there; one typed into the delta cell puts cursor 2 that far above it.</summary>
+        [Fact]
+        public void FrequencyTypedIntoTheCursorTableMovesTheCursor()
+        {
+            using (var form = new Form { Width = 900, Height = 800 })
+            {
+                var panel = PanelTests.ShowPanel(form);
+                PanelTests.Feed(panel, 1, f => -20 * Math.Log10(f / 100));
+                panel.UpdateCursorEnabled(0, true);
+                var grid = panel.GetGrid();
+                Action<int, string> type = (row, text) =>
+                {
+                    var rc = grid[row, 1].AbsoluteRectangle;
+                    Invoke(grid, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, rc.X + 5, rc.Y + 5, 0));
+                    var box = PanelTests.Find<TextBox>(grid)[0];
+                    box.Text = text;
+                    Invoke(box, "OnKeyDown", new KeyEventArgs(Keys.Return));
+                };
+                type(1, "5k");
+                Assert.Equal(5000, panel.GetFrequencyFromCursorGrid(0), 6);
+                Assert.Equal("5.000 kHz", grid[1, 1].Value.ToString());
+                // its value cell reads the trace there: -20 log(5k / 100) = -34 dB
+                Assert.InRange(double.Parse(grid[1, 2].Value.ToString().Split(' ')[0], CultureInfo.InvariantCulture), -34.2, -33.8);
+
+                panel.UpdateCursorEnabled(1, true);
+                type(3, "1k");
+                Assert.Equal(6000, panel.GetFrequencyFromCursorGrid(1), 6);
+            }
+        }
+
+        static void Invoke(object o, string method, EventArgs e)
+        {
+            o.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, new object[] { e });
         }
     }
 }
