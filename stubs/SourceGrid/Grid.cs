@@ -351,8 +351,11 @@ namespace SourceGrid
             if (hadFocus) { Controls.Remove(editBox); Focus(); }
             if (commit && editor != null)
             {
-                object v = editor.Parse(editBox.Text);
-                if (v != null || editor.AllowNull) cell.Value = v;
+                // a text the converter can't read is not taken: the cell keeps its value
+                object v = null;
+                bool read = true;
+                try { v = editor.Parse(editBox.Text); } catch (Exception) { read = false; }
+                if (read && (v != null || editor.AllowNull)) cell.Value = v;
                 editor.RaiseValidated(cell);
             }
             cell.RaiseEditEnded();
@@ -397,16 +400,9 @@ namespace SourceGrid.Models
 
         internal object Parse(string text)
         {
-            try
-            {
-                object v = TypeConverter != null ? TypeConverter.ConvertFromString(text) : text;
-                if (v != null && CellType != null && !CellType.IsInstanceOfType(v)) v = Convert.ChangeType(v, CellType);
-                return v;
-            }
-            catch (Exception)
-            {
-                return AllowNull ? null : DefaultValue;
-            }
+            object v = TypeConverter != null ? TypeConverter.ConvertFromString(text) : text;
+            if (v != null && CellType != null && !CellType.IsInstanceOfType(v)) v = Convert.ChangeType(v, CellType);
+            return v;
         }
 
         internal void RaiseValidated(Cell cell) { Validated?.Invoke(this, new CellEventArgs(cell)); }

@@ -61,6 +61,9 @@ namespace Chart.Tests
                 Assert.Equal("5.000 kHz", grid[1, 1].Value.ToString());
                 // its value cell reads the trace there: -20 log(5k / 100) = -34 dB
                 Assert.InRange(double.Parse(grid[1, 2].Value.ToString().Split(' ')[0], CultureInfo.InvariantCulture), -34.2, -33.8);
+                // a text with no number leaves the cursor where it was
+                type(1, "abc");
+                Assert.Equal(5000, panel.GetFrequencyFromCursorGrid(0), 6);
 
                 panel.UpdateCursorEnabled(1, true);
                 type(3, "1k");

@@ -310,8 +310,11 @@ namespace Velteto.BodeAnalyzer.UI.Converter
 
           result = 0;
           bool bOk;
-          // A failed parse leaves result at 0, so unreadable text returns 0 instead of throwing.
+          // Text with no number in it fails here; ConvertFrom then throws or returns 0, as
+          // bThrowException says.
           bOk = double.TryParse(temp, style, ci, out result);
+          if (!bOk)
+            throw new FormatException();
 
           return result * mult.Factor;
         }
