@@ -38,7 +38,13 @@ namespace Bode.Controls
 
             Button buttonDownload = new Button { Name = "buttonDownload", Text = "Download", Enabled = !string.IsNullOrEmpty(downloadUrl) };
             buttonDownload.SetBounds(115, 75, 80, 25);
-            buttonDownload.Click += (s, e) => { Process.Start(this.downloadUrl); Close(); };
+            buttonDownload.Click += (s, e) =>
+            {
+                // As BodeWebSite.Show: an address the shell cannot open is shown, not thrown.
+                try { Process.Start(this.downloadUrl); }
+                catch (Exception) { MessageBox.Show(String.Format("The address '{0}' could not be opened.", this.downloadUrl), "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand); }
+                Close();
+            };
             Controls.Add(buttonDownload);
             Button buttonRemind = new Button { Name = "buttonRemind", Text = "Remind me later" };
             buttonRemind.SetBounds(200, 75, 90, 25);

@@ -13,14 +13,14 @@ namespace Parts.Tests
     /// <summary>010: Help › Send file to support and Help › Check for updates, against the stand-ins in stubs/.</summary>
     public class SupportTests
     {
-        /// <summary>Runs action on the first open form of type T once the dialog loop runs, then closes any that stays open.</summary>
-        static Timer OnDialog<T>(Action<T> action) where T : Form
+        /// <summary>Runs action on the first open form of type T (that matches, if given) once the dialog loop runs, then closes any that stays open.</summary>
+        static Timer OnDialog<T>(Action<T> action, Func<T, bool> matches = null) where T : Form
         {
             Timer timer = new Timer { Interval = 100 };
             bool acted = false;
             timer.Tick += (s, e) =>
             {
-                T form = Application.OpenForms.OfType<T>().FirstOrDefault();
+                T form = Application.OpenForms.OfType<T>().FirstOrDefault(matches ?? (f => true));
                 if (form == null)
                     return;
                 if (!acted) { acted = true; action(form); }
@@ -79,6 +79,22 @@ namespace Parts.Tests
                     found = UpdaterForm.CheckForUpdates(null, false, false);
                 Assert.Null(found);
                 Assert.Null(shown);
+            }
+        }
+
+        [Fact]
+        public void UpdateDownloadThatCannotBeOpenedIsShownNotThrown()
+        {
+            Version newer = new Version(AssemblyData.Version.Major + 1, 0, 0, 0);
+            using (UpdateSource source = new UpdateSource(0, newer.ToString(), null, "https://downloads.localhost.example/setup.exe"))
+            {
+                Bode.Controls.Properties.Settings.Default.UpdateUrl = source.Url;
+                string caption = null;
+                // Mono has no handler for web addresses here, so Process.Start throws.
+                using (OnDialog<Form>(f => { caption = f.Text; f.Close(); }, f => !(f is UpdaterForm)))
+                using (OnDialog<UpdaterForm>(f => ((Button)f.Controls["buttonDownload"]).PerformClick()))
+                    UpdaterForm.CheckForUpdates(null, false, false);
+                Assert.Equal("Error", caption);
             }
         }
     }
