@@ -1,4 +1,7 @@
+using System.Linq;
+using System.Windows.Forms;
 using Velteto.BodeAnalyzer;
+using Velteto.BodeAnalyzer.Forms;
 using Velteto.BodeAnalyzer.Measurement;
 using Velteto.BodeAnalyzer.Measurement.Sweep;
 using Velteto.BodeAnalyzer.Report;
@@ -7,8 +10,9 @@ using Xunit;
 namespace App.Tests
 {
     /// <summary>
-    /// The main window's report of a sweep as the program (not automation) has it. In the
-    /// collection of AppTests, ordered by name like it, so AppTests' measuring test runs first.
+    /// The main window's jobs on a sweep as the program (not automation) has them: the report and
+    /// the shaped level dialog. In the collection of AppTests, ordered by name like it, so
+    /// AppTests' measuring test runs first.
     /// </summary>
     [Collection("Test collection for App.Tests.AppTests")]
     [TestCaseOrderer("App.Tests.ByName", "App.Tests")]
@@ -26,6 +30,36 @@ namespace App.Tests
             data.CollectData(app, (int)MeasurementType.Sweep);
 
             Assert.StartsWith(@"{\rtf1{\pict\pngblip", data.DataSweep.RTFTrace1String);
+        }
+
+        /// <summary>Types text into a cell of the grid as the user does: begin the edit, type, end it.</summary>
+        private static void Edit(DataGridView grid, int column, int row, string text)
+        {
+            grid.CurrentCell = grid[column, row];
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = text;
+            grid.EndEdit();
+        }
+
+        [Fact]
+        public void ShapedLevelGridTakesAWrongOrEmptyDelta()
+        {
+            BodeApplication app = AppTests.OpenDefault();
+            app.SelectMeasurement((int)MeasurementType.Sweep, true);
+            // As MainFrame.OnShapedLevelClicked opens it.
+            using (formLevelShapes form = new formLevelShapes(1, 50e6, 100e3, 30e6, -27, 13, app, "", SweepMode.Linear))
+            {
+                form.Show();
+                DataGridView grid = (DataGridView)form.Controls.Find("dataGridView1", true).Single();
+                grid.Focus();
+                Edit(grid, 0, 0, "10k");
+                Edit(grid, 1, 0, "100k");
+                Assert.Equal("13.00 dBm", grid[2, 0].Value);
+                Assert.Equal(Velteto.BodeAnalyzer.Properties.Resources.ShapedLevelMessageRed, grid[3, 0].ToolTipText);
+
+                Edit(grid, 1, 0, "");
+                Assert.Null(grid[1, 0].Value);
+            }
         }
     }
 }

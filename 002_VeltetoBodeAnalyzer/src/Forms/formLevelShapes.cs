@@ -378,8 +378,10 @@ namespace Velteto.BodeAnalyzer.Forms
 		void dataGridView1_Enter(object sender, EventArgs e)
 		{
 			// Entering the grid always starts at the first cell. Rows[0] exists because the grid
-			// keeps a trailing new row.
-			dataGridView1.CurrentCell = dataGridView1.Rows[0].Cells[0];
+			// keeps a trailing new row. Mono raises Enter again when an edit begins and its
+			// editing control takes the focus; that edit stays in its own cell.
+			if (!dataGridView1.IsCurrentCellInEditMode)
+				dataGridView1.CurrentCell = dataGridView1.Rows[0].Cells[0];
 		}
 
 		void OnShapedLevelSelected(double freq, double lev)
@@ -1144,6 +1146,10 @@ namespace Velteto.BodeAnalyzer.Forms
 		}
 		private void dataGridView1_CellEndEdit(object sender, DataGridViewCellEventArgs e)
 		{
+			// Mono keeps an emptied cell as "" where .NET stores null, which is what the code
+			// below takes for an empty cell.
+			if (string.Empty.Equals(dataGridView1[e.ColumnIndex, e.RowIndex].Value))
+				dataGridView1[e.ColumnIndex, e.RowIndex].Value = null;
 			//Any error message should be destroyed after the everytime the user end editing a cell
 			//so that an error msg disapers if correction is made and no exist if the value stayed wrong
 			dataGridView1.Rows[e.RowIndex].ErrorText = string.Empty;
