@@ -1,3 +1,5 @@
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Velteto.BodeAnalyzer;
@@ -10,9 +12,9 @@ using Xunit;
 namespace App.Tests
 {
     /// <summary>
-    /// The main window's jobs on a sweep as the program (not automation) has them: the report and
-    /// the shaped level dialog. In the collection of AppTests, ordered by name like it, so
-    /// AppTests' measuring test runs first.
+    /// The main window's jobs on a sweep as the program (not automation) has them: the report,
+    /// the shaped level dialog and the print preview. In the collection of AppTests, ordered by
+    /// name like it, so AppTests' measuring test runs first.
     /// </summary>
     [Collection("Test collection for App.Tests.AppTests")]
     [TestCaseOrderer("App.Tests.ByName", "App.Tests")]
@@ -60,6 +62,48 @@ namespace App.Tests
                 Edit(grid, 1, 0, "");
                 Assert.Null(grid[1, 0].Value);
             }
+        }
+
+        [Fact]
+        public void PrintFromThePreviewRunsThePreviewsPrint()
+        {
+            BodeApplication app = AppTests.OpenDefault();
+            app.SelectMeasurement((int)MeasurementType.Sweep, true);
+            ((BaseSweepForm)app.Document.TestForms[(int)MeasurementType.Sweep]).InitPanel(-1);
+            ReportData data = new ReportData();
+            data.CollectData(app, (int)MeasurementType.Sweep);
+
+            StringWriter trace = new StringWriter();
+            TextWriterTraceListener listener = new TextWriterTraceListener(trace);
+            Trace.Listeners.Add(listener);
+            Timer timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                formReportPreview preview = Application.OpenForms.OfType<formReportPreview>().FirstOrDefault();
+                if (preview == null)
+                    return;
+                timer.Stop();
+                preview.Controls["reportViewer1"].Controls.OfType<ToolStrip>().Single().Items["Print"].PerformClick();
+                preview.Close();
+            };
+            timer.Start();
+            try
+            {
+                // As MainFrame.PrintMeasurement does for File › Print Preview.
+                using (formReportTest report = new formReportTest(formReportTest.PrintingType.PrinterPreview))
+                {
+                    report.Show();
+                    report.Hide();
+                    report.PrepareMeasurementReport(app, (int)MeasurementType.Sweep, data);
+                }
+            }
+            finally
+            {
+                timer.Dispose();
+                Trace.Listeners.Remove(listener);
+            }
+            // There is no printer here: the preview's own print reports that on the trace.
+            Assert.Contains("formReportPreview.SetPaperFormatAndPrint", trace.ToString());
         }
     }
 }

@@ -16,9 +16,16 @@ namespace PerpetuumSoft.Reporting.Windows.Forms
 
         public Action this[string name] { get { return mActions[name]; } }
 
+        /// <summary>Raised with the action as sender, so the viewer can show it.</summary>
+        internal event EventHandler Added;
+
         internal void Add(Action action)
         {
             mActions[action.Name] = action;
+            if (Added != null)
+            {
+                Added(action, EventArgs.Empty);
+            }
         }
     }
 

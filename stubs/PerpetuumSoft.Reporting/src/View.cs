@@ -1,6 +1,6 @@
 // Stand-in for PerpetuumSoft.Reporting.View (outside report library): the viewer control, the preview
 // form and the print document. They draw the pages of the rendered document; printing goes through
-// System.Drawing.Printing, i.e. the system's print path.
+// System.Drawing.Printing, i.e. the system's print path. The viewer shows its actions as plain buttons.
 using System;
 using System.Drawing;
 using System.Drawing.Printing;
@@ -73,7 +73,10 @@ namespace PerpetuumSoft.Reporting.View
         }
     }
 
-    /// <summary>Shows the pages of the rendered document of its source, one below the other.</summary>
+    /// <summary>
+    /// Shows the pages of the rendered document of its source, one below the other, under a strip
+    /// with a button for each of its actions.
+    /// </summary>
     public class ReportViewer : UserControl
     {
         private const int PageWidth = 600;
@@ -81,14 +84,21 @@ namespace PerpetuumSoft.Reporting.View
         private const int Gap = 12;
         private IReportSource mSource;
         private readonly ActionCollection mActions = new ActionCollection();
+        private readonly ToolStrip mToolStrip = new ToolStrip { Dock = DockStyle.Top, GripStyle = ToolStripGripStyle.Hidden };
+        private readonly Panel mPages = new Panel { Dock = DockStyle.Fill, AutoScroll = true, BackColor = Color.Gray };
         private readonly Font mFont = new Font(FontFamily.GenericMonospace, 8f);
         private readonly Font mTitleFont = new Font(FontFamily.GenericSansSerif, 11f, FontStyle.Bold);
 
         public ReportViewer()
         {
-            AutoScroll = true;
-            BackColor = Color.Gray;
-            DoubleBuffered = true;
+            mPages.Paint += PaintPages;
+            Controls.Add(mPages);
+            Controls.Add(mToolStrip);
+            mActions.Added += (s, e) =>
+            {
+                PerpetuumSoft.Reporting.Windows.Forms.Action action = (PerpetuumSoft.Reporting.Windows.Forms.Action)s;
+                mToolStrip.Items.Add(new ToolStripButton(action.Text, null, (b, c) => action.ExecuteAction(), action.Name) { ToolTipText = action.ToolTipText });
+            };
             Zoom = new Zoom(ZoomMode.Normal, 1.0);
             // The standard action: print the document on the default printer.
             new PerpetuumSoft.Reporting.Windows.Forms.Action(mActions, "Print", "Print", "Print", false, (s, e) => Print(null));
@@ -105,7 +115,7 @@ namespace PerpetuumSoft.Reporting.View
                     mSource.RenderDocument();
                 }
                 UpdateScrollSize();
-                Invalidate();
+                mPages.Invalidate();
             }
         }
 
@@ -143,20 +153,19 @@ namespace PerpetuumSoft.Reporting.View
 
         private void UpdateScrollSize()
         {
-            using (Graphics g = CreateGraphics())
+            using (Graphics g = mPages.CreateGraphics())
             {
-                AutoScrollMinSize = new Size(PageWidth + 2 * Gap, PageCount(g) * (PageHeight + Gap) + Gap);
+                mPages.AutoScrollMinSize = new Size(PageWidth + 2 * Gap, PageCount(g) * (PageHeight + Gap) + Gap);
             }
         }
 
-        protected override void OnPaint(PaintEventArgs e)
+        private void PaintPages(object sender, PaintEventArgs e)
         {
-            base.OnPaint(e);
             if (mSource == null || mSource.Document == null)
             {
                 return;
             }
-            e.Graphics.TranslateTransform(AutoScrollPosition.X, AutoScrollPosition.Y);
+            e.Graphics.TranslateTransform(mPages.AutoScrollPosition.X, mPages.AutoScrollPosition.Y);
             int pages = PageCount(e.Graphics);
             for (int page = 0; page < pages; page++)
             {
