@@ -20,16 +20,22 @@ namespace App.Tests
     [TestCaseOrderer("App.Tests.ByName", "App.Tests")]
     public class WindowJobTests
     {
-        [Fact]
-        public void ReportOfASweepHoldsThePictureOfItsChart()
+        /// <summary>The report data of the default configuration's sweep, its window set up as the program has it.</summary>
+        private static ReportData SweepReportData(BodeApplication app)
         {
-            BodeApplication app = AppTests.OpenDefault();
             app.SelectMeasurement((int)MeasurementType.Sweep, true);
             // As MainFrame.Init does for every sweep window.
             ((BaseSweepForm)app.Document.TestForms[(int)MeasurementType.Sweep]).InitPanel(-1);
 
             ReportData data = new ReportData();
             data.CollectData(app, (int)MeasurementType.Sweep);
+            return data;
+        }
+
+        [Fact]
+        public void ReportOfASweepHoldsThePictureOfItsChart()
+        {
+            ReportData data = SweepReportData(AppTests.OpenDefault());
 
             Assert.StartsWith(@"{\rtf1{\pict\pngblip", data.DataSweep.RTFTrace1String);
         }
@@ -68,10 +74,7 @@ namespace App.Tests
         public void PrintFromThePreviewRunsThePreviewsPrint()
         {
             BodeApplication app = AppTests.OpenDefault();
-            app.SelectMeasurement((int)MeasurementType.Sweep, true);
-            ((BaseSweepForm)app.Document.TestForms[(int)MeasurementType.Sweep]).InitPanel(-1);
-            ReportData data = new ReportData();
-            data.CollectData(app, (int)MeasurementType.Sweep);
+            ReportData data = SweepReportData(app);
 
             StringWriter trace = new StringWriter();
             TextWriterTraceListener listener = new TextWriterTraceListener(trace);
