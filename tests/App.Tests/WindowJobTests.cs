@@ -67,6 +67,9 @@ namespace App.Tests
 
                 Edit(grid, 1, 0, "");
                 Assert.Null(grid[1, 0].Value);
+                // a text with no number reads as 0 dB
+                Edit(grid, 1, 0, "abc");
+                Assert.Equal("0.00 dB", grid[1, 0].Value);
             }
         }
 

@@ -1150,6 +1150,11 @@ namespace Velteto.BodeAnalyzer.Forms
 			// below takes for an empty cell.
 			if (string.Empty.Equals(dataGridView1[e.ColumnIndex, e.RowIndex].Value))
 				dataGridView1[e.ColumnIndex, e.RowIndex].Value = null;
+			// Mono also raises CellValidated before it stores the typed value (.NET after), so a
+			// typed delta is formatted here as CellValidated formats it on .NET; RecalculateLevels
+			// below can't read a text with no number in it.
+			if (e.ColumnIndex == mLevelInputCol)
+				SetLevelColumn(e.ColumnIndex, e.RowIndex);
 			//Any error message should be destroyed after the everytime the user end editing a cell
 			//so that an error msg disapers if correction is made and no exist if the value stayed wrong
 			dataGridView1.Rows[e.RowIndex].ErrorText = string.Empty;
