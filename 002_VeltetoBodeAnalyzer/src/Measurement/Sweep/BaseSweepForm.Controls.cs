@@ -269,6 +269,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             comboBoxMeas2.SelectedIndex = (int)results.Trace[1].MeasurementMode;
             comboBoxMeas1.SelectedIndexChanged += OnMeasurementComboChanged;
             comboBoxMeas2.SelectedIndexChanged += OnMeasurementComboChanged;
+            UpdateFormatCombos();
             checkBoxEnableTrace1.CheckedChanged += OnTraceEnabledChanged;
             checkBoxEnableTrace2.CheckedChanged += OnTraceEnabledChanged;
 
@@ -316,6 +317,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             BaseSweepTest.TestResults results = mTest.Results as BaseSweepTest.TestResults;
             comboBoxMeas1.SelectedIndex = (int)results.Trace[0].MeasurementMode;
             comboBoxMeas2.SelectedIndex = (int)results.Trace[1].MeasurementMode;
+            UpdateFormatCombos();
             UpdateTaskType();
             InitPanelChart();
         }
@@ -393,6 +395,14 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             for (int i = 0; i < 2; i++)
             {
                 DiagScaling ds = diagSet[results.Trace[i].FormatMode, results.Trace[i].MeasurementMode, results.Trace[i].YScaling];
+                // polar, Smith and Nyquist formats have charts of their own (ImmediatelyUpdatePanel gives them real and imaginary parts)
+                BaseTest.FormatMode format = results.Trace[i].FormatMode;
+                ChartConstantsEnums.BodeChartTypes chartType = format == BaseTest.FormatMode.Polar ? ChartConstantsEnums.BodeChartTypes.SweepFrequencyPolar
+                    : format == BaseTest.FormatMode.Smith ? ChartConstantsEnums.BodeChartTypes.SweepFrequencySmith
+                    : format == BaseTest.FormatMode.Nyquist ? ChartConstantsEnums.BodeChartTypes.SweepFrequencyNyquist
+                    : ChartConstantsEnums.BodeChartTypes.SweepFrequency;
+                if (gChartPanel.GetBaseSweep(i).ChartType != chartType)
+                    gChartPanel.GetBaseSweep(i).FireOnDiagramChanged(chartType);
                 RangeMinMax xRange = new RangeMinMax(gChartPanel.GetXRange(i, ChartConstantsEnums.BodeChartTypes.SweepFrequency));
                 RangeMinMax yRange = new RangeMinMax(gChartPanel.GetYRange(i, ChartConstantsEnums.BodeChartTypes.SweepFrequency));
                 double xmin = Math.Min(settings.StartFrequency, settings.StopFrequency);
@@ -478,6 +488,27 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
                 results.Trace[0].MeasurementMode = (BaseTest.MeasurementMode)comboBoxMeas1.SelectedIndex;
             if (comboBoxMeas2 != null && comboBoxMeas2.SelectedIndex >= 0)
                 results.Trace[1].MeasurementMode = (BaseTest.MeasurementMode)comboBoxMeas2.SelectedIndex;
+        }
+
+        /// <summary>
+        /// Fills the traces' format combos with the formats of their measurement modes (FormatList,
+        /// the order GetFormat counts in) and selects each trace's format; a format the mode lacks
+        /// falls back to the first.
+        /// </summary>
+        private void UpdateFormatCombos()
+        {
+            BaseSweepTest.TestResults results = mTest.Results as BaseSweepTest.TestResults;
+            ComboBox[] combos = { comboBoxFormat1, comboBoxFormat2 };
+            for (int i = 0; i < 2; i++)
+            {
+                combos[i].SelectedIndexChanged -= OnFormatComboChanged;
+                combos[i].Items.Clear();
+                foreach (BaseTest.FormatMode format in results.Trace[i].FormatList)
+                    combos[i].Items.Add(format);
+                combos[i].SelectedIndex = Math.Max(0, Array.IndexOf(results.Trace[i].FormatList, results.Trace[i].FormatMode));
+                results.Trace[i].FormatMode = results.Trace[i].GetFormat(combos[i].SelectedIndex);
+                combos[i].SelectedIndexChanged += OnFormatComboChanged;
+            }
         }
 
         private void SelectOnly(BaseTest.MeasurementMode mode)
@@ -585,8 +616,16 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
         private void OnMeasurementComboChanged(object sender, EventArgs e)
         {
             UpdateSelectedIndexes();
+            UpdateFormatCombos();
             UpdateTaskType();
             FireMeasurementModeChanged();
+            InitPanelChart();
+        }
+
+        private void OnFormatComboChanged(object sender, EventArgs e)
+        {
+            BaseSweepTest.TestResults.TraceResults trace = (mTest.Results as BaseSweepTest.TestResults).Trace[sender == comboBoxFormat1 ? 0 : 1];
+            trace.FormatMode = trace.GetFormat((sender as ComboBox).SelectedIndex);
             InitPanelChart();
         }
 
