@@ -268,7 +268,8 @@ namespace Velteto.Chart
                 }
                     
 
-                if (bCheckPoint)
+                // a point without a value (the chart leaves it out) leaves the cell empty
+                if (bCheckPoint && !value.Equals(ChartValues.NCYVALUE))
                     SetGridValue(cell, value, converter);
                 else
                     SetEmptyGridValue(cell);

@@ -7,35 +7,48 @@ using Velteto.BodeAnalyzer.Forms;
 using Velteto.BodeAnalyzer.Measurement;
 using Velteto.BodeAnalyzer.Measurement.Sweep;
 using Velteto.BodeAnalyzer.Report;
+using Velteto.BodeAnalyzer.UI.Converter;
+using Velteto.Chart;
 using Xunit;
 
 namespace App.Tests
 {
     /// <summary>
     /// The main window's jobs on a sweep as the program (not automation) has them: the report,
-    /// the shaped level dialog and the print preview. In the collection of AppTests, ordered by
+    /// the shaped level dialog, the print preview and the sweep chart's units and copies. In the collection of AppTests, ordered by
     /// name like it, so AppTests' measuring test runs first.
     /// </summary>
     [Collection("Test collection for App.Tests.AppTests")]
     [TestCaseOrderer("App.Tests.ByName", "App.Tests")]
     public class WindowJobTests
     {
-        /// <summary>The report data of the default configuration's sweep, its window set up as the program has it.</summary>
-        private static ReportData SweepReportData(BodeApplication app)
+        /// <summary>The sweep window of the default configuration, selected and set up as MainFrame.Init does.</summary>
+        private static BaseSweepForm OpenSweepForm()
         {
+            BodeApplication app = AppTests.OpenDefault();
             app.SelectMeasurement((int)MeasurementType.Sweep, true);
-            // As MainFrame.Init does for every sweep window.
-            ((BaseSweepForm)app.Document.TestForms[(int)MeasurementType.Sweep]).InitPanel(-1);
+            BaseSweepForm form = (BaseSweepForm)app.Document.TestForms[(int)MeasurementType.Sweep];
+            form.InitPanel(-1);
+            return form;
+        }
 
+        private static T Find<T>(BaseSweepForm form, string name) where T : Control
+        {
+            return (T)form.Panel.Controls.Find(name, true)[0];
+        }
+
+        /// <summary>The report data of the sweep, as the main window collects it.</summary>
+        private static ReportData SweepReportData(BaseSweepForm form)
+        {
             ReportData data = new ReportData();
-            data.CollectData(app, (int)MeasurementType.Sweep);
+            data.CollectData(form.Application, (int)MeasurementType.Sweep);
             return data;
         }
 
         [Fact]
         public void ReportOfASweepHoldsThePictureOfItsChart()
         {
-            ReportData data = SweepReportData(AppTests.OpenDefault());
+            ReportData data = SweepReportData(OpenSweepForm());
 
             Assert.StartsWith(@"{\rtf1{\pict\pngblip", data.DataSweep.RTFTrace1String);
         }
@@ -76,8 +89,8 @@ namespace App.Tests
         [Fact]
         public void PrintFromThePreviewRunsThePreviewsPrint()
         {
-            BodeApplication app = AppTests.OpenDefault();
-            ReportData data = SweepReportData(app);
+            BaseSweepForm form = OpenSweepForm();
+            ReportData data = SweepReportData(form);
 
             StringWriter trace = new StringWriter();
             TextWriterTraceListener listener = new TextWriterTraceListener(trace);
@@ -100,7 +113,7 @@ namespace App.Tests
                 {
                     report.Show();
                     report.Hide();
-                    report.PrepareMeasurementReport(app, (int)MeasurementType.Sweep, data);
+                    report.PrepareMeasurementReport(form.Application, (int)MeasurementType.Sweep, data);
                 }
             }
             finally
@@ -110,6 +123,46 @@ namespace App.Tests
             }
             // There is no printer here: the preview's own print reports that on the trace.
             Assert.Contains("formReportPreview.SetPaperFormatAndPrint", trace.ToString());
+        }
+
+        /// <summary>The cursor table and copied data take the unit of the format chosen in the trace panel.</summary>
+        [Fact]
+        public void SweepChartUnitFollowsTheTraceFormat()
+        {
+            BaseSweepForm form = OpenSweepForm();
+            GChartPanel chart = Find<GChartPanel>(form, "gChartPanel");
+            Assert.Equal(string.Empty, chart.getChartLabels(0).YUnit);
+
+            Find<ComboBox>(form, "comboBoxFormat1").SelectedItem = BaseTest.FormatMode.Phase;
+            Assert.Equal("°", chart.getChartLabels(0).YUnit);
+        }
+
+        /// <summary>The chart menu's "Copy with settings" puts the sweep's settings on the clipboard.</summary>
+        [Fact]
+        public void CopyWithSettingsCopiesTheSweepSettings()
+        {
+            BaseSweepForm form = OpenSweepForm();
+            BaseSweep sweep = Find<GChartPanel>(form, "gChartPanel").GetActiveBaseSweep(0) as BaseSweep;
+            Clipboard.Clear();
+            sweep.ContextMenu.MenuItems.Cast<MenuItem>().First(m => m.Text == LocalizedStrings.menuItemCopyWithSettings).PerformClick();
+
+            Assert.Contains("Start frequency\t", Clipboard.GetText());
+        }
+
+        /// <summary>After a zoom into the chart, "Copy from zoom" makes the zoomed range the sweep's start and stop.</summary>
+        [Fact]
+        public void CopyFromZoomTakesTheZoomedRange()
+        {
+            BaseSweepForm form = OpenSweepForm();
+            BaseSweepTest.BaseSweepTestSettings settings = (BaseSweepTest.BaseSweepTestSettings)form.Test.Settings;
+            BaseSweep sweep = Find<GChartPanel>(form, "gChartPanel").GetActiveBaseSweep(0) as BaseSweep;
+            Range zoom = sweep.ZoomingXAxis(1e6, true, false);
+            Assert.Equal(ToggleMode.Enabled, settings.CopyFromZoom);
+
+            // what the property panel's button does
+            settings.CopyFromZoom = ToggleMode.Triggered;
+            Assert.Equal(zoom.Begin, settings.StartFrequency, 3);
+            Assert.Equal(zoom.End, settings.StopFrequency, 3);
         }
     }
 }

@@ -71,6 +71,23 @@ namespace Chart.Tests
             }
         }
 
+        /// <summary>A cursor on a point that has no value yet leaves its cell empty, as the chart draws no point there.</summary>
+        [Fact]
+        public void CursorOnAPointWithoutValueShowsNone()
+        {
+            using (var form = new Form { Width = 900, Height = 800 })
+            {
+                var panel = PanelTests.ShowPanel(form);
+                PanelTests.Feed(panel, 1, f => 1.0);
+                // a new sweep begins: its points have no values yet
+                panel.ResetChartSettings();
+                panel.UpdateCursorEnabled(0, true);
+                panel.UpdateCursorGrid(0, PanelTests.Freqs[10]);
+                panel.UpdateGrid();
+                Assert.Null(panel.getCursorAsString()[2]);
+            }
+        }
+
         static void Invoke(object o, string method, EventArgs e)
         {
             o.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, new object[] { e });

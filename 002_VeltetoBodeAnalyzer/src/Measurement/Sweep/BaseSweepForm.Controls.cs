@@ -3,9 +3,11 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
+using Velteto.BodeAnalyzer.Clipboard;
 using Velteto.BodeAnalyzer.Controls;
 using Velteto.BodeAnalyzer.Helper;
 using Velteto.BodeAnalyzer.Properties;
+using Velteto.BodeAnalyzer.Report;
 using Velteto.Chart;
 using Velteto.Chart.Optimizer;
 using static Velteto.Chart.BaseSweep;
@@ -285,7 +287,11 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
                     if (chart != null)
                     {
                         chart.CopyDataToClipboard += (s, e) => Velteto.BodeAnalyzer.Clipboard.BodeClipboardData.CopyDataToClipboard(s as IChart, mTest.Results as BaseSweepTest.TestResults);
+                        chart.OnCopyToClipboardAdvancedSweepEvent += OnCopyWithSettings;
                         chart.OnOptimizedEvent += OnOptimizeEvent;
+                        // only the frequency charts zoom in frequency (the polar ones zoom in their complex plane)
+                        if (chart is ChartSweep)
+                            chart.OnChartRangeChangedEvent += OnChartRangeChanged;
                     }
                 AutoOptimize = mAutoOptimize;
             }
@@ -395,6 +401,8 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             for (int i = 0; i < 2; i++)
             {
                 DiagScaling ds = diagSet[results.Trace[i].FormatMode, results.Trace[i].MeasurementMode, results.Trace[i].YScaling];
+                // the unit of the trace's format and mode, for the cursor table and the copied data
+                gChartPanel.getChartLabels(i).YUnit = GetUnit(results.Trace[i]);
                 // polar, Smith and Nyquist formats have charts of their own (ImmediatelyUpdatePanel gives them real and imaginary parts)
                 BaseTest.FormatMode format = results.Trace[i].FormatMode;
                 ChartConstantsEnums.BodeChartTypes chartType = format == BaseTest.FormatMode.Polar ? ChartConstantsEnums.BodeChartTypes.SweepFrequencyPolar
@@ -627,6 +635,42 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             BaseSweepTest.TestResults.TraceResults trace = (mTest.Results as BaseSweepTest.TestResults).Trace[sender == comboBoxFormat1 ? 0 : 1];
             trace.FormatMode = trace.GetFormat((sender as ComboBox).SelectedIndex);
             InitPanelChart();
+        }
+
+        /// <summary>
+        /// The chart's "Copy with settings": the chart as a picture with the sweep's report data
+        /// (settings, cursors, general data) as text.
+        /// </summary>
+        private void OnCopyWithSettings(object sender, EventArgs e)
+        {
+            ReportData data = new ReportData();
+            data.CollectData(mApp, mTest.Document.SelectedTestIdx);
+            BodeClipboarding clip = new BodeClipboarding(Handle);
+            clip.AdvancedClipping = true;
+            clip.MeasurementType = mTest.MeasType;
+            clip.LoadDataSources(data.DataSweep, data.DataGeneral);
+            BaseSweep chart = sender as BaseSweep;
+            clip.Copy(chart, chart.Width, chart.Height);
+        }
+
+        /// <summary>
+        /// A zoomed frequency range is what "Copy from zoom" puts into start and stop; the reset
+        /// axes (no range) leave nothing to copy.
+        /// </summary>
+        private void OnChartRangeChanged(object sender, ChartRangeChangedEventArgs e)
+        {
+            BaseSweepTest.BaseSweepTestSettings settings = mTest.Settings as BaseSweepTest.BaseSweepTestSettings;
+            if (e.X == null)
+            {
+                settings.CopyFromZoom = Velteto.BodeAnalyzer.UI.Converter.ToggleMode.Disabled;
+            }
+            else
+            {
+                settings.ZoomStartFrequency = Math.Min(e.X.Begin, e.X.End);
+                settings.ZoomStopFrequency = Math.Max(e.X.Begin, e.X.End);
+                settings.CopyFromZoom = Velteto.BodeAnalyzer.UI.Converter.ToggleMode.Enabled;
+            }
+            UpdatePropertyGrid();
         }
 
         private void OnTraceEnabledChanged(object sender, EventArgs e)

@@ -745,9 +745,9 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
           // StartFrequency and StopFrequency setters is not applied.
           this.m_lfStartFrequency.Value = this.m_lfZoomStartFrequency.Value;
           this.m_lfStopFrequency.Value = this.m_lfZoomStopFrequency.Value;
+          this.m_eCopyFromZoom.Value = Velteto.BodeAnalyzer.UI.Converter.ToggleMode.Disabled;
           if (this.mTest != null)
             this.mTest.OnSettingsChanged();
-          this.m_eCopyFromZoom.Value = Velteto.BodeAnalyzer.UI.Converter.ToggleMode.Disabled;
         }
       }
 
