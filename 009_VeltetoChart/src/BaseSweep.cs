@@ -339,10 +339,13 @@ namespace Velteto.Chart
         protected abstract void RefreshChart();
         protected abstract bool DrawCursorMarker(int cursorIndex, double x, double y, Color color, GraphAnnotationType annotType, AnnotationInFront annotInFront, bool rightWorkingAxis = false);
 
-        /// <summary>Redraws the chart completely.</summary>
+        /// <summary>Redraws the chart completely; called from another thread (the chart updater's timer), the redraw is posted to the chart's UI thread.</summary>
         public void FullyRefreshNew()
         {
-            RefreshChart();
+            if (UnderlyingChart.IsHandleCreated && UnderlyingChart.InvokeRequired)
+                UnderlyingChart.BeginInvoke(new MethodInvoker(RefreshChart));
+            else
+                RefreshChart();
         }
 
         /// <summary>Sets the overload warning; it is drawn with the next values (empty hides it).</summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Gigasoft.ProEssentials;
 using Velteto.Chart;
@@ -139,6 +140,26 @@ namespace Chart.Tests
                 Color c2 = panel.GetTraceSettings(2).StyleHandler.TraceStyle.Color;
                 Assert.True(CountPixels(charts[0], c1) + CountPixels(charts[1], c1) > 100, "trace 1 curve");
                 Assert.True(CountPixels(charts[0], c2) + CountPixels(charts[1], c2) > 100, "trace 2 curve");
+            }
+        }
+
+        /// <summary>The chart updater's timer asks for the redraw on a pool thread; the chart is invalidated on the UI thread only.</summary>
+        [Fact]
+        public void TimedRedrawRunsOnTheUiThread()
+        {
+            using (var form = new Form { Width = 900, Height = 800 })
+            {
+                var panel = ShowPanel(form);
+                Pesgo pesgo = Find<Pesgo>(panel)[0];
+                int ui = Thread.CurrentThread.ManagedThreadId, invalidatedOn = -1;
+                pesgo.Invalidated += (s, e) => invalidatedOn = Thread.CurrentThread.ManagedThreadId;
+                panel.ChartUpdater.RequestUpdate(0, false);
+                for (int i = 0; i < 200 && invalidatedOn < 0; i++)
+                {
+                    Thread.Sleep(10);
+                    Application.DoEvents();
+                }
+                Assert.Equal(ui, invalidatedOn);
             }
         }
 
