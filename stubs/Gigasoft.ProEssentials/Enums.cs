@@ -21,7 +21,8 @@ namespace Gigasoft.ProEssentials.Enums
     public static class GraphAxisType { public const int Plot = 0; }
     public enum GridStyle { Thin }
     public enum HotSpotSize { Large }
-    public enum HotSpotType { None, CurveLegend, DataPoint, GraphAnnot, GraphAnnotation, GraphAnnotationHotSpot, GraphArea, GraphAxisGrid, GraphAxisScaleX, GraphAxisScaleY, PointLabel, XGridLine, YGridLine }
+    /// <summary>Hot spot kinds; GraphAnnot is another library version's name for GraphAnnotation, with the same value.</summary>
+    public enum HotSpotType { None, CurveLegend, DataPoint, GraphAnnotation, GraphAnnot = GraphAnnotation, GraphAnnotationHotSpot, GraphArea, GraphAxisGrid, GraphAxisScaleX, GraphAxisScaleY, PointLabel, XGridLine, YGridLine }
     public enum LegendLocation { Top, Bottom }
     public enum LegendStyle { OneLine }
     public enum LineAnnotationType { ThinSolid, Dash, DashDot, DashDotDot, Dot, ExtraThickDash, ExtraThickDashDot, ExtraThickDashDotDot, ExtraThickDot, ExtraThickSolid, MediumDash, MediumDashDot, MediumDashDotDot, MediumDot, MediumSolid, MediumThickDash, MediumThickDashDot, MediumThickDashDotDot, MediumThickDot, MediumThickSolid, MediumThinDash, MediumThinDashDot, MediumThinDashDotDot, MediumThinDot, MediumThinSolid, ThickDash, ThickDashDot, ThickDashDotDot, ThickDot, ThickSolid }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Gigasoft.ProEssentials;
@@ -140,6 +141,27 @@ namespace Chart.Tests
                 Color c2 = panel.GetTraceSettings(2).StyleHandler.TraceStyle.Color;
                 Assert.True(CountPixels(charts[0], c1) + CountPixels(charts[1], c1) > 100, "trace 1 curve");
                 Assert.True(CountPixels(charts[0], c2) + CountPixels(charts[1], c2) > 100, "trace 2 curve");
+            }
+        }
+
+        /// <summary>A right click on a comment's marker offers Delete annotation instead of Add annotation.</summary>
+        [Fact]
+        public void RightClickOnACommentOffersDeleteAnnotation()
+        {
+            using (var form = new Form { Width = 900, Height = 800 })
+            {
+                var panel = ShowPanel(form);
+                Feed(panel, 1, f => -20 * Math.Log10(f / 100));
+                var chart = (Control)panel.GetActiveBaseSweep(0);
+                Pesgo pesgo = Find<Pesgo>(chart)[0];
+                Func<string, MenuItem> item = text => chart.ContextMenu.MenuItems.Cast<MenuItem>().First(m => m.Text == text);
+                Action<string, MouseButtons> mouse = (name, button) => typeof(Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(pesgo, new object[] { new MouseEventArgs(button, 1, 300, 200, 0) });
+                mouse("OnMouseMove", MouseButtons.None);
+                item(LocalizedStrings.menuItemAddAnnotation).PerformClick();
+                mouse("OnMouseDown", MouseButtons.Right);
+                Assert.True(item(LocalizedStrings.menuItemDeleteAnnotation).Visible);
+                Assert.False(item(LocalizedStrings.menuItemAddAnnotation).Visible);
             }
         }
 
