@@ -108,10 +108,10 @@ namespace Gigasoft.ProEssentials
             return !Valid(x) || !Valid(y) || y == PeData.NullDataValue;
         }
 
-        /// <summary>Fires PeCustomGridNumber for a grid label and returns the text to draw (up to a NUL).</summary>
-        protected string GridNumber(int axisType, double value, bool custom)
+        /// <summary>Fires PeCustomGridNumber for a grid label and returns the text to draw (up to a NUL); step is the distance to the next label.</summary>
+        protected string GridNumber(int axisType, double value, bool custom, double step = 0)
         {
-            string text = FormatNumber(value);
+            string text = FormatNumber(value, step);
             if (custom)
             {
                 var e = new CustomGridNumberEventArgs { AxisType = axisType, NumberValue = value, NumberString = text + "\0" };
@@ -122,12 +122,12 @@ namespace Gigasoft.ProEssentials
             return nul >= 0 ? text.Substring(0, nul) : text;
         }
 
-        protected static string FormatNumber(double v)
+        /// <summary>At least three decimals, and as many as labels one step apart need to differ.</summary>
+        protected static string FormatNumber(double v, double step)
         {
-            double a = Math.Abs(v);
-            if (a >= 1e6) return (v / 1e6).ToString("0.###") + "M";
-            if (a >= 1e3) return (v / 1e3).ToString("0.###") + "k";
-            return v.ToString("0.###");
+            double a = Math.Abs(v), scale = a >= 1e6 ? 1e6 : a >= 1e3 ? 1e3 : 1;
+            int digits = step > 0 ? Math.Max(3, (int)Math.Ceiling(-Math.Log10(step / scale))) : 3;
+            return (v / scale).ToString("0." + new string('#', digits)) + (scale == 1e6 ? "M" : scale == 1e3 ? "k" : "");
         }
 
         protected abstract void RaiseCustomGridNumber(CustomGridNumberEventArgs e);
@@ -527,12 +527,19 @@ namespace Gigasoft.ProEssentials
                     if (d >= min * 0.9999) yield return d;
                 yield break;
             }
+            double step = TickStep(min, max);
+            for (double v = Math.Ceiling(min / step) * step; v <= max + step * 1e-6; v += step)
+                yield return Math.Abs(v) < step * 1e-9 ? 0 : v;
+        }
+
+        /// <summary>Linear tick spacing: 1, 2 or 5 times a power of ten, at most ten steps over the range.</summary>
+        private static double TickStep(double min, double max)
+        {
             double span = max - min;
             double step = Math.Pow(10, Math.Floor(Math.Log10(span / 5)));
             if (span / step > 10) step *= 2;
             if (span / step > 10) step *= 2.5;
-            for (double v = Math.Ceiling(min / step) * step; v <= max + step * 1e-6; v += step)
-                yield return Math.Abs(v) < step * 1e-9 ? 0 : v;
+            return step;
         }
 
         protected override void DrawGrid(Graphics g, Rectangle r)
@@ -548,14 +555,14 @@ namespace Gigasoft.ProEssentials
                 {
                     float px = ValueToPixel(v, y0, false).X;
                     g.DrawLine(grid, px, r.Top, px, r.Bottom);
-                    string s = GridNumber(2, v, PeGrid.Option.CustomGridNumbersX);
+                    string s = GridNumber(2, v, PeGrid.Option.CustomGridNumbersX, XLog ? v : TickStep(x0, x1));
                     g.DrawString(s, font, text, px - g.MeasureString(s, font).Width / 2, r.Bottom + 3);
                 }
                 foreach (double v in Ticks(y0, y1, YLog(false)))
                 {
                     float py = ValueToPixel(x0, v, false).Y;
                     g.DrawLine(grid, r.Left, py, r.Right, py);
-                    string s = GridNumber(0, v, PeGrid.Option.CustomGridNumbersY);
+                    string s = GridNumber(0, v, PeGrid.Option.CustomGridNumbersY, YLog(false) ? v : TickStep(y0, y1));
                     g.DrawString(s, font, text, r.Left - g.MeasureString(s, font).Width - 2, py - 6);
                 }
                 if (HasRightAxis)
@@ -564,7 +571,7 @@ namespace Gigasoft.ProEssentials
                     foreach (double v in Ticks(y0, y1, YLog(true)))
                     {
                         float py = ValueToPixel(x0, v, true).Y;
-                        string s = GridNumber(1, v, PeGrid.Option.CustomGridNumbersRY);
+                        string s = GridNumber(1, v, PeGrid.Option.CustomGridNumbersRY, YLog(true) ? v : TickStep(y0, y1));
                         g.DrawString(s, font, text, r.Right + 2, py - 6);
                     }
                 }
