@@ -32,8 +32,8 @@ namespace Velteto.Chart
         public event DiagramChangedEventHandler OnDiagramChangedEvent;
         public event CopyToClipboardAdvancedHandler OnCopyToClipboardAdvancedEvent;
 
-        /// <summary>Half width of the axes after a reset (both axes run -DefaultRange..DefaultRange).</summary>
-        protected double DefaultRange = 1.0;
+        /// <summary>Half width of the axes after a reset (both axes run -DefaultRange..DefaultRange): the larger end of the chart's scale.</summary>
+        protected double DefaultRange;
         protected ChartAxis mChartAxis;
         protected int subset;
         protected string overloadText = string.Empty;
@@ -47,6 +47,7 @@ namespace Velteto.Chart
         protected BaseVector(IDiagScale diagScale, string diagName)
         {
             mChartAxis = new ChartAxis(diagScale);
+            DefaultRange = Math.Max(Math.Abs(diagScale.Start), Math.Abs(diagScale.End));
         }
 
         /// <summary>Maps a render engine name ("GDI", "Hybrid", "GDIPlus", case-insensitive) to the engine; GDI for anything else.</summary>

@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Windows.Forms;
 using Gigasoft.ProEssentials;
@@ -10,7 +11,8 @@ namespace Chart.Tests
     /// <summary>The single-frequency vector charts show a measured point.</summary>
     public class VectorTests
     {
-        private static void ShowsPoint(BaseVector chart, Control plot)
+        /// <summary>Shows the value 0.6 + j0.4 times scale and returns how many pixels it turned black.</summary>
+        private static int ShowsPoint(BaseVector chart, Control plot, double scale = 1)
         {
             using (var form = new Form { Width = 500, Height = 500 })
             {
@@ -19,10 +21,12 @@ namespace Chart.Tests
                 form.Show();
                 chart.InitChart();
                 int before = PanelTests.CountPixels(plot, Color.Black);
-                chart.UpdateValue(new ComplexUI(0.6, 0.4));
+                chart.UpdateValue(new ComplexUI(0.6 * scale, 0.4 * scale));
                 chart.UpdateChart();
                 Application.DoEvents();
-                Assert.True(PanelTests.CountPixels(plot, Color.Black) > before + 20, "vector drawn");
+                int drawn = PanelTests.CountPixels(plot, Color.Black) - before;
+                Assert.True(drawn > 20, "vector drawn");
+                return drawn;
             }
         }
 
@@ -31,6 +35,18 @@ namespace Chart.Tests
         {
             var chart = new ChartVectorCartesian(new GDiagScale(-1, 1, -1, 1, 1, ""), "Gain");
             ShowsPoint(chart, PanelTests.Find<Pesgo>(chart)[0]);
+        }
+
+        /// <summary>On the impedance form's ±100 scale the arrow looks as it does on the ±1 gain scale, its head a small part of it.</summary>
+        [Fact]
+        public void ArrowKeepsItsShapeOnTheImpedanceScale()
+        {
+            Func<double, int> drawn = range =>
+            {
+                var chart = new ChartVectorCartesian(new GDiagScale(-range, range, -range, range, range, ""), "Impedance");
+                return ShowsPoint(chart, PanelTests.Find<Pesgo>(chart)[0], range);
+            };
+            Assert.InRange(drawn(100), 1, 2 * drawn(1));
         }
 
         [Fact]
