@@ -450,7 +450,12 @@ namespace Velteto.Chart
             yRange.Begin = e.Start;
             yRange.End = e.End;
             if (chartPanel.SetXYRange(null, yRange, e.TraceNumber - 1, ChartType))
+            {
                 UpdateViewRange();
+                // UpdateViewRange redraws by itself only while both cursors are off.
+                if (!IsCursorDisabled(0) || !IsCursorDisabled(1))
+                    chartPanel.ChartUpdater.RequestUpdate(isTraceNumber - 1, true);
+            }
             OnOptimizedEvent?.Invoke(this, e);
         }
 
