@@ -114,6 +114,11 @@ namespace App.Tests
             GChartPanel panel = (GChartPanel)form.Controls.Find("gChartPanel", true)[0];
             panel.ChartMapper.GetSignal(1, ChartConstantsEnums.SignalType.Data, ChartMapper.DataId(1), out short chart, out short subset);
             Assert.Equal(0.5, ((BaseSweep)panel.GetActiveBaseSweep(chart)).GetValue(subset, f[f.Length / 2]), 6);
+
+            // shown in dB, the chart holds the same points in the new format
+            ((System.Windows.Forms.ComboBox)form.Controls.Find("comboBoxFormat1", true)[0]).SelectedItem = BaseTest.FormatMode.MagDB;
+            panel.ChartMapper.GetSignal(1, ChartConstantsEnums.SignalType.Data, ChartMapper.DataId(1), out chart, out subset);
+            Assert.Equal(20 * Math.Log10(0.5), ((BaseSweep)panel.GetActiveBaseSweep(chart)).GetValue(subset, f[f.Length / 2]), 6);
         }
 
         [Fact]

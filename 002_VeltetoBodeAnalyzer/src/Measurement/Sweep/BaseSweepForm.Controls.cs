@@ -690,6 +690,10 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             {
                 SetXYRange();
                 gChartPanel.InitChart();
+                // the chart starts empty: the points the traces hold are drawn again, in their new format
+                foreach (BaseSweepTest.TestResults.TraceResults trace in (mTest.Results as BaseSweepTest.TestResults).Trace)
+                    trace.InvalidateAll();
+                ImmediatelyUpdatePanel();
             }
         }
 

@@ -272,6 +272,21 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
 					this.m_bNewGainPhase = true;
 				}
 
+				/// <summary>
+				/// Queues every point as CopyValues queues a measured one, so the form draws the data
+				/// the trace holds (loaded, or shown anew) through its usual update.
+				/// </summary>
+				internal void InvalidateAll()
+				{
+					for (int i = 0; i < this.Count; i++)
+					{
+						this.m_nInvalid.AddLast(new BaseSweepTest.TestResults.TraceResults.InvalidType(i, MeasTaskType.Gain));
+						this.m_nInvalid.AddLast(new BaseSweepTest.TestResults.TraceResults.InvalidType(i, MeasTaskType.Impedance));
+					}
+					this.m_bNewGainPhase = true;
+					this.m_bNewImpedance = true;
+				}
+
 				[XmlIgnore]
 				internal LinkedList<BaseSweepTest.TestResults.TraceResults.InvalidType> InvalidIdx
 				{
@@ -461,15 +476,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
 						throw new XmlException("No Impedance Collection available.");
 					}
 					((ICustomXMLSerializable)this.Impedance).LoadFromXML(reader);
-					// Every loaded point is queued as CopyValues queues a measured one, so the form
-					// draws the loaded data through its usual update.
-					for (int i = 0; i < this.Count; i++)
-					{
-						this.m_nInvalid.AddLast(new BaseSweepTest.TestResults.TraceResults.InvalidType(i, MeasTaskType.Gain));
-						this.m_nInvalid.AddLast(new BaseSweepTest.TestResults.TraceResults.InvalidType(i, MeasTaskType.Impedance));
-					}
-					this.m_bNewGainPhase = true;
-					this.m_bNewImpedance = true;
+					this.InvalidateAll();
 					// The reader is now on the Comments element, and its first attribute is the
 					// count.
 					reader.MoveToFirstAttribute();
