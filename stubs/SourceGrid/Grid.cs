@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using SourceGrid.Models;
 
@@ -159,8 +160,15 @@ namespace SourceGrid
             hScroll.Scroll += (s, e) => Invalidate();
         }
 
-        public int Rows { get { return rows; } set { rows = Math.Max(0, value); Invalidate(); } }
-        public int Cols { get { return cols; } set { cols = Math.Max(0, value); UpdateScroll(); Invalidate(); } }
+        public int Rows { get { return rows; } set { rows = Math.Max(0, value); DropOutside(); Invalidate(); } }
+        public int Cols { get { return cols; } set { cols = Math.Max(0, value); DropOutside(); UpdateScroll(); Invalidate(); } }
+
+        /// <summary>A smaller grid loses the cells outside it.</summary>
+        private void DropOutside()
+        {
+            foreach (Cell c in cells.Values.Where(c => c.Row >= rows || c.Col >= cols).ToList())
+                cells.Remove(Key(c.Row, c.Col));
+        }
         public int FixedRows { get; set; }
         public int FixedCols { get; set; }
         public bool AutoStretchColumnsToFitWidth { get; set; }

@@ -135,6 +135,7 @@ namespace App.Tests
 
             Find<ComboBox>(form, "comboBoxFormat1").SelectedItem = BaseTest.FormatMode.Phase;
             Assert.Equal("°", chart.getChartLabels(0).YUnit);
+            Assert.Equal("TR1: Phase", chart.GetGrid()[0, 2].Value.ToString());
         }
 
         /// <summary>The chart menu's "Copy with settings" puts the sweep's settings on the clipboard.</summary>

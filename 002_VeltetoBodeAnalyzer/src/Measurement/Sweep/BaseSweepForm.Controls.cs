@@ -690,6 +690,8 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             {
                 SetXYRange();
                 gChartPanel.InitChart();
+                // the cursor table's columns follow the traces and their formats
+                gChartPanel.InitGrid();
                 // the chart starts empty: the points the traces hold are drawn again, in their new format
                 foreach (BaseSweepTest.TestResults.TraceResults trace in (mTest.Results as BaseSweepTest.TestResults).Trace)
                     trace.InvalidateAll();

@@ -88,7 +88,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
 
         /// <summary>
         /// The chart panel shows the sweep of the test: its frequencies and sweep mode, the enabled
-        /// traces, two diagrams when the results ask for them or the traces' formats differ, and
+        /// traces, two diagrams when the results ask for them or trace 2 is on in another format, and
         /// the legend names of the traces.
         /// </summary>
         private void UpdateChartSweepSettings()
@@ -105,10 +105,16 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             sweepSettings.SelectedTraces = results.Trace[0].Enabled
                 ? (results.Trace[1].Enabled ? ChartConstantsEnums.SelectedTraces.Both : ChartConstantsEnums.SelectedTraces.Trace1)
                 : (results.Trace[1].Enabled ? ChartConstantsEnums.SelectedTraces.Trace2 : ChartConstantsEnums.SelectedTraces.None);
-            sweepSettings.DiagramCount = (results.DiagramStyle == BaseSweepTest.DiagramStyle.AlwaysTwo ||
-                results.Trace[0].FormatMode != results.Trace[1].FormatMode || results.Trace[0].MeasurementMode != results.Trace[1].MeasurementMode) ? 2 : 1;
+            sweepSettings.DiagramCount = (results.DiagramStyle == BaseSweepTest.DiagramStyle.AlwaysTwo || results.Trace[1].Enabled &&
+                (results.Trace[0].FormatMode != results.Trace[1].FormatMode || results.Trace[0].MeasurementMode != results.Trace[1].MeasurementMode)) ? 2 : 1;
             for (int i = 0; i < 2; i++)
-                gChartPanel.GetTraceSettings(i + 1).Format = (ChartConstantsEnums.FormatMode)Enum.Parse(typeof(ChartConstantsEnums.FormatMode), results.Trace[i].FormatMode.ToString());
+            {
+                // as the Y boxes' handlers do: a changed copy goes to the chart's trace settings
+                SweepTraceSettings traceSettings = gChartPanel.GetTraceSettings(i + 1).Clone() as SweepTraceSettings;
+                traceSettings.Format = (ChartConstantsEnums.FormatMode)Enum.Parse(typeof(ChartConstantsEnums.FormatMode), results.Trace[i].FormatMode.ToString());
+                traceSettings.TraceIsEnabled = results.Trace[i].Enabled;
+                gChartPanel.UpdateTraceSettings(traceSettings, i);
+            }
             gChartPanel.UpdateSettings(sweepSettings);
             for (int i = 0; i < 2; i++)
                 gChartPanel.SetChartLegend(i, "TR" + (i + 1) + ": " + results.Trace[i].MeasurementMode, "TR" + (i + 1) + ": Memory");
