@@ -1019,6 +1019,8 @@ namespace Velteto.Chart
         protected virtual void OnResetAxes(object sender, EventArgs e)
         {
             Zoomed = false;
+            // the panel clears the zoom states and tells the range listeners (the sweep form's Copy from zoom)
+            chartPanel.ResetAxes(this);
         }
 
         protected virtual void OnResetXAxes(object sender, EventArgs e)

@@ -159,6 +159,10 @@ namespace App.Tests
             BaseSweep sweep = Find<GChartPanel>(form, "gChartPanel").GetActiveBaseSweep(0) as BaseSweep;
             Range zoom = sweep.ZoomingXAxis(1e6, true, false);
             Assert.Equal(ToggleMode.Enabled, settings.CopyFromZoom);
+            // Reset axes: nothing to copy
+            sweep.ContextMenu.MenuItems.Cast<MenuItem>().First(m => m.Text == LocalizedStrings.menuItemResetAxes).PerformClick();
+            Assert.Equal(ToggleMode.Disabled, settings.CopyFromZoom);
+            zoom = sweep.ZoomingXAxis(1e6, true, false);
 
             // what the property panel's button does
             settings.CopyFromZoom = ToggleMode.Triggered;
