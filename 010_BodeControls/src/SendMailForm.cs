@@ -77,13 +77,14 @@ namespace Bode.Controls
             {
                 using (MailMessage mail = new MailMessage(from, settings.SupportMailAddress))
                 using (SmtpClient client = new SmtpClient(settings.SupportMailServer, settings.SupportMailPort))
+                using (Attachment attachment = new Attachment(file))
                 {
                     mail.Subject = "Bode file from device " + serialNumber;
                     mail.Body = "Name: " + textBoxName.Text + Environment.NewLine
                         + "E-mail: " + textBoxEmail.Text + Environment.NewLine
                         + "Serial number: " + serialNumber + Environment.NewLine + Environment.NewLine
                         + textBoxMessage.Text;
-                    mail.Attachments.Add(new Attachment(file));
+                    mail.Attachments.Add(attachment);
                     client.Send(mail);
                 }
                 DialogResult = DialogResult.OK;

@@ -40,21 +40,27 @@ namespace Parts.Tests
                 string file = Path.Combine(Path.GetTempPath(), "support-test.bodex");
                 File.WriteAllText(file, "bode file content");
 
-                bool sent;
-                using (OnDialog<SendMailForm>(f =>
+                Func<bool> send = () =>
                 {
-                    f.Controls["textBoxEmail"].Text = "user@localhost";
-                    ((Button)f.Controls["buttonSend"]).PerformClick();
-                }))
-                    sent = SendMailForm.Show(null, file, "DE1234");
+                    using (OnDialog<SendMailForm>(f =>
+                    {
+                        f.Controls["textBoxEmail"].Text = "user@localhost";
+                        ((Button)f.Controls["buttonSend"]).PerformClick();
+                    }))
+                        return SendMailForm.Show(null, file, "DE1234");
+                };
+                Assert.True(send());
+                // a second send within the same minute saves over the same file
+                File.WriteAllText(file, "second bode file");
+                Assert.True(send());
                 File.Delete(file);
 
-                Assert.True(sent);
-                ReceivedMail mail = drop.Mails.Single();
+                ReceivedMail mail = drop.Mails.First();
                 Assert.Equal("support@localhost", mail.To.Single());
                 Assert.Contains("DE1234", mail.Data);
                 Assert.Contains("support-test.bodex", mail.Data);
                 Assert.Contains(Convert.ToBase64String(Encoding.UTF8.GetBytes("bode file content")), mail.Data);
+                Assert.Contains(Convert.ToBase64String(Encoding.UTF8.GetBytes("second bode file")), drop.Mails.Last().Data);
             }
         }
 
