@@ -208,9 +208,13 @@ namespace Velteto.Chart
                     if (cell.Value != null && !(cell.Value is CellValue))
                     {
                         var converter = new SpecialDoubleConverter("0.000", "Hz", true, true);
+                        // The typed frequency is clamped to the sweep X range and kept before the
+                        // new cell value switches the cursor on, so the grid refresh shows it.
+                        var range = mChartViewManager.GetXRange(0, ChartConstantsEnums.BodeChartTypes.SweepFrequency);
+                        UpdateCursorXValue(cellData.CursorId, Math.Min(range.Max, Math.Max(range.Min, (double)converter.ConvertFromString(cell.Value.ToString()))));
                         cell.Value = new CellValue()
                         {
-                            Value = (double)converter.ConvertFromString(cell.Value.ToString()),
+                            Value = mmCursorXValues[cellData.CursorId],
                             FormatedValue = cell.Value.ToString()
                         };
                         UpdateCursorGrid(cellData.CursorId, ((CellValue)cell.Value).Value);

@@ -71,6 +71,31 @@ namespace Chart.Tests
             }
         }
 
+        /// <summary>A frequency typed for a cursor that is off switches it on there; one beyond the sweep is clamped to its end.</summary>
+        [Fact]
+        public void FrequencyTypedForAnOffCursorOrBeyondTheSweep()
+        {
+            using (var form = new Form { Width = 900, Height = 800 })
+            {
+                var panel = PanelTests.ShowPanel(form);
+                PanelTests.Feed(panel, 1, f => -20 * Math.Log10(f / 100));
+                var grid = panel.GetGrid();
+                Action<string> type = text =>
+                {
+                    var rc = grid[1, 1].AbsoluteRectangle;
+                    Invoke(grid, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, rc.X + 5, rc.Y + 5, 0));
+                    var box = PanelTests.Find<TextBox>(grid)[0];
+                    box.Text = text;
+                    Invoke(box, "OnKeyDown", new KeyEventArgs(Keys.Return));
+                };
+                type("5k");
+                Assert.True(((SourceGrid.CellCheckBox)grid[1, 0]).Checked);
+                Assert.Equal("5.000 kHz", grid[1, 1].Value.ToString());
+                type("1G");
+                Assert.Equal(panel.GetXRange(0, ChartConstantsEnums.BodeChartTypes.SweepFrequency).Max, panel.GetFrequencyFromCursorGrid(0), 6);
+            }
+        }
+
         /// <summary>A cursor on a point that has no value yet leaves its cell empty, as the chart draws no point there.</summary>
         [Fact]
         public void CursorOnAPointWithoutValueShowsNone()
