@@ -230,6 +230,8 @@ namespace SourceGrid
             hScroll.Visible = total > ClientSize.Width && ClientSize.Width > 0;
             hScroll.Maximum = Math.Max(0, total);
             hScroll.LargeChange = Math.Max(1, ClientSize.Width);
+            // an arrow click scrolls by about a column, as a grid does, instead of one pixel
+            hScroll.SmallChange = Math.Max(1, total / Math.Max(1, cols));
         }
 
         internal Rectangle CellRectangle(int row, int col)
