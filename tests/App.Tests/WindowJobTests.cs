@@ -1,8 +1,10 @@
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Velteto.BodeAnalyzer;
+using Velteto.BodeAnalyzer.Device.Setup;
 using Velteto.BodeAnalyzer.Forms;
 using Velteto.BodeAnalyzer.Measurement;
 using Velteto.BodeAnalyzer.Measurement.Sweep;
@@ -84,6 +86,42 @@ namespace App.Tests
                 Edit(grid, 1, 0, "abc");
                 Assert.Equal("0.00 dB", grid[1, 0].Value);
             }
+        }
+
+        /// <summary>The shaped level dialog as MainFrame.OnShapedLevelClicked opens it, shown, and its grid.</summary>
+        private static formLevelShapes OpenShapedLevel(BodeApplication app, out DataGridView grid)
+        {
+            formLevelShapes form = new formLevelShapes(1, 50e6, 100e3, 30e6, -27, 13, app, "", SweepMode.Linear);
+            form.Show();
+            grid = (DataGridView)form.Controls.Find("dataGridView1", true).Single();
+            return form;
+        }
+
+        [Fact]
+        public void ShapedLevelKeepsASecondTypedRowOnTheToolbarOk()
+        {
+            BodeApplication app = AppTests.OpenDefault();
+            app.SelectMeasurement((int)MeasurementType.Sweep, true);
+            DataGridView grid;
+            using (formLevelShapes form = OpenShapedLevel(app, out grid))
+            {
+                grid.Focus();
+                Edit(grid, 0, 0, "1M");
+                Edit(grid, 1, 0, "-10");
+                Edit(grid, 0, 1, "5M");
+                Edit(grid, 1, 1, "-20");
+                Assert.Equal("5.000 MHz", grid[0, 1].Value);
+
+                // the toolbar's OK, clicked with the mouse
+                ToolStrip toolStrip = (ToolStrip)form.Controls.Find("toolStrip1", true).Single();
+                System.Drawing.Rectangle ok = toolStrip.Items["toolStripButtonOk"].Bounds;
+                foreach (string name in new[] { "OnMouseMove", "OnMouseDown", "OnMouseUp" })
+                    typeof(ToolStrip).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(toolStrip,
+                        new object[] { new MouseEventArgs(name == "OnMouseMove" ? MouseButtons.None : MouseButtons.Left, 1, ok.X + 5, ok.Y + 5, 0) });
+            }
+            LevelList levels = ((BaseTest)app.Document.SelectedTest).LevelSetup.Levels;
+            Assert.Equal(new[] { 1e6, 5e6 }, levels.Select(l => l.Frequency));
+            Assert.Equal(new[] { -10.0, -20.0 }, levels.Select(l => l.LeveldB));
         }
 
         [Fact]

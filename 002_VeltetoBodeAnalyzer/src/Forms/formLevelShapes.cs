@@ -69,6 +69,7 @@ namespace Velteto.BodeAnalyzer.Forms
 		int mStepCompRow;
 		Color mTraceColor = Color.Red;
 		bool mValidatingShapes;
+		bool mEditEnded;
 		string[] mLevelListUndoValues;
 		LevelSetup mlevelSetupBeforeChanged;
 
@@ -379,9 +380,12 @@ namespace Velteto.BodeAnalyzer.Forms
 		{
 			// Entering the grid always starts at the first cell. Rows[0] exists because the grid
 			// keeps a trailing new row. Mono raises Enter again when an edit begins and its
-			// editing control takes the focus; that edit stays in its own cell.
-			if (!dataGridView1.IsCurrentCellInEditMode)
+			// editing control takes the focus, and once more when the edit has ended (after
+			// CellEndEdit, before a new row takes what was typed into it); that edit stays in its
+			// own cell.
+			if (!dataGridView1.IsCurrentCellInEditMode && !mEditEnded)
 				dataGridView1.CurrentCell = dataGridView1.Rows[0].Cells[0];
+			mEditEnded = false;
 		}
 
 		void OnShapedLevelSelected(double freq, double lev)
@@ -1155,6 +1159,11 @@ namespace Velteto.BodeAnalyzer.Forms
 			// below can't read a text with no number in it.
 			if (e.ColumnIndex == mLevelInputCol)
 				SetLevelColumn(e.ColumnIndex, e.RowIndex);
+			// The row is updated and the preview redrawn here as CellValidated does on .NET. Mono
+			// shows the values of a new row only after its edit has ended, so the frequency
+			// typed into it is formatted when the row's delta is typed, and the other way round.
+			UpdateDataGridRow(mFreqCol, e.RowIndex);
+			UpdateDataGridRow(mLevelInputCol, e.RowIndex);
 			//Any error message should be destroyed after the everytime the user end editing a cell
 			//so that an error msg disapers if correction is made and no exist if the value stayed wrong
 			dataGridView1.Rows[e.RowIndex].ErrorText = string.Empty;
@@ -1165,6 +1174,7 @@ namespace Velteto.BodeAnalyzer.Forms
 			SyncFormWithLevelObject();
 			mCurrentRowCellIndex = -1;
 			mCurrentColCellIndex = -1;
+			mEditEnded = true;
 			// After an edit, the chart highlights the point that was edited.
 			if (dataGridView1.Rows[e.RowIndex].Cells[0].Value != null && dataGridView1.Rows[e.RowIndex].Cells[2].Value != null)
 			{
@@ -1869,6 +1879,9 @@ namespace Velteto.BodeAnalyzer.Forms
 
 		private void toolStripButtonOk_Click(object sender, EventArgs e)
 		{
+			// Mono deselects a clicked tool strip button before its Click (.NET keeps it selected
+			// under the mouse), and FormClosing takes an unselected OK for the 'X' button.
+			toolStripButtonOk.Select();
 			Close();
 		}
 
