@@ -125,6 +125,22 @@ namespace App.Tests
         }
 
         [Fact]
+        public void ShapedLevelShowsTheStoredPointsWhenReopened()
+        {
+            BodeApplication app = AppTests.OpenDefault();
+            app.SelectMeasurement((int)MeasurementType.Sweep, true);
+            LevelSetup setup = ((BaseTest)app.Document.SelectedTest).LevelSetup;
+            setup.Levels.AddLevel(1e6, -10, setup, 1);
+            setup.Levels.AddLevel(5e6, -20, setup, 2);
+            DataGridView grid;
+            using (OpenShapedLevel(app, out grid))
+            {
+                Assert.Equal("5.000 MHz", grid[0, 1].Value);
+                Assert.Equal(2, setup.Levels.Count);
+            }
+        }
+
+        [Fact]
         public void PrintFromThePreviewRunsThePreviewsPrint()
         {
             BaseSweepForm form = OpenSweepForm();

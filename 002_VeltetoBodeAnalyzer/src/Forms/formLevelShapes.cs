@@ -783,7 +783,11 @@ namespace Velteto.BodeAnalyzer.Forms
 		private void InitializeDataGridView()
 		{
 
+			// Mono raises RowsRemoved for Clear (.NET does not), and its handler would rebuild the
+			// stored levels from the still empty grid.
+			dataGridView1.RowsRemoved -= dataGridView1_RowsRemoved;
 			dataGridView1.Rows.Clear();
+			dataGridView1.RowsRemoved += dataGridView1_RowsRemoved;
 			for (int i = 0; i < mLevelSetup.Levels.Count; i++)
 			{
 				string[] str = mLevelSetup.Levels.GetLevelStringRepresentation(i);
