@@ -1163,11 +1163,8 @@ namespace Velteto.BodeAnalyzer.Forms
 			// below can't read a text with no number in it.
 			if (e.ColumnIndex == mLevelInputCol)
 				SetLevelColumn(e.ColumnIndex, e.RowIndex);
-			// The row is updated and the preview redrawn here as CellValidated does on .NET. Mono
-			// shows the values of a new row only after its edit has ended, so the frequency
-			// typed into it is formatted when the row's delta is typed, and the other way round.
-			UpdateDataGridRow(mFreqCol, e.RowIndex);
-			UpdateDataGridRow(mLevelInputCol, e.RowIndex);
+			// The same for a typed frequency, and the preview is redrawn with the stored value.
+			UpdateDataGridRow(e.ColumnIndex, e.RowIndex);
 			//Any error message should be destroyed after the everytime the user end editing a cell
 			//so that an error msg disapers if correction is made and no exist if the value stayed wrong
 			dataGridView1.Rows[e.RowIndex].ErrorText = string.Empty;
@@ -1606,6 +1603,14 @@ namespace Velteto.BodeAnalyzer.Forms
 		}
 		private void dataGridView1_CellEnter(object sender, DataGridViewCellEventArgs e)
 		{
+			// Mono shows what was typed into the new row only once its edit has ended and the
+			// current cell goes on to the next new row (.NET adds that row as the typing begins),
+			// so the row above is updated here as CellValidated updates it on .NET.
+			if (e.RowIndex > 0 && e.RowIndex == dataGridView1.NewRowIndex)
+			{
+				UpdateDataGridRow(mFreqCol, e.RowIndex - 1);
+				UpdateDataGridRow(mLevelInputCol, e.RowIndex - 1);
+			}
 			if (dataGridView1.Rows[e.RowIndex].Cells[0].Value != null && dataGridView1.Rows[e.RowIndex].Cells[2].Value != null)
 			{
 				double frq = (double)Level.GetFrequncy(dataGridView1.Rows[e.RowIndex].Cells[0].Value.ToString());
