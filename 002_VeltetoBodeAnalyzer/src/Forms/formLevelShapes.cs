@@ -69,6 +69,7 @@ namespace Velteto.BodeAnalyzer.Forms
 		int mStepCompRow;
 		Color mTraceColor = Color.Red;
 		bool mValidatingShapes;
+		bool mEditEnded;
 		string[] mLevelListUndoValues;
 		LevelSetup mlevelSetupBeforeChanged;
 
@@ -379,9 +380,12 @@ namespace Velteto.BodeAnalyzer.Forms
 		{
 			// Entering the grid always starts at the first cell. Rows[0] exists because the grid
 			// keeps a trailing new row. Mono raises Enter again when an edit begins and its
-			// editing control takes the focus; that edit stays in its own cell.
-			if (!dataGridView1.IsCurrentCellInEditMode)
+			// editing control takes the focus, and once more when the edit has ended (after
+			// CellEndEdit, before a new row takes what was typed into it); that edit stays in its
+			// own cell.
+			if (!dataGridView1.IsCurrentCellInEditMode && !mEditEnded)
 				dataGridView1.CurrentCell = dataGridView1.Rows[0].Cells[0];
+			mEditEnded = false;
 		}
 
 		void OnShapedLevelSelected(double freq, double lev)
@@ -779,7 +783,11 @@ namespace Velteto.BodeAnalyzer.Forms
 		private void InitializeDataGridView()
 		{
 
+			// Mono raises RowsRemoved for Clear (.NET does not), and its handler would rebuild the
+			// stored levels from the still empty grid.
+			dataGridView1.RowsRemoved -= dataGridView1_RowsRemoved;
 			dataGridView1.Rows.Clear();
+			dataGridView1.RowsRemoved += dataGridView1_RowsRemoved;
 			for (int i = 0; i < mLevelSetup.Levels.Count; i++)
 			{
 				string[] str = mLevelSetup.Levels.GetLevelStringRepresentation(i);
@@ -1155,6 +1163,8 @@ namespace Velteto.BodeAnalyzer.Forms
 			// below can't read a text with no number in it.
 			if (e.ColumnIndex == mLevelInputCol)
 				SetLevelColumn(e.ColumnIndex, e.RowIndex);
+			// The same for a typed frequency, and the preview is redrawn with the stored value.
+			UpdateDataGridRow(e.ColumnIndex, e.RowIndex);
 			//Any error message should be destroyed after the everytime the user end editing a cell
 			//so that an error msg disapers if correction is made and no exist if the value stayed wrong
 			dataGridView1.Rows[e.RowIndex].ErrorText = string.Empty;
@@ -1165,6 +1175,7 @@ namespace Velteto.BodeAnalyzer.Forms
 			SyncFormWithLevelObject();
 			mCurrentRowCellIndex = -1;
 			mCurrentColCellIndex = -1;
+			mEditEnded = true;
 			// After an edit, the chart highlights the point that was edited.
 			if (dataGridView1.Rows[e.RowIndex].Cells[0].Value != null && dataGridView1.Rows[e.RowIndex].Cells[2].Value != null)
 			{
@@ -1592,6 +1603,14 @@ namespace Velteto.BodeAnalyzer.Forms
 		}
 		private void dataGridView1_CellEnter(object sender, DataGridViewCellEventArgs e)
 		{
+			// Mono shows what was typed into the new row only once its edit has ended and the
+			// current cell goes on to the next new row (.NET adds that row as the typing begins),
+			// so the row above is updated here as CellValidated updates it on .NET.
+			if (e.RowIndex > 0 && e.RowIndex == dataGridView1.NewRowIndex)
+			{
+				UpdateDataGridRow(mFreqCol, e.RowIndex - 1);
+				UpdateDataGridRow(mLevelInputCol, e.RowIndex - 1);
+			}
 			if (dataGridView1.Rows[e.RowIndex].Cells[0].Value != null && dataGridView1.Rows[e.RowIndex].Cells[2].Value != null)
 			{
 				double frq = (double)Level.GetFrequncy(dataGridView1.Rows[e.RowIndex].Cells[0].Value.ToString());
@@ -1869,6 +1888,9 @@ namespace Velteto.BodeAnalyzer.Forms
 
 		private void toolStripButtonOk_Click(object sender, EventArgs e)
 		{
+			// Mono deselects a clicked tool strip button before its Click (.NET keeps it selected
+			// under the mouse), and FormClosing takes an unselected OK for the 'X' button.
+			toolStripButtonOk.Select();
 			Close();
 		}
 
