@@ -23,7 +23,7 @@ namespace App.Tests
     public class WindowJobTests
     {
         /// <summary>The sweep window of the default configuration, selected and set up as MainFrame.Init does.</summary>
-        private static BaseSweepForm OpenSweepForm()
+        internal static BaseSweepForm OpenSweepForm()
         {
             BodeApplication app = AppTests.OpenDefault();
             app.SelectMeasurement((int)MeasurementType.Sweep, true);
@@ -32,7 +32,7 @@ namespace App.Tests
             return form;
         }
 
-        private static T Find<T>(BaseSweepForm form, string name) where T : Control
+        internal static T Find<T>(BaseSweepForm form, string name) where T : Control
         {
             return (T)form.Panel.Controls.Find(name, true)[0];
         }

@@ -300,7 +300,10 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
 
         private TextBox ReplaceByDoubleTextBox(TextBox box, EventHandler changed, EventHandler enter, EventHandler lostFocus)
         {
+            // the new box takes the old one's cell (added alone, it lands in the table's first free cell)
+            TableLayoutPanelCellPosition cell = ((TableLayoutPanel)box.Parent).GetCellPosition(box);
             DoubleTextBox dbox = new DoubleTextBox(box);
+            ((TableLayoutPanel)dbox.Parent).SetCellPosition(dbox, cell);
             dbox.TextAlign = HorizontalAlignment.Right;
             dbox.Validated += changed;
             if (enter != null)
@@ -411,6 +414,9 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
                     : ChartConstantsEnums.BodeChartTypes.SweepFrequency;
                 if (gChartPanel.GetBaseSweep(i).ChartType != chartType)
                     gChartPanel.GetBaseSweep(i).FireOnDiagramChanged(chartType);
+                // the trace's Y boxes unless its axis is fixed (Smith, DiagScaling's radius 1); its Y scale buttons on a frequency chart (the Log defaults)
+                (i == 0 ? multiPaneControlTR1_Y : multiPaneControlTR2_Y).SelectedPage = format == BaseTest.FormatMode.Smith ? (i == 0 ? multiPanePageTR1_Y1 : multiPanePageTR2_Y2) : (i == 0 ? multiPanePageTR1_Y2 : multiPanePageTR2_Y1);
+                (i == 0 ? multiPaneControlTR1_Scale : multiPaneControlTR2_Scale).SelectedPage = chartType != ChartConstantsEnums.BodeChartTypes.SweepFrequency ? (i == 0 ? multiPanePageTR1_Scale1 : multiPanePageTR2_Scale1) : (i == 0 ? multiPanePageTR1_Scale3 : multiPanePageTR2_Scale3);
                 RangeMinMax xRange = new RangeMinMax(gChartPanel.GetXRange(i, ChartConstantsEnums.BodeChartTypes.SweepFrequency));
                 RangeMinMax yRange = new RangeMinMax(gChartPanel.GetYRange(i, ChartConstantsEnums.BodeChartTypes.SweepFrequency));
                 double xmin = Math.Min(settings.StartFrequency, settings.StopFrequency);
