@@ -31,7 +31,7 @@ namespace Velteto.Chart
                 // effective scale actually changes.
                 ScaleControl oldYScale = pesgo1.PeGrid.Configure.YAxisScaleControl;
 
-                if (value == YAxisScaleControl.Lin || value == YAxisScaleControl.LogAbs)
+                if (value == YAxisScaleControl.Log || value == YAxisScaleControl.LogAbs)
                 {
                     mYScale = value;
                     // A log axis needs both ends of the Y range above zero; a range touching zero
@@ -97,7 +97,7 @@ namespace Velteto.Chart
             {
                 ScaleControl oldYR_ScaleState = pesgo1.PeGrid.Configure.RYAxisScaleControl;
 
-                if (value == YAxisScaleControl.Lin || value == YAxisScaleControl.LogAbs)
+                if (value == YAxisScaleControl.Log || value == YAxisScaleControl.LogAbs)
                 {
                     mRYScale = value;
                     // Unlike YScale, a range that is not strictly positive leaves the right axis

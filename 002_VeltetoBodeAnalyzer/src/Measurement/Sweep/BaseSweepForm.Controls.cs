@@ -274,6 +274,11 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             UpdateFormatCombos();
             checkBoxEnableTrace1.CheckedChanged += OnTraceEnabledChanged;
             checkBoxEnableTrace2.CheckedChanged += OnTraceEnabledChanged;
+            for (int i = 0; i < 2; i++)
+                foreach (RadioButton button in YScaleButtons(i))
+                    button.CheckedChanged += OnYScaleChanged;
+            radioDiagram1.CheckedChanged += OnDiagramChanged;
+            radioDiagram2.CheckedChanged += OnDiagramChanged;
 
             if (!mInitForAutomation)
             {
@@ -324,6 +329,13 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             if (!mInitialized)
                 return;
             BaseSweepTest.TestResults results = mTest.Results as BaseSweepTest.TestResults;
+            // as InitForm (each box's handler writes both boxes into the traces)
+            bool trace2Enabled = results.Trace[1].Enabled;
+            checkBoxEnableTrace1.Checked = results.Trace[0].Enabled;
+            checkBoxEnableTrace2.Checked = trace2Enabled;
+            YScaleButtons(0)[(int)results.Trace[0].YScaling].Checked = true;
+            YScaleButtons(1)[(int)results.Trace[1].YScaling].Checked = true;
+            (results.DiagramStyle == BaseSweepTest.DiagramStyle.AlwaysTwo ? radioDiagram2 : radioDiagram1).Checked = true;
             comboBoxMeas1.SelectedIndex = (int)results.Trace[0].MeasurementMode;
             comboBoxMeas2.SelectedIndex = (int)results.Trace[1].MeasurementMode;
             UpdateFormatCombos();
@@ -432,6 +444,9 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
                     yRange.End = ds.End;
                     changed |= gChartPanel.SetXYRange(xRange, yRange, i, ChartConstantsEnums.BodeChartTypes.SweepFrequency);
                 }
+                // the trace's Y scaling on its axis of the chart that shows it (a log axis needs the range above)
+                if (results.Trace[i].Enabled && chartType == ChartConstantsEnums.BodeChartTypes.SweepFrequency)
+                    (gChartPanel.GetActiveBaseSweep(i) as BaseSweep).SetYScalingState(i, results.Trace[i].YScaling);
                 ShowYScaling(i, ds);
             }
             return changed;
@@ -687,6 +702,31 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             tabControlTrace1.AllEnabled = checkBoxEnableTrace1.Checked;
             tabControlTrace2.AllEnabled = checkBoxEnableTrace2.Checked;
             UpdateTaskType();
+            InitPanelChart();
+        }
+
+        /// <summary>
+        /// A trace's Y scale buttons in the order of YAxisScaleControl (Lin, Log, LogAbs).
+        /// </summary>
+        private RadioButton[] YScaleButtons(int traceIndex)
+        {
+            return traceIndex == 0 ? new[] { radioButtonYLin1, radioButtonYLog1, radioButtonYLogAbs1 } : new[] { radioButtonYLin2, radioButtonYLog2, radioButtonYLogAbs2 };
+        }
+
+        private void OnYScaleChanged(object sender, EventArgs e)
+        {
+            if (!(sender as RadioButton).Checked)
+                return;
+            int i = Array.IndexOf(YScaleButtons(0), sender) >= 0 ? 0 : 1;
+            (mTest.Results as BaseSweepTest.TestResults).Trace[i].YScaling = (YAxisScaleControl)Array.IndexOf(YScaleButtons(i), sender);
+            InitPanelChart();
+        }
+
+        private void OnDiagramChanged(object sender, EventArgs e)
+        {
+            if (!(sender as RadioButton).Checked)
+                return;
+            (mTest.Results as BaseSweepTest.TestResults).DiagramStyle = sender == radioDiagram2 ? BaseSweepTest.DiagramStyle.AlwaysTwo : BaseSweepTest.DiagramStyle.Auto;
             InitPanelChart();
         }
 
