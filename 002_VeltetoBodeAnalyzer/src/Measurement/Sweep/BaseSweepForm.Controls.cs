@@ -636,6 +636,39 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
                     trace.UnwrappedPhaseStopIndex = GetUnwrappedPhaseIndex(trace, trace.UnwrappedPhaseStopFrequency);
                 }
             }
+            InitUnwrappedTextboxesFromSettings();
+        }
+
+        /// <summary>
+        /// The Phase tabs show the traces' unwrapped phase settings; the start and stop boxes take
+        /// frequencies within the sweep.
+        /// </summary>
+        public override void InitUnwrappedTextboxesFromSettings()
+        {
+            if (!mInitialized)
+                return;
+            BaseSweepTest.TestResults results = mTest.Results as BaseSweepTest.TestResults;
+            BaseSweepTest.BaseSweepTestSettings settings = mTest.Settings as BaseSweepTest.BaseSweepTestSettings;
+            CheckBox[] checks = { checkBoxUnwrapped1, checkBoxUnwrappedStart1, checkBoxUnwrappedStop1, checkBoxUnwrapped2, checkBoxUnwrappedStart2, checkBoxUnwrappedStop2 };
+            TextBox[] boxes = { textBoxUnwrappedPhaseStart1, textBoxUnwrappedPhaseStop1, textBoxUnwrappedPhaseStart2, textBoxUnwrappedPhaseStop2 };
+            // read first: each checkbox's handler writes all six into the traces
+            bool[] on = new bool[6];
+            for (int i = 0; i < 2; i++)
+            {
+                on[3 * i] = results.Trace[i].UnwrappedPhaseChecked;
+                on[3 * i + 1] = results.Trace[i].UseUnwrappedPhaseStartIndex;
+                on[3 * i + 2] = results.Trace[i].UseUnwrappedPhaseStopIndex;
+                double[] frequencies = { results.Trace[i].UnwrappedPhaseStartFrequency, results.Trace[i].UnwrappedPhaseStopFrequency };
+                for (int b = 0; b < 2; b++)
+                {
+                    DoubleTextBox box = boxes[2 * i + b] as DoubleTextBox;
+                    box.Initialize(settings.StartFrequency, settings.StopFrequency, "Hz");
+                    box.Value = frequencies[b];
+                    box.Text = new Velteto.BodeAnalyzer.UI.Converter.ScaleableDoubleConverter("0.000 ", "Hz", true).ConvertToString(frequencies[b]);
+                }
+            }
+            for (int c = 0; c < checks.Length; c++)
+                checks[c].Checked = on[c];
         }
 
         #endregion
