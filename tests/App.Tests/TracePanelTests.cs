@@ -1,6 +1,9 @@
+using System.IO;
 using System.Windows.Forms;
 using Kerido.Controls;
+using Velteto.BodeAnalyzer;
 using Velteto.BodeAnalyzer.Controls;
+using Velteto.BodeAnalyzer.Measurement;
 using Velteto.BodeAnalyzer.Measurement.Sweep;
 using Velteto.Chart;
 using Xunit;
@@ -24,6 +27,7 @@ namespace App.Tests
             return (DoubleTextBox)table.GetControlFromPosition(1, table.GetRow(labelControl));
         }
 
+        /// <summary>Each trace shows its own Y max box beside "Y max", and a value entered there is the top of its axis.</summary>
         [Fact]
         public void EachTraceShowsItsYMaxAboveItsYMin()
         {
@@ -39,6 +43,40 @@ namespace App.Tests
                 max.UpdateValue(90);
                 Assert.Equal(90, chart.GetYRange(i, ChartConstantsEnums.BodeChartTypes.SweepFrequency).End);
             }
+        }
+
+        /// <summary>Trace 2 on, a Log Y scale, two diagrams, unwrapped phase from 1 MHz and both cursors come back with File › Open.</summary>
+        [Fact]
+        public void TracePanelSettingsAndCursorsSurviveSaveAndOpen()
+        {
+            BaseSweepForm form = OpenSweepForm();
+            Find<CheckBox>(form, "checkBoxEnableTrace2").Checked = true;
+            Find<RadioButton>(form, "radioButtonYLog1").Checked = true;
+            Find<RadioButton>(form, "radioDiagram2").Checked = true;
+            Find<CheckBox>(form, "checkBoxUnwrapped1").Checked = true;
+            Find<CheckBox>(form, "checkBoxUnwrappedStart1").Checked = true;
+            BoxBeside(form, "labelUnwrappedPStart1").UpdateValue(1e6);
+            // both cursors ticked in the table, cursor 1 typed at 2 MHz
+            GChartPanel chart = Find<GChartPanel>(form, "gChartPanel");
+            chart.UpdateCursorEnabled(0, true);
+            chart.UpdateCursorEnabled(1, true);
+            chart.UpdateCursorGrid(0, 2e6);
+            string file = Path.Combine(Path.GetTempPath(), "App.Tests.panel.bodex");
+            form.Application.Serialize(file);
+
+            BodeApplication reopened = AppTests.NewProgramApplication();
+            reopened.DeSerialize(ref file);
+            form = (BaseSweepForm)reopened.Document.TestForms[(int)MeasurementType.Sweep];
+            form.ImmediatelyUpdateUI(true);
+            chart = Find<GChartPanel>(form, "gChartPanel");
+            Assert.True(Find<CheckBox>(form, "checkBoxEnableTrace2").Checked);
+            Assert.True(Find<RadioButton>(form, "radioButtonYLog1").Checked);
+            Assert.Equal(BaseSweep.YAxisScaleControl.Log, ((BaseSweep)chart.GetActiveBaseSweep(0)).YScale);
+            Assert.True(Find<RadioButton>(form, "radioDiagram2").Checked);
+            Assert.True(Find<CheckBox>(form, "checkBoxUnwrappedStart1").Checked);
+            Assert.Equal("1.000 MHz", BoxBeside(form, "labelUnwrappedPStart1").Text);
+            Assert.True(chart.GridCursorChecked(0) && chart.GridCursorChecked(1));
+            Assert.Equal(2e6, chart.GetFrequencyFromCursorGrid(0));
         }
     }
 }

@@ -298,6 +298,10 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
                         if (chart is ChartSweep)
                             chart.OnChartRangeChangedEvent += OnChartRangeChanged;
                     }
+                // the results' cursors (saved with the test) follow the chart's; InitChartFirstTime hands a file's back
+                gChartPanel.TestCursorChanged += (s, index, value, enabled) =>
+                    (mTest.Results as BaseSweepTest.TestResults).Cursors[index] = new BaseSweepTest.TestResults.TestCursor(enabled, value);
+                gChartPanel.CursorCalculationsChanged += (s, e) => (mTest.Results as BaseSweepTest.TestResults).Cursors.CursorCalculations = gChartPanel.CursorCalculation;
                 AutoOptimize = mAutoOptimize;
             }
             UpdateTaskType();
@@ -320,7 +324,24 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
 
         public override void InitChartFirstTime()
         {
+            BaseSweepTest.TestResults results = mTest.Results as BaseSweepTest.TestResults;
+            // the loaded cursors, read before the chart set up for the loaded sweep tells its own into the results
+            BaseSweepTest.TestResults.TestCursor[] cursors = { results.Cursors[0], results.Cursors[1] };
             InitPanelChart();
+            if (gChartPanel != null)
+            {
+                gChartPanel.CursorCalculation = results.Cursors.CursorCalculations;
+                for (int c = 0; c < cursors.Length; c++)
+                {
+                    // as the user ticks and places a cursor in the table; one never placed (NaN) keeps the chart's place
+                    gChartPanel.UpdateCursorEnabled(c, cursors[c].Enabled);
+                    if (!double.IsNaN(cursors[c].Frequency))
+                        gChartPanel.UpdateCursorGrid(c, cursors[c].Frequency);
+                }
+                gChartPanel.UpdateGrid();
+                gChartPanel.UpdateCursor(0);
+                gChartPanel.UpdateCursor(1);
+            }
             base.InitChartFirstTime();
         }
 
