@@ -274,6 +274,11 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             UpdateFormatCombos();
             checkBoxEnableTrace1.CheckedChanged += OnTraceEnabledChanged;
             checkBoxEnableTrace2.CheckedChanged += OnTraceEnabledChanged;
+            for (int i = 0; i < 2; i++)
+                foreach (RadioButton button in YScaleButtons(i))
+                    button.CheckedChanged += OnYScaleChanged;
+            radioDiagram1.CheckedChanged += OnDiagramChanged;
+            radioDiagram2.CheckedChanged += OnDiagramChanged;
 
             if (!mInitForAutomation)
             {
@@ -293,6 +298,10 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
                         if (chart is ChartSweep)
                             chart.OnChartRangeChangedEvent += OnChartRangeChanged;
                     }
+                // the results' cursors (saved with the test) follow the chart's; InitChartFirstTime hands a file's back
+                gChartPanel.TestCursorChanged += (s, index, value, enabled) =>
+                    (mTest.Results as BaseSweepTest.TestResults).Cursors[index] = new BaseSweepTest.TestResults.TestCursor(enabled, value);
+                gChartPanel.CursorCalculationsChanged += (s, e) => (mTest.Results as BaseSweepTest.TestResults).Cursors.CursorCalculations = gChartPanel.CursorCalculation;
                 AutoOptimize = mAutoOptimize;
             }
             UpdateTaskType();
@@ -300,7 +309,10 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
 
         private TextBox ReplaceByDoubleTextBox(TextBox box, EventHandler changed, EventHandler enter, EventHandler lostFocus)
         {
+            // the new box takes the old one's cell (added alone, it lands in the table's first free cell)
+            TableLayoutPanelCellPosition cell = ((TableLayoutPanel)box.Parent).GetCellPosition(box);
             DoubleTextBox dbox = new DoubleTextBox(box);
+            ((TableLayoutPanel)dbox.Parent).SetCellPosition(dbox, cell);
             dbox.TextAlign = HorizontalAlignment.Right;
             dbox.Validated += changed;
             if (enter != null)
@@ -312,7 +324,24 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
 
         public override void InitChartFirstTime()
         {
+            BaseSweepTest.TestResults results = mTest.Results as BaseSweepTest.TestResults;
+            // the loaded cursors, read before the chart set up for the loaded sweep tells its own into the results
+            BaseSweepTest.TestResults.TestCursor[] cursors = { results.Cursors[0], results.Cursors[1] };
             InitPanelChart();
+            if (gChartPanel != null)
+            {
+                gChartPanel.CursorCalculation = results.Cursors.CursorCalculations;
+                for (int c = 0; c < cursors.Length; c++)
+                {
+                    // as the user ticks and places a cursor in the table; one never placed (NaN) keeps the chart's place
+                    gChartPanel.UpdateCursorEnabled(c, cursors[c].Enabled);
+                    if (!double.IsNaN(cursors[c].Frequency))
+                        gChartPanel.UpdateCursorGrid(c, cursors[c].Frequency);
+                }
+                gChartPanel.UpdateGrid();
+                gChartPanel.UpdateCursor(0);
+                gChartPanel.UpdateCursor(1);
+            }
             base.InitChartFirstTime();
         }
 
@@ -321,6 +350,13 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             if (!mInitialized)
                 return;
             BaseSweepTest.TestResults results = mTest.Results as BaseSweepTest.TestResults;
+            // as InitForm (each box's handler writes both boxes into the traces)
+            bool trace2Enabled = results.Trace[1].Enabled;
+            checkBoxEnableTrace1.Checked = results.Trace[0].Enabled;
+            checkBoxEnableTrace2.Checked = trace2Enabled;
+            YScaleButtons(0)[(int)results.Trace[0].YScaling].Checked = true;
+            YScaleButtons(1)[(int)results.Trace[1].YScaling].Checked = true;
+            (results.DiagramStyle == BaseSweepTest.DiagramStyle.AlwaysTwo ? radioDiagram2 : radioDiagram1).Checked = true;
             comboBoxMeas1.SelectedIndex = (int)results.Trace[0].MeasurementMode;
             comboBoxMeas2.SelectedIndex = (int)results.Trace[1].MeasurementMode;
             UpdateFormatCombos();
@@ -411,6 +447,9 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
                     : ChartConstantsEnums.BodeChartTypes.SweepFrequency;
                 if (gChartPanel.GetBaseSweep(i).ChartType != chartType)
                     gChartPanel.GetBaseSweep(i).FireOnDiagramChanged(chartType);
+                // the trace's Y boxes unless its axis is fixed (Smith, DiagScaling's radius 1); its Y scale buttons on a frequency chart (the Log defaults)
+                (i == 0 ? multiPaneControlTR1_Y : multiPaneControlTR2_Y).SelectedPage = format == BaseTest.FormatMode.Smith ? (i == 0 ? multiPanePageTR1_Y1 : multiPanePageTR2_Y2) : (i == 0 ? multiPanePageTR1_Y2 : multiPanePageTR2_Y1);
+                (i == 0 ? multiPaneControlTR1_Scale : multiPaneControlTR2_Scale).SelectedPage = chartType != ChartConstantsEnums.BodeChartTypes.SweepFrequency ? (i == 0 ? multiPanePageTR1_Scale1 : multiPanePageTR2_Scale1) : (i == 0 ? multiPanePageTR1_Scale3 : multiPanePageTR2_Scale3);
                 RangeMinMax xRange = new RangeMinMax(gChartPanel.GetXRange(i, ChartConstantsEnums.BodeChartTypes.SweepFrequency));
                 RangeMinMax yRange = new RangeMinMax(gChartPanel.GetYRange(i, ChartConstantsEnums.BodeChartTypes.SweepFrequency));
                 double xmin = Math.Min(settings.StartFrequency, settings.StopFrequency);
@@ -426,6 +465,9 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
                     yRange.End = ds.End;
                     changed |= gChartPanel.SetXYRange(xRange, yRange, i, ChartConstantsEnums.BodeChartTypes.SweepFrequency);
                 }
+                // the trace's Y scaling on its axis of the chart that shows it (a log axis needs the range above)
+                if (results.Trace[i].Enabled && chartType == ChartConstantsEnums.BodeChartTypes.SweepFrequency)
+                    (gChartPanel.GetActiveBaseSweep(i) as BaseSweep).SetYScalingState(i, results.Trace[i].YScaling);
                 ShowYScaling(i, ds);
             }
             return changed;
@@ -615,6 +657,39 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
                     trace.UnwrappedPhaseStopIndex = GetUnwrappedPhaseIndex(trace, trace.UnwrappedPhaseStopFrequency);
                 }
             }
+            InitUnwrappedTextboxesFromSettings();
+        }
+
+        /// <summary>
+        /// The Phase tabs show the traces' unwrapped phase settings; the start and stop boxes take
+        /// frequencies within the sweep.
+        /// </summary>
+        public override void InitUnwrappedTextboxesFromSettings()
+        {
+            if (!mInitialized)
+                return;
+            BaseSweepTest.TestResults results = mTest.Results as BaseSweepTest.TestResults;
+            BaseSweepTest.BaseSweepTestSettings settings = mTest.Settings as BaseSweepTest.BaseSweepTestSettings;
+            CheckBox[] checks = { checkBoxUnwrapped1, checkBoxUnwrappedStart1, checkBoxUnwrappedStop1, checkBoxUnwrapped2, checkBoxUnwrappedStart2, checkBoxUnwrappedStop2 };
+            TextBox[] boxes = { textBoxUnwrappedPhaseStart1, textBoxUnwrappedPhaseStop1, textBoxUnwrappedPhaseStart2, textBoxUnwrappedPhaseStop2 };
+            // read first: each checkbox's handler writes all six into the traces
+            bool[] on = new bool[6];
+            for (int i = 0; i < 2; i++)
+            {
+                on[3 * i] = results.Trace[i].UnwrappedPhaseChecked;
+                on[3 * i + 1] = results.Trace[i].UseUnwrappedPhaseStartIndex;
+                on[3 * i + 2] = results.Trace[i].UseUnwrappedPhaseStopIndex;
+                double[] frequencies = { results.Trace[i].UnwrappedPhaseStartFrequency, results.Trace[i].UnwrappedPhaseStopFrequency };
+                for (int b = 0; b < 2; b++)
+                {
+                    DoubleTextBox box = boxes[2 * i + b] as DoubleTextBox;
+                    box.Initialize(settings.StartFrequency, settings.StopFrequency, "Hz");
+                    box.Value = frequencies[b];
+                    box.Text = new Velteto.BodeAnalyzer.UI.Converter.ScaleableDoubleConverter("0.000 ", "Hz", true).ConvertToString(frequencies[b]);
+                }
+            }
+            for (int c = 0; c < checks.Length; c++)
+                checks[c].Checked = on[c];
         }
 
         #endregion
@@ -681,6 +756,31 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             tabControlTrace1.AllEnabled = checkBoxEnableTrace1.Checked;
             tabControlTrace2.AllEnabled = checkBoxEnableTrace2.Checked;
             UpdateTaskType();
+            InitPanelChart();
+        }
+
+        /// <summary>
+        /// A trace's Y scale buttons in the order of YAxisScaleControl (Lin, Log, LogAbs).
+        /// </summary>
+        private RadioButton[] YScaleButtons(int traceIndex)
+        {
+            return traceIndex == 0 ? new[] { radioButtonYLin1, radioButtonYLog1, radioButtonYLogAbs1 } : new[] { radioButtonYLin2, radioButtonYLog2, radioButtonYLogAbs2 };
+        }
+
+        private void OnYScaleChanged(object sender, EventArgs e)
+        {
+            if (!(sender as RadioButton).Checked)
+                return;
+            int i = Array.IndexOf(YScaleButtons(0), sender) >= 0 ? 0 : 1;
+            (mTest.Results as BaseSweepTest.TestResults).Trace[i].YScaling = (YAxisScaleControl)Array.IndexOf(YScaleButtons(i), sender);
+            InitPanelChart();
+        }
+
+        private void OnDiagramChanged(object sender, EventArgs e)
+        {
+            if (!(sender as RadioButton).Checked)
+                return;
+            (mTest.Results as BaseSweepTest.TestResults).DiagramStyle = sender == radioDiagram2 ? BaseSweepTest.DiagramStyle.AlwaysTwo : BaseSweepTest.DiagramStyle.Auto;
             InitPanelChart();
         }
 
