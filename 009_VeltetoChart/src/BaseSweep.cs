@@ -709,14 +709,14 @@ namespace Velteto.Chart
                 .Select(s => s.TraceNumber).Distinct().ToArray();
         }
 
-        /// <summary>Memory id of a memory signal (its memory number), -1 for other signals.</summary>
+        /// <summary>Memory id of a memory signal (the MemoryId of its memory style, one less than its memory number), -1 for other signals.</summary>
         public int GetMemoryIdFromSignal(ChartSignal signal)
         {
             if (signal == null || signal.Type != ChartConstantsEnums.SignalType.Memory || signal.ID == null)
                 return -1;
-            // IDs are built by ChartMapper.MemoryId, e.g. "Memory2 1" for memory 2 of trace 1.
+            // IDs are built by ChartMapper.MemoryId, e.g. "Memory2 1" for memory 2 (MemoryId 1) of trace 1.
             var m = System.Text.RegularExpressions.Regex.Match(signal.ID, ChartMapper.MEMORY_ID + @"(\d+)");
-            return m.Success ? int.Parse(m.Groups[1].Value) : -1;
+            return m.Success ? int.Parse(m.Groups[1].Value) - 1 : -1;
         }
 
         protected string GetFormatModeForMemorySignal(ChartSignal signal)
