@@ -86,6 +86,20 @@ namespace App.Tests
             Assert.Equal(1234.0, SweepSettings(reopened).StartFrequency);
         }
 
+        /// <summary>One sweep of the given gain, handed to the test as its evaluation hands it over.</summary>
+        internal static void OneSweep(BaseSweepTest sweep, double gain)
+        {
+            double[] f = ((BaseSweepTest.TestResults)sweep.Results).Frequency;
+            var package = new BaseSweepTest.TestResults.ResultPackage(f.Length, f.Length, MeasTaskType.Gain);
+            for (int i = 0; i < f.Length; i++)
+            {
+                ComplexDBTg v = new ComplexDBTg(gain, 0.0, 0, f[i]);
+                package.AddAverageMeasurement(i, v, v, v, v, v, v, new[] { AVGType.DATA, AVGType.DATA }, new[] { false, false });
+                package.AddMeasurement(i, v);
+            }
+            sweep.OnNewResults(package);
+        }
+
         [Fact]
         public void ReopenedSweepShowsItsPointsInTheChart()
         {
@@ -93,15 +107,7 @@ namespace App.Tests
             app.SelectMeasurement((int)MeasurementType.Sweep, true);
             BaseSweepTest sweep = (BaseSweepTest)app.Document.TestForms[(int)MeasurementType.Sweep].Test;
             double[] f = ((BaseSweepTest.TestResults)sweep.Results).Frequency;
-            // one sweep of gain 0.5, handed to the test as its evaluation hands it over
-            var package = new BaseSweepTest.TestResults.ResultPackage(f.Length, f.Length, MeasTaskType.Gain);
-            for (int i = 0; i < f.Length; i++)
-            {
-                ComplexDBTg v = new ComplexDBTg(0.5, 0.0, 0, f[i]);
-                package.AddAverageMeasurement(i, v, v, v, v, v, v, new[] { AVGType.DATA, AVGType.DATA }, new[] { false, false });
-                package.AddMeasurement(i, v);
-            }
-            sweep.OnNewResults(package);
+            OneSweep(sweep, 0.5);
             string file = TempFile("sweep.bodex");
             app.Serialize(file);
 

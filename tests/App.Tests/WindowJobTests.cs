@@ -169,5 +169,58 @@ namespace App.Tests
             Assert.Equal(zoom.Begin, settings.StartFrequency, 3);
             Assert.Equal(zoom.End, settings.StopFrequency, 3);
         }
+
+        /// <summary>A finished sweep of the given gain, stored with trace 1's Data -> Memory.</summary>
+        private static void SweepToMemory(BaseSweepForm form, double gain)
+        {
+            AppTests.OneSweep((BaseSweepTest)form.Test, gain);
+            form.ImmediatelyUpdatePanel();
+            // a button clicks only while it is shown
+            form.Show();
+            Find<Button>(form, "buttonDataMem1").PerformClick();
+        }
+
+        /// <summary>What a signal of trace 1 shows in the chart at the sweep's middle frequency.</summary>
+        private static double Shown(BaseSweepForm form, ChartConstantsEnums.SignalType type, string id)
+        {
+            GChartPanel panel = Find<GChartPanel>(form, "gChartPanel");
+            double[] f = ((BaseSweepTest.TestResults)form.Test.Results).Frequency;
+            panel.ChartMapper.GetSignal(1, type, id, out short chart, out short subset);
+            return ((BaseSweep)panel.GetActiveBaseSweep(chart)).GetValue(subset, f[f.Length / 2]);
+        }
+
+        /// <summary>Data -> Memory keeps a sweep; the Display combo shows the next sweep divided by it, or both.</summary>
+        [Fact]
+        public void DataToMemoryKeepsTheSweepForDataDividedByMemory()
+        {
+            BaseSweepForm form = OpenSweepForm();
+            SweepToMemory(form, 0.25);
+            AppTests.OneSweep((BaseSweepTest)form.Test, 0.5);
+
+            ComboBox display = Find<ComboBox>(form, "comboBoxDisplay1");
+            display.SelectedItem = BaseSweepTest.TestResults.DisplayMode.DataDivideByMemory;
+            Assert.Equal(2.0, Shown(form, ChartConstantsEnums.SignalType.Calc, ChartMapper.CalcId(ChartConstantsEnums.DisplayMode.DataDivideByMemory, 1)), 6);
+            display.SelectedItem = BaseSweepTest.TestResults.DisplayMode.DataAndMemory;
+            Assert.Equal(0.25, Shown(form, ChartConstantsEnums.SignalType.Memory, ChartMapper.MemoryId(1, 1)), 6);
+        }
+
+        /// <summary>The memory slot and the display mode come back after Save and Open.</summary>
+        [Fact]
+        public void MemorySlotComesBackAfterSaveAndOpen()
+        {
+            BaseSweepForm form = OpenSweepForm();
+            SweepToMemory(form, 0.25);
+            Find<ComboBox>(form, "comboBoxDisplay1").SelectedItem = BaseSweepTest.TestResults.DisplayMode.Memory;
+            string file = Path.Combine(Path.GetTempPath(), "App.Tests.memory.bodex");
+            form.Application.Serialize(file);
+
+            BodeApplication reopened = AppTests.NewProgramApplication();
+            reopened.DeSerialize(ref file);
+            BaseSweepForm shown = (BaseSweepForm)reopened.Document.TestForms[(int)MeasurementType.Sweep];
+            // as MainFrame.OpenFile shows the selected test
+            shown.ImmediatelyUpdateUI(true);
+            Assert.Equal(BaseSweepTest.TestResults.DisplayMode.Memory, Find<ComboBox>(shown, "comboBoxDisplay1").SelectedItem);
+            Assert.Equal(0.25, Shown(shown, ChartConstantsEnums.SignalType.Memory, ChartMapper.MemoryId(1, 1)), 6);
+        }
     }
 }

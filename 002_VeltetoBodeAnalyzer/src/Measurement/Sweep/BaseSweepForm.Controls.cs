@@ -274,6 +274,13 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             UpdateFormatCombos();
             checkBoxEnableTrace1.CheckedChanged += OnTraceEnabledChanged;
             checkBoxEnableTrace2.CheckedChanged += OnTraceEnabledChanged;
+            buttonDataMem1.Click += OnDataToMemory;
+            buttonDataMem2.Click += OnDataToMemory;
+            memorySettingsControlTrace1.DataToMemoryClicked += OnDataToMemory;
+            memorySettingsControlTrace2.DataToMemoryClicked += OnDataToMemory;
+            // the Memory tab's own Data -> Memory follows the trace's, which the update loop enables once a sweep is complete
+            buttonDataMem1.EnabledChanged += (s, e) => memorySettingsControlTrace1.SweepComplete = buttonDataMem1.Enabled;
+            buttonDataMem2.EnabledChanged += (s, e) => memorySettingsControlTrace2.SweepComplete = buttonDataMem2.Enabled;
 
             if (!mInitForAutomation)
             {
@@ -283,6 +290,9 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
                 gChartPanel.Name = "gChartPanel";
                 gChartPanel.GridLineColor = BodeHelper.GridLineColor;
                 chartPanel.Controls.Add(gChartPanel);
+                // the chart's own trace styles are the defaults a new memory slot starts from
+                memorySettingsControlTrace1.DefaultStyleHandler = gChartPanel.GetTraceSettings(1).StyleHandler;
+                memorySettingsControlTrace2.DefaultStyleHandler = gChartPanel.GetTraceSettings(2).StyleHandler;
                 foreach (BaseSweep chart in gChartPanel.Charts)
                     if (chart != null)
                     {
@@ -501,14 +511,22 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
         /// <summary>
         /// Fills the traces' format combos with the formats of their measurement modes (FormatList,
         /// the order GetFormat counts in) and selects each trace's format; a format the mode lacks
-        /// falls back to the first.
+        /// falls back to the first. The display combos list the display modes (in the order
+        /// OnDisplayChanged counts in) and select each trace's.
         /// </summary>
         private void UpdateFormatCombos()
         {
             BaseSweepTest.TestResults results = mTest.Results as BaseSweepTest.TestResults;
             ComboBox[] combos = { comboBoxFormat1, comboBoxFormat2 };
+            ComboBox[] displays = { comboBoxDisplay1, comboBoxDisplay2 };
             for (int i = 0; i < 2; i++)
             {
+                displays[i].SelectedIndexChanged -= OnDisplayChanged;
+                displays[i].Items.Clear();
+                foreach (BaseSweepTest.TestResults.DisplayMode display in Enum.GetValues(typeof(BaseSweepTest.TestResults.DisplayMode)))
+                    displays[i].Items.Add(display);
+                displays[i].SelectedIndex = (int)results.Trace[i].DisplayMode;
+                displays[i].SelectedIndexChanged += OnDisplayChanged;
                 combos[i].SelectedIndexChanged -= OnFormatComboChanged;
                 combos[i].Items.Clear();
                 foreach (BaseTest.FormatMode format in results.Trace[i].FormatList)
@@ -689,6 +707,9 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             if (gChartPanel != null)
             {
                 SetXYRange();
+                // a trace's memory signals follow its memory slots too, which the Memory tab or an opened file change
+                for (int i = 1; i <= 2; i++)
+                    gChartPanel.ChartMapper.PrepareSignals(i, gChartPanel.GetTraceSettings(i).TraceIsEnabled, gChartPanel.GetTraceSettings(i).Display);
                 gChartPanel.InitChart();
                 // the cursor table's columns follow the traces and their formats
                 gChartPanel.InitGrid();
@@ -696,7 +717,43 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
                 foreach (BaseSweepTest.TestResults.TraceResults trace in (mTest.Results as BaseSweepTest.TestResults).Trace)
                     trace.InvalidateAll();
                 ImmediatelyUpdatePanel();
+                UpdateMemorySignals();
             }
+        }
+
+        /// <summary>
+        /// Draws the stored memory slots of the traces shown with their memory (Memory, Data and
+        /// Memory) into the chart's Memory signals ("Memory1 1" is slot 0 of trace 1), read through
+        /// the trace's memory readout in the trace's format, as the update loop reads the data.
+        /// </summary>
+        private void UpdateMemorySignals()
+        {
+            BaseSweepTest.TestResults results = mTest.Results as BaseSweepTest.TestResults;
+            for (short i = 0; i < 2; i++)
+            {
+                var trace = results.Trace[i];
+                if (!gChartPanel.TraceIsSelected(i) || (trace.DisplayMode != BaseSweepTest.TestResults.DisplayMode.Memory && trace.DisplayMode != BaseSweepTest.TestResults.DisplayMode.DataAndMemory))
+                    continue;
+                bool complex = trace.FormatMode == BaseTest.FormatMode.Polar || trace.FormatMode == BaseTest.FormatMode.Smith || trace.FormatMode == BaseTest.FormatMode.Nyquist;
+                trace.ReadMode = BaseSweepTest.TestResults.TraceResults.ReadOutMode.Memory;
+                foreach (var memory in trace.StyleHandler.MemoryStyles)
+                {
+                    gChartPanel.ChartMapper.GetSignal(i + 1, ChartConstantsEnums.SignalType.Memory, ChartMapper.MemoryId(memory.MemoryId + 1, i + 1), out var actual, out var column);
+                    if (column < 0 || trace[0, memory.MemoryId] == null)
+                        continue;
+                    Array values = Array.CreateInstance(typeof(double), results.Frequency.Length, 3);
+                    for (int idx = 0; idx < results.Frequency.Length; idx++)
+                    {
+                        values.SetValue(complex ? trace[idx, memory.MemoryId].Real : results.Frequency[idx], idx, 0);
+                        values.SetValue(complex ? trace[idx, memory.MemoryId].Imag : GetValue(trace, idx, memory.MemoryId), idx, 1);
+                        values.SetValue(Math.Abs(mirrorIndex - idx), idx, 2);
+                    }
+                    gChartPanel.GetActiveBaseSweep(actual).UpdateValue(column, values);
+                }
+                trace.ReadMode = BaseSweepTest.TestResults.TraceResults.ReadOutMode.Measurement;
+                gChartPanel.ChartUpdater.RequestUpdate(i, false);
+            }
+            gChartPanel.UpdateGrid();
         }
 
         private void OnDisplayChanged(object sender, EventArgs e)
@@ -706,6 +763,16 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
                 results.Trace[0].DisplayMode = (BaseSweepTest.TestResults.DisplayMode)comboBoxDisplay1.SelectedIndex;
             else if (sender == comboBoxDisplay2 && comboBoxDisplay2.SelectedIndex >= 0)
                 results.Trace[1].DisplayMode = (BaseSweepTest.TestResults.DisplayMode)comboBoxDisplay2.SelectedIndex;
+            InitPanelChart();
+        }
+
+        /// <summary>
+        /// Data -> Memory (the trace's button or its Memory tab's): the trace's data goes into its active memory slot.
+        /// </summary>
+        private void OnDataToMemory(object sender, EventArgs e)
+        {
+            BaseSweepTest.TestResults results = mTest.Results as BaseSweepTest.TestResults;
+            results.Trace[sender == buttonDataMem1 || sender == memorySettingsControlTrace1 ? 0 : 1].CopyToMemory();
             InitPanelChart();
         }
 

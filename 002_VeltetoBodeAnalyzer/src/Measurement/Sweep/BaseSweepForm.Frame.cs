@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Xml;
+using Velteto.BodeAnalyzer.BodeCommon.TraceMemory;
 using Velteto.Chart;
 
 namespace Velteto.BodeAnalyzer.Measurement.Sweep
@@ -113,11 +114,19 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
                 SweepTraceSettings traceSettings = gChartPanel.GetTraceSettings(i + 1).Clone() as SweepTraceSettings;
                 traceSettings.Format = (ChartConstantsEnums.FormatMode)Enum.Parse(typeof(ChartConstantsEnums.FormatMode), results.Trace[i].FormatMode.ToString());
                 traceSettings.TraceIsEnabled = results.Trace[i].Enabled;
+                traceSettings.Display = (ChartConstantsEnums.DisplayMode)Enum.Parse(typeof(ChartConstantsEnums.DisplayMode), results.Trace[i].DisplayMode.ToString());
+                // the chart and the Memory tab show the trace's own styles; a trace without them takes the defaults (the chart's cursors, memory slot 1)
+                TraceStyleHandler styles = results.Trace[i].StyleHandler;
+                if (styles.CursorStyles.Count == 0)
+                    styles.CursorStyles.AddRange(traceSettings.StyleHandler.CursorStyles);
+                if (styles.MemoryStyles.Count == 0)
+                    styles.MemoryStyles.Add(MemoryTraceStyleSettings.GetDefaultStyle(0, i));
+                traceSettings.StyleHandler = (i == 0 ? memorySettingsControlTrace1 : memorySettingsControlTrace2).StyleHandler = styles;
                 gChartPanel.UpdateTraceSettings(traceSettings, i);
             }
             gChartPanel.UpdateSettings(sweepSettings);
             for (int i = 0; i < 2; i++)
-                gChartPanel.SetChartLegend(i, "TR" + (i + 1) + ": " + results.Trace[i].MeasurementMode, "TR" + (i + 1) + ": Memory");
+                gChartPanel.SetChartLegend(i, results.Trace[i].NameData, results.Trace[i].NameMemory);
         }
 
         /// <summary>
