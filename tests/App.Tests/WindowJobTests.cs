@@ -194,6 +194,8 @@ namespace App.Tests
         public void DataToMemoryKeepsTheSweepForDataDividedByMemory()
         {
             BaseSweepForm form = OpenSweepForm();
+            // no sweep has finished yet
+            Assert.False(Find<Button>(form, "buttonDataMem1").Enabled);
             SweepToMemory(form, 0.25);
             AppTests.OneSweep((BaseSweepTest)form.Test, 0.5);
 

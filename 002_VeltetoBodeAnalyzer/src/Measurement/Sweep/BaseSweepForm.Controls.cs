@@ -713,9 +713,15 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
                 gChartPanel.InitChart();
                 // the cursor table's columns follow the traces and their formats
                 gChartPanel.InitGrid();
-                // the chart starts empty: the points the traces hold are drawn again, in their new format
-                foreach (BaseSweepTest.TestResults.TraceResults trace in (mTest.Results as BaseSweepTest.TestResults).Trace)
+                // the chart starts empty: the points the traces hold are drawn again, in their new format;
+                // they are no new sweep, so a restarted sweep stays restarted (Data -> Memory waits for its end)
+                BaseSweepTest.TestResults results = mTest.Results as BaseSweepTest.TestResults;
+                bool[] restarted = { results.Trace[0].MeasurementRestarted, results.Trace[1].MeasurementRestarted };
+                foreach (BaseSweepTest.TestResults.TraceResults trace in results.Trace)
                     trace.InvalidateAll();
+                ImmediatelyUpdatePanel();
+                results.Trace[0].MeasurementRestarted |= restarted[0];
+                results.Trace[1].MeasurementRestarted |= restarted[1];
                 ImmediatelyUpdatePanel();
                 UpdateMemorySignals();
             }
