@@ -454,13 +454,15 @@ namespace Gigasoft.ProEssentials
         private readonly PEBase owner;
         internal FunctionImage(PEBase owner) { this.owner = owner; }
 
-        /// <summary>Puts a picture of the chart (width × height pixels) on the clipboard.</summary>
+        /// <summary>
+        /// Puts a picture of the chart, as drawn on screen, on the clipboard. Width and height are the
+        /// metafile size in hundredths of a millimetre (15000 × 7000 for a sweep chart), no pixel size.
+        /// </summary>
         public void EmfToClipboard(int width, int height, EmfType type, EmfDC dc, bool fontScaling)
         {
-            using (var bmp = owner.RenderToBitmap(width, height))
-            {
-                try { System.Windows.Forms.Clipboard.SetImage(bmp); } catch (Exception) { }
-            }
+            // not disposed: Mono's clipboard serves the bitmap itself whenever a program asks for it
+            var bmp = owner.RenderToBitmap(0, 0);
+            try { System.Windows.Forms.Clipboard.SetImage(bmp); } catch (Exception) { }
         }
     }
 
