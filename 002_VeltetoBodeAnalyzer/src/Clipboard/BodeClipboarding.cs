@@ -60,7 +60,8 @@ namespace Velteto.BodeAnalyzer.Clipboard
         }
 
         /// <summary>
-        /// Copies the chart (drawn at width × height) and, with AdvancedClipping, the text.
+        /// Copies the chart as drawn on screen and, with AdvancedClipping, the text; width and height
+        /// are the picture size the window asks for (its ChartSize in millimetres, or pixels).
         /// </summary>
         public void Copy(Control chart, int width, int height)
         {
@@ -73,8 +74,10 @@ namespace Velteto.BodeAnalyzer.Clipboard
             }
             if (chart != null && width > 0 && height > 0)
             {
-                Bitmap picture = new Bitmap(width, height);
-                chart.DrawToBitmap(picture, new Rectangle(0, 0, Math.Min(width, chart.Width), Math.Min(height, chart.Height)));
+                Bitmap picture = new Bitmap(chart.Width, chart.Height);
+                // each part is drawn as the report's chart pictures are: Mono's DrawToBitmap leaves out child controls
+                foreach (Control part in chart.Controls)
+                    part.DrawToBitmap(picture, part.Bounds);
                 data.SetData(DataFormats.Bitmap, picture);
             }
             System.Windows.Forms.Clipboard.SetDataObject(data, true);
