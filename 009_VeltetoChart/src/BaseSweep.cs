@@ -851,15 +851,9 @@ namespace Velteto.Chart
             return new int[] { first, first + 199 };
         }
 
-        /// <summary>Removes every comment annotation of this chart.</summary>
+        /// <summary>Redraws the annotations after a re-initialisation; the comments stay until Delete annotation or a new document.</summary>
         public void CleanUpAnnotations()
         {
-            foreach (int id in mAnnotationIDMapper.GetAnnotationIDs())
-            {
-                GraphAnnotationsType[id] = 0;
-                GraphAnnotationsText[id] = string.Empty;
-                mAnnotationIDMapper.DeleteComment(id);
-            }
             RefreshChart();
         }
 

@@ -144,7 +144,7 @@ namespace Chart.Tests
             }
         }
 
-        /// <summary>A right click on a comment's marker offers Delete annotation instead of Add annotation.</summary>
+        /// <summary>A comment stays through a re-initialisation of the charts (each sweep, each format change), and a right click on its marker offers Delete annotation instead of Add annotation.</summary>
         [Fact]
         public void RightClickOnACommentOffersDeleteAnnotation()
         {
@@ -159,6 +159,7 @@ namespace Chart.Tests
                     .Invoke(pesgo, new object[] { new MouseEventArgs(button, 1, 300, 200, 0) });
                 mouse("OnMouseMove", MouseButtons.None);
                 item(LocalizedStrings.menuItemAddAnnotation).PerformClick();
+                panel.InitChart();
                 mouse("OnMouseDown", MouseButtons.Right);
                 Assert.True(item(LocalizedStrings.menuItemDeleteAnnotation).Visible);
                 Assert.False(item(LocalizedStrings.menuItemAddAnnotation).Visible);
