@@ -1019,6 +1019,8 @@ namespace Velteto.Chart
 
         protected virtual void OnResetXAxes(object sender, EventArgs e)
         {
+            // the panel clears the X zoom state and tells the range listeners (the sweep form's Copy from zoom)
+            chartPanel.ResetXAxis(this);
         }
 
         protected virtual void OnOptimizeXAxes(object sender, EventArgs e)

@@ -754,6 +754,10 @@ namespace Velteto.Chart
 		protected override void OnResetXAxes(object sender, EventArgs e)
 		{
 			DeactivateAutoOptimizeMenu();
+			// the zoom window takes the sweep's whole X range and keeps its Y range
+			pesgo1.PeGrid.Zoom.MinX = ConvertXLinLog(chartPanel.GetXRange(0, ChartType).Min, true);
+			pesgo1.PeGrid.Zoom.MaxX = ConvertXLinLog(chartPanel.GetXRange(0, ChartType).Max, true);
+			RefreshChart();
 			base.OnResetXAxes(sender, e);
 		}
 
@@ -766,6 +770,17 @@ namespace Velteto.Chart
 		protected override void OnResetYAxes(object sender, EventArgs e)
 		{
 			DeactivateAutoOptimizeMenu();
+			// both Y axes take the traces' ranges again (as ZoomingXAxis puts them), the X range stays
+			RangeMinMax y = chartPanel.GetYRange(isTraceNumber - 1, ChartType), ry = chartPanel.GetYRange(1, ChartType);
+			pesgo1.PeGrid.Configure.ManualMinY = y.Begin;
+			pesgo1.PeGrid.Configure.ManualMaxY = y.End;
+			pesgo1.PeGrid.Zoom.MinY = ConvertYLinLog(y.Begin, true, false);
+			pesgo1.PeGrid.Zoom.MaxY = ConvertYLinLog(y.End, true, false);
+			pesgo1.PeGrid.Configure.ManualMinRY = ry.Begin;
+			pesgo1.PeGrid.Configure.ManualMaxRY = ry.End;
+			pesgo1.PeGrid.Zoom.MinRY = ConvertYLinLog(ry.Begin, true, true);
+			pesgo1.PeGrid.Zoom.MaxRY = ConvertYLinLog(ry.End, true, true);
+			RefreshChart();
 			base.OnResetYAxes(sender, e);
 		}
 
