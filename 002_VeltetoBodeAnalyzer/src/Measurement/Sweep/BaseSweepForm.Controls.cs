@@ -459,6 +459,9 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             ds.Start = e.Start;
             ds.End = e.End;
             SetXYRange();
+            // the chart may show the whole sweep again (its zoom ends with the new range): Copy from zoom follows
+            if (sender is ChartSweep && !(sender as ChartSweep).Zoomed)
+                OnChartRangeChanged(sender, new ChartRangeChangedEventArgs(null, null, null));
         }
 
         /// <summary>
