@@ -136,11 +136,11 @@ namespace Velteto.Chart
             get { return mChartAxis.Zoomed; }
         }
 
-        /// <summary>Zoom of the cartesian axes: DefaultRange over the current half width (1 when not zoomed).</summary>
+        /// <summary>Zoom of the cartesian axes: the scale (as Optimize or Reset axes set it) over the zoom window (1 when not zoomed).</summary>
         protected double CalculateZoomFactor()
         {
-            double halfWidth = Math.Abs(mChartAxis.XAxis.EndOrdered - mChartAxis.XAxis.StartOrdered) / 2.0;
-            return halfWidth > 0 ? DefaultRange / halfWidth : 1.0;
+            double halfWidth = Math.Abs(mChartAxis.XViewPort.End - mChartAxis.XViewPort.Start) / 2.0;
+            return halfWidth > 0 ? Math.Abs(mChartAxis.XAxis.EndOrdered - mChartAxis.XAxis.StartOrdered) / 2.0 / halfWidth : 1.0;
         }
 
         /// <summary>
