@@ -3,6 +3,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text;
 using System.Xml.Serialization;
 using Velteto.BodeAnalyzer.BodeCommon;
 using Velteto.BodeAnalyzer.BodeCommon.Attributes;
@@ -61,6 +62,13 @@ namespace Common.Tests
                 var back = (LineStyleSettings)serializer.Deserialize(new StringReader(writer.ToString()));
                 Assert.Equal(color.ToArgb(), back.Color.ToArgb());
             }
+        }
+
+        [Fact]
+        public void TruncatePathShortensAPathWrittenWithSlashes()
+        {
+            Assert.Equal("/home/user/.../rc/first.bodex", "/home/user/measurements/rc/first.bodex".TruncatePath(35));
+            Assert.Equal(@"C:\a\...\file.txt", @"C:\a\bb\ccc\file.txt".TruncatePath(18));
         }
 
         public class Guarded

@@ -58,13 +58,15 @@ namespace System.Text
 
             // Needs at least two non-empty segments; with one, the removal below leaves none and
             // indexing the last element throws.
-            List<string> elements = new List<string>(path.Split(new char[] { '\\' }, StringSplitOptions.RemoveEmptyEntries));
+            // A path written with the platform's separator ('/' under Mono) is joined with it again.
+            char separator = path.IndexOf('\\') < 0 ? IO.Path.DirectorySeparatorChar : '\\';
+            List<string> elements = new List<string>(path.Split(new char[] { '\\', IO.Path.DirectorySeparatorChar }, StringSplitOptions.RemoveEmptyEntries));
             List<string> results = new List<string>();
 
             if (path.StartsWith("\\\\"))
                 results.Add("\\\\" + elements[0]);
             else
-                results.Add(elements[0]);
+                results.Add(path[0] == '/' ? "/" + elements[0] : elements[0]);
             
             elements.RemoveAt(0);
 
@@ -76,7 +78,7 @@ namespace System.Text
             int curLen = results[0].Length + results[1].Length + 5;
 
             if (curLen >= length)
-                return results[0] + "\\...\\" + results[1];
+                return results[0] + separator + "..." + separator + results[1];
 
             // i marks the end of the left-hand part. Right-hand segments are inserted at i, each
             // before the previous one, which keeps path order because they are taken from the end
@@ -108,7 +110,7 @@ namespace System.Text
             // fitted.
             results.Insert(i, "...");
 
-            return String.Join("\\", results.ToArray());
+            return String.Join(separator.ToString(), results.ToArray());
         }
 
         /// <summary>
