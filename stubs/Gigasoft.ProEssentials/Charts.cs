@@ -92,6 +92,7 @@ namespace Gigasoft.ProEssentials
         protected abstract void DrawGrid(Graphics g, Rectangle r);
         protected abstract bool IsRightSubset(int subset);
         protected abstract Color SubsetColor(int subset);
+        protected abstract LineType SubsetLineType(int subset);
         protected abstract GraphAnnotations GraphAnnots { get; }
         protected abstract LineAnnotations LineAnnots { get; }
         protected abstract TableAnnotationItems Tables { get; }
@@ -176,21 +177,32 @@ namespace Gigasoft.ProEssentials
             int subsets = PeData.Subsets, points = PeData.Points;
             for (int s = 0; s < subsets; s++)
             {
-                using (var pen = new Pen(SubsetColor(s), 1.5f))
+                using (var pen = LinePen(SubsetColor(s), SubsetLineType(s)))
                 {
-                    PointF? last = null;
+                    // Each unbroken run is drawn as one line, so its dash pattern runs on over the points.
+                    var run = new List<PointF>();
                     bool right = IsRightSubset(s);
-                    for (int p = 0; p < points; p++)
+                    for (int p = 0; p <= points; p++)
                     {
-                        if (IsNull(s, p)) { last = null; continue; }
-                        PointF px = ValueToPixel(PeData.GetX(s, p), PeData.GetY(s, p), right);
-                        if (!Valid(px.X) || !Valid(px.Y) || Math.Abs(px.X) > 1e6 || Math.Abs(px.Y) > 1e6) { last = null; continue; }
-                        if (last.HasValue) g.DrawLine(pen, last.Value, px);
-                        else if (points == 1 || p == points - 1 || IsNull(s, p + 1)) g.DrawEllipse(pen, px.X - 2, px.Y - 2, 4, 4);
-                        last = px;
+                        PointF px = p < points && !IsNull(s, p) ? ValueToPixel(PeData.GetX(s, p), PeData.GetY(s, p), right) : new PointF(float.NaN, float.NaN);
+                        if (Valid(px.X) && Valid(px.Y) && Math.Abs(px.X) <= 1e6 && Math.Abs(px.Y) <= 1e6) { run.Add(px); continue; }
+                        if (run.Count > 1) g.DrawLines(pen, run.ToArray());
+                        else if (run.Count == 1) g.DrawEllipse(pen, run[0].X - 2, run[0].Y - 2, 4, 4);
+                        run.Clear();
                     }
                 }
             }
+        }
+
+        /// <summary>A pen for a LineType or LineAnnotationType (their names are alike): the weight word
+        /// (Thin to ExtraThick) gives the width, the rest (Solid, Dash, DashDot, DashDotDot, Dot) the pattern.</summary>
+        private static Pen LinePen(Color color, Enum type)
+        {
+            string name = type.ToString();
+            string[] weights = { "MediumThin", "MediumThick", "ExtraThick", "Medium", "Thick", "Thin" };
+            float[] widths = { 1.5f, 3, 5, 2, 4, 1 };
+            int w = Array.FindIndex(weights, name.StartsWith);
+            return new Pen(color, w < 0 ? 1 : widths[w]) { DashStyle = (DashStyle)Enum.Parse(typeof(DashStyle), w < 0 ? name : name.Substring(weights[w].Length)) };
         }
 
         private void DrawLineAnnotations(Graphics g, Rectangle r)
@@ -202,14 +214,14 @@ namespace Gigasoft.ProEssentials
                 if (line.XAxisColor[i].IsEmpty) continue;
                 PointF p = ValueToPixel(line.XAxis[i], 1, false);
                 if (!Valid(p.X)) continue;
-                using (var pen = new Pen(line.XAxisColor[i])) g.DrawLine(pen, p.X, r.Top, p.X, r.Bottom);
+                using (var pen = LinePen(line.XAxisColor[i], line.XAxisType[i])) g.DrawLine(pen, p.X, r.Top, p.X, r.Bottom);
             }
             for (int i = 0; i < line.YAxis.Length(); i++)
             {
                 if (line.YAxisColor[i].IsEmpty) continue;
                 PointF p = ValueToPixel(1, line.YAxis[i], false);
                 if (!Valid(p.Y)) continue;
-                using (var pen = new Pen(line.YAxisColor[i])) g.DrawLine(pen, r.Left, p.Y, r.Right, p.Y);
+                using (var pen = LinePen(line.YAxisColor[i], (LineAnnotationType)((int)line.YAxisType[i] % 1000))) g.DrawLine(pen, r.Left, p.Y, r.Right, p.Y);
             }
         }
 
@@ -444,6 +456,7 @@ namespace Gigasoft.ProEssentials
             if (c.IsEmpty) c = PeColor.SubsetColors[s];
             return c.IsEmpty ? Palette[s % Palette.Length] : c;
         }
+        protected override LineType SubsetLineType(int s) { return PePlot.SubsetLineTypes[s]; }
 
         private static double T(double v, bool log) { return log ? (v > 0 ? Math.Log10(v) : double.NaN) : v; }
         private static double TInv(double v, bool log) { return log ? Math.Pow(10, v) : v; }
@@ -709,6 +722,7 @@ namespace Gigasoft.ProEssentials
             if (c.IsEmpty) c = PeColor.SubsetColors[s];
             return c.IsEmpty ? Palette[s % Palette.Length] : c;
         }
+        protected override LineType SubsetLineType(int s) { return PePlot.SubsetLineTypes[s]; }
 
         private bool Smith { get { return PePlot.SmithChart != SmithChart.None; } }
 

@@ -119,7 +119,7 @@ namespace XPTable.Models
             base.OnMouseMove(e);
             int row, column;
             Cell cell = EnableToolTips && HitTest(e.Location, out row, out column) ? tableModel.Rows[row].Cells[column] : null;
-            if (cell == toolTipCell)
+            if (cell == toolTipCell && (cell == null || cell.ToolTipText == toolTip.GetToolTip(this)))
                 return;
             toolTipCell = cell;
             toolTip.SetToolTip(this, cell == null ? null : cell.ToolTipText);
