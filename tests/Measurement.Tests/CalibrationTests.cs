@@ -1,5 +1,7 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Velteto.BodeAnalyzer.Calibration;
@@ -227,6 +229,52 @@ namespace Measurement.Tests
             finally
             {
                 Application.ThreadException -= caught;
+                dialog.Dispose();
+            }
+        }
+
+        [Fact]
+        public void CancelServesTheRunningCalibrationsProgressWhileItWaits()
+        {
+            Bench.Select(MeasurementType.Impedance);
+            Bench.App.UpdateCalibratorWithSelectedMeasurementSetup();
+            ImpedanceCalDialog dialog = new ImpedanceCalDialog(Bench.App, string.Empty, string.Empty);
+            AutoResetEvent finished = (AutoResetEvent)typeof(BaseCalibrationDialog)
+                .GetField("mCalibrationFinished", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
+            bool served = false;
+            Stopwatch watch = Stopwatch.StartNew();
+            try
+            {
+                // a calibration runs (it holds the run token); while Cancel, pressed twice as in a
+                // double click, waits for it, its data collector reports a step through StepTo,
+                // then it returns as CallbackMethod does. A step not served, or a press still
+                // waiting, is let go after 10 s, so the test fails instead of hanging.
+                dialog.Shown += (s, e) =>
+                {
+                    Button cancel = (Button)dialog.Controls.Find("buttonCancel", true)[0];
+                    finished.WaitOne();
+                    new Thread(() =>
+                    {
+                        Thread.Sleep(300);
+                        Thread collector = new Thread(() => dialog.StepTo(3)) { IsBackground = true };
+                        collector.Start();
+                        served = collector.Join(10000);
+                        finished.Set();
+                        Thread.Sleep(10000);
+                        finished.Set();
+                    }) { IsBackground = true }.Start();
+                    dialog.BeginInvoke(new MethodInvoker(cancel.PerformClick));
+                    cancel.PerformClick();
+                    if (dialog.Visible)
+                        dialog.DialogResult = DialogResult.Abort;
+                };
+                dialog.SaveUndoState();
+                Assert.Equal(DialogResult.Cancel, dialog.ShowDialog());
+                Assert.True(served, "the step was not served while Cancel waited");
+                Assert.True(watch.ElapsedMilliseconds < 10000, "a second Cancel kept waiting");
+            }
+            finally
+            {
                 dialog.Dispose();
             }
         }

@@ -325,8 +325,15 @@ namespace Velteto.BodeAnalyzer.Calibration
             if (this.mCalibrationFinished != null)
             {
                 // Waits for the running calibration's callback before closing. With no run active,
-                // the initial signal is already there and this returns at once.
-                this.mCalibrationFinished.WaitOne();
+                // the initial signal is already there and this returns at once. The UI thread
+                // serves the run's Invoke calls (progress steps) meanwhile, as an STA wait does on
+                // .NET; Mono's WaitOne dispatches nothing. The signal is given back, so a second
+                // Cancel or Escape let in by DoEvents, and waiting under this one, returns too.
+                while (!this.mCalibrationFinished.WaitOne(10, false))
+                {
+                    Application.DoEvents();
+                }
+                this.mCalibrationFinished.Set();
             }
             base.Close();
         }
