@@ -449,13 +449,12 @@ namespace Velteto.Chart
             RangeMinMax yRange = new RangeMinMax(chartPanel.GetYRange(e.TraceNumber - 1, ChartType));
             yRange.Begin = e.Start;
             yRange.End = e.End;
-            if (chartPanel.SetXYRange(null, yRange, e.TraceNumber - 1, ChartType))
-            {
-                UpdateViewRange();
-                // UpdateViewRange redraws by itself only while both cursors are off.
-                if (!IsCursorDisabled(0) || !IsCursorDisabled(1))
-                    chartPanel.ChartUpdater.RequestUpdate(isTraceNumber - 1, true);
-            }
+            // the view takes the range also when it is the stored one already (Optimize on a zoomed chart)
+            chartPanel.SetXYRange(null, yRange, e.TraceNumber - 1, ChartType);
+            UpdateViewRange();
+            // UpdateViewRange redraws by itself only while both cursors are off.
+            if (!IsCursorDisabled(0) || !IsCursorDisabled(1))
+                chartPanel.ChartUpdater.RequestUpdate(isTraceNumber - 1, true);
             OnOptimizedEvent?.Invoke(this, e);
         }
 
@@ -854,6 +853,18 @@ namespace Velteto.Chart
         /// <summary>Redraws the annotations after a re-initialisation; the comments stay until Delete annotation or a new document.</summary>
         public void CleanUpAnnotations()
         {
+            RefreshChart();
+        }
+
+        /// <summary>Removes every comment of this chart (a new document or an opened file starts with its own).</summary>
+        public void DeleteAnnotations()
+        {
+            foreach (int id in mAnnotationIDMapper.GetAnnotationIDs())
+            {
+                GraphAnnotationsType[id] = 0;
+                GraphAnnotationsText[id] = string.Empty;
+                mAnnotationIDMapper.DeleteComment(id);
+            }
             RefreshChart();
         }
 

@@ -26,7 +26,7 @@ namespace Chart.Tests
             }
         }
 
-        /// <summary>After a zoom, the chart menu's X axis › Reset shows the whole sweep again and Y axis › Reset the trace's whole Y range.</summary>
+        /// <summary>After a zoom, the chart menu's X axis › Reset shows the whole sweep again, Y axis › Reset the trace's whole Y range and Optimize the whole sweep with its Y fitted.</summary>
         [Fact]
         public void AxisResetsShowTheWholeAxisAgain()
         {
@@ -47,6 +47,16 @@ namespace Chart.Tests
                 sweep.ZoomingYAxis((y.Begin + y.End) / 2, 0, true, false);
                 reset(LocalizedStrings.menuItemYAxis);
                 Assert.InRange(sweep.TransformGraphToPixels(new PointF(1000, (float)y.End), false).Y - sweep.GetRectGraph().Top, -2, 2);
+
+                // Optimize on a zoom with the optimised range stored (as after an auto-optimised sweep): with Auto optimize on, then off
+                sweep.Optimizer.Activated = true;
+                for (int i = 0; i < 2; i++)
+                {
+                    sweep.ZoomingXAxis(PanelTests.Freqs[25], true, false);
+                    sweep.ContextMenu.MenuItems.Cast<MenuItem>().First(m => m.Text == LocalizedStrings.menuItemOptimize).PerformClick();
+                    Assert.InRange(sweep.GetPixelXCoordinate(x.Max), width - 2, width + 2);
+                    Assert.InRange(sweep.TransformGraphToPixels(new PointF(100, 0), false).Y - sweep.GetRectGraph().Top, -2, 2);
+                }
             }
         }
     }

@@ -144,7 +144,7 @@ namespace Chart.Tests
             }
         }
 
-        /// <summary>A comment stays through a re-initialisation of the charts (each sweep, each format change), and a right click on its marker offers Delete annotation instead of Add annotation.</summary>
+        /// <summary>A comment stays through a re-initialisation of the charts (each sweep, each format change) until a new document, and a right click on its marker offers Delete annotation instead of Add annotation.</summary>
         [Fact]
         public void RightClickOnACommentOffersDeleteAnnotation()
         {
@@ -163,6 +163,12 @@ namespace Chart.Tests
                 mouse("OnMouseDown", MouseButtons.Right);
                 Assert.True(item(LocalizedStrings.menuItemDeleteAnnotation).Visible);
                 Assert.False(item(LocalizedStrings.menuItemAddAnnotation).Visible);
+
+                // a new document or an opened file (the sweep form's ResetCommentAnnotations) starts without it
+                ((BaseSweep)chart).DeleteAnnotations();
+                mouse("OnMouseDown", MouseButtons.Right);
+                Assert.True(item(LocalizedStrings.menuItemAddAnnotation).Visible);
+                Assert.Empty(panel.ChartComments);
             }
         }
 

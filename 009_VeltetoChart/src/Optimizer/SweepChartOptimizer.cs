@@ -523,6 +523,8 @@ namespace Velteto.Chart.Optimizer
 					// case  2
 					if (dataRangeMax + hysteresisDelta < viewportYb) fireEvent = true;
 					// case  3, not supported
+					// a forced optimize (the menu's) fires even when the axis has the data's range already, so a zoomed chart shows it again
+					if (forceOptimize) fireEvent = true;
 				}
 				return fireEvent;
 			}

@@ -64,6 +64,15 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             htmlRichTextBoxComment.Visible = comments.Enabled;
         }
 
+        /// <summary>BaseTest.LoadFromXML (File › New, File › Open) calls this first: the charts' comments go.</summary>
+        public override void ResetCommentAnnotations()
+        {
+            if (gChartPanel != null)
+                foreach (BaseSweep chart in gChartPanel.Charts)
+                    if (chart != null)
+                        chart.DeleteAnnotations();
+        }
+
         public override Font GetFontDetails()
         {
             return htmlRichTextBoxComment.SelectionFont ?? htmlRichTextBoxComment.Font;
