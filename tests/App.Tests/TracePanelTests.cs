@@ -45,6 +45,43 @@ namespace App.Tests
             }
         }
 
+        /// <summary>Trace 2's unwrapped phase: 1M typed beside "Start" and 10M beside "Stop" are its start and stop.</summary>
+        [Fact]
+        public void Trace2UnwrappedStartAndStopBoxesAreInTheirRows()
+        {
+            BaseSweepForm form = OpenSweepForm();
+            Find<CheckBox>(form, "checkBoxEnableTrace2").Checked = true;
+            Find<CheckBox>(form, "checkBoxUnwrapped2").Checked = true;
+            Find<CheckBox>(form, "checkBoxUnwrappedStart2").Checked = true;
+            BoxBeside(form, "labelUnwrappedPStart2").UpdateValue(1e6);
+            Find<CheckBox>(form, "checkBoxUnwrappedStop2").Checked = true;
+            BoxBeside(form, "labelUnwrappedPStop2").UpdateValue(1e7);
+            BaseSweepTest.TestResults.TraceResults trace = ((BaseSweepTest.TestResults)form.Test.Results).Trace[1];
+            Assert.Equal(1e6, trace.UnwrappedPhaseStartFrequency);
+            Assert.Equal(1e7, trace.UnwrappedPhaseStopFrequency);
+            Assert.Equal("10.000 MHz", BoxBeside(form, "labelUnwrappedPStop2").Text);
+        }
+
+        /// <summary>Y max 90 and Y min -100 typed on a Phase trace come back when a new document opens the saved file.</summary>
+        [Fact]
+        public void TypedYLimitsSurviveSaveAndOpen()
+        {
+            BaseSweepForm form = OpenSweepForm();
+            Find<ComboBox>(form, "comboBoxFormat1").SelectedItem = BaseTest.FormatMode.Phase;
+            BoxBeside(form, "labelYmax1").UpdateValue(90);
+            BoxBeside(form, "labelYmin1").UpdateValue(-100);
+            string file = Path.Combine(Path.GetTempPath(), "App.Tests.ylimits.bodex");
+            form.Application.Serialize(file);
+
+            BodeApplication reopened = AppTests.NewProgramApplication();
+            reopened.DeSerialize(ref file);
+            form = (BaseSweepForm)reopened.Document.TestForms[(int)MeasurementType.Sweep];
+            form.ImmediatelyUpdateUI(true);
+            RangeMinMax y = Find<GChartPanel>(form, "gChartPanel").GetYRange(0, ChartConstantsEnums.BodeChartTypes.SweepFrequency);
+            Assert.Equal(-100, y.Begin);
+            Assert.Equal(90, y.End);
+        }
+
         /// <summary>Trace 2 on, a Log Y scale, two diagrams, unwrapped phase from 1 MHz and both cursors come back with File › Open.</summary>
         [Fact]
         public void TracePanelSettingsAndCursorsSurviveSaveAndOpen()

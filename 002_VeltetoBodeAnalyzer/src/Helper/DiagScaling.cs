@@ -53,8 +53,9 @@ namespace Velteto.BodeAnalyzer.Helper {
 
 				for (int i = 0; i < attributeValues.Length; i++) {
 					// Equals on boxed doubles is exact equality, so a value that differs only by
-					// rounding is still written out.
-					if (!attributeValues[i].Equals(compareValues[i])) {
+					// rounding is still written out. Once any differs, all are written, as
+					// LoadFromXML reads them by position.
+					if (!attributeValues.SequenceEqual(compareValues)) {
 						// The start tag is opened lazily on the first difference. It always
 						// carries format, mode and yScale, which the loader needs to read first.
 						if (!openTag) {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
+using System.Xml.Linq;
 using Velteto.BodeAnalyzer.Clipboard;
 using Velteto.BodeAnalyzer.Controls;
 using Velteto.BodeAnalyzer.Helper;
@@ -174,7 +175,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
         /// <summary>
         /// The axis scalings of the form, one per format, measurement mode and y scaling.
         /// </summary>
-        public class DiagScalingSet
+        public class DiagScalingSet : ICustomXMLSerializable
         {
             private readonly Dictionary<Tuple<BaseTest.FormatMode, BaseTest.MeasurementMode, YAxisScaleControl>, DiagScaling> mScalings =
                 new Dictionary<Tuple<BaseTest.FormatMode, BaseTest.MeasurementMode, YAxisScaleControl>, DiagScaling>();
@@ -192,6 +193,38 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
                     }
                     return ds;
                 }
+            }
+
+            public int Count
+            {
+                get { return mScalings.Count; }
+            }
+
+            /// <summary>
+            /// The scalings in a DiagSettings element (each one writes itself where it differs from its defaults);
+            /// none written leaves the element out, as files before it were.
+            /// </summary>
+            void ICustomXMLSerializable.WriteToXML(XmlWriter writer)
+            {
+                XElement settings = new XElement(Velteto.BFC.Constants.xmlDiagSettings);
+                using (XmlWriter scalings = settings.CreateWriter())
+                    foreach (DiagScaling ds in mScalings.Values)
+                        ((ICustomXMLSerializable)ds).WriteToXML(scalings);
+                if (settings.HasElements)
+                    settings.WriteTo(writer);
+            }
+
+            /// <summary>
+            /// Each DiagScaling the reader holds into the scaling of its format, mode and y scaling; the others start from their defaults again.
+            /// </summary>
+            void ICustomXMLSerializable.LoadFromXML(XmlReader reader)
+            {
+                mScalings.Clear();
+                reader.ReadToFollowing(Velteto.BFC.Constants.xmlDiagScaling);
+                while (reader.IsStartElement(Velteto.BFC.Constants.xmlDiagScaling))
+                    ((ICustomXMLSerializable)this[DiagScaling.XmlReadFormatModeFromString(reader.GetAttribute(Velteto.BFC.Constants.xmlFormat)),
+                        DiagScaling.XmlReadMeasurementModeFromString(reader.GetAttribute(Velteto.BFC.Constants.xmlMode)),
+                        DiagScaling.XmlReadYScaleModeFromString(reader.GetAttribute(Velteto.BFC.Constants.xmlYScale))]).LoadFromXML(reader);
             }
         }
 

@@ -884,8 +884,8 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             this.tableLayoutPanel2.Controls.Add(this.label_Space2, 0, 0);
             this.tableLayoutPanel2.Controls.Add(this.labelUnwrappedPStart2, 0, 1);
             this.tableLayoutPanel2.Controls.Add(this.labelUnwrappedPStop2, 0, 2);
-            this.tableLayoutPanel2.Controls.Add(this.textBoxUnwrappedPhaseStop2, 1, 1);
-            this.tableLayoutPanel2.Controls.Add(this.textBoxUnwrappedPhaseStart2, 1, 2);
+            this.tableLayoutPanel2.Controls.Add(this.textBoxUnwrappedPhaseStop2, 1, 2);
+            this.tableLayoutPanel2.Controls.Add(this.textBoxUnwrappedPhaseStart2, 1, 1);
             this.tableLayoutPanel2.Controls.Add(this.label6, 1, 0);
             this.tableLayoutPanel2.Name = "tableLayoutPanel2";
             // 

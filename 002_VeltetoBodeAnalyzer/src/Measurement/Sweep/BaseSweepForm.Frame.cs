@@ -166,18 +166,25 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
         /// <summary>
         /// UI settings in the document (ui.xml): the TestUISettings element BaseTest expects from
         /// every test form. The sweep windows keep their chart and trace settings in the test's
-        /// settings and results, so the element stays empty; on reading, whatever an older file
-        /// holds there (and its chart comments) is passed over.
+        /// settings and results; the element holds the axis scalings (DiagSettings, the typed Y
+        /// limits). On reading, the scalings a file holds there are taken (a file without them
+        /// gets the defaults), the rest (and its chart comments) is passed over.
         /// </summary>
         public override void WriteToXML(XmlWriter writer)
         {
             WriteXMLStart(writer);
+            ((ICustomXMLSerializable)diagSet).WriteToXML(writer);
             WriteXMLEnd(writer);
         }
 
         public override void LoadFromXML(XmlReader reader)
         {
             ReadXMLStart(reader);
+            using (XmlReader settings = reader.ReadSubtree())
+                ((ICustomXMLSerializable)diagSet).LoadFromXML(settings);
+            // the file's own Y limits are shown, not optimised away (as a typed limit switches auto-optimize off)
+            if (diagSet.Count > 0)
+                AutoOptimize = false;
             reader.Skip();
             if (reader.IsStartElement(Velteto.BFC.Constants.xmlChartComments))
             {
