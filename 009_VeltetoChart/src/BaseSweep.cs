@@ -850,9 +850,20 @@ namespace Velteto.Chart
             return new int[] { first, first + 199 };
         }
 
-        /// <summary>Redraws the annotations after a re-initialisation; the comments stay until Delete annotation or a new document.</summary>
+        /// <summary>Draws the comments of this chart's trace where they are (after a re-initialisation, an opened file); the comments stay until Delete annotation or a new document.</summary>
         public void CleanUpAnnotations()
         {
+            foreach (int id in mAnnotationIDMapper.GetAnnotationIDs())
+                GraphAnnotationsType[id] = 0;   // one deleted on another chart of the trace goes here too
+            foreach (KeyValuePair<int, ChartComment2> comment in mAnnotationIDMapper.GetComments(isTraceNumber))
+            {
+                GraphAnnotationsX[comment.Key] = comment.Value.TextLocationInGraph.X;
+                GraphAnnotationsY[comment.Key] = comment.Value.TextLocationInGraph.Y;
+                SetGraphAnnotationsType(comment.Key, (int)GraphAnnotationType.Cross, false);
+                GraphAnnotationsText[comment.Key] = comment.Value.AnnotationText;
+                GraphAnnotationsColor[comment.Key] = Color.Black;
+                SetGraphAnnotationsHotspot(comment.Key, true);
+            }
             RefreshChart();
         }
 
@@ -874,15 +885,8 @@ namespace Velteto.Chart
             if (mAnnotationIDMapper.GetNextFreeAnnotationIndex() < 0)
                 return;   // the comment range is full
             string text = "Comment " + (mAnnotationIDMapper.GetAnnotationIDs().Count + 1);
-            int id = mAnnotationIDMapper.AddComment(new ChartComment2 { TraceNumber = isTraceNumber, AnnotationText = text });
-            PointF p = TransformPixelToGraph(ChartLastMouseMove, false);
-            GraphAnnotationsX[id] = p.X;
-            GraphAnnotationsY[id] = p.Y;
-            SetGraphAnnotationsType(id, (int)GraphAnnotationType.Cross, false);
-            GraphAnnotationsText[id] = text;
-            GraphAnnotationsColor[id] = Color.Black;
-            SetGraphAnnotationsHotspot(id, true);
-            RefreshChart();
+            mAnnotationIDMapper.AddComment(new ChartComment2 { TraceNumber = isTraceNumber, AnnotationText = text, TextLocationInGraph = TransformPixelToGraph(ChartLastMouseMove, false) });
+            CleanUpAnnotations();
         }
 
         /// <summary>Deletes the comment that was right-clicked (context menu "delete annotation").</summary>
@@ -912,6 +916,7 @@ namespace Velteto.Chart
             PointF p = TransformPixelToGraph(location, GetGraphAnnotationsType(mMovingComment) >= 1000);
             GraphAnnotationsX[mMovingComment] = p.X;
             GraphAnnotationsY[mMovingComment] = p.Y;
+            mAnnotationIDMapper.GetComment(mMovingComment).TextLocationInGraph = p;   // saved where it is shown
             RefreshChart();
         }
 

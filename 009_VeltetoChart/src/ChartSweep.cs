@@ -75,6 +75,8 @@ namespace Velteto.Chart
             this.xBeginBeforeScroll = this.ChartPanel.GetXRange(0, ChartType).Begin;
 
             this.pesgo1.PeAnnotation.Graph.TextDodge = 0;
+            // a comment is moved with the mouse (BaseSweep.MovingComment), as on the polar charts
+            this.pesgo1.PeAnnotation.Graph.Moveable = true;
 
             // ExactMatch hot-spotting triggers graph annotations only on a direct hit on the
             // annotation.

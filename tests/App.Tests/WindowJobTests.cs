@@ -1,8 +1,11 @@
+using System;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using Gigasoft.ProEssentials;
 using Velteto.BodeAnalyzer;
 using Velteto.BodeAnalyzer.Device.Setup;
 using Velteto.BodeAnalyzer.Forms;
@@ -277,6 +280,33 @@ namespace App.Tests
             shown.ImmediatelyUpdateUI(true);
             Assert.Equal(BaseSweepTest.TestResults.DisplayMode.Memory, Find<ComboBox>(shown, "comboBoxDisplay1").SelectedItem);
             Assert.Equal(0.25, Shown(shown, ChartConstantsEnums.SignalType.Memory, ChartMapper.MemoryId(1, 1)), 6);
+        }
+
+        /// <summary>A chart comment added and moved comes back, at its new place, when a new document opens the saved file.</summary>
+        [Fact]
+        public void ChartCommentComesBackAtItsPlaceAfterSaveAndOpen()
+        {
+            BaseSweepForm form = OpenSweepForm();
+            form.Show();
+            BaseSweep sweep = Find<GChartPanel>(form, "gChartPanel").GetActiveBaseSweep(0) as BaseSweep;
+            Action<BaseSweep, string, MouseButtons, Point> mouse = (chart, name, button, at) => typeof(Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(chart.Controls.OfType<Pesgo>().Single(), new object[] { new MouseEventArgs(button, 1, at.X, at.Y, 0) });
+            mouse(sweep, "OnMouseMove", MouseButtons.None, new Point(100, 80));
+            sweep.ContextMenu.MenuItems.Cast<MenuItem>().First(m => m.Text == LocalizedStrings.menuItemAddAnnotation).PerformClick();
+            // dragged from its marker to (200, 120)
+            mouse(sweep, "OnMouseMove", MouseButtons.None, new Point(100, 80));
+            mouse(sweep, "OnMouseMove", MouseButtons.Left, new Point(200, 120));
+            PointF moved = sweep.TransformPixelToGraph(new Point(200, 120), false);
+            string file = Path.Combine(Path.GetTempPath(), "App.Tests.comment.bodex");
+            form.Application.Serialize(file);
+
+            BodeApplication reopened = AppTests.NewProgramApplication();
+            reopened.DeSerialize(ref file);
+            BaseSweepForm shown = (BaseSweepForm)reopened.Document.TestForms[(int)MeasurementType.Sweep];
+            shown.Show();
+            sweep = Find<GChartPanel>(shown, "gChartPanel").GetActiveBaseSweep(0) as BaseSweep;
+            mouse(sweep, "OnMouseDown", MouseButtons.Right, sweep.TransformGraphToPixels(moved, false));
+            Assert.True(sweep.ContextMenu.MenuItems.Cast<MenuItem>().First(m => m.Text == LocalizedStrings.menuItemDeleteAnnotation).Visible);
         }
     }
 }

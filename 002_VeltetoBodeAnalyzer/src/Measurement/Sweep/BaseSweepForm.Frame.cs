@@ -176,14 +176,17 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
         /// UI settings in the document (ui.xml): the TestUISettings element BaseTest expects from
         /// every test form. The sweep windows keep their chart and trace settings in the test's
         /// settings and results; the element holds the axis scalings (DiagSettings, the typed Y
-        /// limits). On reading, the scalings a file holds there are taken (a file without them
-        /// gets the defaults), the rest (and its chart comments) is passed over.
+        /// limits), and the chart comments follow it. On reading, the scalings and comments a file
+        /// holds there are taken (a file without them gets the defaults, no comments), the rest is
+        /// passed over.
         /// </summary>
         public override void WriteToXML(XmlWriter writer)
         {
             WriteXMLStart(writer);
             ((ICustomXMLSerializable)diagSet).WriteToXML(writer);
             WriteXMLEnd(writer);
+            if (gChartPanel != null)
+                ((ICustomXMLSerializable)gChartPanel.ChartComments).WriteToXML(writer);
         }
 
         public override void LoadFromXML(XmlReader reader)
@@ -197,7 +200,11 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             reader.Skip();
             if (reader.IsStartElement(Velteto.BFC.Constants.xmlChartComments))
             {
-                reader.Skip();
+                // an empty one (converted files, without Count) holds none; the charts set up for the file draw them (CleanUpAnnotations)
+                if (gChartPanel != null && !reader.IsEmptyElement)
+                    ((ICustomXMLSerializable)gChartPanel.ChartComments).LoadFromXML(reader);
+                else
+                    reader.Skip();
             }
         }
     }
