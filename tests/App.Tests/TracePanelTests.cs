@@ -70,12 +70,8 @@ namespace App.Tests
             Find<ComboBox>(form, "comboBoxFormat1").SelectedItem = BaseTest.FormatMode.Phase;
             BoxBeside(form, "labelYmax1").UpdateValue(90);
             BoxBeside(form, "labelYmin1").UpdateValue(-100);
-            string file = Path.Combine(Path.GetTempPath(), "App.Tests.ylimits.bodex");
-            form.Application.Serialize(file);
 
-            BodeApplication reopened = AppTests.NewProgramApplication();
-            reopened.DeSerialize(ref file);
-            form = (BaseSweepForm)reopened.Document.TestForms[(int)MeasurementType.Sweep];
+            form = SaveAndOpenInANewDocument(form, "App.Tests.ylimits.bodex");
             form.ImmediatelyUpdateUI(true);
             RangeMinMax y = Find<GChartPanel>(form, "gChartPanel").GetYRange(0, ChartConstantsEnums.BodeChartTypes.SweepFrequency);
             Assert.Equal(-100, y.Begin);
@@ -98,12 +94,8 @@ namespace App.Tests
             chart.UpdateCursorEnabled(0, true);
             chart.UpdateCursorEnabled(1, true);
             chart.UpdateCursorGrid(0, 2e6);
-            string file = Path.Combine(Path.GetTempPath(), "App.Tests.panel.bodex");
-            form.Application.Serialize(file);
 
-            BodeApplication reopened = AppTests.NewProgramApplication();
-            reopened.DeSerialize(ref file);
-            form = (BaseSweepForm)reopened.Document.TestForms[(int)MeasurementType.Sweep];
+            form = SaveAndOpenInANewDocument(form, "App.Tests.panel.bodex");
             form.ImmediatelyUpdateUI(true);
             chart = Find<GChartPanel>(form, "gChartPanel");
             Assert.True(Find<CheckBox>(form, "checkBoxEnableTrace2").Checked);

@@ -37,6 +37,16 @@ namespace App.Tests
             return form;
         }
 
+        /// <summary>The sweep window of a new document that opens the file the form's document is saved to (as File › Save, then File › Open).</summary>
+        internal static BaseSweepForm SaveAndOpenInANewDocument(BaseSweepForm form, string fileName)
+        {
+            string file = Path.Combine(Path.GetTempPath(), fileName);
+            form.Application.Serialize(file);
+            BodeApplication reopened = AppTests.NewProgramApplication();
+            reopened.DeSerialize(ref file);
+            return (BaseSweepForm)reopened.Document.TestForms[(int)MeasurementType.Sweep];
+        }
+
         internal static T Find<T>(BaseSweepForm form, string name) where T : Control
         {
             return (T)form.Panel.Controls.Find(name, true)[0];
@@ -270,12 +280,8 @@ namespace App.Tests
             BaseSweepForm form = OpenSweepForm();
             SweepToMemory(form, 0.25);
             Find<ComboBox>(form, "comboBoxDisplay1").SelectedItem = BaseSweepTest.TestResults.DisplayMode.Memory;
-            string file = Path.Combine(Path.GetTempPath(), "App.Tests.memory.bodex");
-            form.Application.Serialize(file);
 
-            BodeApplication reopened = AppTests.NewProgramApplication();
-            reopened.DeSerialize(ref file);
-            BaseSweepForm shown = (BaseSweepForm)reopened.Document.TestForms[(int)MeasurementType.Sweep];
+            BaseSweepForm shown = SaveAndOpenInANewDocument(form, "App.Tests.memory.bodex");
             // as MainFrame.OpenFile shows the selected test
             shown.ImmediatelyUpdateUI(true);
             Assert.Equal(BaseSweepTest.TestResults.DisplayMode.Memory, Find<ComboBox>(shown, "comboBoxDisplay1").SelectedItem);
@@ -297,12 +303,8 @@ namespace App.Tests
             mouse(sweep, "OnMouseMove", MouseButtons.None, new Point(100, 80));
             mouse(sweep, "OnMouseMove", MouseButtons.Left, new Point(200, 120));
             PointF moved = sweep.TransformPixelToGraph(new Point(200, 120), false);
-            string file = Path.Combine(Path.GetTempPath(), "App.Tests.comment.bodex");
-            form.Application.Serialize(file);
 
-            BodeApplication reopened = AppTests.NewProgramApplication();
-            reopened.DeSerialize(ref file);
-            BaseSweepForm shown = (BaseSweepForm)reopened.Document.TestForms[(int)MeasurementType.Sweep];
+            BaseSweepForm shown = SaveAndOpenInANewDocument(form, "App.Tests.comment.bodex");
             shown.Show();
             sweep = Find<GChartPanel>(shown, "gChartPanel").GetActiveBaseSweep(0) as BaseSweep;
             mouse(sweep, "OnMouseDown", MouseButtons.Right, sweep.TransformGraphToPixels(moved, false));
