@@ -186,6 +186,10 @@ namespace Velteto.BodeAnalyzer.UI
             // flag can tell start-up changes from user actions.
             mFormLoading = true;
             mBodeApp.InitDevice(true, this);
+            // The splash closes once the device set-up it shows has ended, before this thread
+            // sizes the window and OpenFile creates the charts: under Mono the splash thread's
+            // message loop reads this thread's X events too and could give a chart a stale width.
+            SplashScreen.CloseForm();
 
             // list all fonts installed at the system - such as arial, microsoft sans serif, segoe ui etc.
             InstalledFontCollection installedFonts = new InstalledFontCollection();
@@ -278,8 +282,6 @@ namespace Velteto.BodeAnalyzer.UI
             {
                 this.Location = new Point(this.Location.X, 10);
             }
-
-            SplashScreen.CloseForm();
 
             // needed for refresh to ensure that digital displays are shown
             this.WindowState = FormWindowState.Minimized;
