@@ -31,7 +31,6 @@ namespace Velteto.BodeAnalyzer.Helper {
 			// Only write tag if test is a sweep and settings differ from current settings of Document Test
 			BaseTestForm form = SerializationManager.Instance.Test.Document.TestForms[SerializationManager.Instance.Test.TestID];
 			if ((form as BaseSweepForm) != null) {
-				bool openTag = false;
 
 				var defaults = (form as BaseSweepForm).GetDiagSettings(format, mode, yScalingMode);
 
@@ -51,21 +50,16 @@ namespace Velteto.BodeAnalyzer.Helper {
 				var compareValues = new object[]			{ start, end,start,   end,   min2, max2, radiusPolar2, unit2 };
 				var attributeNames = new string[]			{ Constants.xmlXStart, Constants.xmlXEnd, Constants.xmlYStart, Constants.xmlYEnd, Constants.xmlMin, Constants.xmlMax, Constants.xmlRadiusPolar, Constants.xmlUnit };
 
-				for (int i = 0; i < attributeValues.Length; i++) {
-					// Equals on boxed doubles is exact equality, so a value that differs only by
-					// rounding is still written out. Once any differs, all are written, as
-					// LoadFromXML reads them by position.
-					if (!attributeValues.SequenceEqual(compareValues)) {
-						// The start tag is opened lazily on the first difference. It always
-						// carries format, mode and yScale, which the loader needs to read first.
-						if (!openTag) {
-							WriteDiagScalingStartTag(writer);
-							openTag = true;
-						}
+				// Equals on boxed doubles is exact equality, so a value that differs only by
+				// rounding is still written out. Once any differs, all are written, as
+				// LoadFromXML reads them by position.
+				if (!attributeValues.SequenceEqual(compareValues)) {
+					// The start tag always carries format, mode and yScale, which the loader
+					// needs to read first.
+					WriteDiagScalingStartTag(writer);
+					for (int i = 0; i < attributeValues.Length; i++) {
 						writer.WriteAttributeString(attributeNames[i], ConvertToXmlString(attributeValues[i]));
 					}
-				}
-				if (openTag) {
 					writer.WriteEndElement();
 				}
 			}
