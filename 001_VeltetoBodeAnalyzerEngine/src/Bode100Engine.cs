@@ -466,6 +466,8 @@ namespace Velteto.BodeAnalyzer.Engine
             if (this.mDataCollectorThread.IsAlive)
             { 
                 this.EndDataCollectorLoop = true;
+                // Wake the collector so it sees the abort flag.
+                this.mRunDataCollectorSignal.Set();
                 this.mDataCollectorThread.Join();
 
                 // The abort mutex is closed after the join, so EndDataCollectorLoop must not be
@@ -952,8 +954,8 @@ namespace Velteto.BodeAnalyzer.Engine
             int sampleCount = 0;
             int BL = 0;
 
-            // The abort flag is read only at the top of each round. A flag set while the thread
-            // waits on the run signal is seen only after the signal is set again.
+            // The abort flag is read at the top of each round and after the wait on the run
+            // signal, which AbortDataCollector sets so that a waiting thread sees the flag.
             while (!this.EndDataCollectorLoop)
             {
                 /* test if thread should be deleted or should
@@ -964,6 +966,9 @@ namespace Velteto.BodeAnalyzer.Engine
                 // Sleep until the data collector signal is set
 
                 this.mRunDataCollectorSignal.WaitOne();
+
+                if (this.EndDataCollectorLoop == true)
+                    return;
 
                 theIntSamples1 = mPipeBuffer1.GetSamples();
                 theIntSamples2 = mPipeBuffer2.GetSamples();
