@@ -84,11 +84,11 @@ namespace Velteto.BodeAnalyzer.Engine
 		/// </summary>
 		public bool EnqueueCommand(byte[] config)
 		{
+			this.mCommandQueueMutex.WaitOne();
 			lock (this.mCommandQueue)
 			{
 				this.mCommandQueue.Enqueue(config);
 			}
-			this.mCommandQueueMutex.WaitOne();
 			this.mCommandCount++;
 
 			// The worker wakes only once a full block of 32 commands is counted. Fewer stay queued
@@ -121,8 +121,8 @@ namespace Velteto.BodeAnalyzer.Engine
 
 			this.mCommandQueueMutex.WaitOne();
 			// It only waits when a full block is counted, since then the worker may be writing and
-			// will answer the flush flag.
-			if (mCommandCount >= COMMAND_BLOCK_SIZE)
+			// will answer the flush flag. Without a worker thread (offline) nothing would answer.
+			if (mCommandCount >= COMMAND_BLOCK_SIZE && mCommandPoolThread != null)
 			{
 				this.mCommandQueueMutex.ReleaseMutex();
 				this.mReadyToFlush.WaitOne();
@@ -296,16 +296,16 @@ namespace Velteto.BodeAnalyzer.Engine
 
 			bool debugIfFalse = false;
 
+			// The mutex is held for the whole flush so EnqueueCommand cannot change mCommandCount
+			// meanwhile. The count is reset to 0 below because the queue has been drained.
+			this.mCommandQueueMutex.WaitOne();
+
 			lock (this.mCommandQueue)
 			{
 				// This counts full blocks, and the <= loop adds one pass for the remainder: 70
 				// queued gives 32, 32, 6.
 				queueSize = this.mCommandQueue.Count / COMMAND_BLOCK_SIZE;
 			}
-
-			// The mutex is held for the whole flush so EnqueueCommand cannot change mCommandCount
-			// meanwhile. The count is reset to 0 below because the queue has been drained.
-			this.mCommandQueueMutex.WaitOne();
 
 			for (iCount = 0; iCount <= queueSize; iCount++)
 			{
@@ -481,7 +481,7 @@ namespace Velteto.BodeAnalyzer.Engine
                         // commands are written.
                         packetCount = (mCommandQueue.Count >= COMMAND_BLOCK_SIZE) ? COMMAND_BLOCK_SIZE : mCommandQueue.Count;
 
-                        if (packetCount != COMMAND_BLOCK_SIZE)
+                        if (commandsConcat.Length != packetCount * COMMAND_LENGTH)
                         {
                            commandsConcat = new byte[packetCount * COMMAND_LENGTH];
                         }
