@@ -54,7 +54,7 @@ namespace Velteto.BodeAnalyzer.Engine
 		{
 			lock(this)
 			{
-				if ((!mWriteOverflow && mReadOverflow && mReadIndex<mWriteIndex) || (mWriteOverflow && !mReadOverflow && mReadIndex>mWriteIndex))
+				if ((!mWriteOverflow && mReadOverflow && mReadIndex<mWriteIndex) || (mWriteOverflow && !mReadOverflow && mReadIndex>=mWriteIndex))
 				{
 					// Returns the stored array itself, not a copy, so a later Add can overwrite it
 					// once the writer reaches this slot again.
