@@ -70,6 +70,8 @@ namespace Velteto.BodeAnalyzer.Engine
 
 		public void Close()
 		{
+			if (mWritePipe == null)
+				return;
 			mWritePipe.UnconfigureDevice(out mUsbStatus);
 			mWritePipe.CloseDevice();
 
