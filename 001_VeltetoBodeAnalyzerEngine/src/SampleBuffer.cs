@@ -135,7 +135,7 @@ namespace Velteto.BodeAnalyzer.Engine
 				lock(this)
 				{
 					// Strict less-than: equal indices without a wrap mean empty.
-					if ((!mWriteOverflow && mReadOverflow && mReadIndex<mWriteIndex) || (mWriteOverflow && !mReadOverflow && mReadIndex>mWriteIndex))
+					if ((!mWriteOverflow && mReadOverflow && mReadIndex<mWriteIndex) || (mWriteOverflow && !mReadOverflow && mReadIndex>=mWriteIndex))
 					{
 						mTmpSample.CommandNumber = mCommandNumber[mReadIndex];
 						mTmpSample.ValueChannel1 = mDataChannel1[mReadIndex];
