@@ -408,12 +408,26 @@ namespace Velteto.BodeAnalyzer.Automation
                     // moves the unwrapped start to 1000.
                     if (this.mUnwrappedPhaseStartFrequency > 0 && mUnwrappedPhaseStartFrequency < value)
                     {
-                        UnwrappedPhaseStartFrequency = value;
+                        if (this.UseUnwrappedPhaseStartFrequency)
+                        {
+                            UnwrappedPhaseStartFrequency = value;
+                        }
+                        else
+                        {
+                            this.mUnwrappedPhaseStartFrequency = value;
+                        }
                     }
 
                     if (this.mUnwrappedPhaseStopFrequency > 0 && mUnwrappedPhaseStopFrequency < value)
                     {
-                        UnwrappedPhaseStopFrequency = value;
+                        if (this.UseUnwrappedPhaseStopFrequency)
+                        {
+                            UnwrappedPhaseStopFrequency = value;
+                        }
+                        else
+                        {
+                            this.mUnwrappedPhaseStopFrequency = value;
+                        }
                     }
                 }
                 catch ( FormatException )
@@ -451,12 +465,26 @@ namespace Velteto.BodeAnalyzer.Automation
                     // alone.
                     if (this.mUnwrappedPhaseStartFrequency > 0 && mUnwrappedPhaseStartFrequency > value)
                     {
-                        UnwrappedPhaseStartFrequency = value;
+                        if (this.UseUnwrappedPhaseStartFrequency)
+                        {
+                            UnwrappedPhaseStartFrequency = value;
+                        }
+                        else
+                        {
+                            this.mUnwrappedPhaseStartFrequency = value;
+                        }
                     }
 
                     if (this.mUnwrappedPhaseStopFrequency > 0 && mUnwrappedPhaseStopFrequency > value)
                     {
-                        UnwrappedPhaseStopFrequency = value;
+                        if (this.UseUnwrappedPhaseStopFrequency)
+                        {
+                            UnwrappedPhaseStopFrequency = value;
+                        }
+                        else
+                        {
+                            this.mUnwrappedPhaseStopFrequency = value;
+                        }
                     }
                 }
                 catch ( FormatException )
