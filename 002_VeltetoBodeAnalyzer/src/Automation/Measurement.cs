@@ -531,6 +531,7 @@ namespace Velteto.BodeAnalyzer.Automation
         /// </summary>
         public bool WarmUpExecute()
         {
+            bool registered = false;
             try
             {
                 CheckExistance(this.mTestForm);
@@ -541,11 +542,13 @@ namespace Velteto.BodeAnalyzer.Automation
                 {
                     // register Engine for our Test
                     this.mBodeApp.Document.AutomationInterfaceRegisteredTest = this.mTestForm.TestID;
+                    registered = true;
 
                     bool isValid = IsExecutionAllowed();
                     Trace.WriteLine("AutoMeasurement.HeatupEngine: Is Execution allowed = " + isValid);
                     if (!isValid)
                     {
+                        this.mBodeApp.Document.AutomationInterfaceRegisteredTest = -1;
                         return false;
                     }
 
@@ -575,6 +578,11 @@ namespace Velteto.BodeAnalyzer.Automation
             }
             catch (Exception)
             {
+                if (registered)
+                {
+                    this.mBodeApp.Document.AutomationInterfaceRegisteredTest = -1;
+                }
+
                 return false;
             }
 
@@ -829,10 +837,10 @@ namespace Velteto.BodeAnalyzer.Automation
                     this.mTestForm.Test.OnSingleMeasurementFinished += new OnSingleMeasurementFinishedDelegate(OnMeasurementFinished);
 
                     this.mErrorDuringTest = false;
+                    this.mSignalMeasFinished.Reset();
                     this.mTestForm.Test.AwakeTest();
 
                     // wait for signaled end of measurement
-                    this.mSignalMeasFinished.Reset();
                     if (!this.mSignalMeasFinished.WaitOne(timeout, false))
                     {
                         // do we run into the timeout?
