@@ -5,7 +5,7 @@ using Velteto.BodeAnalyzer;
 using Velteto.BodeAnalyzer.Measurement;
 using Velteto.BodeAnalyzer.Helper;
 using Velteto.BodeAnalyzer.Measurement.Impedance;
-using Velteto.BodeAnalyzer.Measurement.Impedance.ImpedanceTest;
+using TestSettings = Velteto.BodeAnalyzer.Measurement.Impedance.ImpedanceTest.TestSettings;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.ComponentModel.Design.Serialization;
