@@ -91,11 +91,6 @@ namespace Velteto.BodeAnalyzer
                 else
                 {
                     List.Add(testform);
-                    ((BaseTest)(testform.Test)).UpdateNewDeviceReferences();
-                    ((BaseTest)(testform.Test)).UserCalibration.ResetGainState();
-                    ((BaseTest)(testform.Test)).UserCalibration.ResetImpedanceState();
-                    ((BaseTest)(testform.Test)).ProbeCalibration.ResetGainState();
-                    ((BaseTest)(testform.Test)).ProbeCalibration.ResetImpedanceState();
                     return;
                 }
             }
