@@ -449,7 +449,7 @@ namespace Velteto.BodeAnalyzer
             }
 
             // Fails whenever a key produced no form, because null forms are skipped above.
-            Trace.Assert(TestForms.Count == testFormInfo.Count, "TestForm missmatch!");
+            Trace.Assert(testFormInfo == null || TestForms.Count == testFormInfo.Count, "TestForm missmatch!");
             //set selected test after test initialization. this is needed for the test result show methods that skip for non selected tests to speed up
             SelectedTestIdx = SerializationManager.Instance.SelectedTestIdxFromInfo;
             // Load Tests First
