@@ -209,6 +209,7 @@ namespace Velteto.BodeAnalyzer.Calibration
             double[] freqs = CalculateProbeFrequencyPoints(fmin, fmax);
 
             if (freqs != null && mFrequencies != null &&
+                freqs.Length > 0 && mFrequencies.Length > 0 &&
                 freqs[0] == mFrequencies[0] && //first/lowest
                 freqs[freqs.Length - 1] == mFrequencies[mFrequencies.Length - 1])//last/highest
             {
@@ -437,9 +438,8 @@ namespace Velteto.BodeAnalyzer.Calibration
                 int freqCount = reader.ReadContentAsInt();
                 reader.Read();
 
-                // Unlike LoadingDataFromXml, this method does not update mFrequencyCount. The
-                // length checks below resize the containers to the previous count, not to
-                // freqCount.
+                // Like LoadingDataFromXml, this method updates mFrequencyCount once the frequencies
+                // are read. The length checks below resize the containers to freqCount.
                 this.mFrequencies = new double[freqCount];
                 if (GainCalibrationAvailable || ImpedanceCalibrationAvailable)
                 {
@@ -455,6 +455,7 @@ namespace Velteto.BodeAnalyzer.Calibration
 
                 for (int i = 0; i < freqCount; i++)
                     this.mFrequencies[i] = reader.ReadElementContentAsDouble();
+                mFrequencyCount = mFrequencies.Length;
 
                 reader.ReadEndElement(); //Frequencies
 
