@@ -270,7 +270,10 @@ namespace Velteto.BodeAnalyzer.Calibration
                     string xPathQueryFram = String.Format("/BodeFRAMOverruling/FRAM[@Address='{0}']", framAddress);
                     expr = docNav.Compile(xPathQueryFram);
                     XPathNodeIterator framOverruleNodeIt = docNav.Select(expr);
-                    framOverruleNodeIt.MoveNext();
+                    if (!framOverruleNodeIt.MoveNext())
+                    {
+                        return;
+                    }
                     string address = framOverruleNodeIt.Current.GetAttribute("Address", nsmgr.DefaultNamespace);
                     string valueString = framOverruleNodeIt.Current.GetAttribute("Value", nsmgr.DefaultNamespace);
                     // Entries with OverwriteFRAM false leave the value unchanged.
