@@ -1399,44 +1399,50 @@ namespace Velteto.BodeAnalyzer.Calibration
             ErrorDuringCalibration = false;
             ErrorDuringCalibrationDescription = string.Empty;
             Document.CalibrationData.InternalCalibrationData.CalibrationInProgress = true;
-            if ((Document.CalibrationData.InternalCalibrationData.isFileDataAvailable(out calFileExists, out databaseExists,
-                out serialNumber, out fmin, out fmax)) && (!ForceInternalCalibration))
+            try
             {
-                resultReadCal = ReadInternalCalibration(callback);
-                if ((callback != null) && (callback.IsAborting))
-                    return;
-                if (!resultReadCal)
-                    return;
-                Trace.WriteLine("Internal Calibration from file: " +
-                    Document.CalibrationData.InternalCalibrationData.FileLocation +
-                    Document.CalibrationData.InternalCalibrationData.FileName);
-            }
-            else
-            {
-                resultCalibrate = PerformInternalCalibration(callback);
-                if ((callback != null) && callback.IsAborting)
-                    return;
-                if (!resultCalibrate)
-                    return;
-                // A file is written only if the file or its database entry was missing and the
-                // measurement raised no error. An existing file is not overwritten here.
-                if ((!calFileExists) || (!databaseExists))
+                if ((Document.CalibrationData.InternalCalibrationData.isFileDataAvailable(out calFileExists, out databaseExists,
+                    out serialNumber, out fmin, out fmax)) && (!ForceInternalCalibration))
                 {
-                    if (!ErrorDuringCalibration)
+                    resultReadCal = ReadInternalCalibration(callback);
+                    if ((callback != null) && (callback.IsAborting))
+                        return;
+                    if (!resultReadCal)
+                        return;
+                    Trace.WriteLine("Internal Calibration from file: " +
+                        Document.CalibrationData.InternalCalibrationData.FileLocation +
+                        Document.CalibrationData.InternalCalibrationData.FileName);
+                }
+                else
+                {
+                    resultCalibrate = PerformInternalCalibration(callback);
+                    if ((callback != null) && callback.IsAborting)
+                        return;
+                    if (!resultCalibrate)
+                        return;
+                    // A file is written only if the file or its database entry was missing and the
+                    // measurement raised no error. An existing file is not overwritten here.
+                    if ((!calFileExists) || (!databaseExists))
                     {
-                        this.populateInternalCalibrationToFile();
-                        Trace.WriteLine("Internal Calibration: created new internal calibration file");
-                    }
-                    else
-                    {
-                        Trace.WriteLine("Internal Calibration: Could not save internal calibration file because an calibration error occured " 
-                            + this.ErrorDuringCalibrationDescription);
+                        if (!ErrorDuringCalibration)
+                        {
+                            this.populateInternalCalibrationToFile();
+                            Trace.WriteLine("Internal Calibration: created new internal calibration file");
+                        }
+                        else
+                        {
+                            Trace.WriteLine("Internal Calibration: Could not save internal calibration file because an calibration error occured " 
+                                + this.ErrorDuringCalibrationDescription);
+                        }
                     }
                 }
             }
-            Document.CalibrationData.InternalCalibrationData.CalibrationInProgress = false;
-            // A forced run applies once, so the next call reads the file again.
-            ForceInternalCalibration = false;
+            finally
+            {
+                Document.CalibrationData.InternalCalibrationData.CalibrationInProgress = false;
+                // A forced run applies once, so the next call reads the file again.
+                ForceInternalCalibration = false;
+            }
         }
 
         private void populateInternalCalibrationToFile()
