@@ -302,7 +302,8 @@ namespace Velteto.BodeAnalyzer.Calibration
         private void WorkNonLinearCalibration()
         {
             // Points 0 and 1 give the AF gain and offset for the current CH2 attenuator. Points 2
-            // and 3 give the RF gain corrections, and the run finishes at point 3.
+            // and 3 give the RF gain corrections. The run finishes at point 1, the last task
+            // NonLinearThreadWork sends.
             if (mTaskHandler.EvalSampleBuffer(mSampleCount, mResults, mCalType == NonLinearCalType.Spectrum,
                 mDeviceSetup.AttenuatorCH1, mDeviceSetup.AttenuatorCH2))
             {
@@ -362,7 +363,7 @@ namespace Velteto.BodeAnalyzer.Calibration
                             break;
                     }
 
-                    if (r.TestPoint == 3)
+                    if (r.TestPoint == 1)
                     {
                         mCalFinished.Set();
                         break;
