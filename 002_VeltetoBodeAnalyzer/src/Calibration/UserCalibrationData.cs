@@ -226,6 +226,7 @@ namespace Velteto.BodeAnalyzer.Calibration
 					writer.WriteElementString(Constants.xmlOpenAvailable, XmlConvert.ToString(mOpenAvailable));
 					writer.WriteElementString(Constants.xmlShortAvailable, XmlConvert.ToString(mShortAvailable));
 					writer.WriteElementString(Constants.xmlLoadAvailable, XmlConvert.ToString(mLoadAvailable));
+					((ICustomXMLSerializable)mImpCalValues).WriteToXML(writer);
 				writer.WriteEndElement();
 				writer.Flush();
 		}
@@ -501,10 +502,10 @@ namespace Velteto.BodeAnalyzer.Calibration
 			reader.MoveToFirstAttribute();
 			Int32 iFreqCount = reader.ReadContentAsInt();
 
-			// The arrays are only resized when no calibration is available yet. Otherwise the
-			// current count is kept, and the stored frequencies are read into an array of that
-			// size.
-			if (!GainCalibrationAvailable && !ImpedanceCalibrationAvailable)
+			// The arrays are resized when no calibration is available yet or when the stored count
+			// differs from the current one. Otherwise the current arrays are kept, and the stored
+			// frequencies are read into an array of that size.
+			if (iFreqCount != mFrequencyCount || (!GainCalibrationAvailable && !ImpedanceCalibrationAvailable))
 			{
 			    mFrequencies = new double[iFreqCount];
 			    mFrequencyCount = iFreqCount;
