@@ -26,7 +26,7 @@ namespace Velteto.BodeAnalyzer.Device.Setup
     public class SourceStateEnumConverter : SpecialEnumConverter
     {
         public SourceStateEnumConverter()
-            : base(typeof(Bandwidth), null)
+            : base(typeof(SourceState), null)
         {
             ResourceManager resManager = new ResourceManager("Velteto.BodeAnalyzer.Measurement.Measurement", GetType().Assembly);
         }
