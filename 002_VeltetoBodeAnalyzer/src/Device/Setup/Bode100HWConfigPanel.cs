@@ -161,7 +161,7 @@ namespace Velteto.BodeAnalyzer.Device.Setup
             attn2Imp.AddInput("Input", ConnectorLocation.Above);
             attn2Imp.AddOutput("Output", ConnectorLocation.Below, switchCH2, "Input");
             attn2Imp.Enabled = false;
-            attn2Imp.Visible = true;
+            attn2Imp.Visible = false;
 
             switchCH2.Location = new System.Drawing.Point( 550, 120 );
             switchCH2.AddInput("Input", ConnectorLocation.Above );
@@ -227,7 +227,7 @@ namespace Velteto.BodeAnalyzer.Device.Setup
             attn1Imp.AddInput("Input", ConnectorLocation.Above);
             attn1Imp.AddOutput("Output", ConnectorLocation.Below, switchCH1, "Input");
             attn1Imp.Enabled = false;
-            attn1Imp.Visible = true; 
+            attn1Imp.Visible = false; 
 
             switchCH1.Location = new System.Drawing.Point( 270, 120 );
             switchCH1.AddInput("Input", ConnectorLocation.Above);
