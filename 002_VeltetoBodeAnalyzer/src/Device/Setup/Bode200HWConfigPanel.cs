@@ -345,6 +345,7 @@ namespace Velteto.BodeAnalyzer.Device.Setup
 
 			couplingCh1.Enabled = true;
 			switchCH1.Enabled   = true;
+			receiver1.Enabled   = true;
 			source1.Enabled     = true;
 			source2.Enabled     = true;
 			channel1.Enabled    = true;
