@@ -726,37 +726,43 @@ namespace Velteto.BodeAnalyzer.Device.Setup
                         // A short-lived engine is opened just for this command; buffers are reset
                         // first so the command stands alone.
                         IBode100 bodeInterface = new Bode100Engine(this.mBodeDoc.SelectedDevice.DeviceID, true);
-                        bodeInterface.DataReset();
-                        bodeInterface.CommandReset();
-
-                        DeviceConfiguration config = new DeviceConfiguration();
-                        DeviceCommandSetup cmdSetup = this.mBodeDoc.SelectedDevice.CommandSetup;
-                        // Starts from the device's default command and overrides only frequencies,
-                        // sources and the calibration and input paths.
-                        cmdSetup.InitCommandSetup();
-                        config.CopyValues(cmdSetup.Command);
-                        config.FrequencyDDS1word = this.mBodeDoc.CalibrationData.GetDDSWord(this.mBodeDoc.SelectedDevice.DeviceSetup.Source1Frequency);
-                        config.FrequencyDDS2word = this.mBodeDoc.CalibrationData.GetDDSWord(this.mBodeDoc.SelectedDevice.DeviceSetup.Source2Frequency);
-                        // The 20 is the command's execution-time value, and SendImmediate is set
-                        // so the command is sent without waiting.
-                        config.ExecutionTime = 20;
-                        config.SendImmediate = true;
-
-                        config.Source1On = this.Source1On;
-                        config.Source2On = this.Source2On;
-
-                        config.Cal50 = false;
-                        config.CalOpen = false;
-                        config.CalShort = false;
-                        config.CommonIn = false;
-
-                        if (bodeInterface != null)
+                        try
                         {
-                            bool retVal = bodeInterface.SendMeasureCommand(config);
-                            Trace.WriteLine(string.Format("DeviceSetup.UpdateSourceState: Update Source State: On = {0}. Send command returned with {1}.", config.Source1On, retVal));
+                            bodeInterface.DataReset();
+                            bodeInterface.CommandReset();
+
+                            DeviceConfiguration config = new DeviceConfiguration();
+                            DeviceCommandSetup cmdSetup = this.mBodeDoc.SelectedDevice.CommandSetup;
+                            // Starts from the device's default command and overrides only frequencies,
+                            // sources and the calibration and input paths.
+                            cmdSetup.InitCommandSetup();
+                            config.CopyValues(cmdSetup.Command);
+                            config.FrequencyDDS1word = this.mBodeDoc.CalibrationData.GetDDSWord(this.mBodeDoc.SelectedDevice.DeviceSetup.Source1Frequency);
+                            config.FrequencyDDS2word = this.mBodeDoc.CalibrationData.GetDDSWord(this.mBodeDoc.SelectedDevice.DeviceSetup.Source2Frequency);
+                            // The 20 is the command's execution-time value, and SendImmediate is set
+                            // so the command is sent without waiting.
+                            config.ExecutionTime = 20;
+                            config.SendImmediate = true;
+
+                            config.Source1On = this.Source1On;
+                            config.Source2On = this.Source2On;
+
+                            config.Cal50 = false;
+                            config.CalOpen = false;
+                            config.CalShort = false;
+                            config.CommonIn = false;
+
+                            if (bodeInterface != null)
+                            {
+                                bool retVal = bodeInterface.SendMeasureCommand(config);
+                                Trace.WriteLine(string.Format("DeviceSetup.UpdateSourceState: Update Source State: On = {0}. Send command returned with {1}.", config.Source1On, retVal));
+                            }
+                        }
+                        finally
+                        {
+                            ((IDisposable)bodeInterface).Dispose();
                         }
 
-                        ((IDisposable)bodeInterface).Dispose();
                         bodeInterface = null;
 
                         // Short pause after closing the engine before the device is used again.
