@@ -41,8 +41,8 @@ namespace Velteto.BodeAnalyzer.Filters
 
         /// <summary>
         /// Reads from the first existing one of the standard filter, the integration filter and the
-        /// mixer, and gives 0 when none exists. The setter updates only these three, not the
-        /// before-mixer or averaging filter.
+        /// mixer, and gives 0 when none exists. The setter updates these three and the
+        /// before-mixer filter, not the averaging filter.
         /// </summary>
         public double ADClockFreq
         {
@@ -65,6 +65,8 @@ namespace Velteto.BodeAnalyzer.Filters
                     mIntFilter.ADClockFreq = value;
                 if (mMixer != null)
                     mMixer.ADCClockFrequency = value;
+                if (mBesselBiquadFilterBeforeMixer != null)
+                    mBesselBiquadFilterBeforeMixer.ADClockFreq = value;
             }
         }
 
