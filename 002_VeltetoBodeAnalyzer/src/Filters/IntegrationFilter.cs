@@ -173,7 +173,7 @@ namespace Velteto.BodeAnalyzer.Filters
         }
 
         /// <summary>
-        /// Only the sample buffers are zeroed. mCnt, mM, mLastM and the availability flag keep
+        /// The sample buffers, mM and mLastM are zeroed. mCnt and the availability flag keep
         /// their values.
         /// </summary>
         public void Reset()
@@ -189,6 +189,8 @@ namespace Velteto.BodeAnalyzer.Filters
                     }
                 }
             }
+            Array.Clear(mM, 0, mM.Length);
+            Array.Clear(mLastM, 0, mLastM.Length);
         }
 
         /// <summary>
