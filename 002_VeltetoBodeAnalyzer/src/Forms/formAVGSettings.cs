@@ -116,6 +116,7 @@ namespace Velteto.BodeAnalyzer.Forms
             mTypeTR2 = mTypeTR2OnCallForm;
             mAverageSettingsTR1Changed = false;
             mAverageSettingsTR2Changed = false;
+            comboBoxAVGDeep.CausesValidation = false;
             this.Close();
         }
 
