@@ -150,7 +150,7 @@ namespace Velteto.BodeAnalyzer.Forms
 			mLevelSetup.Levels.Clear();
 			for (int i = 0; i < mlevelSetupBeforeChanged.Levels.Count; i++)
 			{
-				mLevelSetup.Levels.Add(new Level(mlevelSetupBeforeChanged.Levels[i].Frequency, mlevelSetupBeforeChanged.Levels[i].LeveldB, mlevelSetupBeforeChanged, mlevelSetupBeforeChanged.Levels[i].StepIndex));
+				mLevelSetup.Levels.Add(new Level(mlevelSetupBeforeChanged.Levels[i].Frequency, mlevelSetupBeforeChanged.Levels[i].LeveldB, mLevelSetup, mlevelSetupBeforeChanged.Levels[i].StepIndex));
 			}
 
 			return true;
