@@ -154,8 +154,9 @@ namespace Velteto.BodeAnalyzer.Helper
                     if (big == 0.0)
                     {
                         sing = true;
+                        imaxs = k;
                     }
-                    // imaxs keeps its value from an earlier column when big stays 0.
+                    // imaxs is k when big stays 0, so no rows are swapped.
                     if (k != imaxs)
                     {  
                         // do we need to interchange rows?
