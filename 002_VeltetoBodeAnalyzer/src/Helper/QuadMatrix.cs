@@ -135,6 +135,7 @@ namespace Velteto.BodeAnalyzer.Helper
                     }
 
                     big = 0.0;
+                    imax = j;
 
                     for (int i = j; i <= n; ++i)
                     {
