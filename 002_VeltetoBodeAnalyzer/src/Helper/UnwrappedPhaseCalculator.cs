@@ -129,10 +129,10 @@ namespace Velteto.BodeAnalyzer.Helper
                 double phase = double.NaN;
                 for (int i = 0; i < values.Length; i++)
                 {
-                    phase = CalculateUnwrappedPhase(index, values[index], i == 0 ? null : values[i - 1]);
-                    if (!ReferenceEquals(values[index], null))
+                    phase = CalculateUnwrappedPhase(i, values[i], i == 0 ? values[i] : values[i - 1]);
+                    if (!ReferenceEquals(values[i], null))
                     {
-                        values[index].ArgRadUnwrapped = phase;
+                        values[i].ArgRadUnwrapped = phase;
                     }
                 }
             }
