@@ -673,13 +673,13 @@ namespace Velteto.BodeAnalyzer.Measurement
         /// </summary>
         public void PauseTest()
         {
+            Monitor.Enter(this);
             if (mState == WorkState.Running)
             {
-                Monitor.Enter(this);
                 mPauseTest = ePauseTest.requested;
                 Monitor.Wait(this);
-                Monitor.Exit(this);
             }
+            Monitor.Exit(this);
 
             if (mBodeEngine != null)
                 mBodeEngine.CommandReset();
