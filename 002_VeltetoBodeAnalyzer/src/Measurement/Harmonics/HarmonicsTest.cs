@@ -127,7 +127,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Harmonics
           string szName;
           if (i == 0) szName = "THD";
           else if (i == 1) szName = "FUND";
-          else szName = "f" + (i + 2).ToString();
+          else szName = "f" + i.ToString();
           mHarmonicList.Add(new Harmonic(szName, (30.0 - (2.5 * (i + 1))) / 100.0, 0.1));
         }
       }
@@ -596,9 +596,9 @@ namespace Velteto.BodeAnalyzer.Measurement.Harmonics
               res.Harmonics[9].uEff = mU9;
               res.Harmonics[10].uEff = mU10;
               FireOnNewResults(mResults);
-              mSum = 0.0;
               mStartTime = DateTime.Now;
             }
+            mSum = 0.0;
           }
         }
       }
