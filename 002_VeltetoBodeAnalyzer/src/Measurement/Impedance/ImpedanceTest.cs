@@ -445,11 +445,9 @@ namespace Velteto.BodeAnalyzer.Measurement.Impedance
                 // Results are published at most once per mUpdateTimeSpan, and on every evaluation
                 // under automation. Samples gathered between updates are discarded, not carried
                 // forward.
-                if ((DateTime.Now - mStartTime > mUpdateTimeSpan) || mDocRef.Automation)
+                if (count > 0 && ((DateTime.Now - mStartTime > mUpdateTimeSpan) || mDocRef.Automation))
                 {
 
-                    // If no sample had the Impedance task type, count is 0 and this divides by
-                    // zero.
                     Complex cmpAvgImpedance = cmpImpedanceSum / count;
                     // This converts the averaged corrected value from a reflection-like quantity
                     // into impedance with a fixed 50 ohm base: Z = 50(1+k)/(1-k). For example, k =

@@ -436,11 +436,11 @@ namespace Velteto.BodeAnalyzer.Measurement.SingleFrequency
                 }
 
                 // Results are published at most once per update interval, except in automation,
-                // where every evaluation publishes.
-                if ((System.DateTime.Now - mStartTime > mUpdateTimeSpan) || mDocRef.Automation)
+                // where every evaluation with a gain result publishes.
+                if (samplesCounted > 0 && ((System.DateTime.Now - mStartTime > mUpdateTimeSpan) || mDocRef.Automation))
                 {
                     // Averages the summed samples; for example three samples summing to 3+0i give
-                    // 1+0i. With no gain result, samplesCounted is 0.
+                    // 1+0i.
                     cmpGain = cmpGain / samplesCounted;
                     (mResults as TestResults).Measurement = new ComplexUI(cmpGain.Real, cmpGain.Imag);
                     mStartTime = DateTime.Now;
