@@ -1167,7 +1167,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Impedance
             // break like the original selection. The range selected next then reaches charCount
             // characters.
             if (this.htmlRichTextBoxComment.SelectedRtf.Substring(this.htmlRichTextBoxComment.SelectedRtf.Length - 9, 6) == "\\par\r\n")
-                hRTBTemp.Text += "\n";
+                hRTBTemp.AppendText("\n");
             hRTBTemp.Select(offset, charCount);
             // Writing the scratch RTF back replaces the whole selection, which is then selected
             // again at its old start and length.
@@ -1196,7 +1196,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Impedance
                 hRTBTemp.SelectionFont = new Font(fontFamily, hRTBTemp.SelectionFont.Size, hRTBTemp.SelectionFont.Style);
             }
             if (this.htmlRichTextBoxComment.SelectedRtf.Substring(this.htmlRichTextBoxComment.SelectedRtf.Length - 9, 6) == "\\par\r\n")
-                hRTBTemp.Text += "\n";
+                hRTBTemp.AppendText("\n");
             hRTBTemp.Select(offset, charCount);
             this.htmlRichTextBoxComment.SelectedRtf = hRTBTemp.SelectedRtf;
 
@@ -1226,7 +1226,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Impedance
                 hRTBTemp.SelectionFont = new Font(hRTBTemp.SelectionFont.FontFamily, fontSize, hRTBTemp.SelectionFont.Style);
             }
             if (this.htmlRichTextBoxComment.SelectedRtf.Substring(this.htmlRichTextBoxComment.SelectedRtf.Length - 9, 6) == "\\par\r\n")
-                hRTBTemp.Text += "\n";
+                hRTBTemp.AppendText("\n");
             hRTBTemp.Select(offset, charCount);
             this.htmlRichTextBoxComment.SelectedRtf = hRTBTemp.SelectedRtf;
 
@@ -1251,7 +1251,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Impedance
                 hRTBTemp.SelectionColor = newColor;
             }
             if (this.htmlRichTextBoxComment.SelectedRtf.Substring(this.htmlRichTextBoxComment.SelectedRtf.Length - 9, 6) == "\\par\r\n")
-                hRTBTemp.Text += "\n";
+                hRTBTemp.AppendText("\n");
             hRTBTemp.Select(offset, charCount);
             this.htmlRichTextBoxComment.SelectedRtf = hRTBTemp.SelectedRtf;
             this.htmlRichTextBoxComment.Select(currentChar, charCount);

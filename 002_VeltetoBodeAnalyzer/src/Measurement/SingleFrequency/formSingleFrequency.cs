@@ -588,7 +588,7 @@ namespace Velteto.BodeAnalyzer.Measurement.SingleFrequency {
             // a paragraph mark plus line break. When the selection ends in one, a newline is added
             // to the temporary box so the paragraph break is kept when its RTF is written back.
             if (htmlRichTextBoxComment.SelectedRtf.Substring(htmlRichTextBoxComment.SelectedRtf.Length - 9, 6) == "\\par\r\n")
-                hRTBTemp.Text += "\n";
+                hRTBTemp.AppendText("\n");
 
             hRTBTemp.Select(firstCharIdx, length);
             // The edited RTF replaces the selection, and the original selection is then restored.
@@ -614,7 +614,7 @@ namespace Velteto.BodeAnalyzer.Measurement.SingleFrequency {
             // This is the same trailing paragraph check as in ChangeFontStyle, so a selected final
             // line break survives the round trip.
             if (htmlRichTextBoxComment.SelectedRtf.Substring(htmlRichTextBoxComment.SelectedRtf.Length - 9, 6) == "\\par\r\n")
-                hRTBTemp.Text += "\n";
+                hRTBTemp.AppendText("\n");
 
             hRTBTemp.Select(firstCharIdx, length);
             htmlRichTextBoxComment.SelectedRtf = hRTBTemp.SelectedRtf;
@@ -644,7 +644,7 @@ namespace Velteto.BodeAnalyzer.Measurement.SingleFrequency {
             // This is the same trailing paragraph check as in ChangeFontStyle, so a selected final
             // line break survives the round trip.
             if (htmlRichTextBoxComment.SelectedRtf.Substring(htmlRichTextBoxComment.SelectedRtf.Length - 9, 6) == "\\par\r\n")
-                hRTBTemp.Text += "\n";
+                hRTBTemp.AppendText("\n");
 
             hRTBTemp.Select(firstCharIdx, length);
             htmlRichTextBoxComment.SelectedRtf = hRTBTemp.SelectedRtf;
@@ -669,7 +669,7 @@ namespace Velteto.BodeAnalyzer.Measurement.SingleFrequency {
             // This is the same trailing paragraph check as in ChangeFontStyle, so a selected final
             // line break survives the round trip.
             if (htmlRichTextBoxComment.SelectedRtf.Substring(htmlRichTextBoxComment.SelectedRtf.Length - 9, 6) == "\\par\r\n")
-                hRTBTemp.Text += "\n";
+                hRTBTemp.AppendText("\n");
 
             hRTBTemp.Select(firstCharIdx, length);
             htmlRichTextBoxComment.SelectedRtf = hRTBTemp.SelectedRtf;
