@@ -220,13 +220,11 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             {
 
                 case BaseTest.FormatMode.Mag:
-                    return tempValue.Abs;
                 case BaseTest.FormatMode.Polar:
-                // These formats are plotted as complex points and have no single scalar, so they
-                // give NaN.
+                // These formats are plotted as complex points, so their scalar is the magnitude.
                 case BaseTest.FormatMode.Smith:
                 case BaseTest.FormatMode.Nyquist:
-                    return double.NaN;
+                    return tempValue.Abs;
                 case BaseTest.FormatMode.MagDB:
                     return tempValue.AbsDB;
                 case BaseTest.FormatMode.Phase:
@@ -518,14 +516,23 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
                     }
                     break;
                 case BaseTest.FormatMode.Phase:
-                // Radian phase is compared against the stored value in degrees. The caller passes
-                // minMaxValue in the unit of mFormat.
-                case BaseTest.FormatMode.PhaseRad:
                     if (tempMaxArray.ArgDeg < minMaxValue)
                     {
                         mMaxArray[formatCount][i] = new ComplexDBTg( minMaxReal, minMaxImag, 0.0, mMaxArray[formatCount][i].f );
                     }
                     if (tempMinArray.ArgDeg > minMaxValue)
+                    {
+                        mMinArray[formatCount][i] = new ComplexDBTg( minMaxReal, minMaxImag, 0.0, mMinArray[formatCount][i].f );
+                    }
+                    break;
+                // Radian phase is compared against the stored value in radians. The caller passes
+                // minMaxValue in the unit of mFormat.
+                case BaseTest.FormatMode.PhaseRad:
+                    if (tempMaxArray.ArgRad < minMaxValue)
+                    {
+                        mMaxArray[formatCount][i] = new ComplexDBTg( minMaxReal, minMaxImag, 0.0, mMaxArray[formatCount][i].f );
+                    }
+                    if (tempMinArray.ArgRad > minMaxValue)
                     {
                         mMinArray[formatCount][i] = new ComplexDBTg( minMaxReal, minMaxImag, 0.0, mMinArray[formatCount][i].f );
                     }
@@ -930,8 +937,8 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
         public void csvExportCalcArray(int line, string fileName)
         {
             ComplexDBTg[] csvArray = new ComplexDBTg[mArray.Length];
-            if (line > mLines)
-                line = mLines;
+            if (line >= mLines)
+                line = mLines - 1;
             if (line < 0)
                 line = 0;
            
@@ -939,7 +946,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             {
                 for (int j = 0; j < mColumns; j++)
                 {
-                    int m = (k * mDefaultLines) + j;
+                    int m = (k * mColumns) + j;
                     csvArray[m] = new ComplexDBTg(mArray[line, j].Real, mArray[line, j].Imag);
                 }
             }
@@ -1302,13 +1309,14 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
         }
 
         /// <summary>
-        /// Recomputes the given column on every call, whatever the valid flag says.
+        /// Recomputes the given column on every call; in infinite mode only when new data has arrived.
         /// </summary>
         public ComplexDBTg[] GetAverageArrayTR1( int maxColumn)
         {
             if (mAvgArray == null)
                 return null;
-            calculateValues(maxColumn);
+            if (!mValid || !mUseInfinite)
+                calculateValues(maxColumn);
             return mAvgArray[0];
         }
 
