@@ -381,7 +381,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
         double num = Math.Round(frequency);
         if (this.Frequencies != null && index < this.Frequencies.GetLength(0) && this.Frequencies[index] == num)
           return num;
-        if (this.Frequencies == null)
+        if (this.Frequencies == null || this.Frequencies.GetLength(0) == 0)
         {
           // With no list yet, every slot up to index is filled with the same frequency. The list
           // therefore always ends at the requested point.
@@ -768,9 +768,9 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             return;
           // The new resistance is pushed to whichever averaging objects exist before being stored.
           // This keeps their calculations consistent with the setting.
-          if ((this.mTest as BaseSweepTest).AVGGain != null)
+          if (this.mTest != null && (this.mTest as BaseSweepTest).AVGGain != null)
             (this.mTest as BaseSweepTest).AVGGain.ReferenceResistance = value;
-          if ((this.mTest as BaseSweepTest).AVGImpedance != null)
+          if (this.mTest != null && (this.mTest as BaseSweepTest).AVGImpedance != null)
             (this.mTest as BaseSweepTest).AVGImpedance.ReferenceResistance = value;
           this.mReferenceResistance.Value = value;
           if (this.mTest == null)
