@@ -716,7 +716,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
                         // The slot array is first sized to the number of memory styles. When it
                         // shrinks, the method returns at once, so no slot is initialised and the
                         // operation buffer is not reset.
-                        if (m_Mem2.Length < mResults.StyleHandler.MemoryStyles.Count)
+                        if (m_Mem2 == null || m_Mem2.Length < mResults.StyleHandler.MemoryStyles.Count)
                         {
                             Array.Resize<ComplexDBTg[]>(ref m_Mem2, mResults.StyleHandler.MemoryStyles.Count);
                         }
