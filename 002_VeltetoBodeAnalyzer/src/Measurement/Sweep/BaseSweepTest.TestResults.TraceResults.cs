@@ -752,7 +752,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
           FormatMode[] possibleFormats = GetPossibleFormats(dispMode);
           FormatMode[] basicFormats = CurrentCollection.FormatList;
 
-          return basicFormats.Except(possibleFormats).ToArray();
+          return basicFormats.Except(possibleFormats ?? new FormatMode[0]).ToArray();
         }
 
         /// <summary>
@@ -826,7 +826,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
           DisplayMode[] possibleDisplays = GetPossibleDisplays(formatMode);
 
 
-          return enumValuesTyped.Except(possibleDisplays).ToArray();
+          return enumValuesTyped.Except(possibleDisplays ?? new DisplayMode[0]).ToArray();
         }
 
         /// <summary>
