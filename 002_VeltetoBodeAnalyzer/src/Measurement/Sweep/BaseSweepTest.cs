@@ -63,6 +63,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
 		/// </summary>
 		private bool mIgnoreResults;
 		private Mutex mIgnoreResultsMutex;
+		private readonly object mCalibrationLock = new object();
 
 		private Average mAverageGain;
 		private Average mAverageImpedance;
@@ -368,6 +369,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
 		}
 
 		public override void UpdateCalibrationAndCorrectionFactors() {
+			lock (mCalibrationLock) {
 			// Sets IgnoreResults for the rebuild so ThreadSafeEval skips results while the lists
 			// are cleared and refilled. If an exception occurs before the flag is reset, results
 			// stay ignored.
@@ -449,6 +451,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
 			}
 
 			IgnoreResults = false;
+			}
 		} // UpdateCalibrationAndCorrectionFactors
 		
 		
@@ -673,6 +676,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
 						}
 
 						// Add all results to Arrray
+						lock (mCalibrationLock) {
 						foreach (ResultElement resultElement in mResultList) {
 
 
@@ -775,6 +779,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
 							mLastReceivedMeasTaskType = resultElement.MeasTaskType;
 
 						} // foreach (ResultElement resultElement in mResultList)
+						}
 
 						// Trigger the event so that the application loads the results into its objects
 						if (tmpGainDatasets != null) {
@@ -788,6 +793,9 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
 					} // if IgnoreResults == false
 				}
 				catch (IndexOutOfRangeException e) {
+					Trace.WriteLine("BaseSweepTest.ThreadSafeEval: exception occured: " + e.Message);
+				}
+				catch (ArgumentOutOfRangeException e) {
 					Trace.WriteLine("BaseSweepTest.ThreadSafeEval: exception occured: " + e.Message);
 				}
 			} // if (mMeasTaskHandler.EvalSampleBuffer(sampleAmount, m_resultList, true))
