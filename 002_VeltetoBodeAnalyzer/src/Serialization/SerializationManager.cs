@@ -93,7 +93,6 @@ namespace Velteto.BodeAnalyzer.Serialization
                     mReaderSettings = new XmlReaderSettings();
                     mReaderSettings.IgnoreComments = true;
                     mReaderSettings.IgnoreWhitespace = true;
-                    testString = string.Empty;
                 }
 
                 return mReaderSettings;
@@ -515,7 +514,7 @@ namespace Velteto.BodeAnalyzer.Serialization
             }
             catch (Exception)
             {
-
+                throw;
             }
         }
         //========================================================================================================================
