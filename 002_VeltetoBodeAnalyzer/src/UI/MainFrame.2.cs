@@ -82,7 +82,8 @@ namespace Velteto.BodeAnalyzer.UI
                 // the lock always refer to the path now stored.
                 currentFilePath = value;
                 // A null or blank value only clears the path. No lock is taken and
-                // CurrentFileReadOnly keeps its previous value.
+                // the document is no longer read only.
+                CurrentFileReadOnly = false;
                 if (!string.IsNullOrWhiteSpace(value) && !value.Equals(mBodeApp.DefaultConfigurationFilePath))
                 {
                     CurrentFileReadOnly = BodeIPCClient.Instance.IsFileInUse(value);
