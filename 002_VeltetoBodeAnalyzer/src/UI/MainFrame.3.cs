@@ -644,7 +644,18 @@ namespace Velteto.BodeAnalyzer.UI
             {
                 // The folder is deleted recursively; if the Bode folder under the temp path does
                 // not exist, Directory.Delete throws.
-                System.IO.Directory.Delete(System.IO.Path.GetTempPath() + @"Bode", true);
+                try
+                {
+                    System.IO.Directory.Delete(System.IO.Path.GetTempPath() + @"Bode", true);
+                }
+                catch (IOException ex)
+                {
+                    Trace.WriteLine(String.Format("MainFrame.OnFormClosing: working folder not deleted: {0}", ex.Message));
+                }
+                catch (UnauthorizedAccessException ex)
+                {
+                    Trace.WriteLine(String.Format("MainFrame.OnFormClosing: working folder not deleted: {0}", ex.Message));
+                }
             }
 
             base.OnClosing(e);
