@@ -600,6 +600,12 @@ namespace Velteto.BodeAnalyzer.UI
                     // record a running measurement.
                     MeasurementRunning = false;
                     OnClickFileSave(null, null);
+                    // A cancelled or failed save keeps the window open.
+                    if (CurrentFilePath == null || mBodeApp.FileChanged(CurrentFilePath))
+                    {
+                        e.Cancel = true;
+                        return;
+                    }
                 }
             }
             else

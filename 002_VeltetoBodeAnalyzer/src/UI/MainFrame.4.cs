@@ -386,6 +386,7 @@ namespace Velteto.BodeAnalyzer.UI
                 else if (res == DialogResult.Yes)
                 {
                     OnClickFileSave(null, null);
+                    continueNewOperation = CurrentFilePath != null && !mBodeApp.FileChanged(CurrentFilePath);
                 }
             }
             // Suppressing the prompt lasts for one call only; the flag always re-arms here.
@@ -584,6 +585,7 @@ namespace Velteto.BodeAnalyzer.UI
             saveFileDialog.DefaultExt = BodeCommon.TestComments.EXTENSION_FILE_NAME.Replace(".", "");
             saveFileDialog.Filter = string.Format(Properties.Resources.FilterBodeAnalyzerWithParam, BodeCommon.TestComments.EXTENSION_FILE_NAME);
             mFileDialogIsOpen = true;
+            saveFileDialog.OverwritePrompt = true;
             if (saveFileDialog.ShowDialog(this) == DialogResult.OK)
             {
                 // OverwritePrompt is cleared after the dialog has closed. It therefore affects
