@@ -619,7 +619,11 @@ namespace Velteto.BodeAnalyzer.UI
 			}
 			else
 			{
-				(((this.mDocRef.SelectedTest as Measurement.Sweep.BaseSweepTest).Settings as BaseTestSettings)).ConnectionSetupSwitch = ConnectionSetup.Standard;
+				BaseTestSettings baseSettings = this.mDocRef.SelectedTest.Settings as BaseTestSettings;
+				if (baseSettings != null)
+				{
+					baseSettings.ConnectionSetupSwitch = ConnectionSetup.Standard;
+				}
 			}
 
 			if (mDeviceSettings == null)
