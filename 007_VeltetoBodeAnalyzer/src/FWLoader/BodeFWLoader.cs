@@ -281,6 +281,7 @@ namespace Velteto.BodeAnalyzer.FWLoader
 					{
 						if ((!fileName.EndsWith(".hex")) || (!File.Exists(fileName)))
 						{
+							CloseDevice();
 							return FirmwareErrorCode.WrongFirmwareFile;
 						}
 
@@ -296,6 +297,7 @@ namespace Velteto.BodeAnalyzer.FWLoader
 						}
 						catch (IOException)
 						{
+							CloseDevice();
 							return FirmwareErrorCode.WrongFirmwareFile;
 						}
 
