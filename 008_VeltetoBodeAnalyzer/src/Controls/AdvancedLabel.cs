@@ -118,9 +118,12 @@ namespace Velteto.BodeAnalyzer.Controls
         {
             get
             {
-                for (int i = 0; i < this.contextMenuStrip.Items.Count; i++)
+                if (mItemCollection.Count == 0)
                 {
-                    mItemCollection.Add(new MenueItem(this.contextMenuStrip.Items[i].Text,this.contextMenuStrip.Items[i].Tag.ToString()));
+                    for (int i = 0; i < this.contextMenuStrip.Items.Count; i++)
+                    {
+                        mItemCollection.Add(new MenueItem(this.contextMenuStrip.Items[i].Text,this.contextMenuStrip.Items[i].Tag.ToString()));
+                    }
                 }
                     
                 return mItemCollection;
@@ -327,12 +330,16 @@ namespace Velteto.BodeAnalyzer.Controls
 
         /// <summary>
         /// Indexes past the last entry and an empty or null collection leave the display unchanged.
-        /// ShowLabel and ShowButton use the button that SetButton creates during Load.
+        /// ShowLabel and ShowButton use the button that SetButton creates during Load, or here if Load has not run yet.
         /// </summary>
         public void SetIndex(int index)
         {
             if (this.mItemCollection != null && this.mItemCollection.Count > 0 && (this.mItemCollection.Count -1) >= index)
             {
+                if (this.button == null)
+                {
+                    this.InitializeControl();
+                }
                 string s = this.mItemCollection[index].MenueTypeName;
                 string t = this.mItemCollection[index].MenueText;
 
