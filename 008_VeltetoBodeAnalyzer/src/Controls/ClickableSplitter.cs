@@ -178,12 +178,19 @@ namespace Velteto.BodeAnalyzer.Controls
 
         public void HideNPopHorizontal()
         {
-            // With parent height 600, MinExtra 25 and Height 3, a collapse passes 572, and a
-            // restore with lastPosition 200 passes 372.
-            if (SplitPosition != MinSize)
+            // With parent height 600, MinExtra 25 and Height 3, a bottom-docked collapse passes 572,
+            // and a restore with lastPosition 200 passes 397.
+            if (this.Dock == DockStyle.Top)
+            {
+                if (SplitPosition != MinSize)
+                    this.OnHorizontalSplitterMoved(MinSize, MinSize);
+                else
+                    this.OnSplitterMoved(new SplitterEventArgs(0, lastPosition, 0, lastPosition));
+            }
+            else if (SplitPosition != MinSize)
                 this.OnHorizontalSplitterMoved(this.Parent.ClientSize.Height - MinExtra - this.Height, MinSize);
             else
-                this.OnSplitterMoved(new SplitterEventArgs(0, this.Parent.ClientSize.Height - MinExtra - this.Height - lastPosition, 0, this.Parent.ClientSize.Height - MinExtra - this.Height - lastPosition));
+                this.OnSplitterMoved(new SplitterEventArgs(0, this.Parent.ClientSize.Height - this.Height - lastPosition, 0, this.Parent.ClientSize.Height - this.Height - lastPosition));
 
             this.Invalidate();
             // Refresh repaints the splitter and parent at once, so the arrow and the resized panel
