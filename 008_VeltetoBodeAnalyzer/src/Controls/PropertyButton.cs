@@ -57,6 +57,10 @@ namespace Velteto.BodeAnalyzer.Controls
         {
             // Click subscribers run before "Triggered" is written to the property.
             base.OnClick(e);
+            if (m_Prop == null)
+            {
+                return;
+            }
             Object newValue = m_Prop.Converter.ConvertFrom("Triggered");
             m_Prop.SetValue(m_Obj, newValue);
             Update();
