@@ -133,10 +133,10 @@ namespace Velteto.BodeAnalyzer.Controls
         protected void OnTextBoxChanged( object sender, CancelEventArgs e )
         {
             // Skipped when validation was already cancelled or the box is read-only.
-            if( !e.Cancel && !m_textBox.ReadOnly )
+            if( !e.Cancel && !m_textBox.ReadOnly && m_SelectedProp != null )
             {
-                object value = m_prop.Converter.ConvertFrom(m_textBox.Text);
-                m_prop.SetValue( m_prop, value );
+                object value = m_SelectedProp.Converter.ConvertFrom(m_textBox.Text);
+                m_SelectedProp.SetValue( m_prop.GetValue(m_Obj), value );
                 string str = m_textBox.Text;
             }
         }
