@@ -244,7 +244,7 @@ namespace Velteto.BodeAnalyzer.Controls
 
 			{
 
-				if (!m_textBox.ReadOnly)
+				if (!m_textBox.ReadOnly && m_SelectedProp != null)
 
 				{
 
@@ -252,9 +252,11 @@ namespace Velteto.BodeAnalyzer.Controls
 
 					{
 
-						object o = m_prop.Converter.ConvertFrom(m_textBox.Text);
+						object sub = m_prop.GetValue(m_Obj);
 
-						m_prop.SetValue(m_prop, o);
+						object o = m_SelectedProp.Converter.ConvertFrom(m_textBox.Text);
+
+						m_SelectedProp.SetValue(sub, o);
 
 					}
 
