@@ -68,7 +68,11 @@ namespace Velteto.BodeAnalyzer.Controls
         {
             set
             {
+                Control[] oldControls = new Control[this.Controls.Count];
+                this.Controls.CopyTo(oldControls, 0);
                 this.Controls.Clear();
+                foreach (Control oldControl in oldControls)
+                    oldControl.Dispose();
 
                 PropertyDescriptorCollection pdc = value.GetProperties();
 
