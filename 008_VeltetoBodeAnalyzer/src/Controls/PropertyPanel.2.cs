@@ -289,11 +289,11 @@ namespace Velteto.BodeAnalyzer.Controls
                     {
                     }
 
-                    base.OnLeave(e);
                     UpdateValue();
 
                 }
             }
+            base.OnLeave(e);
 
         }
 

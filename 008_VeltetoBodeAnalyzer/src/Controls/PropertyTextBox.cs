@@ -149,6 +149,7 @@ namespace Velteto.BodeAnalyzer.Controls
                 UpdateValueFromControl();
                 UpdateValue();
             }
+            base.OnLeave(e);
         }
 
         /// <summary>
