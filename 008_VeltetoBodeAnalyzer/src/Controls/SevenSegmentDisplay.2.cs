@@ -132,9 +132,9 @@ namespace Velteto.BodeAnalyzer.Controls
 				// Check if a number is left
 				if (nPos >= szNumber.Length)
 				{
-					// DrawDot keeps its old value here, since it is only reset in the branch
-					// below.
+					// Padding digits never show a dot.
 					segment.Digit = '0';
+					segment.DrawDot = false;
 				}
 				else
 				{
