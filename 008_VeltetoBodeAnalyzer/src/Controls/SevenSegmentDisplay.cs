@@ -276,6 +276,8 @@ namespace Velteto.BodeAnalyzer.Controls
 
                     sd.Digit = '0';
 
+                    sd.DrawDot = false;
+
                 }
 
                 else
