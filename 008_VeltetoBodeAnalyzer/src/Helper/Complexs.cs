@@ -154,28 +154,7 @@ namespace Velteto.BodeAnalyzer.Helper
         { 
             get
             {
-                // The getter reads the unit via reflection from the DoubleFormat attribute of
-                // Real, not from m_szUnit.
-                System.Type ct = this.GetType();
-                System.Reflection.PropertyInfo pi = ct.GetProperty(ComplexUI.xmlReal);
-                object[] attributes = pi.GetCustomAttributes(typeof(DoubleFormatAttribute), true);
-                if (attributes != null)
-                {
-                    return (string)((attributes[0]) as DoubleFormatAttribute).Unit;
-                }
-                pi = ct.GetProperty(ComplexUI.xmlImag);
-                attributes = pi.GetCustomAttributes(typeof(DoubleFormatAttribute), true);
-                if (attributes != null)
-                {
-                    return (string)((attributes[0]) as DoubleFormatAttribute).Unit;
-                }
-                pi = ct.GetProperty("Abs");
-                attributes = pi.GetCustomAttributes(typeof(DoubleFormatAttribute), true);
-                if (attributes != null)
-                {
-                    return (string)((attributes[0]) as DoubleFormatAttribute).Unit;
-                }
-                return "";
+                return m_szUnit;
             }
             set
             {
