@@ -277,6 +277,9 @@ namespace Velteto.BodeAnalyzer.UI.Converter
         /// </summary>
         private double ParseString(string text)
         {
+            double timeSeconds;
+            if (TryParseTimeString(text, out timeSeconds)) return timeSeconds;
+
             // Uses the en-US number format, so "." is the decimal separator in the parse below.
             System.Globalization.CultureInfo invariantCulture = new System.Globalization.CultureInfo("en-US");
 
@@ -339,6 +342,36 @@ namespace Velteto.BodeAnalyzer.UI.Converter
             System.Globalization.NumberStyles numberStyle = System.Globalization.NumberStyles.AllowDecimalPoint | System.Globalization.NumberStyles.AllowLeadingSign | System.Globalization.NumberStyles.AllowExponent;
 
             return double.Parse(val, numberStyle, invariantCulture) * multiplicator.Factor;
+        }
+
+        /// <summary>
+        /// Reads text written by GetValueAsTimeString back into seconds.
+        /// </summary>
+        private bool TryParseTimeString(string text, out double seconds)
+        {
+            seconds = 0.0;
+            if (m_Unit.CompareTo("s") != 0) return false;
+
+            string[] names = { "Tage", "Std", "Min" };
+            double[] factors = { 60.0 * 60 * 24, 60.0 * 60, 60.0 };
+            string rest = text;
+            bool found = false;
+
+            for (int i = 0; i < names.Length; i++)
+            {
+                int pos = rest.IndexOf(names[i]);
+                if (pos < 0) continue;
+                seconds += double.Parse(rest.Substring(0, pos).Trim(), NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture) * factors[i];
+                rest = rest.Substring(pos + names[i].Length);
+                found = true;
+            }
+
+            if (!found) return false;
+
+            rest = rest.Trim();
+            if (rest != "") seconds += ParseString(rest);
+
+            return true;
         }
 
         public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)

@@ -235,6 +235,9 @@ namespace Velteto.BodeAnalyzer.UI.Converter
     /// <returns>the parsed number in double format</returns>
     private double ParseString(string text)
     {
+      double timeSeconds;
+      if (TryParseTimeString(text, out timeSeconds)) return timeSeconds;
+
       string text2 = text;
 
       // The unit is removed before the prefix search so its letters are not taken as a prefix;
@@ -319,6 +322,35 @@ namespace Velteto.BodeAnalyzer.UI.Converter
           return result * mult.Factor;
         }
       }
+    }
+    /// <summary>
+    /// Reads text written by GetValueAsTimeString back into seconds.
+    /// </summary>
+    private bool TryParseTimeString(string text, out double seconds)
+    {
+      seconds = 0.0;
+      if (m_Unit.CompareTo("s") != 0) return false;
+
+      string[] names = { "Tage", "Std", "Min" };
+      double[] factors = { 86400.0, 3600.0, 60.0 };
+      string rest = text;
+      bool found = false;
+
+      for (int i = 0; i < names.Length; i++)
+      {
+        int pos = rest.IndexOf(names[i]);
+        if (pos < 0) continue;
+        seconds += double.Parse(rest.Substring(0, pos).Trim(), NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture) * factors[i];
+        rest = rest.Substring(pos + names[i].Length);
+        found = true;
+      }
+
+      if (!found) return false;
+
+      rest = rest.Trim();
+      if (rest != "") seconds += ParseString(rest);
+
+      return true;
     }
     public override object ConvertTo(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value, Type destinationType)
     {
