@@ -87,15 +87,13 @@ namespace Velteto.BodeAnalyzer.UI.Globalization
                                 Array arr = (Array)gpd.GetValue(this);
                                 for( int i=0; i<arr.Length; i++ )
                                 {
-                                    str = str + arr.GetValue(i).ToString() + ";";  
+                                    str = str + arr.GetValue(i) + ";";  
                                 }
                                 str = str.TrimEnd(';');
                             }
                             else
                             {
-                                // A null property value throws here, so every printed property
-                                // must be non-null.
-                                str = str + "\n" + gpd.DisplayName + ":\t" + gpd.GetValue(this).ToString();
+                                str = str + "\n" + gpd.DisplayName + ":\t" + gpd.GetValue(this);
                             }
                         }
 
@@ -258,7 +256,8 @@ namespace Velteto.BodeAnalyzer.UI.Globalization
                 globalizedProps.Add( new GlobalizedPropertyDescriptor( origDescriptor, this ) );
             }
 
-            return TryToSortProperties(globalizedProps);
+            globalizedProps = TryToSortProperties(globalizedProps);
+            return globalizedProps;
         }
 
         private PropertyDescriptorCollection TryToSortProperties( PropertyDescriptorCollection p )
@@ -311,7 +310,8 @@ namespace Velteto.BodeAnalyzer.UI.Globalization
                 globalizedProps.Add(new GlobalizedPropertyDescriptor(origDescriptor, this)); 
             }
 
-            return TryToSortProperties(globalizedProps);
+            globalizedProps = TryToSortProperties(globalizedProps);
+            return globalizedProps;
         }
 
         public object GetPropertyOwner(PropertyDescriptor pd)

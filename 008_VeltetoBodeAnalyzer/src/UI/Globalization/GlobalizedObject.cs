@@ -96,7 +96,7 @@ namespace Velteto.BodeAnalyzer.UI.Globalization
                             System.Array arr = (System.Array)prop.GetValue(this);
                             for (int i = 0; i < arr.Length; i++)
                             {
-                                toString = toString + arr.GetValue(i).ToString() + ";";
+                                toString = toString + arr.GetValue(i) + ";";
                             }
                             // Removes the separator after the last element, e.g. {1, 2, 3} becomes
                             // "1;2;3".
@@ -105,7 +105,7 @@ namespace Velteto.BodeAnalyzer.UI.Globalization
                         else
                         {
                             
-                            toString = toString + "\n" + prop.DisplayName + ":\t" + prop.GetValue(this).ToString();
+                            toString = toString + "\n" + prop.DisplayName + ":\t" + prop.GetValue(this);
                         }
                     }
                 }
@@ -155,7 +155,7 @@ namespace Velteto.BodeAnalyzer.UI.Globalization
                         if (propName != null && !propName.Equals((string)string.Empty))
                         {
                             System.Reflection.PropertyInfo pi2 = GetPropertyInfo(propName, copyTo);
-                            if (pi2 != null)
+                            if (pi2 != null && pi2.CanWrite)
                             {
                                 pi2.SetValue(copyTo, pi.GetValue(copyFrom, null), null);
                             }
@@ -289,7 +289,8 @@ namespace Velteto.BodeAnalyzer.UI.Globalization
                 globalizedProps.Add((PropertyDescriptor)new GlobalizedPropertyDescriptor(property, this));
             }
             
-            return TryToSortProperties(globalizedProps);
+            globalizedProps = TryToSortProperties(globalizedProps);
+            return globalizedProps;
         }
 
         public virtual PropertyDescriptorCollection GetProperties()
@@ -303,7 +304,8 @@ namespace Velteto.BodeAnalyzer.UI.Globalization
             {
                 globalizedProps.Add((PropertyDescriptor)new GlobalizedPropertyDescriptor(property, this));
             }
-            return TryToSortProperties(globalizedProps);
+            globalizedProps = TryToSortProperties(globalizedProps);
+            return globalizedProps;
         }
 
         private PropertyDescriptorCollection TryToSortProperties(PropertyDescriptorCollection p)
