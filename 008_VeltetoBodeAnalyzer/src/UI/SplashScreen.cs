@@ -316,6 +316,7 @@ namespace Velteto.BodeAnalyzer.UI
 			if (ms_frmSplash == null)
 			{
 				ms_sAppVersion = applicationVersion;
+				initEvent.Reset();
 				ms_oThread = new Thread(new ThreadStart(SplashScreen.ShowForm));
 				// A background thread does not keep the process alive if CloseForm is never
 				// called. Windows Forms requires an STA thread.
@@ -345,10 +346,6 @@ namespace Velteto.BodeAnalyzer.UI
 
 		static void ShowForm()
 		{
-			// Begin and SetRange wait on this event. It is never reset, so after the first start
-			// those waits return at once.
-			initEvent.Set();
-
 			ms_frmSplash = new SplashScreen();
 			if (!string.IsNullOrEmpty(mStartupText))
 				ms_frmSplash.SetText(StartupText);
@@ -356,6 +353,10 @@ namespace Velteto.BodeAnalyzer.UI
 			// Must come after the constructor, because the constructor sets ms_PictureBox. Before
 			// that, addBackgroundImage does nothing.
 			addBackgroundImage(false);
+			// Creates the window handle on this thread so that Invoke works from other threads.
+			IntPtr splashHandle = ms_frmSplash.Handle;
+			// Begin, SetRange and CloseForm wait on this event until the handle exists.
+			initEvent.Set();
 			// Runs the splash's own message loop on this thread. The loop returns when the form
 			// closes, which is what CloseForm's Join waits for.
 			Application.Run(ms_frmSplash);
@@ -610,6 +611,8 @@ namespace Velteto.BodeAnalyzer.UI
 		public static void CloseForm()
 		{
 			// Wait till the form is really displayed
+			if (ms_oThread != null)
+				initEvent.WaitOne();
 			if ((ms_frmSplash != null) && (!ms_frmSplash.IsDisposed))
 			{
 				CloseSplashForm();
@@ -639,7 +642,6 @@ namespace Velteto.BodeAnalyzer.UI
 				if (ms_frmSplash.InvokeRequired)
 				{
 					ms_frmSplash.Invoke(new setStepDelegate(setStep), new object[] { statusPercent });
-					ms_frmSplash.progressBarInternalCalibration.Value = statusPercent;
 				}
 				else
 				{
