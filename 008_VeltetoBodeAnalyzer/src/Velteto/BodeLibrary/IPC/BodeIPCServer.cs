@@ -59,7 +59,7 @@ namespace Velteto.BodeLibrary.IPC
             LockedFiles[OperationContext.Current.GetCallbackChannel<IIPCClient>()] = file;
 
             // Every registered client is told, including the one that took the lock.
-            Clients.ForEach(c => c.FileLockedCallback(file));
+            Clients.ForEach(c => { try { c.FileLockedCallback(file); } catch (Exception e) { Trace.WriteLine(e.ToString()); } });
             return true;
         }
 
@@ -69,7 +69,7 @@ namespace Velteto.BodeLibrary.IPC
                 return;
             // The lock is removed from whichever client holds this file, not only from the caller.
             LockedFiles.Remove(LockedFiles.First(e => e.Value == file).Key);
-            Clients.ForEach(c => c.FileReleasedCallback(file));
+            Clients.ForEach(c => { try { c.FileReleasedCallback(file); } catch (Exception e) { Trace.WriteLine(e.ToString()); } });
         }
 
         public void UseBodeHardware()
