@@ -1464,6 +1464,8 @@ namespace Velteto.Chart
             // and a target of 180 is then bracketed.
             double diff = NormalizeDeg(fright - fleft);
             fright = fleft + diff;
+            // The target is moved into the same turn as the left phase.
+            value = fleft + NormalizeDeg(value - fleft);
             break;
         }
 
