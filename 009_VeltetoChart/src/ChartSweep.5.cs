@@ -37,11 +37,11 @@ namespace Velteto.Chart
             var maxFreq = Math.Max(sweepSettings.StartFrequency, sweepSettings.StopFrequency);
             if (freqency <= minFreq)
             {
-                lowIndex = highIndex = 0;
+                return pesgo1.PeData.Yii[subset, 0];
             }
             else if (freqency >= maxFreq)
             {
-                lowIndex = highIndex = points - 1;
+                return pesgo1.PeData.Yii[subset, points - 1];
             }
             else
             {
