@@ -605,12 +605,13 @@ namespace Velteto.Chart
 			{
 				if (indexSmallerFreq >= this.pesgo1.PeData.Xii.GetLength(1))
 				{
-					indexSmallerFreq = this.pesgo1.PeData.Xii.GetLength(1);
+					indexSmallerFreq = this.pesgo1.PeData.Xii.GetLength(1) - 1;
 				}
 				else if (indexSmallerFreq < 0)
 				{
 					indexSmallerFreq = 0;
 				}
+				freqIndex = indexSmallerFreq;
 
 				if (moveTo == MoveDirection.Left)
 				{
