@@ -205,8 +205,8 @@ namespace Velteto.Chart
         {
             bool isUpdateRequired = false;
             // The handler is unsubscribed first and resubscribed only where a pi axis is
-            // configured. The left and right axes can each add it once, so it may be attached
-            // twice in one pass.
+            // configured. The left and right axes can each request it, but it is attached at
+            // most once per pass.
             pesgo1.PeCustomGridNumber -= pesgo1_PeCustomGridNumber;
             SweepTraceSettings tempSettingsChart = this.chartPanel.GetTraceSettings(IsTraceNumber);
 
@@ -331,6 +331,7 @@ namespace Velteto.Chart
                                         pesgo1.PeGrid.Configure.ManualRYAxisLine = Math.PI / tickTypeRadDenominatorR;
                                         pesgo1.PeGrid.Configure.ManualRYAxisTick = Math.PI / tickTypeRadDenominatorR / 3;
                                         pesgo1.PeGrid.Option.CustomGridNumbersRY = true;
+                                        pesgo1.PeCustomGridNumber -= pesgo1_PeCustomGridNumber;
                                         pesgo1.PeCustomGridNumber += pesgo1_PeCustomGridNumber;
                                     }
                                     break;
