@@ -108,10 +108,10 @@ namespace Velteto.Chart
 
             double oldRange;
 
-            // When min equals max the span would be zero, so the value itself becomes the span.
+            // When min equals max the span would be zero, so the value's magnitude becomes the span.
             // Example: both at 20 gives 5% padding of 1, so the range is 19 to 21.
             if (range.Begin == range.End)
-                oldRange = range.Begin;
+                oldRange = Math.Abs(range.Begin);
             else
                 oldRange = Math.Abs(range.End - range.Begin);
 
