@@ -306,6 +306,11 @@ namespace Velteto.Chart
 
             }
 
+            if (needRepaint)
+            {
+                chartPanel.ChartUpdater.RequestUpdate(IsTraceNumber - 1, true);
+            }
+
 
 
         }
