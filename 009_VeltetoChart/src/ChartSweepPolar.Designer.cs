@@ -267,8 +267,8 @@ namespace Velteto.Chart
 				}
 			}
 
-			DrawCursorFocusable(cursor, subset, xii, yii, show);
-            DrawCursorCenterPoint(cursor, subset, frequency, xii, yii, show, useFontScalingFactor);
+			DrawCursorFocusable(cursor, subset, xii, yii, show, cursorColor);
+            DrawCursorCenterPoint(cursor, subset, frequency, xii, yii, show, useFontScalingFactor, cursorColor);
              
 			if (refresh)
 				this.chartPanel.ChartUpdater.RequestUpdate(this.IsTraceNumber - 1, true);
@@ -279,7 +279,7 @@ namespace Velteto.Chart
 			DrawCursor(cursor, subset, frequency, xii, yii, show, true, false);
 		}
 
-		private void DrawCursorCenterPoint(int cursor, int subset, double frequency, double xii, double yii, bool show,bool useFontScalingFactor)
+		private void DrawCursorCenterPoint(int cursor, int subset, double frequency, double xii, double yii, bool show,bool useFontScalingFactor, Color cursorColor)
 		{
 			string exponent = Labels.YLabelString;
 
@@ -308,14 +308,14 @@ namespace Velteto.Chart
 			// polar:
 			pepso1.PeAnnotation.Graph.X[indexes[0]] = xii;
 			pepso1.PeAnnotation.Graph.Y[indexes[0]] = yii;
-			pepso1.PeAnnotation.Graph.Color[indexes[0]] = chartPanel.GetTraceSettings(1).StyleHandler.CursorStyles.Find((s) => s.CursorId == cursor).Color;
+			pepso1.PeAnnotation.Graph.Color[indexes[0]] = cursorColor;
 			pepso1.PeAnnotation.Graph.Type[indexes[0]] = 1;
 			pepso1.PeAnnotation.Graph.Text[indexes[0]] = "|c(" + yValueString + exponent + "; "  + phaseInfo + xValueString + ")";
 
 			// center line 
 			pepso1.PeAnnotation.Graph.X[indexes[1]] = xii;
 			pepso1.PeAnnotation.Graph.Y[indexes[1]] = yii;
-			pepso1.PeAnnotation.Graph.Color[indexes[1]] = chartPanel.GetTraceSettings(1).StyleHandler.CursorStyles.Find((s) => s.CursorId == cursor).Color;
+			pepso1.PeAnnotation.Graph.Color[indexes[1]] = cursorColor;
 			pepso1.PeAnnotation.Graph.Type[indexes[1]] = pepso1.PeAnnotation.Graph.Type[indexes[0]];
 			pepso1.PeAnnotation.Graph.Text[indexes[1]] = "|C" + frequencyString;
 
@@ -333,14 +333,14 @@ namespace Velteto.Chart
 			}
 		}
 
-		private void DrawCursorFocusable(int cursor, int subset, double xii, double yii, bool show)
+		private void DrawCursorFocusable(int cursor, int subset, double xii, double yii, bool show, Color cursorColor)
 		{
 			int traceNumber = this.chartPanel.ChartMapper.GetTraceNumber((short)subset);
 			int index = mChartAnnotationManager.GetHotSpotAnnotationIndex(cursor, subset);
 
 			pepso1.PeAnnotation.Graph.X[index] = xii;
 			pepso1.PeAnnotation.Graph.Y[index] = yii;
-			pepso1.PeAnnotation.Graph.Color[index] = chartPanel.GetTraceSettings(1).StyleHandler.CursorStyles.Find((s) => s.CursorId == cursor).Color;
+			pepso1.PeAnnotation.Graph.Color[index] = cursorColor;
 			pepso1.PeAnnotation.Graph.Type[index] = 5;
 			pepso1.PeAnnotation.Graph.HotSpot[index] = true;
 		    if (show)
