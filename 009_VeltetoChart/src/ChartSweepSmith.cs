@@ -282,8 +282,8 @@ namespace Velteto.Chart
 
         /// <summary>
         /// indexes[0] holds the "(R; X)" label and indexes[1] holds the frequency label. Both sit
-        /// at the cursor point. Find(...).Color throws if trace 1 has no style for this cursor,
-        /// unlike the null check in DrawCursor.
+        /// at the cursor point. If trace 1 has no style for this cursor, the colour stays
+        /// SteelBlue, as in DrawCursor.
         /// </summary>
         private void DrawCursorCenterPoint(
             int cursor, int subset, double frequency, double xii, double yii, bool show, bool useFontScalingFactor)
@@ -314,13 +314,18 @@ namespace Velteto.Chart
                     * CommonSettings.Instance.ChartClipboardFontScalingFactor)
                 : 98;
 
+            Color labelColor = Color.SteelBlue;
+            List<CursorStyleSettings> cursorStyles = this.chartPanel.GetTraceSettings(1).StyleHandler.CursorStyles;
+            CursorStyleSettings labelStyle = cursorStyles?.Find(s => s.CursorId == cursor);
+            if (labelStyle != null)
+            {
+                labelColor = labelStyle.Color;
+            }
+
             // r and x text
             this.pepso1.PeAnnotation.Graph.X[indexes[0]] = xii;
             this.pepso1.PeAnnotation.Graph.Y[indexes[0]] = yii;
-            this.pepso1.PeAnnotation.Graph.Color[indexes[0]] =
-                this.chartPanel.GetTraceSettings(1)
-                    .StyleHandler.CursorStyles.Find(s => s.CursorId == cursor)
-                    .Color;
+            this.pepso1.PeAnnotation.Graph.Color[indexes[0]] = labelColor;
             this.pepso1.PeAnnotation.Graph.Type[indexes[0]] = 25;
             // The "|c" and "|C" prefixes are control codes that the charting library reads for
             // text placement, so they are kept apart from the values.
@@ -329,10 +334,7 @@ namespace Velteto.Chart
             // frequency text
             this.pepso1.PeAnnotation.Graph.X[indexes[1]] = xii;
             this.pepso1.PeAnnotation.Graph.Y[indexes[1]] = yii;
-            this.pepso1.PeAnnotation.Graph.Color[indexes[1]] =
-                this.chartPanel.GetTraceSettings(1)
-                    .StyleHandler.CursorStyles.Find(s => s.CursorId == cursor)
-                    .Color;
+            this.pepso1.PeAnnotation.Graph.Color[indexes[1]] = labelColor;
 
             // The frequency label uses the same annotation type as the R/X label, so both render
             // alike.
@@ -680,7 +682,7 @@ namespace Velteto.Chart
                 // The text from the charting library ends in a NUL terminator, so only the part
                 // before it is parsed. If no NUL is present, IndexOf returns -1 and Substring
                 // throws; the catch below then leaves the number unscaled.
-                int index = e.NumberString.IndexOf("\0");
+                int index = e.NumberString.IndexOf('\0');
                 string rightText = e.NumberString.Substring(0, index);
 
                 double value = 0.0d;
