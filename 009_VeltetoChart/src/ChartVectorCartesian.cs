@@ -1170,8 +1170,8 @@ namespace Velteto.Chart
         {
             this.pesgo1.PeGrid.Configure.ManualMinX = this.mChartAxis.XAxis.StartOrdered;
             this.pesgo1.PeGrid.Configure.ManualMaxX = this.mChartAxis.XAxis.EndOrdered;
-            this.pesgo1.PeGrid.Configure.ManualMinY = this.mChartAxis.XAxis.StartOrdered;
-            this.pesgo1.PeGrid.Configure.ManualMaxY = this.mChartAxis.XAxis.EndOrdered;
+            this.pesgo1.PeGrid.Configure.ManualMinY = this.mChartAxis.YAxis.StartOrdered;
+            this.pesgo1.PeGrid.Configure.ManualMaxY = this.mChartAxis.YAxis.EndOrdered;
         }
 
         /// <summary>
