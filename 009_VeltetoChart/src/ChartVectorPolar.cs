@@ -819,7 +819,7 @@ namespace Velteto.Chart
             bool res = false;
             if (fromScratch)
             {
-                res = ZoomingByCodeFromScratch(ref xLeft, ref xRight, ref yTop, ref yBottom, true, false);
+                res = ZoomingByCodeFromScratch(ref xLeft, ref xRight, ref yTop, ref yBottom, true, true);
             }
             else
             {
