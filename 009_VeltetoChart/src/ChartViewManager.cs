@@ -287,7 +287,7 @@ namespace Velteto.Chart
 
         /// <summary>
         /// Unlike SetXRange, the zoom flag is recomputed only when the range changed, and it is
-        /// written to the X flag, not the Y flag.
+        /// written to the Y flag.
         /// </summary>
         private Boolean SetYRange(RangeMinMax range, int idx, ChartConstantsEnums.BodeChartTypes chartType)
         {
@@ -311,21 +311,21 @@ namespace Velteto.Chart
                     Boolean zoomingState = false;
                     if (Math.Abs(yRange.Begin) != Math.Abs(yRange.End) || Math.Abs(yRange.Begin) != Math.Abs(yRange.Radius))
                         zoomingState = true;
-                    SetChartZoomingStateX(idx, zoomingState, chartType);
+                    SetChartZoomingStateY(idx, zoomingState, chartType);
                 }
                 else if (chartType == ChartConstantsEnums.BodeChartTypes.SweepFrequencySmith)
                 {
                     Boolean zoomingState = false;
                     if (Math.Abs(yRange.Begin) != Math.Abs(yRange.End) || Math.Abs(yRange.Begin) != Math.Abs(yRange.Radius))
                         zoomingState = true;
-                    SetChartZoomingStateX(idx, zoomingState, chartType);
+                    SetChartZoomingStateY(idx, zoomingState, chartType);
                 }
                 else if (chartType == ChartConstantsEnums.BodeChartTypes.SweepFrequencyNyquist)
                 {
                     Boolean zoomingState = false;
                     if (Math.Abs(yRange.Begin) != Math.Abs(yRange.End) || Math.Abs(yRange.Begin) != Math.Abs(yRange.Radius))
                         zoomingState = true;
-                    SetChartZoomingStateX(idx, zoomingState, chartType);
+                    SetChartZoomingStateY(idx, zoomingState, chartType);
                 }
             }
 
