@@ -39,6 +39,9 @@ namespace Velteto.Chart.Comments {
             // Both indices are read before any insert, so they reflect the state prior to this
             // comment.
             int freeAnnotationIndex = GetNextFreeAnnotationIndex();
+            if (freeAnnotationIndex < 0) {
+                return -1;
+            }
             int commentCommentIndex = GetNextFreeCommentIndex();
             comment.CommentID = commentCommentIndex;
             // Throws ArgumentException if the slot is already a key.
