@@ -28,8 +28,8 @@ namespace Velteto.Chart.Comments
 
         public static float GetPrefferedChartAnnotationTextSize(this Gigasoft.ProEssentials.Pepso chart, float additionalSizeFactor = 1.0f)
         {
-            // The bounds are inclusive; this overload validates the factor but never applies it to
-            // the result.
+            // The bounds are inclusive; this overload validates the factor and applies it to the
+            // result.
             if(!additionalSizeFactor.IsBetween(0.5f, 1.5f, true))
                 throw new ArgumentException("additionalSizeFactor must be in the range from 0.5 to 1.5");
 
@@ -46,6 +46,8 @@ namespace Velteto.Chart.Comments
             float expectetAxesLabelFontsize = gridNumberSizeCntl * HARDCODED_sizeOfAxesLabelRelativeToGridNumbers * HARDCODED_sizeOfAxesLabelRelativeTesting;
             int   annotationSize            = chart.PeFont.GraphAnnotationTextSize;
             scalingfactor = (100f / annotationSize) * expectetAxesLabelFontsize;
+
+            scalingfactor *= additionalSizeFactor;
 
             return scalingfactor;
         }
