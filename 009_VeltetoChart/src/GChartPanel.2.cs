@@ -429,7 +429,7 @@ namespace Velteto.Chart
 
         public void InitCellManager()
         {
-            if (cellManager != null)
+            if (cellManager == null)
             {
                 cellManager = new CellManager();
             }
@@ -526,14 +526,13 @@ namespace Velteto.Chart
 							// avoids needless redraws.
 							if (!baseSweep[i].IsCursorLocatedAt(ccells.CursorId, frequency) || baseSweep[i].IsCursorDisabled(ccells.CursorId))
 							{
-								// Each chart is handled once per pass; a chart that was already
-								// updated by an earlier cursor in this pass is not updated again
-								// for this cursor.
+								// The false argument defers redrawing; the updates are
+								// collected and requested once at the end.
+								baseSweep[i].ShowCursor(ccells.CursorId, frequency, false);
+								// Each chart is requested once per pass; a chart that was already
+								// added by an earlier cursor in this pass is not added again.
 								if (!baseSweepsForRequest.Contains(i))
 								{
-									// The false argument defers redrawing; the updates are
-									// collected and requested once at the end.
-									baseSweep[i].ShowCursor(ccells.CursorId, frequency, false);
                                     baseSweepsForRequest.Add(i);
 								}
 							}
