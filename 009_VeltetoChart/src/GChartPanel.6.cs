@@ -517,10 +517,10 @@ namespace Velteto.Chart
             for (int i = 0; i < sweepSignals.Count; i++)
             {
                 // This returns the first trace number, 1 or 2, whose mapped base sweep is the
-                // given one, as soon as any signal has the requested subset.
+                // given one and whose signal has the requested subset.
                 for (int j = 1; j <= 2; j++)
                 {
-                    if (baseSweep[chartMapper.GetBaseSweepIndex(j)] == sweep && sweepSignals[i].Subset == subset)
+                    if (baseSweep[chartMapper.GetBaseSweepIndex(j)] == sweep && sweepSignals[i].TraceNumber == j && sweepSignals[i].Subset == subset)
                     {
                         return j;
                     }
