@@ -187,13 +187,14 @@ namespace Velteto.Chart.Optimizer
 					mCluster = new double[2][, ];
 					mClusterHasValue = new bool[2][, ];
 				}
-				// Reallocating drops every stored point of this trace, but mHasTraceData below is
-				// reset for both traces, so the other trace reports no data until it is fed again.
+				// Reallocating drops every stored point of this trace, so only the mHasTraceData
+				// flag of this trace is reset below.
 				mCluster[traceIndex] = new double[numberOfSubsets, mNumberOfPoints]; // stores the cluster array, initially with 0s
 				mClusterHasValue[traceIndex] = new bool[numberOfSubsets, mNumberOfPoints]; // stores wether this point already has been acquired
 
 				// set the trace flag whether the trace has already been fed with some data 
-				mHasTraceData = new[] { false, false };
+				if (mHasTraceData == null) mHasTraceData = new[] { false, false };
+				mHasTraceData[traceIndex] = false;
 			}
 		}
 
@@ -340,9 +341,10 @@ namespace Velteto.Chart.Optimizer
 								// The x bounds are turned into indices in the frequency array, so
 								// the cluster columns must line up with the entries of
 								// Settings.Frequencies. If no frequency lies inside the bounds,
-								// idxBegin is -1 and the loop throws.
+								// there is nothing to calculate.
 								int idxEnd = Array.FindLastIndex(freqs, item => item <= stopValue);
 								int idxBegin = Array.FindIndex(freqs, item => item >= startValue);
+								if (idxBegin < 0 || idxEnd < idxBegin) return null;
 
 								double calcMin = double.MaxValue;
 								double calcMax = double.MinValue;
@@ -357,9 +359,9 @@ namespace Velteto.Chart.Optimizer
 										}
 									}
 								}
-								// When no point inside the bounds has a value, this returns
-								// MaxValue and MinValue, which the growing check counts as lying
-								// outside the viewport.
+								// When no point inside the bounds has a value, there is no
+								// range to report.
+								if (calcMin > calcMax) return null;
 								return new[] { calcMin, calcMax };
 							};
 							CheckForYChanges(traceNumber, minMaxCalculation, startValue, stopValue, optimizeDirection, forceOptimize);
