@@ -447,11 +447,13 @@ namespace Velteto.Chart.Optimizer
             return mClusterYHasValue[trIndex][subset, idx] && mClusterXHasValue[trIndex][subset, idx];
         }
         /// <summary>
-        /// Unlike the public Optimize this path takes no lock, so concurrent FeedData can change
+        /// Like the public Optimize this path holds mLock, so FeedData and Init cannot change
         /// the clusters during the scan.
         /// </summary>
         private void Optimize(int traceNumber, double startValue, double stopValue, OptimizeDirection optimizeDirection, bool areXValues = true, bool forceOptimize = false)
         {
+            lock (mLock)
+            {
 
             if (!IsInitialized)
                 return;
@@ -503,6 +505,7 @@ namespace Velteto.Chart.Optimizer
                     };
 
                 CheckForChanges(traceNumber, minMaxCalc, optimizeDirection);
+            }
             }
         }
 
