@@ -247,7 +247,7 @@ namespace Game
             {
                 if (game.Robot.Area.IntersectsWith(game.Floor[productionLine]))
                 {
-                    catched = true;
+                    Catched = true;
                     // The string must match a case label in Game.GameScore exactly, or no score
                     // change happens.
                     game.GameScore("increment");
