@@ -135,7 +135,7 @@ namespace Game
             // Any character outside 0-9 counts as not whole, so "-5", "+5", "5.0" and " 5" are all
             // compared as text.
             Regex objNotWholePattern = new Regex(@"[^0-9]");
-            return (!objNotWholePattern.IsMatch(strNumber));
+            return (strNumber.Length > 0 && !objNotWholePattern.IsMatch(strNumber));
         }
     }
 }
