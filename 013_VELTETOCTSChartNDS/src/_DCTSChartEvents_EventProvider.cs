@@ -83,7 +83,7 @@ namespace VELTETO.CTSChartNDS
             try {
                 // The count is read once, before anything is removed. The index cannot shift under
                 // the loop, because every path that removes an entry leaves the loop at once.
-                int len = this.m_aEventSinkHelpers.Count;
+                int len = ((this.m_aEventSinkHelpers == null) ? 0 : this.m_aEventSinkHelpers.Count);
                 int i = 0;
                 for (
                 ; (i < len); 
@@ -156,7 +156,7 @@ namespace VELTETO.CTSChartNDS
         {
             Monitor.Enter(this);
             try {
-                int len = this.m_aEventSinkHelpers.Count;
+                int len = ((this.m_aEventSinkHelpers == null) ? 0 : this.m_aEventSinkHelpers.Count);
                 int i = 0;
                 for (
                 ; (i < len); 
@@ -212,7 +212,7 @@ namespace VELTETO.CTSChartNDS
         {
             Monitor.Enter(this);
             try {
-                int len = this.m_aEventSinkHelpers.Count;
+                int len = ((this.m_aEventSinkHelpers == null) ? 0 : this.m_aEventSinkHelpers.Count);
                 int i = 0;
                 for (
                 ; (i < len); 
@@ -268,7 +268,7 @@ namespace VELTETO.CTSChartNDS
         {
             Monitor.Enter(this);
             try {
-                int len = this.m_aEventSinkHelpers.Count;
+                int len = ((this.m_aEventSinkHelpers == null) ? 0 : this.m_aEventSinkHelpers.Count);
                 int i = 0;
                 for (
                 ; (i < len); 
@@ -324,7 +324,7 @@ namespace VELTETO.CTSChartNDS
         {
             Monitor.Enter(this);
             try {
-                int len = this.m_aEventSinkHelpers.Count;
+                int len = ((this.m_aEventSinkHelpers == null) ? 0 : this.m_aEventSinkHelpers.Count);
                 int i = 0;
                 for (
                 ; (i < len); 
@@ -380,7 +380,7 @@ namespace VELTETO.CTSChartNDS
         {
             Monitor.Enter(this);
             try {
-                int len = this.m_aEventSinkHelpers.Count;
+                int len = ((this.m_aEventSinkHelpers == null) ? 0 : this.m_aEventSinkHelpers.Count);
                 int i = 0;
                 for (
                 ; (i < len); 
@@ -436,7 +436,7 @@ namespace VELTETO.CTSChartNDS
         {
             Monitor.Enter(this);
             try {
-                int len = this.m_aEventSinkHelpers.Count;
+                int len = ((this.m_aEventSinkHelpers == null) ? 0 : this.m_aEventSinkHelpers.Count);
                 int i = 0;
                 for (
                 ; (i < len); 
@@ -492,7 +492,7 @@ namespace VELTETO.CTSChartNDS
         {
             Monitor.Enter(this);
             try {
-                int len = this.m_aEventSinkHelpers.Count;
+                int len = ((this.m_aEventSinkHelpers == null) ? 0 : this.m_aEventSinkHelpers.Count);
                 int i = 0;
                 for (
                 ; (i < len); 
@@ -548,7 +548,7 @@ namespace VELTETO.CTSChartNDS
         {
             Monitor.Enter(this);
             try {
-                int len = this.m_aEventSinkHelpers.Count;
+                int len = ((this.m_aEventSinkHelpers == null) ? 0 : this.m_aEventSinkHelpers.Count);
                 int i = 0;
                 for (
                 ; (i < len); 
@@ -604,7 +604,7 @@ namespace VELTETO.CTSChartNDS
         {
             Monitor.Enter(this);
             try {
-                int len = this.m_aEventSinkHelpers.Count;
+                int len = ((this.m_aEventSinkHelpers == null) ? 0 : this.m_aEventSinkHelpers.Count);
                 int i = 0;
                 for (
                 ; (i < len); 
@@ -660,7 +660,7 @@ namespace VELTETO.CTSChartNDS
         {
             Monitor.Enter(this);
             try {
-                int len = this.m_aEventSinkHelpers.Count;
+                int len = ((this.m_aEventSinkHelpers == null) ? 0 : this.m_aEventSinkHelpers.Count);
                 int i = 0;
                 for (
                 ; (i < len); 
@@ -716,7 +716,7 @@ namespace VELTETO.CTSChartNDS
         {
             Monitor.Enter(this);
             try {
-                int len = this.m_aEventSinkHelpers.Count;
+                int len = ((this.m_aEventSinkHelpers == null) ? 0 : this.m_aEventSinkHelpers.Count);
                 int i = 0;
                 for (
                 ; (i < len); 
@@ -772,7 +772,7 @@ namespace VELTETO.CTSChartNDS
         {
             Monitor.Enter(this);
             try {
-                int len = this.m_aEventSinkHelpers.Count;
+                int len = ((this.m_aEventSinkHelpers == null) ? 0 : this.m_aEventSinkHelpers.Count);
                 int i = 0;
                 for (
                 ; (i < len); 
@@ -828,7 +828,7 @@ namespace VELTETO.CTSChartNDS
         {
             Monitor.Enter(this);
             try {
-                int len = this.m_aEventSinkHelpers.Count;
+                int len = ((this.m_aEventSinkHelpers == null) ? 0 : this.m_aEventSinkHelpers.Count);
                 int i = 0;
                 for (
                 ; (i < len); 
@@ -884,7 +884,7 @@ namespace VELTETO.CTSChartNDS
         {
             Monitor.Enter(this);
             try {
-                int len = this.m_aEventSinkHelpers.Count;
+                int len = ((this.m_aEventSinkHelpers == null) ? 0 : this.m_aEventSinkHelpers.Count);
                 int i = 0;
                 for (
                 ; (i < len); 
@@ -940,7 +940,7 @@ namespace VELTETO.CTSChartNDS
         {
             Monitor.Enter(this);
             try {
-                int len = this.m_aEventSinkHelpers.Count;
+                int len = ((this.m_aEventSinkHelpers == null) ? 0 : this.m_aEventSinkHelpers.Count);
                 int i = 0;
                 for (
                 ; (i < len); 
@@ -996,7 +996,7 @@ namespace VELTETO.CTSChartNDS
         {
             Monitor.Enter(this);
             try {
-                int len = this.m_aEventSinkHelpers.Count;
+                int len = ((this.m_aEventSinkHelpers == null) ? 0 : this.m_aEventSinkHelpers.Count);
                 int i = 0;
                 for (
                 ; (i < len); 
@@ -1052,7 +1052,7 @@ namespace VELTETO.CTSChartNDS
         {
             Monitor.Enter(this);
             try {
-                int len = this.m_aEventSinkHelpers.Count;
+                int len = ((this.m_aEventSinkHelpers == null) ? 0 : this.m_aEventSinkHelpers.Count);
                 int i = 0;
                 for (
                 ; (i < len); 
