@@ -86,6 +86,8 @@ namespace Device.Tests
                 Assert.Equal("SIM100", BodeFWLoader.GetSerialNumber(0));
                 Assert.Equal(DeviceType.Bode100, BodeFWLoader.ConnectedDevices[0].Type);
 
+                // a wrong file is refused and leaves the device free for the right one
+                Assert.Equal(FirmwareErrorCode.WrongFirmwareFile, loader.DownloadFirmware(0, 0x1557, 0xF000, 1, "Bode.txt"));
                 BodeFWLoader.OnRemoveDeviceHandler += onRemove;
                 Assert.Equal(FirmwareErrorCode.Success, loader.DownloadFirmware(0, 0x1557, 0xF000, 1, FirmwareFile));
                 BodeFWLoader.OnRemoveDeviceHandler -= onRemove;
@@ -98,6 +100,12 @@ namespace Device.Tests
             using (Bode100Engine reader = new Bode100Engine(0, false))
                 Assert.True(reader.ReadEEPROMData(out eeprom));
             Assert.Equal(0xE5, eeprom[12]);
+
+            // an engine closed before its first DataReset does not hang
+            Thread close = new Thread(new Bode100Engine(0, true).Dispose);
+            close.IsBackground = true;
+            close.Start();
+            Assert.True(close.Join(5000));
 
             Dictionary<int, List<Sample>> byCommand = new Dictionary<int, List<Sample>>();
             Bode100Engine engine = new Bode100Engine(0, true);
@@ -132,6 +140,17 @@ namespace Device.Tests
             double f1 = Freq(Word(1000.0)), f2 = Freq(Word(1.0e6));
             AssertClose(SimulatedBode100.DutTransfer50(f1), Ratio(byCommand[1], f1, -1));
             AssertClose(SimulatedBode100.DutTransfer50(f2), Ratio(byCommand[2], Freq(Word(1000.0)), +1));
+        }
+
+        [Fact]
+        public void FullBuffersCanBeRead()
+        {
+            SampleBuffer samples = new SampleBuffer(1);
+            samples.Add(7, 0, 0);
+            Assert.Equal(7, samples.NextSample.CommandNumber);
+            DataBuffer data = new DataBuffer(1);
+            data.Add(new int[] { 7 });
+            Assert.Equal(7, data.GetNextSample()[0]);
         }
 
         [Fact]
