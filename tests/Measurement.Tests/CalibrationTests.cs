@@ -67,6 +67,9 @@ namespace Measurement.Tests
             cal.InternalCalibration(null);
             Assert.Equal(measured.Real, data.InternalGainCalibration[0].Real, 9);
             Assert.Equal(measured.Imag, data.InternalGainCalibration[0].Imag, 9);
+            // a read the user cancels leaves no calibration in progress
+            cal.InternalCalibration(new Progress(1));
+            Assert.False(data.InternalCalibrationData.CalibrationInProgress);
         }
 
         [Fact]
