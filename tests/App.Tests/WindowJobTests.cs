@@ -146,11 +146,15 @@ namespace App.Tests
             setup.Levels.AddLevel(1e6, -10, setup, 1);
             setup.Levels.AddLevel(5e6, -20, setup, 2);
             DataGridView grid;
-            using (OpenShapedLevel(app, out grid))
+            using (formLevelShapes form = OpenShapedLevel(app, out grid))
             {
                 Assert.Equal("5.000 MHz", grid[0, 1].Value);
                 Assert.Equal(2, setup.Levels.Count);
+                form.Close();
             }
+            // closed with 'X': the restored points follow a later reference level
+            setup.LeveldBm += 3;
+            Assert.Equal(setup.LeveldBm - 10, setup.Levels[0].CalcLeveldBm);
         }
 
         [Fact]
