@@ -118,6 +118,27 @@ namespace Measurement.Tests
             Assert.Equal(8.0, last[1].Real, 6);
         }
 
+        [Theory]
+        [InlineData(BaseTest.FormatMode.Polar)]
+        [InlineData(BaseTest.FormatMode.PhaseRad)]
+        public void SweepMaximumFollowsTheLargestSweep(BaseTest.FormatMode format)
+        {
+            Average avg = new Average(MeasTaskType.Gain, 1, 3);
+            avg.InUse = true;
+            avg.Frequencies = new[] { 1000.0 };
+            avg.UseAverageTypes[0] = true;
+            avg.AverageTypeTr[0] = AVGType.MAX;
+            avg.Measurement[0] = BaseTest.MeasurementMode.Gain;
+            avg.Format[0] = format;
+            ComplexDBTg max = null;
+            foreach (double[] v in new[] { new[] { 1.0, 0.1 }, new[] { 3.0, 0.5 }, new[] { 2.0, 0.3 } })
+            {
+                avg.SetArrayActLine(v[0] * Math.Cos(v[1]), v[0] * Math.Sin(v[1]), 0);
+                max = avg.GetMaxTR(0, 0);
+            }
+            Assert.Equal(3.0 * Math.Cos(0.5), max.Real, 6);
+        }
+
         [Fact]
         public void MixerAndFilterGiveTheRatioOfTwoTones()
         {
