@@ -17,6 +17,7 @@ namespace Library.Tests
             Assert.Equal(3, new ComplexDBTg(0.5, 0).VSWR, 12);
             Assert.Equal(3, new ComplexDBVswr(0, -0.5).VSWR, 12);
             Assert.True(double.IsPositiveInfinity(new ComplexDBTg(1, 0).VSWR));
+            Assert.Equal("V", (new ComplexUI(1, 2, "V") + new ComplexUI(3, 4, "V")).Unit);
         }
 
         [Fact]

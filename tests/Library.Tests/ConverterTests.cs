@@ -37,6 +37,8 @@ namespace Library.Tests
             Assert.Equal(2e-6, In(new VoltageConverter(), "2 uV"), 12);
             Assert.Equal(1.3e9, In(new FrequencyConverter(), "1,3G Hz"), 3);
             Assert.Equal(5e6, In(new FrequencyConverter(), "5 MHz"), 3);
+            // seconds shown as time text read back
+            Assert.Equal(3725, In(new TimeConverter(), "1 Std 02 Min 5 s"), 12);
         }
 
         [Fact]

@@ -37,6 +37,9 @@ namespace Library.Tests
             Assert.Equal("4.00a", Field<Label>(splash, "labelVersion").Text);
             Assert.Equal("Internal calibration in progress...", Field<Label>(splash, "labelStatusText").Text);
             SplashScreen.CloseForm();
+            // closing right after a new start does not hang
+            SplashScreen.ShowSplashScreen("4.00a", false, true);
+            Assert.True(System.Threading.Tasks.Task.Run(() => SplashScreen.CloseForm()).Wait(20000));
         }
 
         [Fact]
