@@ -43,6 +43,15 @@ namespace Library.Tests
         }
 
         [Fact]
+        public void AdvancedLabelIndexSetBeforeLoad()
+        {
+            var label = new Velteto.BodeAnalyzer.Controls.AdvancedLabel { TextAlign = ContentAlignment.MiddleRight, ButtonTextAlign = ContentAlignment.TopCenter };
+            label.SelectionEntries.Add(new Velteto.BodeAnalyzer.Controls.MenueItem("On", Velteto.BodeAnalyzer.Controls.MenueItem.MenueEntryType.Button));
+            label.SetIndex(0);
+            Assert.Equal("On", Field<Button>(label, "button").Text);
+        }
+
+        [Fact]
         public void AboutBoxHiddenClickStartsTheGame()
         {
             // AboutFormNew reads the entry assembly, which the test host lacks: run it in a child
