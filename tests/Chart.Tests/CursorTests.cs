@@ -35,6 +35,9 @@ namespace Chart.Tests
                 panel.UpdateCursor(0);
                 Assert.True(lineAt(11), "cursor line moved to the next point");
                 Assert.False(lineAt(10));
+                // a Shift step right from the last point stays there
+                double last = PanelTests.Freqs.Last();
+                Assert.Equal(last, ((ChartSweep)panel.GetBaseSweep(0)).GetNextReallyAvailableFrequencyInChart(last, BaseSweep.MoveDirection.Right), 6);
             }
         }
 

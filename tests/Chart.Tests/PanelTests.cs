@@ -108,6 +108,10 @@ namespace Chart.Tests
             {
                 var panel = ShowPanel(form);
                 Color c1 = panel.GetTraceSettings(1).StyleHandler.TraceStyle.Color;
+                // as in a trace memory of an older version: no style for cursor 1
+                panel.GetTraceSettings(1).StyleHandler.CursorStyles.RemoveAll(s => s.CursorId == 0);
+                panel.UpdateCursorEnabled(0, true);
+                panel.UpdateCursorGrid(0, Freqs[10]);
                 var steps = new[]
                 {
                     ChartConstantsEnums.BodeChartTypes.SweepFrequencyPolar,
@@ -123,6 +127,7 @@ namespace Chart.Tests
                     var polar = Find<Pepso>(panel);
                     Assert.Single(polar);
                     Assert.True(CountPixels(polar[0], c1) > 40, type + " curve");
+                    panel.UpdateCursor(0);
                 }
             }
         }

@@ -99,10 +99,13 @@ namespace Chart.Tests
 
         /// <summary>
         /// Cursor search on the polar chart: h = 1/(1 + j f/1k)^3 turns through -180° (the wrap of
-        /// the phase) at f = 1k·tan 60°, and |h| = 1/8 at f = 1k·√3 too.
+        /// the phase) at f = 1k·tan 60°, and |h| = 1/8 at f = 1k·√3 too; its conjugate (sign -1)
+        /// rises through +180° there.
         /// </summary>
-        [Fact]
-        public void PolarCursorSearchFindsPhaseAcrossTheWrapAndMagnitude()
+        [Theory]
+        [InlineData(1)]
+        [InlineData(-1)]
+        public void PolarCursorSearchFindsPhaseAcrossTheWrapAndMagnitude(int sign)
         {
             using (var form = new Form { Width = 900, Height = 800 })
             {
@@ -114,7 +117,7 @@ namespace Chart.Tests
                 var values = new double[PanelTests.Freqs.Length, 3];
                 for (int i = 0; i < PanelTests.Freqs.Length; i++)
                 {
-                    var h = System.Numerics.Complex.Pow(1 / new System.Numerics.Complex(1, PanelTests.Freqs[i] / 1000), 3);
+                    var h = System.Numerics.Complex.Pow(1 / new System.Numerics.Complex(1, sign * PanelTests.Freqs[i] / 1000), 3);
                     values[i, 0] = h.Real;
                     values[i, 1] = h.Imaginary;
                     values[i, 2] = i;
