@@ -44,6 +44,9 @@ namespace Chart.Tests
                 optimizer.FeedData(0, PanelTests.Freqs[0], -8, 1, 0);
                 optimizer.Optimize(1, true);
                 Assert.Equal(-29.5, last.Start, 9);
+                // a window above the sweep holds no point: nothing to report
+                optimizer.OptimizeY(1, PanelTests.Freqs[50] * 2, PanelTests.Freqs[50] * 4, true);
+                Assert.Equal(-29.5, last.Start, 9);
             }
         }
 
