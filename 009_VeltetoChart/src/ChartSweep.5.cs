@@ -561,8 +561,8 @@ namespace Velteto.Chart
         {
             // The position is only recorded while the mouse is inside the graph rectangle. Outside
             // it, the last position inside is kept.
-            Rectangle rectFunnyCursor = pesgo1.PeFunction.GetRectGraph();
-            if (rectFunnyCursor.Contains(e.Location))
+            Rectangle graphRect = pesgo1.PeFunction.GetRectGraph();
+            if (graphRect.Contains(e.Location))
             {
                 curpos = e.Location;
             }
@@ -591,7 +591,7 @@ namespace Velteto.Chart
 
             // The context menu is removed while the special cursor is shown. It is only put back
             // when the library's own menu is not showing and no menu is currently attached.
-            if (ShowFunnyCursor(e))
+            if (IsOverZoomGridLine(e))
             {
                 this.ContextMenu = null;
             }

@@ -39,9 +39,9 @@ namespace Velteto.Chart
                 }
 
             }
-            if (ShowFunnyCursor(e))
+            if (IsOverZoomGridLine(e))
             {
-                if (ShowFunnyCursorLeftRight(e))
+                if (IsOverZoomYGridLine(e))
                 {
                     PerformZoomLeftRight(e);
                 }                    

@@ -249,7 +249,7 @@ namespace Velteto.Chart
 
         }
 
-        private bool ShowFunnyCursor(MouseEventArgs e)
+        private bool IsOverZoomGridLine(MouseEventArgs e)
         {
             if (ZoomMode)
             {
@@ -262,7 +262,7 @@ namespace Velteto.Chart
             return false;
         }
 
-        private bool ShowFunnyCursorLeftRight(MouseEventArgs e)
+        private bool IsOverZoomYGridLine(MouseEventArgs e)
         {
             if (ZoomMode)
             {

@@ -377,30 +377,30 @@ namespace Velteto.Chart
                     external[0] = (c1.Frequency.Value)?.ToString();
                 if (c1.TraceCells.Any(tc => tc.TraceId == 0))
                 {
-                    var tala = c1.TraceCells.First(c => c.TraceId == 0);
+                    var firstTraceCells = c1.TraceCells.First(c => c.TraceId == 0);
                     // A trace with only one value writes it into the second slot and leaves the
                     // first slot null.
-                    if (tala.Second == null)
+                    if (firstTraceCells.Second == null)
                     {
-                        external[2] = (tala.Main.Value)?.ToString();
+                        external[2] = (firstTraceCells.Main.Value)?.ToString();
                     }
                     else
                     {
-                        external[1] = (tala.Main.Value)?.ToString();
-                        external[2] = (tala.Second.Value)?.ToString();
+                        external[1] = (firstTraceCells.Main.Value)?.ToString();
+                        external[2] = (firstTraceCells.Second.Value)?.ToString();
                     }
                 }
                 if (c1.TraceCells.Any(tc => tc.TraceId == 1))
                 {
-                    var talb = c1.TraceCells.First(c => c.TraceId == 1);
-                    if (talb.Second == null)
+                    var secondTraceCells = c1.TraceCells.First(c => c.TraceId == 1);
+                    if (secondTraceCells.Second == null)
                     {
-                        external[4] = (talb.Main.Value)?.ToString();
+                        external[4] = (secondTraceCells.Main.Value)?.ToString();
                     }
                     else
                     {
-                        external[3] = (talb.Main.Value)?.ToString();
-                        external[4] = (talb.Second.Value)?.ToString();
+                        external[3] = (secondTraceCells.Main.Value)?.ToString();
+                        external[4] = (secondTraceCells.Second.Value)?.ToString();
                     }
                 }
 
@@ -420,28 +420,28 @@ namespace Velteto.Chart
                     external[6] = (c2.Frequency.Value)?.ToString();
                 if (c2.TraceCells.Any(tc => tc.TraceId == 0))
                 {
-                    var tala = c2.TraceCells.First(c => c.TraceId == 0);
-                    if (tala.Second == null)
+                    var firstTraceCells = c2.TraceCells.First(c => c.TraceId == 0);
+                    if (firstTraceCells.Second == null)
                     {
-                        external[8] = (tala.Main.Value)?.ToString();
+                        external[8] = (firstTraceCells.Main.Value)?.ToString();
                     }
                     else
                     {
-                        external[7] = (tala.Main.Value)?.ToString();
-                        external[8] = (tala.Second.Value)?.ToString();
+                        external[7] = (firstTraceCells.Main.Value)?.ToString();
+                        external[8] = (firstTraceCells.Second.Value)?.ToString();
                     }
                 }
                 if (c2.TraceCells.Any(tc => tc.TraceId == 1))
                 {
-                    var talb = c2.TraceCells.First(c => c.TraceId == 1);
-                    if (talb.Second == null)
+                    var secondTraceCells = c2.TraceCells.First(c => c.TraceId == 1);
+                    if (secondTraceCells.Second == null)
                     {
-                        external[10] = (talb.Main.Value)?.ToString();
+                        external[10] = (secondTraceCells.Main.Value)?.ToString();
                     }
                     else
                     {
-                        external[9] = (talb.Main.Value)?.ToString();
-                        external[10] = (talb.Second.Value)?.ToString();
+                        external[9] = (secondTraceCells.Main.Value)?.ToString();
+                        external[10] = (secondTraceCells.Second.Value)?.ToString();
                     }
                 }
 
@@ -461,28 +461,28 @@ namespace Velteto.Chart
                     external[12] = (c3.Frequency.Value)?.ToString();
                 if (c3.TraceCells.Any(tc => tc.TraceId == 0))
                 {
-                    var tala = c3.TraceCells.First(c => c.TraceId == 0);
-                    if (tala.Second == null)
+                    var firstTraceCells = c3.TraceCells.First(c => c.TraceId == 0);
+                    if (firstTraceCells.Second == null)
                     {
-                        external[14] = (tala.Main.Value)?.ToString();
+                        external[14] = (firstTraceCells.Main.Value)?.ToString();
                     }
                     else
                     {
-                        external[13] = (tala.Main.Value)?.ToString();
-                        external[14] = (tala.Second.Value)?.ToString();
+                        external[13] = (firstTraceCells.Main.Value)?.ToString();
+                        external[14] = (firstTraceCells.Second.Value)?.ToString();
                     }
                 }
                 if (c3.TraceCells.Any(tc => tc.TraceId == 1))
                 {
-                    var talb = c3.TraceCells.First(c => c.TraceId == 1);
-                    if (talb.Second == null)
+                    var secondTraceCells = c3.TraceCells.First(c => c.TraceId == 1);
+                    if (secondTraceCells.Second == null)
                     {
-                        external[16] = (talb.Main.Value)?.ToString();
+                        external[16] = (secondTraceCells.Main.Value)?.ToString();
                     }
                     else
                     {
-                        external[15] = (talb.Main.Value)?.ToString();
-                        external[16] = (talb.Second.Value)?.ToString();
+                        external[15] = (secondTraceCells.Main.Value)?.ToString();
+                        external[16] = (secondTraceCells.Second.Value)?.ToString();
                     }
                 }
             }

@@ -144,7 +144,7 @@ public class MeasTaskHandler
     // next free position in mFFTArray
     int mFFTIndex = 0;
 
-    Filters2[] mSpectrumFilter = new Filters2[mFFTSamples];
+    SpectrumBesselFilter[] mSpectrumFilter = new SpectrumBesselFilter[mFFTSamples];
 
     object mLocEvalSampleBuffer = "";
 
@@ -247,7 +247,7 @@ public class MeasTaskHandler
 
             for (int i = 0; i < mFFTSamples; i++)
             {
-                mSpectrumFilter[i] = new Filters2(mCalData.ADClockFrequency);
+                mSpectrumFilter[i] = new SpectrumBesselFilter(mCalData.ADClockFrequency);
                 mSpectrumFilter[i].InitFilterStateVariables();
                 mSpectrumFilter[i].InitIIRBasicConstants((int)fstop);
             }

@@ -474,7 +474,7 @@ namespace Velteto.BodeAnalyzer.UI
 
 					if (hiddenPic)
 					{
-						g.DrawImage(RandomFunnyBackgroundPicture(),
+						g.DrawImage(SeasonalBackgroundPicture(),
 							imgDefaultLocation.X,
 							imgDefaultLocation.Y,
 							imgDefaultWidth,
@@ -528,7 +528,7 @@ namespace Velteto.BodeAnalyzer.UI
 						imgDefaultHeight);
 
 					if (hiddenPic)
-						g.DrawImage(RandomFunnyBackgroundPicture(),
+						g.DrawImage(SeasonalBackgroundPicture(),
 							imgDefaultLocation.X,
 							imgDefaultLocation.Y,
 							imgDefaultWidth,
@@ -575,7 +575,7 @@ namespace Velteto.BodeAnalyzer.UI
 			}
 		}
 
-		static Bitmap RandomFunnyBackgroundPicture()
+		static Bitmap SeasonalBackgroundPicture()
 		{
 			DateTime CarnivalBegin = new DateTime(9999, 12, 1);
 			DateTime CarnivalEnd = new DateTime(9999, 1, 15);

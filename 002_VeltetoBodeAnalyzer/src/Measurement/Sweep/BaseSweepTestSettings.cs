@@ -47,7 +47,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
                 }
             }
 
-            #region IStep7TestSettings Members
+            #region Frequency point calculation
 
             /// <summary>
             /// Updates the frequencies.

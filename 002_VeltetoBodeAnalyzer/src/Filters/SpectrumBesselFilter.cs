@@ -6,7 +6,7 @@ namespace Velteto.BodeAnalyzer.Filters
 	/// Six cascaded biquad sections form the Bessel low-pass; call InitIIRBasicConstants before
 	/// IIRfilter, since all coefficients start at zero.
 	/// </summary>
-	public class Filters2
+	public class SpectrumBesselFilter
 		{    
 		// Static members - Bessel Biquad
 		public const int NBiquad = 6;
@@ -22,7 +22,7 @@ namespace Velteto.BodeAnalyzer.Filters
 		double[] NI_IIR = new double[NBiquad];
 		double[] ZI_IIR = new double[NBiquad];
 
-		public Filters2(double adclockFreq) {
+		public SpectrumBesselFilter(double adclockFreq) {
 			mADClockFreq = adclockFreq;
 		}
 		public void InitIIRBasicConstants(double fstop) 
