@@ -504,19 +504,19 @@ namespace Velteto.BodeAnalyzer.Engine
                 // exception. Any other failure throws out of the constructor.
                 if (this.IsOnline == true)
                 {
-                    this.mUsbIoDev.AddInterface(0, 0, 4096, out mUsbStatus);
+                    this.mUsbIoDev.AddInterface(CommonDefs.ConfigInterface, CommonDefs.ConfigAltSetting, CommonDefs.ConfigTransferSize, out mUsbStatus);
                     this.ErrorHandling(mUsbStatus);
 
-                    this.mUsbIoDev.SetConfiguration(0, out mUsbStatus);
+                    this.mUsbIoDev.SetConfiguration(CommonDefs.ConfigIndex, out mUsbStatus);
                     this.ErrorHandling(mUsbStatus);
 
                     this.mControlCmdPipe.OpenDevice(mDevID, out mUsbStatus);
                     this.ErrorHandling(mUsbStatus);
 
-                    this.mControlCmdPipe.Bind((byte)2, out mUsbStatus);
+                    this.mControlCmdPipe.Bind(CommonDefs.OutEndpointAddress2, out mUsbStatus);
                     this.ErrorHandling(mUsbStatus);
 
-                    this.mControlCmdPipe.StartWriting(1, 10, 5, 0, out mUsbStatus);
+                    this.mControlCmdPipe.StartWriting(1, 10, 5, CommonDefs.WriteStatus, out mUsbStatus);
                 }
             }
         }

@@ -184,7 +184,7 @@ namespace Velteto.BodeAnalyzer.Engine
 
 				mCommandPipe.ResetPipe(out mUsbStatus);
 				mBodeEngine.ErrorHandling(mUsbStatus);
-				mCommandPipe.StartWriting(COMMAND_BLOCK_SIZE * COMMAND_LENGTH, 4, 1, 0, out mUsbStatus);
+				mCommandPipe.StartWriting(COMMAND_BLOCK_SIZE * COMMAND_LENGTH, CommonDefs.NumberOfWriteBuffers, CommonDefs.MaxWriteErrorCount, CommonDefs.WriteStatus, out mUsbStatus);
 				mBodeEngine.ErrorHandling(mUsbStatus);
 			}
 			mWriteRunSignal.Set();

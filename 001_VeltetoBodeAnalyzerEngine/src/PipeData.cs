@@ -157,7 +157,7 @@ namespace Velteto.BodeAnalyzer.Engine
 			// while it is cleared.
 			mStoppedReading = false;
 
-			mReadPipe.StartReading(mReadBufferSize, 4, 10, out mUsbStatus);
+			mReadPipe.StartReading(mReadBufferSize, CommonDefs.NumberOfReadBuffers, CommonDefs.MaxReadErrorCount, out mUsbStatus);
 			mBodeEngine.ErrorHandling(mUsbStatus);
 		}
 

@@ -38,11 +38,11 @@ namespace Velteto.BodeAnalyzer.Engine
 			USBIOInterface3 theUSBIODriver = new USBIOInterface3Class();
 			theUSBIODriver.OpenDevice(devId,out lastError); 
 			
-			theUSBIODriver.Bind(0x81,out lastError);
+			theUSBIODriver.Bind(CommonDefs.InEndpointAddress1,out lastError);
 			theUSBIODriver.ResetPipe(out lastError);
 
-			theUSBIODriver.StartReading((int)2048, (int)5, (int)5,out lastError);
-			returnData = new byte[2048];
+			theUSBIODriver.StartReading(CommonDefs.EEPROMSize, 5, 5,out lastError);
+			returnData = new byte[CommonDefs.EEPROMSize];
 			int byteAmount = 0;
 			int i = 0;
 			// Polls up to 20 times, 50 ms apart, so the wait is bounded to roughly one second

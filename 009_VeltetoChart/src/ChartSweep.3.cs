@@ -453,10 +453,10 @@ namespace Velteto.Chart
     {
       // set the y values to the null data value and the x values to zero
       double noData = ChartValues.NCYVALUE;
-      Api.PEvsetEx(pesgo1.PeSpecial.HObject, 3014,
+      Api.PEvsetEx(pesgo1.PeSpecial.HObject, YDataProperty,
         0, numPoints * numSubsets, null, ref noData);
       double noDataX = 0;
-      Api.PEvsetEx(pesgo1.PeSpecial.HObject, 3013,
+      Api.PEvsetEx(pesgo1.PeSpecial.HObject, XDataProperty,
         0, numPoints * numSubsets, null, ref noDataX);
 
       lock (mNegativeValueCounter)

@@ -78,9 +78,9 @@ namespace Velteto.Chart
 
             // If either neighbour holds this marker value, the marker is passed through rather
             // than mixed into an interpolated number.
-            if (y2.Equals(-2147483648.0) || y1.Equals(-2147483648.0))
+            if (y2.Equals(NullDataValueY) || y1.Equals(NullDataValueY))
             {
-                return -2147483648.0;
+                return NullDataValueY;
             }
 
             return YScaleControlDependentInterpolation(subset, x1, x2, y1, y2, freqency, YNullDataValue);
@@ -148,12 +148,12 @@ namespace Velteto.Chart
 
         private void SetGridBandsAndGridColor()
         {
-            Api.PEnset(pesgo1.PeSpecial.HObject, 3343, 0);
-            Api.PEnset(pesgo1.PeSpecial.HObject, 3436, 1);
-            Api.PEnset(pesgo1.PeSpecial.HObject, 3346, 1);
-            Api.PEnset(pesgo1.PeSpecial.HObject, 3342, 10);
-            Api.PEnset(pesgo1.PeSpecial.HObject, 1904, 255);
-            Api.PEnset(pesgo1.PeSpecial.HObject, 1905, GridLineColorDWord);
+            Api.PEnset(pesgo1.PeSpecial.HObject, V7Props.PEP_bGRIDBOLD, 0);
+            Api.PEnset(pesgo1.PeSpecial.HObject, V7Props.PEP_bGRIDBANDS, 1);
+            Api.PEnset(pesgo1.PeSpecial.HObject, V7Props.PEP_dwGRIDBANDSCOLOR, 1);
+            Api.PEnset(pesgo1.PeSpecial.HObject, V7Props.PEP_nGRIDBANDS, 10);
+            Api.PEnset(pesgo1.PeSpecial.HObject, V7Props.PEP_nGRIDLINEALPHA, 255);
+            Api.PEnset(pesgo1.PeSpecial.HObject, V7Props.PEP_dwGRIDLINECOLOR, GridLineColorDWord);
         }
 
         /// <summary>

@@ -1292,14 +1292,14 @@ namespace Velteto.Chart
         {
             // These low-level chart settings are written directly on the chart handle, followed by
             // the gridline color.
-            Gigasoft.ProEssentials.Api.PEnset(this.pesgo1.PeSpecial.HObject, 3343, 0);
-            Gigasoft.ProEssentials.Api.PEnset(this.pesgo1.PeSpecial.HObject, 3436, 1);
-            Gigasoft.ProEssentials.Api.PEnset(this.pesgo1.PeSpecial.HObject, 3346, 1);
-            Gigasoft.ProEssentials.Api.PEnset(this.pesgo1.PeSpecial.HObject, 3342, 10);
+            Gigasoft.ProEssentials.Api.PEnset(this.pesgo1.PeSpecial.HObject, V7Props.PEP_bGRIDBOLD, 0);
+            Gigasoft.ProEssentials.Api.PEnset(this.pesgo1.PeSpecial.HObject, V7Props.PEP_bGRIDBANDS, 1);
+            Gigasoft.ProEssentials.Api.PEnset(this.pesgo1.PeSpecial.HObject, V7Props.PEP_dwGRIDBANDSCOLOR, 1);
+            Gigasoft.ProEssentials.Api.PEnset(this.pesgo1.PeSpecial.HObject, V7Props.PEP_nGRIDBANDS, 10);
 
             // gridline color
-            Gigasoft.ProEssentials.Api.PEnset(this.pesgo1.PeSpecial.HObject, 1904, 155);
-            Gigasoft.ProEssentials.Api.PEnset(this.pesgo1.PeSpecial.HObject, 1905, GridLineColorDWord);
+            Gigasoft.ProEssentials.Api.PEnset(this.pesgo1.PeSpecial.HObject, V7Props.PEP_nGRIDLINEALPHA, 155);
+            Gigasoft.ProEssentials.Api.PEnset(this.pesgo1.PeSpecial.HObject, V7Props.PEP_dwGRIDLINECOLOR, GridLineColorDWord);
         }
         #endregion
 

@@ -179,7 +179,7 @@ namespace Velteto.Chart
             // This is the null-data value written through the raw property interface once, before
             // the first InitChart.
             double NullData = 100000;
-            Gigasoft.ProEssentials.Api.PEvsetW(this.pepso1.PeSpecial.HObject, 3809, NullData, 1);
+            Gigasoft.ProEssentials.Api.PEvsetW(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_fZOOMMAXFACTOR, NullData, 1);
 
             // The handler is attached here rather than in InitChart, so calling InitChart again
             // does not attach it twice.
@@ -462,10 +462,10 @@ namespace Velteto.Chart
             double kasten_left = 0;
             double kasten_bottom = 0;
 
-            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, 3248, ref kasten_right);
-            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, 3284, ref kasten_top);
-            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, 3249, ref kasten_left);
-            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, 3285, ref kasten_bottom);
+            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_fZOOMMINX, ref kasten_right);
+            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_fZOOMMINY, ref kasten_top);
+            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_fZOOMMAXX, ref kasten_left);
+            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_fZOOMMAXY, ref kasten_bottom);
 
             Vector3 kasten_right_top = BodeMath.CalcVector(kasten_top, kasten_right);
             Vector3 kasten_left_bottom = BodeMath.CalcVector(kasten_bottom, kasten_left);
@@ -601,13 +601,13 @@ namespace Velteto.Chart
 
         private void SetGridBandsAndGridColor()
         {
-            Gigasoft.ProEssentials.Api.PEnset(this.pepso1.PeSpecial.HObject, 3343, 0);
-            Gigasoft.ProEssentials.Api.PEnset(this.pepso1.PeSpecial.HObject, 3436, 1);
-            Gigasoft.ProEssentials.Api.PEnset(this.pepso1.PeSpecial.HObject, 3346, 1);
-            Gigasoft.ProEssentials.Api.PEnset(this.pepso1.PeSpecial.HObject, 3342, 10);
+            Gigasoft.ProEssentials.Api.PEnset(this.pepso1.PeSpecial.HObject, V7Props.PEP_bGRIDBOLD, 0);
+            Gigasoft.ProEssentials.Api.PEnset(this.pepso1.PeSpecial.HObject, V7Props.PEP_bGRIDBANDS, 1);
+            Gigasoft.ProEssentials.Api.PEnset(this.pepso1.PeSpecial.HObject, V7Props.PEP_dwGRIDBANDSCOLOR, 1);
+            Gigasoft.ProEssentials.Api.PEnset(this.pepso1.PeSpecial.HObject, V7Props.PEP_nGRIDBANDS, 10);
 
-            Gigasoft.ProEssentials.Api.PEnset(this.pepso1.PeSpecial.HObject, 1904, 155);
-            Gigasoft.ProEssentials.Api.PEnset(this.pepso1.PeSpecial.HObject, 1905, this.GridLineColorDWord);
+            Gigasoft.ProEssentials.Api.PEnset(this.pepso1.PeSpecial.HObject, V7Props.PEP_nGRIDLINEALPHA, 155);
+            Gigasoft.ProEssentials.Api.PEnset(this.pepso1.PeSpecial.HObject, V7Props.PEP_dwGRIDLINECOLOR, this.GridLineColorDWord);
         }
 
         protected override void CalculateYAxis()
@@ -776,7 +776,7 @@ namespace Velteto.Chart
                 mZoomFactors.Reset();
                 // Not zoomed: the stored factors are cleared and the chart zoom factor is set to
                 // 0.
-                Gigasoft.ProEssentials.Api.PEvsetW(this.pepso1.PeSpecial.HObject, 3810, 0, 1);
+                Gigasoft.ProEssentials.Api.PEvsetW(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_fWORKINGZOOMFACTOR, 0, 1);
             }
 
             if (reinitImage)
@@ -837,24 +837,24 @@ namespace Velteto.Chart
         {
             Gigasoft.ProEssentials.Structs.Rect data;
             data = new Gigasoft.ProEssentials.Structs.Rect();
-            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, 3051, ref data);
+            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_rectAXIS, ref data);
 
             float factor = 0;
-            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, 3810, ref factor);
+            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_fWORKINGZOOMFACTOR, ref factor);
 
-            int zoomOffsetPixelX = Gigasoft.ProEssentials.Api.PEnget(this.pepso1.PeSpecial.HObject, 3811);
-            int zoomOffsetPixelY = Gigasoft.ProEssentials.Api.PEnget(this.pepso1.PeSpecial.HObject, 3812);
+            int zoomOffsetPixelX = Gigasoft.ProEssentials.Api.PEnget(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_nZOOMOFFSETPIXELX);
+            int zoomOffsetPixelY = Gigasoft.ProEssentials.Api.PEnget(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_nZOOMOFFSETPIXELY);
             float zoomOffsetX = 0;
             float zoomOffsetY = 0;
-            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, 3813, ref zoomOffsetX);
-            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, 3814, ref zoomOffsetY);
+            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_fZOOMOFFSETX, ref zoomOffsetX);
+            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_fZOOMOFFSETY, ref zoomOffsetY);
         }
 
         private Gigasoft.ProEssentials.Structs.Rect GetRectAxis()
         {
             Gigasoft.ProEssentials.Structs.Rect axis;
             axis = new Gigasoft.ProEssentials.Structs.Rect();
-            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, 3051, ref axis);
+            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_rectAXIS, ref axis);
             return axis;
         }
 
@@ -876,15 +876,15 @@ namespace Velteto.Chart
 
             // The zoom flag is set before the offsets and factor are written, which marks the
             // chart as zoomed for CurrentZoomFactor and GetZoomWindow.
-            Gigasoft.ProEssentials.Api.PEnset(this.pepso1.PeSpecial.HObject, 3283, 1);
+            Gigasoft.ProEssentials.Api.PEnset(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_bZOOMMODE, 1);
 
-            Gigasoft.ProEssentials.Api.PEvsetW(this.pepso1.PeSpecial.HObject, 3813, factors.ZoomOffsetX, 1);
-            Gigasoft.ProEssentials.Api.PEvsetW(this.pepso1.PeSpecial.HObject, 3814, factors.ZoomOffsetY, 1);
+            Gigasoft.ProEssentials.Api.PEvsetW(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_fZOOMOFFSETX, factors.ZoomOffsetX, 1);
+            Gigasoft.ProEssentials.Api.PEvsetW(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_fZOOMOFFSETY, factors.ZoomOffsetY, 1);
 
-            Gigasoft.ProEssentials.Api.PEnset(this.pepso1.PeSpecial.HObject, 3811, factors.ZoomOffsetPixelX);
-            Gigasoft.ProEssentials.Api.PEnset(this.pepso1.PeSpecial.HObject, 3812, factors.ZoomOffsetPixelY);
+            Gigasoft.ProEssentials.Api.PEnset(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_nZOOMOFFSETPIXELX, factors.ZoomOffsetPixelX);
+            Gigasoft.ProEssentials.Api.PEnset(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_nZOOMOFFSETPIXELY, factors.ZoomOffsetPixelY);
 
-            Gigasoft.ProEssentials.Api.PEvsetW(this.pepso1.PeSpecial.HObject, 3810, ref zoomFactor, 1);
+            Gigasoft.ProEssentials.Api.PEvsetW(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_fWORKINGZOOMFACTOR, ref zoomFactor, 1);
             // The chart may change the factor passed by reference, so the stored factors are
             // updated with the value it keeps.
             factors.ZoomFactor = zoomFactor;
@@ -900,10 +900,10 @@ namespace Velteto.Chart
                 float zoomFactor = -1f;
 
                 // the zoom factor is only used if there was a zoom process. In other cases nothing should be drawn.
-                int zoomFlag = Gigasoft.ProEssentials.Api.PEnget(this.pepso1.PeSpecial.HObject, 3283);
+                int zoomFlag = Gigasoft.ProEssentials.Api.PEnget(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_bZOOMMODE);
                 if (zoomFlag > 0)
                 {
-                    Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, 3810, ref zoomFactor);
+                    Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_fWORKINGZOOMFACTOR, ref zoomFactor);
                 }
                 return zoomFactor;
             }
@@ -970,8 +970,8 @@ namespace Velteto.Chart
                 {
                     // This clears the zoom flag and factor before zooming, so the factors are not
                     // computed on an already zoomed image.
-                    Gigasoft.ProEssentials.Api.PEnset(this.pepso1.PeSpecial.HObject, 3283, 0);
-                    Gigasoft.ProEssentials.Api.PEvsetW(this.pepso1.PeSpecial.HObject, 3810, 0, 1);
+                    Gigasoft.ProEssentials.Api.PEnset(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_bZOOMMODE, 0);
+                    Gigasoft.ProEssentials.Api.PEvsetW(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_fWORKINGZOOMFACTOR, 0, 1);
                     this.pepso1.PeFunction.ReinitializeResetImage();
                 }
 
@@ -1076,12 +1076,12 @@ namespace Velteto.Chart
             double OutTopLeftIm = 0; double OutBottomRightIm = 0;
             double OutTopLeftRe = 0; double OutBottomRightRe = 0;
 
-            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, 3248, ref OutTopLeftRe);
-            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, 3284, ref OutTopLeftIm);
-            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, 3249, ref OutBottomRightRe);
-            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, 3285, ref OutBottomRightIm);
+            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_fZOOMMINX, ref OutTopLeftRe);
+            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_fZOOMMINY, ref OutTopLeftIm);
+            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_fZOOMMAXX, ref OutBottomRightRe);
+            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_fZOOMMAXY, ref OutBottomRightIm);
 
-            int zoomFlag = Gigasoft.ProEssentials.Api.PEnget(this.pepso1.PeSpecial.HObject, 3283);
+            int zoomFlag = Gigasoft.ProEssentials.Api.PEnget(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_bZOOMMODE);
             // A zero zoom flag means no zoom is active, and null is returned for that state.
             if (zoomFlag == 0)
             {
@@ -1188,8 +1188,8 @@ dpiFontScalingFactor, bool subsetLineTypesForClipboard, Color gridlineColor, Col
 
             // The factor is set to 1 and the zoom flag is cleared before publishing, so the
             // DataChanged handler sees an unzoomed chart.
-            Gigasoft.ProEssentials.Api.PEvsetW(this.pepso1.PeSpecial.HObject, 3810, (float)1, 1);
-            Gigasoft.ProEssentials.Api.PEnset(this.pepso1.PeSpecial.HObject, 3283, 0);
+            Gigasoft.ProEssentials.Api.PEvsetW(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_fWORKINGZOOMFACTOR, (float)1, 1);
+            Gigasoft.ProEssentials.Api.PEnset(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_bZOOMMODE, 0);
             mChartAxis.ChangeAndPublishData(-this.DefaultRange, this.DefaultRange, -this.DefaultRange, this.DefaultRange, this.DefaultRange, -this.DefaultRange, this.DefaultRange, -this.DefaultRange, this.DefaultRange, Action.ResetAxis);                    
         }
 
@@ -1198,8 +1198,8 @@ dpiFontScalingFactor, bool subsetLineTypesForClipboard, Color gridlineColor, Col
             // This resets zoom and then rebuilds the axes and ticks, the zoom window and the
             // vector, in that order, because each step reads the chart state left by the step
             // before it.
-            Gigasoft.ProEssentials.Api.PEvsetW(this.pepso1.PeSpecial.HObject, 3810, (float)1, 1);
-            Gigasoft.ProEssentials.Api.PEnset(this.pepso1.PeSpecial.HObject, 3283, 0);
+            Gigasoft.ProEssentials.Api.PEvsetW(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_fWORKINGZOOMFACTOR, (float)1, 1);
+            Gigasoft.ProEssentials.Api.PEnset(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_bZOOMMODE, 0);
             this.UpdateAxes();
             CalculateYAxis();
             SetZoomWindow(false);
@@ -1248,8 +1248,8 @@ dpiFontScalingFactor, bool subsetLineTypesForClipboard, Color gridlineColor, Col
             // optimizing scales the axes to exactly that radius. A zero magnitude publishes a
             // zero-sized range.
             double currentAmplitude = this.pepso1.PeData.Yii[this.subset, this.pepso1.PeData.Points - 1];
-            Gigasoft.ProEssentials.Api.PEvsetW(this.pepso1.PeSpecial.HObject, 3810, (float)1, 1);
-            Gigasoft.ProEssentials.Api.PEnset(this.pepso1.PeSpecial.HObject, 3283, 0);
+            Gigasoft.ProEssentials.Api.PEvsetW(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_fWORKINGZOOMFACTOR, (float)1, 1);
+            Gigasoft.ProEssentials.Api.PEnset(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_bZOOMMODE, 0);
             double axisRange = Math.Abs(currentAmplitude);
             // The ranges are built from the signed amplitude, while the radius uses its absolute
             // value, so the radius is never negative.
@@ -1295,7 +1295,7 @@ dpiFontScalingFactor, bool subsetLineTypesForClipboard, Color gridlineColor, Col
 
         protected double CalculateZoomFactorArrow()
         {
-            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, 3810, ref m_fZoomFactorArrow);
+            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_fWORKINGZOOMFACTOR, ref m_fZoomFactorArrow);
 
             // Any factor other than exactly 1 is mapped to factor × 2 + 1. Example: 0 becomes 1
             // and 1.5 becomes 4; a factor of exactly 1 passes unchanged.
@@ -1327,10 +1327,10 @@ dpiFontScalingFactor, bool subsetLineTypesForClipboard, Color gridlineColor, Col
             double right = 0;
             double top = 0;
             double bottom = 0;
-            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, 3248, ref left);
-            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, 3284, ref top);
-            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, 3249, ref right);
-            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, 3285, ref bottom);
+            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_fZOOMMINX, ref left);
+            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_fZOOMMINY, ref top);
+            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_fZOOMMAXX, ref right);
+            Gigasoft.ProEssentials.Api.PEvgetW(this.pepso1.PeSpecial.HObject, V7PolarProps.PEP_fZOOMMAXY, ref bottom);
             Recangle currRect = new Recangle(top, left, bottom, right, Recangle.Angle.Deg);
 
             mChartAxis.ChangeAndPublishData(this, currRect.Left,currRect.Left + currRect.Width, currRect.Top, currRect.Top - currRect.Height, Action.ZoomIn);

@@ -22,12 +22,12 @@ namespace Velteto.Chart
 
             // These calls read ProEssentials properties by numeric id into locals that are then
             // discarded. The header parameter is not used.
-            Api.PEvgetW(chart.PeSpecial.HObject, 3051, ref r);
-            Api.PEvgetW(chart.PeSpecial.HObject, 3810, ref value1);
-            Api.PEnget(chart.PeSpecial.HObject, 3811);
-            Api.PEnget(chart.PeSpecial.HObject, 3812);
-            Api.PEvgetW(chart.PeSpecial.HObject, 3813, ref value2);
-            Api.PEvgetW(chart.PeSpecial.HObject, 3814, ref value3);
+            Api.PEvgetW(chart.PeSpecial.HObject, V7PolarProps.PEP_rectAXIS, ref r);
+            Api.PEvgetW(chart.PeSpecial.HObject, V7PolarProps.PEP_fWORKINGZOOMFACTOR, ref value1);
+            Api.PEnget(chart.PeSpecial.HObject, V7PolarProps.PEP_nZOOMOFFSETPIXELX);
+            Api.PEnget(chart.PeSpecial.HObject, V7PolarProps.PEP_nZOOMOFFSETPIXELY);
+            Api.PEvgetW(chart.PeSpecial.HObject, V7PolarProps.PEP_fZOOMOFFSETX, ref value2);
+            Api.PEvgetW(chart.PeSpecial.HObject, V7PolarProps.PEP_fZOOMOFFSETY, ref value3);
         }
 
         private static Recangle RescaleZoomingWindow(Recangle zWindow, Rect rectGraph, Rescale rescaling)

@@ -558,7 +558,7 @@ public class MeasTaskHandler
                 // we can not read the detector values on all channels at the same time
                 // so we have to turn generator on just for 38us
                 mSenderCommand.MeasureDetectorSignals = true;
-                mSenderCommand.ExecutionTime = 38;
+                mSenderCommand.ExecutionTime = CommonDefs.MidLayerCommonDefs.OverloadExecutionTime;
                 mSenderCommand.CommandNumber = NextCommandNumber();
                 // When the engine refuses the command, the sending signal is reset so the sender
                 // thread waits.
@@ -600,11 +600,11 @@ public class MeasTaskHandler
 
                     // Tell the driver that the background generator should be short circuited for 
                     // 38us in order to read the value of the detectors
-                    mSenderCommand.ExecutionTime = 38;
+                    mSenderCommand.ExecutionTime = CommonDefs.MidLayerCommonDefs.OverloadExecutionTime;
                     mSenderCommand.PhaseShift = 0.0;  // this is a must
                     mSenderCommand.MeasureDetectorSignals = true;
 
-                    mSenderCommand.ExecutionTime = 38;
+                    mSenderCommand.ExecutionTime = CommonDefs.MidLayerCommonDefs.OverloadExecutionTime;
                     mBodeEngine.SendMeasureCommand(mSenderCommand);
 
                     // this command read the overload values
