@@ -1073,14 +1073,12 @@ namespace Velteto.BodeAnalyzer.Engine
 
         private int ZeroBit(int value, int position)
         {
-            int tmpValue = (value & ~(1 << position));
-            return tmpValue;
+            return (value & ~(1 << position));
         }
 
         private int OneBit(int value, int position)
         {
-            int tmpValue = (value | (1 << position));
-            return tmpValue;
+            return (value | (1 << position));
         }
 
         private bool IsBitSet(int b, int pos)

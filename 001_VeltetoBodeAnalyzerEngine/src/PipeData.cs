@@ -79,14 +79,12 @@ namespace Velteto.BodeAnalyzer.Engine
 		private int ZeroBit(int value, int position)
 		{
 			int zeroPos = ~(1 << position);
-			int retVal = value & zeroPos;
-			return retVal;
+			return value & zeroPos;
 		}
 		private int OneBit(int value, int position)
 		{
 			int zeroPos = (1 << position);
-			int retVal = value | zeroPos;
-			return retVal;
+			return value | zeroPos;
 		}
 
 		private bool IsBitSet(int b, int pos)

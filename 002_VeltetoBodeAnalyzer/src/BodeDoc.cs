@@ -886,8 +886,7 @@ namespace Velteto.BodeAnalyzer
                 Type t = Type.GetType(testFormTypeName);
                 if (t != null)
                 {
-                    BaseTestForm f = (BaseTestForm)Activator.CreateInstance(t, formIdx, this.BodeApp);
-                    return f;
+                    return (BaseTestForm)Activator.CreateInstance(t, formIdx, this.BodeApp);
                 }
             }
             catch (Exception)

@@ -399,8 +399,7 @@ namespace Velteto.Chart
             if (f == null || f.Length == 0)
                 return currentFreq;
             bool up = moveTo == MoveDirection.Right || moveTo == MoveDirection.Up;
-            double next = up ? f.Where(x => x > currentFreq).DefaultIfEmpty(currentFreq).Min() : f.Where(x => x < currentFreq).DefaultIfEmpty(currentFreq).Max();
-            return next;
+            return up ? f.Where(x => x > currentFreq).DefaultIfEmpty(currentFreq).Min() : f.Where(x => x < currentFreq).DefaultIfEmpty(currentFreq).Max();
         }
 
         public virtual double GetXFromPoint(Point pt, int subset)

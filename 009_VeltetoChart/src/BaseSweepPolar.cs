@@ -330,8 +330,7 @@ namespace Velteto.Chart
       }
       catch (Exception)
       {
-        Cursor newCursor2 = new Cursor(new System.IO.MemoryStream(resource));
-        return newCursor2;
+        return new Cursor(new System.IO.MemoryStream(resource));
       }
     }
     /// <summary>
@@ -613,8 +612,7 @@ namespace Velteto.Chart
     {
       Rect rect = new Rect();
       Api.PEvgetW(pepso1.PeSpecial.HObject, PeRectAxis, ref rect);
-      Rectangle rctArea = new Rectangle(rect.Left, rect.Top, Math.Abs(rect.Left - rect.Right), Math.Abs(rect.Top - rect.Bottom));
-      return rctArea;
+      return new Rectangle(rect.Left, rect.Top, Math.Abs(rect.Left - rect.Right), Math.Abs(rect.Top - rect.Bottom));
     }
     // Reset the chart to default appearance
     public override void ResetChart(Boolean refillData)
@@ -1296,8 +1294,7 @@ namespace Velteto.Chart
 
     protected virtual double[] DataToChartConverter(ComplexUI data)
     {
-      double[] dataPoint = new double[2];
-      return dataPoint;
+      return new double[2];
     }
     protected virtual ComplexUI DataToInterpolationFormat(ComplexUI data)
     {
@@ -1359,8 +1356,7 @@ namespace Velteto.Chart
     /// <returns></returns>
     public static ComplexUI ImpedanceFromReflection(ComplexUI r)
     {
-      ComplexUI impedanze = (1.0 + r) / (1.0 - r);
-      return impedanze;
+      return (1.0 + r) / (1.0 - r);
     }
 
     /// <summary> converts an impedance into a reflection coefficient
@@ -1369,8 +1365,7 @@ namespace Velteto.Chart
     /// <returns></returns>
     public static ComplexUI ReflectionFromImpedance(ComplexUI imp)
     {
-      ComplexUI reflection = (-1.0 + imp) / (1.0 + imp);
-      return reflection;
+      return (-1.0 + imp) / (1.0 + imp);
     }
 
     /// <summary>
@@ -1743,8 +1738,7 @@ namespace Velteto.Chart
     protected ComplexUI TransformToGammaPlane(ComplexUI z)
     {
       var one = new ComplexUI(1, 0);
-      var gamma = (z - one) / (z + one);
-      return gamma;
+      return (z - one) / (z + one);
     }
     protected void PerformZoomLeftRight(MouseButtons button)
     {

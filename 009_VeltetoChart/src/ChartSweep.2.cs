@@ -232,8 +232,7 @@ namespace Velteto.Chart
         /// </summary>
         public DataPoint[] GetMinMaxYValue(int subset)
         {
-            DataPoint[] result = this.GetMinMaxYValue(subset, chartPanel.GetXRange(0,ChartType).Min, chartPanel.GetXRange(0, ChartType).Max);
-            return result;
+            return this.GetMinMaxYValue(subset, chartPanel.GetXRange(0,ChartType).Min, chartPanel.GetXRange(0, ChartType).Max);
         }
 
         /// <summary>

@@ -1067,8 +1067,7 @@ namespace Velteto.Chart
             double[] polarBottomLeft = PolarChartHelper.Polar.DataToChartConverter(rect.Left + rect.Width, rect.Top - rect.Height);
             double[] cartesianTopLeft = PolarChartHelper.Polar.ChartToGammaPlaneConverter(polarTopLeft[0], polarTopLeft[1], radiusPolarPlane);
             double[] cartesianBottomRight = PolarChartHelper.Polar.ChartToGammaPlaneConverter(polarBottomLeft[0], polarBottomLeft[1], radiusPolarPlane);
-            Recangle GammaDomainRect = new Recangle(cartesianTopLeft[1], cartesianTopLeft[0], Math.Abs(cartesianTopLeft[0] - cartesianBottomRight[0]), Math.Abs(cartesianTopLeft[1] - cartesianBottomRight[1]));
-            return GammaDomainRect;
+            return new Recangle(cartesianTopLeft[1], cartesianTopLeft[0], Math.Abs(cartesianTopLeft[0] - cartesianBottomRight[0]), Math.Abs(cartesianTopLeft[1] - cartesianBottomRight[1]));
         }
 
         public override Recangle GetZoomWindow()

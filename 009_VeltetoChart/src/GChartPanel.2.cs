@@ -319,8 +319,7 @@ namespace Velteto.Chart
 		/// <returns></returns>
 		public RangeMinMax GetXRange(int idx, ChartConstantsEnums.BodeChartTypes chartType)
 		{
-			RangeMinMax xRange = mChartViewManager.GetXRange(idx, chartType);
-			return xRange;
+			return mChartViewManager.GetXRange(idx, chartType);
 		}
 
 		/// <summary>
@@ -330,8 +329,7 @@ namespace Velteto.Chart
 		/// <returns></returns>
 		public RangeMinMax GetYRange(int idx, ChartConstantsEnums.BodeChartTypes chartType)
 		{
-			RangeMinMax yRange = mChartViewManager.GetYRange(idx, chartType);
-			return yRange;
+			return mChartViewManager.GetYRange(idx, chartType);
 		}
 
         /// <summary>
@@ -341,8 +339,7 @@ namespace Velteto.Chart
         /// <returns>y range</returns>
         public RangeMinMax GetYRangeInnerFrame(int idx)
         {
-            RangeMinMax yRange = mChartViewManager.GetYRangeInnerFrame(idx);
-            return yRange;
+            return mChartViewManager.GetYRangeInnerFrame(idx);
         }
         public bool SetXYRangeInnerFrame(int idx, RangeMinMax xRange, RangeMinMax yRange)
         {
@@ -358,8 +355,7 @@ namespace Velteto.Chart
 		/// <returns></returns>
 		public RangeMinMax GetXRangeInnerFrame(int idx)
 		{
-            RangeMinMax xRange = mChartViewManager.GetXRangeInnerFrame(idx);
-			return xRange;
+            return mChartViewManager.GetXRangeInnerFrame(idx);
 		}
 		#endregion
 

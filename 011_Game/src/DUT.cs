@@ -312,7 +312,7 @@ namespace Game
                             // j runs past the 235 entries and throws IndexOutOfRangeException.
                             for (int i = 0; i < f0.Length; i++)
                             {
-                                double db0 = 117.5 * (double)i / (double)197.5;
+                                double db0 = 117.5 * i / 197.5;
                                 f0[i] = (int)db0;
                             }
                             // Moves 2 px sideways per tick and centers the picture on the path.
@@ -326,7 +326,7 @@ namespace Game
                         case 1:
                             for (int i = 0; i < f1.Length; i++)
                             {
-                                double fdb1 = 107.5 * (double)i / (double)187.5;
+                                double fdb1 = 107.5 * i / 187.5;
                                 f1[i] = (int)fdb1;
                             }
                             position = new Point((startPoint1.X) - (2 * j) - pictureCells[1].Width / 2,
@@ -337,7 +337,7 @@ namespace Game
                         case 2:
                             for (int i = 0; i < f2.Length; i++)
                             {
-                                double fdb2 = 112.5 * (double)i / (double)197.5;
+                                double fdb2 = 112.5 * i / 197.5;
                                 f2[i] = (int)fdb2;
                             }
                             position = new Point((startPoint2.X) + (2 * j) - pictureCells[2].Width / 2,
@@ -348,7 +348,7 @@ namespace Game
                         case 3:
                             for (int i = 0; i < f3.Length; i++)
                             {
-                                double fdb3 = 107.5 * (double)i / (double)187.5;
+                                double fdb3 = 107.5 * i / 187.5;
                                 f3[i] = (int)fdb3;
                             }
                             position = new Point((startPoint3.X) - (2 * j) - pictureCells[3].Width / 2,

@@ -15,8 +15,7 @@ namespace Velteto.BodeAnalyzer.Automation
             System.Runtime.Remoting.Activation.UrlAttribute url = new System.Runtime.Remoting.Activation.UrlAttribute(uri);
             object[] attr = new object[] { url };
 
-            BodeApplication response = (BodeApplication)Activator.CreateInstance(typeof(BodeApplication), null, attr);
-            return response;
+            return (BodeApplication)Activator.CreateInstance(typeof(BodeApplication), null, attr);
         }
     }
 }

@@ -705,8 +705,7 @@ namespace Velteto.BodeAnalyzer.Automation
                 CheckExistance(mCalData);
                 // The boxed value is unboxed straight to double, so the RLoadGUI property must be
                 // exactly of type double.
-                double dResult = (double)mRloadPropDescriptor.GetValue(mCalData);
-                return dResult;
+                return (double)mRloadPropDescriptor.GetValue(mCalData);
             }
             set
             {
@@ -737,8 +736,7 @@ namespace Velteto.BodeAnalyzer.Automation
                 CheckExistance(mCalData);
                 // As with RLoad, TShortGUI must be exactly of type double for this unboxing to
                 // succeed.
-                double dResult = (double)mShortDelayTimePropDescriptor.GetValue(mCalData);
-                return dResult;
+                return (double)mShortDelayTimePropDescriptor.GetValue(mCalData);
             }
             set
             {
@@ -783,8 +781,7 @@ namespace Velteto.BodeAnalyzer.Automation
         {
             // A registered test index of 0 or more means an automation test is running. A negative
             // index means none is.
-            bool testIsRunning = this.mCalibrator.Document.AutomationInterfaceRegisteredTest >= 0;   
-            return testIsRunning;
+            return this.mCalibrator.Document.AutomationInterfaceRegisteredTest >= 0;
         }
 
 

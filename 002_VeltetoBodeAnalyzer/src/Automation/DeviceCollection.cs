@@ -99,8 +99,7 @@ namespace Velteto.BodeAnalyzer.Automation
         public IEnumerator GetEnumerator()
         {
             CheckExistance(mDevices);
-            AutomationEnumerator Enumerator = new AutomationEnumerator(mDevices.GetEnumerator());
-            return Enumerator;
+            return new AutomationEnumerator(mDevices.GetEnumerator());
         }
 
     }

@@ -506,8 +506,7 @@ namespace Velteto.BodeAnalyzer.Automation
                 this.CheckExistance(this.mSettings);
                 // Any failure, including CheckExistance or a null MethodInfo, yields null instead
                 // of an exception.
-                double[] frequencyRange = (double[])this.mGetFrequencyRangeValuesMethodInfo.Invoke(this.mSettings, null);
-                return frequencyRange;
+                return (double[])this.mGetFrequencyRangeValuesMethodInfo.Invoke(this.mSettings, null);
             }
             catch
             {
@@ -523,8 +522,7 @@ namespace Velteto.BodeAnalyzer.Automation
             try
             {
                 this.CheckExistance(this.mSettings);
-                double frequencyRangeValue = (double)this.mGetFrequencyRangeValueMethodInfo.Invoke(this.mSettings, new object[] { index });
-                return frequencyRangeValue;
+                return (double)this.mGetFrequencyRangeValueMethodInfo.Invoke(this.mSettings, new object[] { index });
             }
             catch
             {
@@ -543,8 +541,7 @@ namespace Velteto.BodeAnalyzer.Automation
                 this.CheckExistance(this.mSettings);
                 TypeDescriptorContext context = new TypeDescriptorContext(this.mStartFreqPropDescriptor);
                 object obj = this.mStartFreqPropDescriptor.Converter.ConvertFromString(context, value.ToString());
-                double result = (double)this.mSetFrequencyRangeValueMethodInfo.Invoke(this.mSettings, new object[] { index, obj });
-                return result;
+                return (double)this.mSetFrequencyRangeValueMethodInfo.Invoke(this.mSettings, new object[] { index, obj });
             }
             catch
             {
@@ -561,8 +558,7 @@ namespace Velteto.BodeAnalyzer.Automation
         {
             this.CheckExistance(this.mSettings);
             // Unlike the other list methods, exceptions from the invoke reach the caller.
-            bool typeIsList = (bool)this.mRemoveFrequencyRangeValuesMethodInfo.Invoke(this.mSettings, new object[] { startIndex, count });
-            return typeIsList;
+            return (bool)this.mRemoveFrequencyRangeValuesMethodInfo.Invoke(this.mSettings, new object[] { startIndex, count });
         }
 
         /// <summary>

@@ -186,8 +186,7 @@ namespace Velteto.BodeAnalyzer.Calibration
 
         protected override Double[] GetFrequenciesToCalibrate()
         {
-            Double[] freqs = mBroadCalData.CorrectionFrequencies;
-            return freqs;
+            return mBroadCalData.CorrectionFrequencies;
         }
 
         protected override void SelectCalibration()

@@ -327,8 +327,7 @@ namespace Velteto.BodeAnalyzer.Filters
         {
             double normalizedInt = 0.885892942 / bandwidth;
             int n_Fo = (int)(fReject * normalizedInt + 1);
-            double intTime = n_Fo / fReject;
-            return intTime;
+            return n_Fo / fReject;
         }
 
         private double CalcBandwidth()

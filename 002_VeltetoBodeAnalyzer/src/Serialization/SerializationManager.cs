@@ -294,8 +294,7 @@ namespace Velteto.BodeAnalyzer.Serialization
                 if (mAIFile)
                 {
                     string fileName = GetTestFileName(test);
-                    string folderName = string.Format("{0}.{1}", fileName, GetAITestToFileNumber(fileName, test.TestID));
-                    return folderName;
+                    return string.Format("{0}.{1}", fileName, GetAITestToFileNumber(fileName, test.TestID));
                 }
                 return string.Format("{0}.{1}", GetTestFileName(test), GetTestIDToFileNumber(test));
             }
@@ -636,8 +635,7 @@ namespace Velteto.BodeAnalyzer.Serialization
             if (type == Type.info || type == Type.toolstrip)
             {
                 string name = Enum.GetName(type.GetType(), type);
-                string fileName = string.Format("{0}.xml", name);
-                return fileName;
+                return string.Format("{0}.xml", name);
             }
             else
             {
@@ -649,8 +647,7 @@ namespace Velteto.BodeAnalyzer.Serialization
                 // For a test folder F.2 and Type.results, this gives "F.2/F.2.results.xml". Type
                 // member names become part of the entry names, so renaming one stops existing
                 // files from being found.
-                string fileName = string.Format("{0}/{1}.{2}.xml", folder, testFolder, name);
-                return fileName;
+                return string.Format("{0}/{1}.{2}.xml", folder, testFolder, name);
             }
         }
         //========================================================================================================================
@@ -659,8 +656,7 @@ namespace Velteto.BodeAnalyzer.Serialization
             string fileName = Enum.GetName(type.GetType(), type) + "." + trNumber.ToString();
             string folder = GetTestFolderName(mTest);
             string fullFolder = string.Format("{0}{1}", FilePath, folder);
-            string fullName = string.Format("{0}\\{1}.{2}.xml", fullFolder, folder, fileName);
-            return fullName;
+            return string.Format("{0}\\{1}.{2}.xml", fullFolder, folder, fileName);
         }
         //========================================================================================================================
         private string GetFileName(string dataFileName)
@@ -673,8 +669,7 @@ namespace Velteto.BodeAnalyzer.Serialization
             // subfolder; all others go to the data subfolder.
             if (dataFileName.ToLower().Contains(Constants.xmlTraceFileTemplate.ToLower()))
                 subFolder = Constants.xmlTraceFileTemplate;
-            string fullName = string.Format("{0}/{1}/{2}", fullFolder, subFolder, dataFileName);
-            return fullName;
+            return string.Format("{0}/{1}/{2}", fullFolder, subFolder, dataFileName);
         }
         //========================================================================================================================
         private XmlReader GetXmlReaderFromList(string fileName, bool moveToFirstElement = true)
@@ -808,8 +803,7 @@ namespace Velteto.BodeAnalyzer.Serialization
                         // stored.
                         mWriterDict[fileName] = new MemoryStream();
                     }
-                    XmlWriter writer = XmlWriter.Create(mWriterDict[fileName], XmlWriterSettings);
-                    return writer;
+                    return XmlWriter.Create(mWriterDict[fileName], XmlWriterSettings);
                 }
                 return null;
             }

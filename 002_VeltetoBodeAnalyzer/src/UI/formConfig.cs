@@ -204,8 +204,7 @@ namespace Velteto.BodeAnalyzer.UI
 
 		public HWConfig.HWSource GetSource(int sourceNumber)
 		{
-			HWConfig.HWSource rtnHWSource = theInternalPanel.GetSource(sourceNumber);
-			return rtnHWSource;
+			return theInternalPanel.GetSource(sourceNumber);
 		}
 
 		/// <summary>

@@ -198,8 +198,7 @@ namespace Velteto.BodeAnalyzer.BodeLibrary
             double x2 = Math.Log10(xStop);
             double k = ((yStop) - (yStart)) / (x2 - x1);
             double d = ((x2) * (yStart) - (x1) * (yStop)) / (x2 - x1);
-            double y = k * Math.Log10(x) + d;
-            return y;
+            return k * Math.Log10(x) + d;
         }
 
         /// <summary>

@@ -11,16 +11,14 @@ namespace Velteto.BodeAnalyzer.BodeLibrary
             // Exact, case-sensitive match; other text goes to XmlConvert, which throws on invalid
             // input.
             if (xmlString == "NaN") return Double.NaN;
-            double d = System.Xml.XmlConvert.ToDouble(xmlString);
-            return d;
+            return System.Xml.XmlConvert.ToDouble(xmlString);
         }
 
         public static float XmlStringToFloat(string xmlString)
         {
             if (xmlString == "NaN") return float.NaN;
             // Parsed as double and then narrowed, so out-of-range values become infinity.
-            float f = (float)System.Xml.XmlConvert.ToDouble(xmlString);
-            return f;
+            return (float)System.Xml.XmlConvert.ToDouble(xmlString);
         }
     }
 }

@@ -50,8 +50,7 @@ namespace Velteto.BodeAnalyzer.Helper
         {
             get
             {
-                double value = Z.Ls;
-                return value;
+                return Z.Ls;
             }
         }
 
@@ -63,8 +62,7 @@ namespace Velteto.BodeAnalyzer.Helper
         {
             get
             {
-                double value = Z.Cs;
-                return value;
+                return Z.Cs;
             }
         }
 

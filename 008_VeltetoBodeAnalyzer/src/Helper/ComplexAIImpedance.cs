@@ -62,8 +62,7 @@ namespace Velteto.BodeAnalyzer.Helper
         {
             get
             {
-                double value = Y.Cp;
-                return value;
+                return Y.Cp;
             }
         }
        

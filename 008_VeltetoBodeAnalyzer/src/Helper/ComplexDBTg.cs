@@ -39,8 +39,7 @@ namespace Velteto.BodeAnalyzer.Helper
 
         public ComplexDBTg Add(ComplexDBTg rhs)
         {
-            var cd = new ComplexDBTg();
-            return cd;
+            return new ComplexDBTg();
         }
 
         public ComplexDBTg(double real, double imag, double Tg) : base(real, imag)
@@ -104,8 +103,7 @@ namespace Velteto.BodeAnalyzer.Helper
             }
             else
             {
-                var c = new ComplexDBTg(a.Real - b.Real, a.Imag - b.Imag, a.Tg - b.Tg, a.f);
-                return c;
+                return new ComplexDBTg(a.Real - b.Real, a.Imag - b.Imag, a.Tg - b.Tg, a.f);
             }
         }
 
@@ -123,8 +121,7 @@ namespace Velteto.BodeAnalyzer.Helper
             // (a + jb)(c + jd) = (ac - bd) + j(ad + bc); e.g. (1 + j2)(3 + j4) = -5 + j10.
             double real = real1 * real2 + imag1 * imag2 * -1.0;
             double imag = real1 * imag2 + imag1 * real2;
-            var c = new ComplexDBTg(real, imag, a.Tg * b.Tg, a.f);
-            return c;
+            return new ComplexDBTg(real, imag, a.Tg * b.Tg, a.f);
         }
 
         public static ComplexDBTg operator +(ComplexDBTg a, ComplexDBTg b)
@@ -135,8 +132,7 @@ namespace Velteto.BodeAnalyzer.Helper
             }
             else
             {
-                var c = new ComplexDBTg(a.Real + b.Real, a.Imag + b.Imag, a.Tg + b.Tg, a.f);
-                return c;
+                return new ComplexDBTg(a.Real + b.Real, a.Imag + b.Imag, a.Tg + b.Tg, a.f);
             }
         }
 

@@ -246,8 +246,7 @@ namespace Velteto.BodeAnalyzer.Device.Setup
                 // truncated to ushort, so ET times ADClockFrequency above 65535 ticks does not
                 // fit.
                 double ET = mMeasurementSetup.DUTDelay + 6e-5 + 3.5e-4 + 6.0 / mCurrentFreqStop;
-                ushort dET = (ushort)(mCalData.ADClockFrequency * ET);
-                return dET;
+                return (ushort)(mCalData.ADClockFrequency * ET);
             }
         }
 

@@ -1120,8 +1120,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Impedance
                 }
 
             }
-            Font font = new Font(fontName, fontSize, fontStyle);
-            return font;
+            return new Font(fontName, fontSize, fontStyle);
         }
         public override void ChangeFontStyle(System.Drawing.FontStyle style, Boolean add)
         {

@@ -339,8 +339,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Intermodulation
                 // If the resource is missing, s is null and the Bitmap constructor throws; the
                 // catch then returns null instead of an image.
                 Stream s = assembly.GetManifestResourceStream("Velteto.BodeAnalyzer.WiringPics.gainInternal.wmf");
-                Bitmap image = new Bitmap(s);
-                return image;
+                return new Bitmap(s);
             }
             catch
             {

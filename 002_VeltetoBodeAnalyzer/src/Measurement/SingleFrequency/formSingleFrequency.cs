@@ -548,8 +548,7 @@ namespace Velteto.BodeAnalyzer.Measurement.SingleFrequency {
                 if (size != hRTBTemp.SelectionFont.Size)
                     size = 1f;
             }
-            Font font = new Font(fontName, size, fs);
-            return font;
+            return new Font(fontName, size, fs);
         }
 
         public override void ChangeFontStyle(System.Drawing.FontStyle style, bool add) {

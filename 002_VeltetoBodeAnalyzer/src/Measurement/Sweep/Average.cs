@@ -1837,8 +1837,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
             // Reflection coefficient Γ = (Z − R)/(Z + R), with R = mReferenceResistance. For Z =
             // 100 Ω and R = 50 Ω, Γ = 50/150 = 1/3.
             Complex refl = (cmp - cmpR) / (cmp + cmpR);
-            ComplexDBTg result = new ComplexDBTg(refl.Real, refl.Imag, 0.0, cmpImpedance.f);
-            return result;
+            return new ComplexDBTg(refl.Real, refl.Imag, 0.0, cmpImpedance.f);
             
         }
 
@@ -1927,8 +1926,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
         {
             if (k >= (mColumns+1)) return 0.0;
             ComplexDB tmp = new ComplexDBTg(GetArrayValue(avg, tr, line,k-1) / GetArrayValue(avg, tr, line, k+1));
-            double result =  tmp.ArgRad / (2.0 * Math.PI * (GetFrequency(k+1) - GetFrequency(k - 1)));
-            return result;
+            return tmp.ArgRad / (2.0 * Math.PI * (GetFrequency(k+1) - GetFrequency(k - 1)));
         }
 
         private ComplexDBTg GetArrayValue( bool avg, int tr, int line, int col)

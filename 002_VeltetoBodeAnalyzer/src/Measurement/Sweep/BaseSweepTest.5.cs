@@ -302,8 +302,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
                         // point, and only the sweep frequency is carried over. Unlike the
                         // admittance conversion, no Unit is assigned here, because Γ is a
                         // dimensionless ratio.
-                        Velteto.BodeAnalyzer.Helper.ComplexDBTg eyh = new Velteto.BodeAnalyzer.Helper.ComplexDBTg(QHot.Real, QHot.Imag, 0.0, imp.f);
-                        return eyh;
+                        return new Velteto.BodeAnalyzer.Helper.ComplexDBTg(QHot.Real, QHot.Imag, 0.0, imp.f);
                     }
                 }
 

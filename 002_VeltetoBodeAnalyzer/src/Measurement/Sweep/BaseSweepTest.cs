@@ -535,8 +535,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
 
 		public override double CalculateLevel(double freq) {
 			// Get Level
-			double lvl = LevelSetup.GetCalcLevel(freq, (mSettings as BaseSweepTestSettings).SweepMode == SweepMode.Logarithmic);
-			return lvl;
+			return LevelSetup.GetCalcLevel(freq, (mSettings as BaseSweepTestSettings).SweepMode == SweepMode.Logarithmic);
 		}
 
 		public override void CopyAVGToResultset() {

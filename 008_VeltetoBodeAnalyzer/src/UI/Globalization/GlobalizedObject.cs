@@ -232,8 +232,7 @@ namespace Velteto.BodeAnalyzer.UI.Globalization
         public AttributeCollection GetAttributes()
         {
             // Looks up attributes by type, so attributes added for this one instance are not seen.
-            AttributeCollection test = System.ComponentModel.TypeDescriptor.GetAttributes(this.GetType());
-            return test;
+            return System.ComponentModel.TypeDescriptor.GetAttributes(this.GetType());
         }
 
         public string GetComponentName()
