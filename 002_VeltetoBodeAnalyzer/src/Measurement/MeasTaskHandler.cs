@@ -608,7 +608,7 @@ public class MeasTaskHandler
                     mBodeEngine.SendMeasureCommand(mSenderCommand);
 
                     // this command read the overload values
-                    // bug #2289 restore mes command
+                    // restore the measurement command
                     mSenderCommand.ExecutionTime = measCommandExecTime;
                     mSenderCommand.MeasureDetectorSignals = false;
 

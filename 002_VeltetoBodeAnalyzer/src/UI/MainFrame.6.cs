@@ -96,7 +96,7 @@ namespace Velteto.BodeAnalyzer.UI
                 Bode.Controls.UpdaterForm.CheckForUpdates(this, false, Properties.Options.Default.CheckForBetaVersion);
         }
 
-        #region [BA-39] Implementing pause and resume measurement
+        #region Implementing pause and resume measurement
 
         /// <summary>
         /// Pause button on tool strip has been triggered.
@@ -147,7 +147,7 @@ namespace Velteto.BodeAnalyzer.UI
             }
         }
 
-        #region [BA-798] Check for BodeAnalyzer updates
+        #region Check for BodeAnalyzer updates
 
         /// <summary>
         /// Show BodeAnalyzer update form.
@@ -192,7 +192,7 @@ namespace Velteto.BodeAnalyzer.UI
 
         #endregion
 
-        #region [BA-46] Implementing reset internal calibration feature
+        #region Implementing reset internal calibration feature
 
         /// <summary>
         /// Reset internal calibare button pressed.
