@@ -1,166 +1,91 @@
-using System;
-
-using System.IO;
-
-
-
-
 using Microsoft.Win32;
 
-
-
 namespace Velteto.BodeAnalyzer
-
 {
-	/// <summary>
-	/// Reads and writes string values under HKCU\Software\VELTETO\BodeWindowSettings.
-	/// </summary>
 	public class RegistryAccess
-
 	{
-
-		const string SOFTWARE_KEY = "Software";
-
-		const string COMPANY_NAME = "VELTETO";
-
-		const string APPLICATION_NAME = "BodeWindowSettings";
-
-
-
-		#region Registry Accesses
-
-		public static string GetStringRegistryValue(string key, string defaultValue)
-
-		{
-
-			RegistryKey rk, sk;
-
-			sk = Registry.CurrentUser.OpenSubKey(SOFTWARE_KEY);
-
-			sk = sk.OpenSubKey(COMPANY_NAME);
-
-			if (sk != null)
-
-			{
-
-				rk = sk.OpenSubKey(APPLICATION_NAME, true);
-
-				if (rk != null)
-
-				{
-
-					// A name that is not found falls through to defaultValue.
-					String[] name_of_keys = rk.GetValueNames();
-
-					foreach (string name in name_of_keys)
-
-					{
-
-						if (name == key)
-
-						{
-
-							return (string)rk.GetValue(name);
-
-						}
-
-					}
-
-				}
-
-			}
-
-			return defaultValue;
-
-		}
-
-
-
-		public static void SetStringRegistryValue(string key, string stringValue)
-
-		{
-
-			RegistryKey rk, sk;
-
-			sk = Registry.CurrentUser.OpenSubKey(SOFTWARE_KEY, true);
-
-			// CreateSubKey also opens a key that already exists, so repeated calls reuse the same
-			// key.
-			rk = sk.CreateSubKey(COMPANY_NAME);
-
-			if (rk != null)
-
-			{
-
-				rk = rk.CreateSubKey(APPLICATION_NAME);
-
-				if (rk != null)
-
-				{
-
-					rk.SetValue(key, stringValue);
-
-				}
-
-			}
-
-		}
-
-
-
-
-
+		// Hold the subkeys here
+		private const string SOFTWARE_KEY = "Software";
+		private const string COMPANY_NAME = "VELTETO";
+		private const string APPLICATION_NAME = "BodeWindowSettings";
 
 
 		/// <summary>
-		/// Returns the Path value of the App Paths entry for appKey in HKLM, or an empty string
-		/// when the entry is missing.
+		/// Reads a string value from HKCU\Software\VELTETO\BodeWindowSettings; any missing key
+		/// level or name gives defaultValue.
+		/// </summary>
+		public static string GetStringRegistryValue(string key, string defaultValue)
+		{
+			RegistryKey parentKey = Registry.CurrentUser.OpenSubKey(SOFTWARE_KEY, false);
+			if (parentKey != null)
+			{
+				parentKey = parentKey.OpenSubKey(COMPANY_NAME, false);
+				if (parentKey != null)
+				{
+					// The settings key is opened writable even though it is only read.
+					RegistryKey subKey = parentKey.OpenSubKey(APPLICATION_NAME, true);
+					if (subKey != null)
+					{
+						foreach (string k in subKey.GetValueNames())
+						{
+							if (k == key)
+							{
+								// The cast throws if the stored value is not a string.
+								return (string)subKey.GetValue(k);
+							}
+						}
+					}
+				}
+			}
+			return defaultValue;
+		}
+
+		public static void SetStringRegistryValue(string key, string stringValue)
+		{
+			// Get current user registry
+			RegistryKey userKey = Registry.CurrentUser.OpenSubKey(SOFTWARE_KEY, true);
+			// Create company key if it does not exist
+			RegistryKey companyKey = userKey.CreateSubKey(COMPANY_NAME);
+			if (companyKey != null)
+			{
+				// Create subkey if it does not exist
+				RegistryKey subKey = companyKey.CreateSubKey(APPLICATION_NAME);
+				if (subKey != null)
+				{
+					subKey.SetValue(key, stringValue);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Reads the "Path" value of an App Paths entry under HKLM; returns an empty string when
+		/// any key is missing.
 		/// </summary>
 		public static string GetApplicationPath(string appKey)
-
 		{
-
-			RegistryKey rk, sk;
-
-			sk = Registry.LocalMachine.OpenSubKey(SOFTWARE_KEY);
-
-			sk = sk.OpenSubKey("Microsoft");
-
-			sk = sk.OpenSubKey("Windows");
-
-			sk = sk.OpenSubKey("CurrentVersion");
-
-			sk = sk.OpenSubKey("App Paths");
-
-
-
-			if (sk != null)
-
+			RegistryKey parentKey = Registry.LocalMachine.OpenSubKey(SOFTWARE_KEY, false);
+			RegistryKey microsoftKey = parentKey.OpenSubKey("Microsoft", false);
+			if (microsoftKey != null)
 			{
-
-				rk = sk.OpenSubKey(appKey);
-
-				if (rk != null)
-
+				RegistryKey windowsKey = microsoftKey.OpenSubKey("Windows", false);
+				if (windowsKey != null)
 				{
-
-					return (string)rk.GetValue("Path");
-
+					RegistryKey currentVersionKey = windowsKey.OpenSubKey("CurrentVersion", false);
+					if (currentVersionKey != null)
+					{
+						RegistryKey appPathsKey = currentVersionKey.OpenSubKey("App Paths", false);
+						if (appPathsKey != null)
+						{
+							RegistryKey subKey = appPathsKey.OpenSubKey(appKey, false);
+							if (subKey != null)
+							{
+								return (string)subKey.GetValue("Path");
+							}
+						}
+					}
 				}
-
 			}
-
 			return "";
-
-
-
 		}
-    #endregion
-
 	}
-
-
-
-
-
 }

@@ -1,82 +1,84 @@
 using System;
 using System.Timers;
-using System.Diagnostics;
 
 namespace Velteto.BodeAnalyzer.Calibration
 {
     /// <summary>
-    /// Raises OnSignallingTimeout once the check interval has passed since StartWatching.
-    /// System.Timers.Timer ticks on a pool thread, so the handler runs off the calibration thread.
+    /// Polls the calibrator every 300 ms and raises OnSignallingTimeout when ActualTestPoint is
+    /// unchanged after the timeout has passed since the last check.
     /// </summary>
     public class CalibratorWatchDog
     {
-        #region Types
-        public delegate void OnProgressChangedProgressDelegate(int newProgress);
-        public delegate void OnSignallingTimeoutDelegate();
-        #endregion Types
+        private const int mTimerInterval = 300;
 
-        #region Fields
+        private Calibrator mCalibrator;
+
+        private int mTimeoutMilliSec;
         private Timer mTimer;
-        private int mCheckInterval;
-        private int mCurrentProgress;
-        private DateTime mSignallingLost;
-        #endregion Fields
+        private DateTime mLastCheck;
+        private int mLastTestPoint;
 
-        #region Events
+        public delegate void OnSignallingTimeoutDelegate();
         public event OnSignallingTimeoutDelegate OnSignallingTimeout;
-        public event OnProgressChangedProgressDelegate OnProgressChange;
-        #endregion Events
 
-        #region Constructor
-        public CalibratorWatchDog(Calibrator autoCal, int checkInterval)
+        public CalibratorWatchDog(Calibrator calibrator, int timoutInMilliSec = 30 * 1000)
         {
-            this.mCheckInterval = checkInterval;
-            this.mTimer = new Timer(mCheckInterval);
-            this.mTimer.Elapsed += new ElapsedEventHandler(mTimer_Elapsed);
-        }
-        #endregion Constructor
-
-        #region private Functions
-
-        private void Reset()
-        {
-            // -1 marks that no progress has been seen yet.
-            this.mCurrentProgress = -1;
-            mSignallingLost = DateTime.Now;
+            mCalibrator = calibrator;
+            mTimeoutMilliSec = timoutInMilliSec;
+            mTimer = new Timer(mTimerInterval);
+            mTimer.Enabled = false;
         }
 
-        private void mTimer_Elapsed(object sender, ElapsedEventArgs e)
+        public void StartWatching(int timoutInMilliSec = 30 * 1000)
         {
-            Trace.WriteLine("CalibratorWatchDog: timer elapsed");
-            // Time is measured from the last Reset, which only StartWatching calls. The timer
-            // stops only when a handler is attached; otherwise it keeps ticking.
-            if (DateTime.Now - this.mSignallingLost > TimeSpan.FromMilliseconds(this.mCheckInterval))
-            {
-                Trace.WriteLine("CalibratorWatchDog: signal lost!");
-                if (OnSignallingTimeout != null)
-                {
-                    OnSignallingTimeout();
-                    this.mTimer.Stop();
-                }
-            }
+            mTimeoutMilliSec = timoutInMilliSec;
+            // Restarting resets the window, so the first timeout can only fire a full timeout
+            // after this call.
+            mLastCheck = DateTime.Now;
+            mTimer.Enabled = true;
+            mTimer.Start();
+            // Each call adds another handler; calling StartWatching twice without StopWatching
+            // makes every tick run the check twice.
+            mTimer.Elapsed += new ElapsedEventHandler(mTimer_Elapsed);
         }
-        #endregion Private Functions
-
-        #region public Functions
-        public void StartWatching(int checkInterval)
-        {
-            this.mCheckInterval = checkInterval;
-            this.mTimer.Interval = mCheckInterval;
-            Reset();
-            this.mTimer.Start();
-        }
-
-        #endregion Public Functions
 
         public void StopWatching()
         {
-            this.mTimer.Stop();
+            mTimer.Stop();
+            mTimer.Enabled = false;
+            mTimer.Elapsed -= new ElapsedEventHandler(mTimer_Elapsed);
         }
 
+        private void FireOnSignallingTimeout()
+        {
+            if (OnSignallingTimeout != null)
+            {
+                OnSignallingTimeout();
+            }
+        }
+
+        void mTimer_Elapsed(object sender, ElapsedEventArgs e)
+        {
+            DateTime now = DateTime.Now;
+            TimeSpan ts = now.Subtract(mLastCheck);
+
+            // Abs keeps a backwards clock change from producing a negative span that would never
+            // exceed the timeout.
+            int millisec = (int)Math.Abs(ts.TotalMilliseconds);
+
+            if (millisec > mTimeoutMilliSec)
+            {
+                // Comparison is against the test point recorded at the previous window, which is 0
+                // before the first window ends.
+                if (mCalibrator.ActualTestPoint == mLastTestPoint)
+                {
+                    FireOnSignallingTimeout();
+                }
+                mLastTestPoint = mCalibrator.ActualTestPoint;
+                // The window restarts whether or not an alert fired, so a stalled calibration
+                // alerts once per timeout, e.g. every 30 s by default.
+                mLastCheck = DateTime.Now;
+            }
+        }
     }
 }
