@@ -1,5 +1,5 @@
 // Stands in for XPTable.Models (TableModel, Row, Cell, ColumnModel, columns and their enums) of
-// the XPTable library: only what 010's MemorySettingsControl uses.
+// the XPTable library: only what Bode.Controls' MemorySettingsControl uses.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using XPTable.Editors;

@@ -27,7 +27,7 @@ namespace App.Tests
 
     /// <summary>
     /// A file of format 3.0 as older programs wrote it (one XML, zipped as .bodz), opened as
-    /// MainFrame.OpenFile opens it: unpacked, then converted by 006 and read by DeSerialize.
+    /// MainFrame.OpenFile opens it: unpacked, then converted by Velteto.BFC and read by DeSerialize.
     /// </summary>
     public class OldFileTests
     {

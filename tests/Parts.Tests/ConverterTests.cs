@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Parts.Tests
 {
-    /// <summary>006: an old single-XML file through the XSLT chain and the 4.4-to-5.0 split.</summary>
+    /// <summary>Velteto.BFC: an old single-XML file through the XSLT chain and the 4.4-to-5.0 split.</summary>
     public class ConverterTests
     {
         // A format 3.0 file with the parts InternalConvert44To50 reads: an impedance test and a sweep

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Parts.Tests
 {
-    /// <summary>010: the trace-memory style editor of the sweep window.</summary>
+    /// <summary>Bode.Controls: the trace-memory style editor of the sweep window.</summary>
     public class MemorySettingsTests
     {
         [Fact]

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Parts.Tests
 {
-    /// <summary>010: Help › Send file to support and Help › Check for updates, against the stand-ins in stubs/.</summary>
+    /// <summary>Bode.Controls: Help › Send file to support and Help › Check for updates, against the stand-ins in stubs/.</summary>
     public class SupportTests
     {
         /// <summary>Runs action on the first open form of type T (that matches, if given) once the dialog loop runs, then closes any that stays open.</summary>

@@ -1,5 +1,5 @@
 // Stand-in for MB.Tools.MetaPropertyExtender, an outside library that attaches named values to
-// any object. Only the members that 004's MetaProperties extensions call.
+// any object. Only the members that Velteto's MetaProperties extensions call.
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
