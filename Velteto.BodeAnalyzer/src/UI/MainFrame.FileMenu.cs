@@ -585,12 +585,8 @@ namespace Velteto.BodeAnalyzer.UI
             saveFileDialog.DefaultExt = BodeCommon.TestComments.EXTENSION_FILE_NAME.Replace(".", "");
             saveFileDialog.Filter = string.Format(Properties.Resources.FilterBodeAnalyzerWithParam, BodeCommon.TestComments.EXTENSION_FILE_NAME);
             mFileDialogIsOpen = true;
-            saveFileDialog.OverwritePrompt = true;
             if (saveFileDialog.ShowDialog(this) == DialogResult.OK)
             {
-                // OverwritePrompt is cleared after the dialog has closed. It therefore affects
-                // later uses of the dialog, not this one.
-                saveFileDialog.OverwritePrompt = false;
                 string fileName = AddFileExtension(saveFileDialog.FileName);
                 FileSave(fileName, true);
             }
