@@ -31,14 +31,14 @@ namespace Velteto.BodeAnalyzer.Engine
 		}
 
         /// <summary>
-        /// Copies every setting except the command count, which here stays zero until ExecutionTime
-        /// is assigned.
+        /// Copies every setting, the command count with the execution time.
         /// </summary>
         public DeviceConfiguration(DeviceConfiguration configToCopyFrom)
         {
             mSendImmediate = configToCopyFrom.mSendImmediate;
 			mCmdNumber = configToCopyFrom.mCmdNumber; 
 			mExecutionTime = configToCopyFrom.mExecutionTime;
+			mNumberOfCommands = configToCopyFrom.mNumberOfCommands;
 			mFreqDDS1 = configToCopyFrom.mFreqDDS1; 
 			mSignalLevelDDS1 = configToCopyFrom.mSignalLevelDDS1; 
 			mFreqDDS2 = configToCopyFrom.mFreqDDS2; 
@@ -53,6 +53,7 @@ namespace Velteto.BodeAnalyzer.Engine
             mSendImmediate = deviceConfiguration.mSendImmediate;
             mCmdNumber = deviceConfiguration.mCmdNumber;
             mExecutionTime = deviceConfiguration.mExecutionTime;
+            mNumberOfCommands = deviceConfiguration.mNumberOfCommands;
             mFreqDDS1 = deviceConfiguration.mFreqDDS1;
             mSignalLevelDDS1 = deviceConfiguration.mSignalLevelDDS1;
             mFreqDDS2 = deviceConfiguration.mFreqDDS2;

@@ -544,9 +544,8 @@ namespace Velteto.BodeAnalyzer
                 if (Document.SelectedTest != null)
                 {
                     Document.SelectedTest.UpdateDevicSetupWithTestSettings();
+                    Document.SelectedTest.SaveFixedSettings();
                 }
-
-                Document.SelectedTest.SaveFixedSettings();
             }
             return true;
         }

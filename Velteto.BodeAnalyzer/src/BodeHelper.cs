@@ -159,7 +159,7 @@ namespace Velteto.BodeAnalyzer
                     System.Xml.XPath.XPathNavigator xmlSettings = doc.CreateNavigator();
                     System.Xml.XPath.XPathExpression expression;
                     // Every matching value node is visited, so the last one wins; a value that
-                    // does not parse sets dFmin to 0 rather than keeping 10.
+                    // does not parse keeps the value before it.
                     expression = xmlSettings.Compile(@"//setting[@name='AutomationMeasurementStartFrequency']/value");
                     System.Xml.XPath.XPathNodeIterator iterator = xmlSettings.Select(expression);
                     try 
@@ -167,9 +167,10 @@ namespace Velteto.BodeAnalyzer
                         while (iterator.MoveNext())
                         {
                             string AttributeValue = iterator.Current.Value.ToString();
-                            // TryParse uses the current culture, so a decimal separator in the
-                            // file must match the machine's culture.
-                            double.TryParse(AttributeValue, out dFmin);
+                            // The file is read with "." as the decimal separator on every machine.
+                            double value;
+                            if (double.TryParse(AttributeValue, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value))
+                                dFmin = value;
                         }
                         return dFmin;
                     }

@@ -212,7 +212,7 @@ namespace App.Tests
             new XDocument(new XElement("Test",
                 new XElement("SingleFrequencyMeasurement", new XAttribute("measMode", "Gain"),
                     new XElement("SingleFrequencySettings",
-                        new XElement("SourceFrequency", new XAttribute("value", "10000"))),
+                        new XElement("SourceFrequency", new XAttribute("value", "10000.0"))),
                     new XElement("DeviceSettings",
                         new XElement("Channels", new XAttribute("index", "2"),
                             new XElement("Termination50Ohm", new XAttribute("value", "True")))),
@@ -223,7 +223,11 @@ namespace App.Tests
                             new XElement("MaxDeviation", new XAttribute("value", "0.2")))))))
                 .Save(xml);
 
+            // the same file on a machine with a comma as its decimal separator
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             var loaded = MeasurementManager.LoadTestFromXml((BodeDocument)bode.Document, xml);
+            CultureInfo.CurrentCulture = culture;
 
             IAutoMeasurement measurement = loaded.Keys.Single();
             Assert.Equal(10000.0, measurement.SingleFrequencySettings.SourceFrequency);

@@ -60,6 +60,9 @@ namespace App.Tests
             Assert.Equal(1e6, trace.UnwrappedPhaseStartFrequency);
             Assert.Equal(1e7, trace.UnwrappedPhaseStopFrequency);
             Assert.Equal("10.000 MHz", BoxBeside(form, "labelUnwrappedPStop2").Text);
+            // the sweep now stops below it: the unwrapped phase stops where the sweep stops
+            ((BaseSweepTest.BaseSweepTestSettings)form.Test.Settings).StopFrequency = 5e6;
+            Assert.Equal(5e6, trace.UnwrappedPhaseStopFrequency);
         }
 
         /// <summary>Y max 90 and Y min -100 typed on a Phase trace come back when a new document opens the saved file.</summary>

@@ -125,7 +125,7 @@ namespace Device.Tests
                 engine.DataReset();
                 engine.CommandReset();
                 engine.SendMeasureCommand(Command(1, 1000.0, false, false));     // direct sampling
-                engine.SendMeasureCommand(Command(2, 1.0e6, true, false));       // mixed to 1 kHz
+                engine.SendMeasureCommand(new DeviceConfiguration(Command(2, 1.0e6, true, false)));  // a copy, mixed to 1 kHz
                 engine.SendMeasureCommand(Command(3, 1000.0, false, true));      // flushes the queue
                 WaitFor(() => { lock (byCommand) return byCommand.ContainsKey(3); }, 5000);
             }

@@ -21,6 +21,19 @@ namespace Library.Tests
         }
 
         [Fact]
+        public void LoadedUnitIsShown()
+        {
+            ComplexUI loaded = new ComplexUI(0, 0, "S");
+            using (var reader = System.Xml.XmlReader.Create(new System.IO.StringReader("<Complex Real=\"3\" Imag=\"4\" Unit=\"V\" />")))
+            {
+                reader.MoveToContent();
+                loaded.LoadFromXML(reader);
+            }
+            PropertyDescriptor abs = TypeDescriptor.GetProperties(loaded)["Abs"];
+            Assert.Equal("5.000 V", abs.Converter.ConvertToString(new TypeDescriptorContext(abs), abs.GetValue(loaded)));
+        }
+
+        [Fact]
         public void SeriesAndParallelValues()
         {
             // series: Z = R + jX

@@ -93,7 +93,7 @@ namespace Velteto.BodeAnalyzer.Helper
                     reader.MoveToNextAttribute();
                     // The reader now rests on the Unit attribute, which is where a subclass
                     // continues with MoveToNextAttribute.
-                    m_szUnit = reader.ReadContentAsString();
+                    Unit = reader.ReadContentAsString();
                 }
 
                 /// <summary>
@@ -195,27 +195,9 @@ namespace Velteto.BodeAnalyzer.Helper
 
         public string Unit
         {
-            // The getter does not return m_szUnit. It returns the unit of the first
-            // DoubleFormatAttribute found on Real, Imag or Abs, or "" if there is none.
             get
             {
-                PropertyDescriptorCollection props = TypeDescriptor.GetProperties(this, true);
-
-                foreach (PropertyDescriptor prop in props)
-                {
-                    if (prop.Name == xmlReal || prop.Name == xmlImag || prop.Name == "Abs")
-                    {
-                        foreach (Attribute att in prop.Attributes)
-                        {
-                            if (att is DoubleFormatAttribute)
-                            {
-                                return ((att as DoubleFormatAttribute).Unit) as string;
-                            }
-                        }
-                    }
-                }
-
-                return "";
+                return m_szUnit;
             }
             // Stores the unit and writes it into the DoubleFormatAttribute of Real, Imag and Abs,
             // which the converters read to show the unit. ArgDeg and ArgRad keep their own units.

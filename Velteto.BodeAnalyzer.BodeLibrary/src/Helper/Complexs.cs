@@ -403,15 +403,15 @@ namespace Velteto.BodeAnalyzer.Helper
         protected void ReadXMLStart(System.Xml.XmlReader reader)
         {
             // Attributes are read by position, not by name, so they must stay in the order Real,
-            // Imag, Unit that WriteXMLStart uses. Unit goes straight into m_szUnit without the
-            // Unit setter. The unwrapped phase is not stored and keeps its current value.
+            // Imag, Unit that WriteXMLStart uses. Unit goes through the Unit setter like the
+            // constructors. The unwrapped phase is not stored and keeps its current value.
             if (!reader.IsStartElement(ComplexUI.xmlComplex)) { throw new System.Xml.XmlException("Wrong start element for ComplexUI type."); }
             reader.MoveToFirstAttribute();
             this.m_lfReal =XmlHelper.XmlStringToDouble(reader.ReadContentAsString());
             reader.MoveToNextAttribute();
             this.m_lfImag = XmlHelper.XmlStringToDouble(reader.ReadContentAsString());
             reader.MoveToNextAttribute();
-            this.m_szUnit = reader.ReadContentAsString();
+            this.Unit = reader.ReadContentAsString();
         }
 
         public virtual void WriteToXML(System.Xml.XmlWriter writer)

@@ -1,6 +1,7 @@
 using Velteto.BodeAnalyzer.Automation.Interfaces;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
@@ -70,11 +71,11 @@ namespace Velteto.BodeAnalyzer.Automation
                             continue;
                         }
                         // Enum values are parsed by name, case-sensitive. Other types go through
-                        // Convert.ChangeType with the current culture, so decimal separators
-                        // follow the machine's locale.
+                        // Convert.ChangeType with the invariant culture, so "." is the decimal
+                        // separator on every machine.
                         availAttributes.Add(methodParam.ParameterType.IsEnum ? 
                             Enum.Parse(methodParam.ParameterType, attribute.Value) : 
-                            Convert.ChangeType(attribute.Value, methodParam.ParameterType));
+                            Convert.ChangeType(attribute.Value, methodParam.ParameterType, CultureInfo.InvariantCulture));
                     }
                     // A method without parameters is invoked with null arguments.
                     if (availAttributes.Count > 0)
@@ -142,7 +143,7 @@ namespace Velteto.BodeAnalyzer.Automation
                 // rules as the module parameters.
                 targetProperty.SetValue(target, targetProperty.PropertyType.IsEnum ?
                     Enum.Parse(targetProperty.PropertyType, settings.Attribute(VALUE_ATTRIBUTE).Value) :
-                    Convert.ChangeType(settings.Attribute(VALUE_ATTRIBUTE).Value, targetProperty.PropertyType), keys);
+                    Convert.ChangeType(settings.Attribute(VALUE_ATTRIBUTE).Value, targetProperty.PropertyType, CultureInfo.InvariantCulture), keys);
             }
             else
             {

@@ -996,11 +996,9 @@ namespace Velteto.BodeAnalyzer.Measurement
                     catch (InvalidOperationException invEX)
                     {
                         Trace.WriteLine(invEX);
-                        // On InvalidOperationException the same index is retried, with i kept at
-                        // zero or above. If the exception keeps recurring this loop never ends.
+                        // On InvalidOperationException the same index is retried, index 0 too.
+                        // If the exception keeps recurring this loop never ends.
                         --i;
-                        if (i < 0)
-                            i = 0;
                     }
                     catch (Exception)
                     {

@@ -1451,10 +1451,6 @@ public class MeasTaskHandler
         // Update Correction Factors
         UpdateCorrectionFactors(mEvalTask);
 
-        // HP correction is switched back on for every task, which overrides a false set through
-        // UseHPCorrectionFactors earlier.
-        mUseHPCorrectionFactors = true;
-
         // Update High-Pass Filter Correction Factors
         UpdateHPFilterCorrection(mEvalTask);
 

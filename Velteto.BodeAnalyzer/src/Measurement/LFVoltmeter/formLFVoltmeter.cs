@@ -67,7 +67,7 @@ namespace Velteto.BodeAnalyzer.Measurement.LFVoltmeter
 			connCH2 = new PropertyComboSevenSegmentConnector(mTest.Results, "CH2", comboBoxCH2, lcdCH2);
 			// Each connector ties a result property, its selector combo and its display;
 			// UpdatePanel refreshes all three.
-			connCH12 = new PropertyComboSevenSegmentConnector(mTest.Results, "CH2", comboBoxCH12, lcdCH12);
+			connCH12 = new PropertyComboSevenSegmentConnector(mTest.Results, "CH12", comboBoxCH12, lcdCH12);
 		}
 
 		

@@ -499,7 +499,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
 			double freqMin = Document.CalibrationData.Fmax;
 
 			mLevelSetup.UpdateLevels(freqMax, freqMin, (mSettings as BaseSweepTestSettings).SweepMode == SweepMode.Logarithmic);
-			(Form as BaseSweepForm).UnwrappedPhaseOnStartStopFrequChanged(freqMax, freqMin);
+			(Form as BaseSweepForm).UnwrappedPhaseOnStartStopFrequChanged((mSettings as BaseSweepTestSettings).StartFrequency, (mSettings as BaseSweepTestSettings).StopFrequency);
 
 			// Update all Averages
 			(mSettings as BaseSweepTestSettings).setAverageMode((mSettings as BaseSweepTestSettings).AverageDeep, (mSettings as BaseSweepTestSettings).AverageDeepInf, (mSettings as BaseSweepTestSettings).AverageTypeTr[0], (mSettings as BaseSweepTestSettings).AverageTypeTr[1], true);

@@ -152,7 +152,7 @@ namespace Velteto.BodeAnalyzer.Measurement.Sweep
 
             // The level table is spaced the same way as the sweep, logarithmic or linear.
             LevelSetup.UpdateLevels(minFreq, maxFreq, ((mSettings as TestSettings).SweepMode == SweepMode.Logarithmic) ? true : false);
-            (Form as formSweep).UnwrappedPhaseOnStartStopFrequChanged(minFreq, maxFreq);
+            (Form as formSweep).UnwrappedPhaseOnStartStopFrequChanged((mSettings as TestSettings).StartFrequency, (mSettings as TestSettings).StopFrequency);
 
             (mSettings as TestSettings).setAverageMode((mSettings as TestSettings).AverageDeep,
                                                         (mSettings as TestSettings).AverageDeepInf,
