@@ -226,8 +226,15 @@ namespace App.Tests
             // the same file on a machine with a comma as its decimal separator
             CultureInfo culture = CultureInfo.CurrentCulture;
             CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-            var loaded = MeasurementManager.LoadTestFromXml((BodeDocument)bode.Document, xml);
-            CultureInfo.CurrentCulture = culture;
+            Dictionary<IAutoMeasurement, Velteto.BodeAnalyzer.Automation.Interfaces.IDeviation> loaded;
+            try
+            {
+                loaded = MeasurementManager.LoadTestFromXml((BodeDocument)bode.Document, xml);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
 
             IAutoMeasurement measurement = loaded.Keys.Single();
             Assert.Equal(10000.0, measurement.SingleFrequencySettings.SourceFrequency);
